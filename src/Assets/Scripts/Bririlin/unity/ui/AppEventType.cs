@@ -1,0 +1,11 @@
+namespace bririlin.unity.ui
+{
+	public enum AppEventType
+	{
+		Hidden, 
+		Sleep, 
+		Browser, 
+		Exit, 
+		Resume
+	}
+}

@@ -1,0 +1,11 @@
+using java.io;
+
+namespace bririlin.unity.util
+{
+	public interface ISerializable
+	{
+		void Serialize(OutputStream stream);
+
+		void Deserialize(InputStream stream);
+	}
+}

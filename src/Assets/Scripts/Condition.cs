@@ -1,0 +1,8 @@
+internal enum Condition
+{
+	InArray,
+	InObject,
+	NotAProperty,
+	Property,
+	Value
+}

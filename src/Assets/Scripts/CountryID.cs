@@ -1,0 +1,5 @@
+public enum CountryID
+{
+    COUNTRY_ENGLAND = 800000001,
+    COUNTRY_GERMANY = 800000002
+}

@@ -1,0 +1,1 @@
+internal delegate void ExporterFunc(object obj, JsonWriter writer);

@@ -1,0 +1,1 @@
+public delegate void ExporterFunc<T>(T obj, JsonWriter writer);

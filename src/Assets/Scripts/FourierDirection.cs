@@ -1,0 +1,5 @@
+public enum FourierDirection
+{
+	Forward = 1, 
+	Backward = -1
+}

@@ -1,0 +1,7 @@
+public enum GameState
+{
+    GAME_STATE_INVALID,
+    GAME_STATE_LOGIN,
+    GAME_STATE_MAIN,
+	GAME_STATE_ROLE_CREATE
+}

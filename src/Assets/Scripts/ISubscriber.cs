@@ -1,0 +1,11 @@
+using System;
+
+public interface ISubscriber
+{
+	Action<object[]> Handler
+	{
+		set;
+	}
+
+	void Unsubscribe();
+}

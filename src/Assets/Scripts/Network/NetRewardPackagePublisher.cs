@@ -1,0 +1,11 @@
+public class NetRewardPackagePublisher : EventManager.Publisher
+{
+    public static string NAME = "NetRewardPackage";
+    public override string Name
+    {
+        get
+        {
+            return NetRewardPackagePublisher.NAME;
+        }
+    }
+}

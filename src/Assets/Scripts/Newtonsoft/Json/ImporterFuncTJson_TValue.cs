@@ -1,0 +1,1 @@
+public delegate TValue ImporterFunc<TJson, TValue>(TJson input);

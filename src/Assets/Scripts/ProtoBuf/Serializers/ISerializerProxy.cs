@@ -1,0 +1,10 @@
+namespace ProtoBuf.Serializers
+{
+	internal interface ISerializerProxy
+	{
+		IProtoSerializer Serializer
+		{
+			get;
+		}
+	}
+}

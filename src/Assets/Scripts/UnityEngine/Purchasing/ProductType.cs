@@ -1,0 +1,9 @@
+namespace UnityEngine.Purchasing
+{
+	public enum ProductType
+	{
+		Consumable, 
+		NonConsumable, 
+		Subscription
+	}
+}

@@ -1,0 +1,5 @@
+public enum UserDeviceMode
+{
+	Android, 
+	Apple
+}

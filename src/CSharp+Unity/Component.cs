@@ -1,0 +1,7 @@
+namespace bririlin.unity.panel {
+    /// <summary>
+    /// コンポーネント共通クラス
+    /// </summary>
+    public class Component {
+    }
+}

@@ -1,0 +1,11 @@
+namespace SevenZip.CommandLineParser
+{
+	public enum SwitchType
+	{
+		Simple, 
+		PostMinus, 
+		LimitedPostString, 
+		UnLimitedPostString, 
+		PostChar
+	}
+}

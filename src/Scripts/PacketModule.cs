@@ -1,0 +1,8 @@
+public enum PacketModule
+{
+	Invalid, 
+	Login, 
+	Item, 
+	Shop, 
+	BluePrint
+}

@@ -1,0 +1,27 @@
+namespace rennotia
+{
+	using ProtoBuf;
+	using System.ComponentModel;
+	
+  [global::System.Serializable, global::ProtoBuf.ProtoContract(Name=@"GS2C_Gm_Get_Online_Number_Res")]
+  public class GS2C_Gm_Get_Online_Number_Res
+  {
+		
+		private int _errorCode;
+		[global::ProtoBuf.ProtoMember(1, IsRequired = true, Name=@"errorCode", DataFormat = global::ProtoBuf.DataFormat.TwosComplement)]
+		public int errorCode
+		{
+			get { return _errorCode; }
+			set { _errorCode = value; }
+		}
+		private int _numbers = (int)0;
+		[global::ProtoBuf.ProtoMember(2, IsRequired = false, Name=@"numbers", DataFormat = global::ProtoBuf.DataFormat.TwosComplement)]
+		[global::System.ComponentModel.DefaultValue(default(int))]
+		public int numbers
+		{
+			get { return _numbers; }
+			set { _numbers = value; }
+		}
+  }
+
+}

@@ -1,0 +1,25 @@
+namespace rennotia
+{
+	using ProtoBuf;
+	
+  [global::System.Serializable, global::ProtoBuf.ProtoContract(Name=@"GS2C_Mail_Delete_Res")]
+  public class GS2C_Mail_Delete_Res
+  {
+		
+		private int _errorCode;
+		[global::ProtoBuf.ProtoMember(1, IsRequired = true, Name=@"errorCode", DataFormat = global::ProtoBuf.DataFormat.TwosComplement)]
+		public int errorCode
+		{
+			get { return _errorCode; }
+			set { _errorCode = value; }
+		}
+		private long _mailId;
+		[global::ProtoBuf.ProtoMember(2, IsRequired = true, Name=@"mailId", DataFormat = global::ProtoBuf.DataFormat.TwosComplement)]
+		public long mailId
+		{
+			get { return _mailId; }
+			set { _mailId = value; }
+		}
+  }
+
+}

@@ -1,0 +1,9 @@
+namespace bririlin.unity.iOSsupport
+{
+	public class DeviceUtil
+	{
+		public DeviceUtil()
+		{
+		}
+	}
+}

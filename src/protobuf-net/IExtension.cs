@@ -1,0 +1,17 @@
+using System.IO;
+
+namespace ProtoBuf
+{
+	public interface IExtension
+	{
+		Stream BeginAppend();
+
+		void EndAppend(Stream stream, bool commit);
+
+		Stream BeginQuery();
+
+		void EndQuery(Stream stream);
+
+		int GetLength();
+	}
+}

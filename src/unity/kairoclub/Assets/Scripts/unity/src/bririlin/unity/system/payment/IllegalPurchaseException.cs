@@ -1,0 +1,12 @@
+using System;
+
+namespace bririlin.unity.system.payment
+{
+
+    public class IllegalPurchaseException : Exception
+    {
+        // コンストラクタ.
+        public IllegalPurchaseException() {
+        }
+    }
+}
