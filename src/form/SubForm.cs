@@ -4,18 +4,7 @@ using bririlin.unity.form;
 using java.lang;
 
 namespace form {
-    public class SubForm : MyFormBase {
-        public int type_;
-        private int x_;
-        private int y_;
-        public long touchInvalidTime_;
-        private SubForm submenuParent_;
-        public static int TYPE_MAIN_MENU;
-        public static int TYPE_CONFIG;
-        public static int TYPE_SAVE_MENU;
-        public static int TYPE_FACILITY_LIST;
-        public static int TYPE_SORT_MENU;
-        private static int[][] configData_;
+    public partial class SubForm : MyFormBase {
         public override void Draw(bririlin.unity.ui.Graphics g) {
             base.Draw (g);
             if (type_ == TYPE_MAIN_MENU || submenuParent_ != null) {

@@ -11,7 +11,7 @@ using game;
 
 // ゲームで使う各種データを保持するクラス
 namespace main {
-	public class AppData : SaveRecorder {
+	public partial class AppData : SaveRecorder {
 		public static int RES_END = 0;				// リソースの最終番号
 		public static int GOBJP_END = 0;			// ゲームオブジェクトの最終番号
 		

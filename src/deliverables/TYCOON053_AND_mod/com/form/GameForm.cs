@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace form
 {
-	public class GameForm : MyFormBase
+	public partial class GameForm : MyFormBase
 	{
 		public int state_;
 		private int buildNo_;

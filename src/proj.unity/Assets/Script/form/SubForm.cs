@@ -11,7 +11,7 @@ using data;
 
 namespace form
 {
-  public class SubForm : MyFormBase
+  public partial class SubForm : MyFormBase
   {
     private bool Update2()
     {

@@ -11,50 +11,8 @@ using menu;
 
 namespace form
 {
-    public class SubForm : MyFormBase
+    public partial class SubForm : MyFormBase
     {
-        public int type_;
-        private int scrollMaximum_;
-        private int scrollValue_;
-        private int select_;
-        private int y_;
-        private int loopCounter_;
-        private int frame_;
-        private int[][] menus_;
-        private string[] textAry_;
-        private int[] eventIds_;
-        private int[] eventAnim_;
-        private int jingle_;
-        private ResourceManager[] resEvents_;
-        private int buildCategory_;
-        private int[][][] buildList_;
-        private int inputFig_;
-        private SubForm submenuParent_;
-        private int submenuIndex_;
-        private int menuHeight_;
-        public static int TYPE_MAIN_MENU;
-        public static int TYPE_INFO_MENU;
-        public static int TYPE_SYSTEM_MENU;
-        public static int TYPE_SAVE_MENU;
-        public static int TYPE_BUILD;
-        public static int TYPE_SORT_MENU;
-        public static int TYPE_NOTES;
-        private static int[][] configData_;
-        private static int MENU_SYSTEM;
-        private static int MENU_BUILD;
-        private static int MENU_INFO;
-        private static int MENU_CUSTOMER;
-        private static int MENU_PURCHASE;
-        private static int MENU_INVEST;
-        private static int MENU_GUIDEBOOK;
-        private static int MENU_DICTIONARY;
-        private static string[] MENU_STR;
-        public static int EVENT_HAPPY;
-        public static int EVENT_UNHAPPY;
-        public static int EVENT_SPECIAL;
-        private static int BCATEGORY_END;
-        private static int MENUHEIGHT_L;
-        private static int MENUHEIGHT_M;
 
         private void ScrollControl(int num, int showMax)
         {
