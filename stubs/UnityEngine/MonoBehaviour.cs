@@ -109,7 +109,8 @@ namespace UnityEngine
 	/// <summary>The host's side of the engine: one call runs one frame of every script in the scene.</summary>
 	public static class PlayerLoop
 	{
-		/// <summary>Runs a frame (Start once, FixedUpdate, Update, coroutines, LateUpdate); false once Application.Quit was called.</summary>
+		/// <summary>Runs a frame: Start once, FixedUpdate, Update, coroutines, LateUpdate, then the drawing messages
+		/// (every script is as if on the camera). Answers false once Application.Quit was called.</summary>
 		public static bool RunFrame(float deltaTime)
 		{
 			Time.Advance(deltaTime);
@@ -124,6 +125,8 @@ namespace UnityEngine
 			foreach (MonoBehaviour behaviour in Behaviours())
 				behaviour.TickCoroutines();
 			Send("LateUpdate");
+			Send("OnPostRender");
+			Send("OnGUI");
 			Input.EndFrame();
 			return !Application.quit_;
 		}
