@@ -32,7 +32,7 @@ namespace UnityEngine
 
 		public static implicit operator bool(Object exists) => exists != null;
 
-		public override bool Equals(object other) => this == other as Object;
+		public override bool Equals(object other) => (other == null || other is Object) && this == (Object)other;
 
 		public override int GetHashCode() => base.GetHashCode();
 	}

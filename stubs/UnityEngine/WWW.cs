@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Net.Http;
+using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -40,7 +41,8 @@ namespace UnityEngine
 		{
 			try
 			{
-				using HttpResponseMessage response = postData != null ? await Client.PostAsync(url, new ByteArrayContent(postData)) : await Client.GetAsync(url);
+				ByteArrayContent content = postData == null ? null : new ByteArrayContent(postData) { Headers = { ContentType = new MediaTypeHeaderValue("application/x-www-form-urlencoded") } };
+				using HttpResponseMessage response = content != null ? await Client.PostAsync(url, content) : await Client.GetAsync(url);
 				bytes_ = await response.Content.ReadAsByteArrayAsync();
 				if (!response.IsSuccessStatusCode)
 					error_ = (int)response.StatusCode + " " + response.ReasonPhrase;
