@@ -4,6 +4,7 @@ namespace Assets.Scripts.data
     using java.io;
     using java.lang;
     using java.util;
+    using Calendar = java.util.JCalendar;
     using bririlin.common.cfg;
     using bririlin.unity.io;
     using bririlin.unity.native;

@@ -10,6 +10,7 @@ using bririlin.unity.ui.unity;
 
 using java.lang;
 using java.io;
+using IOException = java.io.IOException;
 using java.util;
 
 using UnityEngine;
