@@ -578,6 +578,8 @@ namespace bririlin.unity.surface
 	/// </summary>
 	public class TouchComponent
 	{
+		/** フラグ：最初に押した領域だけが反応する / イベントを下に伝えない (TouchOption のフラグと併用) */
+		public const int FLAG_ONE_TOUCH = 0x1000, FLAG_EVENT_CONSUME = 0x2000;
 		/** サーフェス. */
 		public SurfaceBase surface_;
 		/** 識別ID. */
@@ -776,6 +778,9 @@ namespace bririlin.unity.surface
 		public const int TYPE_PINCH_START = 11;
 		public const int TYPE_PINCH = 12;
 		public const int TYPE_ON = 13;
+		public const int TYPE_POINT_DOWN = TYPE_DOWN, TYPE_PRESS = TYPE_DOWN, TYPE_POINT_UP = TYPE_UP, TYPE_RELEASE = TYPE_UP;
+		public const int TYPE_POINT_IN = TYPE_ENTER, TYPE_POINT_OUT = TYPE_LEAVE, TYPE_DRAG_POINT_IN = TYPE_MOVE, TYPE_TOUCH = TYPE_CLICK;
+		public const int TYPE_DRAG_CANCEL = TYPE_LOST, TYPE_DRAG_GRID = TYPE_GRID_DRAG, TYPE_DRAG_CELL = TYPE_CELL_DRAG, TYPE_POINT_STAY = TYPE_ON;
 
 		public int type;
 		public int x;
