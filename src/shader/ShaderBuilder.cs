@@ -160,7 +160,7 @@ namespace bririlin.unity.graphics
 			{
 				Log.Info("ｼｪｰﾀﾞｰのﾗﾝﾀｲﾑ生成:" + GetName());
 			}
-			var mat = new Material(GetCode());
+			var mat = new UnityEngine.Material(GetCode());
 			var s = mat.shader;
 			UnityEngine.Object.Destroy(mat);
 			return s;

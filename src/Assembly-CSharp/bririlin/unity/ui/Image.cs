@@ -50,6 +50,9 @@ namespace bririlin.unity.ui
 		
 		public const int ALPHATYPE_OPATRANS = 3;
 		
+		/** シェーダー用の別名：不透明・透過色・半透明 */
+		public const int ALPHA_NORMAL = ALPHATYPE_OPAQUE, ALPHA_TCOLOR = ALPHATYPE_ALPHATEST, ALPHA_TRANSLUCENT = ALPHATYPE_TRANSPARENT;
+		
 		protected string name_ = string.Empty;
 		
 		internal Format format_;

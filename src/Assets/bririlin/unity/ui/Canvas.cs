@@ -91,14 +91,17 @@ namespace bririlin.unity.ui
 			return linearFilter_;
 		}
 
+		/** 画面の幅 (縦横比の指定があれば画面に収まるその比の幅) */
 		public int GetWidth()
 		{
-			return BririlinPlugin.GetWidth();
+			int w = BririlinPlugin.GetWidth(), h = BririlinPlugin.GetHeight();
+			return aspect_ == null ? w : System.Math.Min(w, h * aspect_[0] / aspect_[1]);
 		}
 
 		public int GetHeight()
 		{
-			return BririlinPlugin.GetHeight();
+			int w = BririlinPlugin.GetWidth(), h = BririlinPlugin.GetHeight();
+			return aspect_ == null ? h : System.Math.Min(h, w * aspect_[1] / aspect_[0]);
 		}
 
 		/** アプリの表示領域の幅 */
@@ -233,13 +236,22 @@ namespace bririlin.unity.ui
 			return BririlinPlugin.IsFullscreen();
 		}
 
-		/** 画面の縦横比に合わせてサーフェスを配置し直します */
+		/** 画面の縦横比の指定を解除します */
 		public void SetAspectRatio()
 		{
+			SetAspectRatio(0, 0);
+		}
+
+		/** 画面を width:height の比で使い、サーフェスを配置し直します (撮影用) */
+		public void SetAspectRatio(int width, int height)
+		{
+			aspect_ = width == 0 ? null : new int[] { width, height };
 			if (surfaceManager_ != null) {
 				surfaceManager_.AdjustSurfaceLayout();
 			}
 		}
+
+		private int[] aspect_;
 
 		public int GetStatusBarHeight()
 		{

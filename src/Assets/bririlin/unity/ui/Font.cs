@@ -85,6 +85,12 @@ namespace bririlin.unity.ui
 			return (int)(StringWidthF(text) + 0.5f);
 		}
 
+		/** 書式の大きさ指定があればその大きさでの幅 */
+		public int StringWidth(TextFormat format, string text)
+		{
+			return format != null && format.GetFont() != -1 ? new Font(format.GetFont()).StringWidth(text) : StringWidth(text);
+		}
+
 		public float StringWidthF(string text)
 		{
 			float w = 0;
@@ -103,9 +109,9 @@ namespace bririlin.unity.ui
 		public void Draw(Graphics g, string text, float x, float y)
 		{
 			g.PushFont(this);
-			g.PushAutoTextLayout(false);
+			Graphics.PushAutoTextLayout(false);
 			g.DrawString(text, x, y, 17);
-			g.PopAutoTextLayout();
+			Graphics.PopAutoTextLayout();
 			g.PopFont();
 		}
 

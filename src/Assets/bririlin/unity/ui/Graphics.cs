@@ -49,7 +49,9 @@ namespace bririlin.unity.ui
 		private int[] renderRect_;
 		private float[] clip_ = new float[4], clipLocal_ = new float[4], imageClip_;
 		private int flipMode_;
-		private bool linearFilter_, autoTextLayout_;
+		private bool linearFilter_;
+		private static bool autoTextLayout_;
+		private static Stack<bool> autoTextLayoutStack_ = new Stack<bool>();
 		private int depth_;
 		private Stack<object> stack_ = new Stack<object>();
 
@@ -566,20 +568,20 @@ namespace bririlin.unity.ui
 		}
 
 		/** 文字列のタグ (&lt;co=..&gt; 等) を TextLayout で解釈して描くか */
-		public void SetAutoTextLayout(bool enable)
+		public static void SetAutoTextLayout(bool enable)
 		{
 			autoTextLayout_ = enable;
 		}
 
-		public void PushAutoTextLayout(bool enable)
+		public static void PushAutoTextLayout(bool enable)
 		{
-			stack_.Push(autoTextLayout_);
+			autoTextLayoutStack_.Push(autoTextLayout_);
 			autoTextLayout_ = enable;
 		}
 
-		public void PopAutoTextLayout()
+		public static void PopAutoTextLayout()
 		{
-			autoTextLayout_ = (bool)stack_.Pop();
+			autoTextLayout_ = autoTextLayoutStack_.Pop();
 		}
 
 		public void DrawString(string text, float x, float y, int anchor = 17)
@@ -593,6 +595,12 @@ namespace bririlin.unity.ui
 			}
 			float[] p = GetAnchorPositionF(x, y, font_.StringWidthF(text), font_.GetHeight(), anchor);
 			Quad(null, p[0], p[1] + (fontScaleOffsetEnable_ ? Font.offset_ : 0), font_.StringWidthF(text), font_.GetHeight(), 0, 0, 1, 1);
+		}
+
+		/** 書式 (大きさ・位置) 付きで描きます */
+		public void DrawString(TextFormat format, string text, float x, float y, int anchor = 17)
+		{
+			DrawString2(format, text, x, y, anchor);
 		}
 
 		/** 文字を縁取り (color) して描きます */

@@ -7,6 +7,10 @@ namespace bririlin.unity.ui
 	{
 		public int left, top, right, bottom;
 
+		public Rectangle()
+		{
+		}
+
 		public Rectangle(int left, int top, int right, int bottom)
 		{
 			this.left = left;
