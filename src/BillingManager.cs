@@ -7,6 +7,7 @@ using bririlin.common.cfg;
 using bririlin.unity.io;
 using bririlin.unity.system;
 using bririlin.unity.ui;
+using Dialog = bririlin.unity.native.util.Dialog;
 using bririlin.unity.util;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,7 @@
 using System;
 
 using bririlin.unity.ui;
+using Dialog = bririlin.unity.native.util.Dialog;
 using bririlin.unity.panel;
 using bririlin.unity.util;
 

@@ -9,7 +9,45 @@ namespace bririlin.unity.native.util {
     /// <summary>
     /// ダイアログを表示します
     /// </summary>
-    public static class Dialog {
+    public class Dialog {
+        private int type_;
+        private string title_;
+        private string text_ = string.Empty;
+        private string[] buttons_ = new string[0];
+
+        /// <summary>
+        /// ダイアログを作ります (種類 0:情報 1:警告 2:エラー 3:はい/いいえ 4:はい/いいえ/取消)
+        /// </summary>
+        public Dialog(int type, string title) {
+            type_ = type;
+            title_ = title;
+        }
+
+        public void SetText(string text) {
+            text_ = text;
+        }
+
+        public void SetButtons(string[] buttons) {
+            buttons_ = buttons;
+        }
+
+        /// <summary>
+        /// 表示して押されたボタン (1:OK 2:取消 4:はい 8:いいえ) を返します。答えがなければ否定側を返します
+        /// </summary>
+        public int Show() {
+            object[] args = new object[4 + buttons_.Length];
+            args[0] = "dialog";
+            args[1] = type_;
+            args[2] = title_;
+            args[3] = text_;
+            Array.Copy(buttons_, 0, args, 4, buttons_.Length);
+            string[] result = ShowUnityDialog(args);
+            if (result == null || result.Length == 0 || result[0] == null) {
+                return type_ == 3 ? 8 : type_ == 4 ? 2 : 1;
+            }
+            return int.Parse(result[0]);
+        }
+
         /// <summary>
         /// 指定された情報からダイアログを表示し、ダイアログから取れる値のリストを返します
         /// </summary>

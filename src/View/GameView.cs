@@ -594,7 +594,7 @@ namespace surface {
 			}
 			
 			if (value < 0 && Config.PRINT) {
-				bririlin.unity.ui.Dialog scr = new bririlin.unity.ui.Dialog(1, "GameTouch._addTouch");
+				bririlin.unity.native.util.Dialog scr = new bririlin.unity.native.util.Dialog(1, "GameTouch._addTouch");
 				scr.SetText("valueの値が不正です(value=" + value + ")");
 				scr.Show();
 				app_.Terminate();

@@ -1,6 +1,7 @@
 using System;
 using bririlin.unity;
 using bririlin.unity.ui;
+using Dialog = bririlin.unity.native.util.Dialog;
 using bririlin.unity.graph;
 using bririlin.unity.util;
 using bririlin.unity.io;

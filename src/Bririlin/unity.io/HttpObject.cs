@@ -5,6 +5,7 @@ using System.Text;
 using bririlin.common.cfg;
 using bririlin.unity.native;
 using bririlin.unity.ui;
+using Dialog = bririlin.unity.native.util.Dialog;
 using bririlin.unity.util;
 using bririlin.unity.ui.unity;
 

@@ -73,7 +73,7 @@ namespace form {
 				} else if (apdat_.IsPushSoftLabel(main.AppData.SOFT_MODORU)) {
 					fm.Pop();
 				} else if (canvas_.CheckKeyPulse(bririlin.unity.ui.Canvas.KEY_MENU) && canvas_.GetSoftLabelL() == ".") {
-					bririlin.unity.ui.Dialog dl = new bririlin.unity.ui.Dialog(0, "error");
+					bririlin.unity.native.util.Dialog dl = new bririlin.unity.native.util.Dialog(0, "error");
 					dl.SetText(error_);
 					dl.Show();
 				}

@@ -9,6 +9,7 @@ using bririlin.unity.io;
 using bririlin.unity.naudio;
 using bririlin.unity.util;
 using bririlin.unity.ui;
+using Dialog = bririlin.unity.native.util.Dialog;
 
 using main;
 

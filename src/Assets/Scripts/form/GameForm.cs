@@ -103,7 +103,7 @@ public partial class GameForm : MyFormBase {
                 Debug.LogWarning("**********************登录完成************");
                 if (!"0.00".Equals(MonkeyGameLog.OfflineGamePrice))
                 {
-                    bririlin.unity.ui.Dialog d = new bririlin.unity.ui.Dialog(3, "去广告");
+                    bririlin.unity.native.util.Dialog d = new bririlin.unity.native.util.Dialog(3, "去广告");
 	                d.SetText( "原价12元 ,现价"+MonkeyGameLog.OfflineGamePrice+"元 ,去广告" ) ;
 	                d.SetButtons(new string[] { "购买", "取消" });
 	                int ret = d.Show();
@@ -144,7 +144,7 @@ public partial class GameForm : MyFormBase {
             {
                 Debug.LogWarning("购买失败!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!");
                 CYReceiver.PayFailed = false;
-                bririlin.unity.ui.Dialog d = new bririlin.unity.ui.Dialog(3, "购买失败");
+                bririlin.unity.native.util.Dialog d = new bririlin.unity.native.util.Dialog(3, "购买失败");
                 d.SetText( "购买失败,请重新购买") ;
                 d.SetButtons(new string[] { "购买", "取消" });
                 int ret = d.Show();
@@ -175,7 +175,7 @@ public partial class GameForm : MyFormBase {
             else if (CYReceiver.PayFailed)
             {
                 CYReceiver.PayFailed = false;
-                bririlin.unity.ui.Dialog d = new bririlin.unity.ui.Dialog(3, "购买失败");
+                bririlin.unity.native.util.Dialog d = new bririlin.unity.native.util.Dialog(3, "购买失败");
                 d.SetText( "购买失败,请重新购买") ;
                 d.SetButtons(new string[] { "购买", "取消" });
                 int ret = d.Show();
@@ -206,7 +206,7 @@ public partial class GameForm : MyFormBase {
             CloseAD_Success();
             ThirdPartyPlatform.iBuyGameNextPlayer = 0;
             Debug.LogWarning("=================> :RequestPayAddOrder 5= 0");
-            bririlin.unity.ui.Dialog d = new bririlin.unity.ui.Dialog(0, "去广告成功");
+            bririlin.unity.native.util.Dialog d = new bririlin.unity.native.util.Dialog(0, "去广告成功");
 			d.SetText("恭喜广告去除成功!");
 			d.Show();
             return true;
@@ -219,7 +219,7 @@ public partial class GameForm : MyFormBase {
     }
     public void ConfirmExitgame_androidUI()
     {
-        bririlin.unity.ui.Dialog d = new bririlin.unity.ui.Dialog(3, "确认退出");
+        bririlin.unity.native.util.Dialog d = new bririlin.unity.native.util.Dialog(3, "确认退出");
         d.SetText("真的要退出吗");
         d.SetButtons(new string[] { "是", "否" });
         int ret = d.Show();

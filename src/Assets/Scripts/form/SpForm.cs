@@ -3,6 +3,7 @@ using java.lang;
 using java.io;
 using java.util;
 using bririlin.unity.ui;
+using Dialog = bririlin.unity.native.util.Dialog;
 using bririlin.unity.io;
 using bririlin.unity.util;
 using bririlin.unity.surface;

@@ -4,6 +4,7 @@ namespace bririlin.unity.form {
 	using bririlin.unity.util;
 	using bririlin.unity.ad;
 	using bririlin.unity.ui;
+	using Dialog = bririlin.unity.native.util.Dialog;
 	using bririlin.unity.panel;
 	using bririlin.unity.native;
 	using bririlin.unity.surface;

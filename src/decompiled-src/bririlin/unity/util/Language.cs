@@ -12,6 +12,7 @@ using bririlin.unity.analytics;
 using bririlin.unity.io;
 using bririlin.unity.system;
 using bririlin.unity.ui;
+using Dialog = bririlin.unity.native.util.Dialog;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

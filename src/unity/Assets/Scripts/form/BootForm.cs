@@ -208,7 +208,7 @@ namespace form
 					dialog_.error_ = text.ToString();
 					return formMan_.Push(dialog_);
 				}
-				bririlin.unity.ui.Dialog dl = new bririlin.unity.ui.Dialog(0, "ｴﾗｰ");
+				bririlin.unity.native.util.Dialog dl = new bririlin.unity.native.util.Dialog(0, "ｴﾗｰ");
 				dl.SetText(error_);
 				dl.Show();
 				formMan_.RemoveAllForms();

@@ -1,7 +1,7 @@
 using bririlin.unity.graphics;
 using bririlin.common.cfg;
 using java.lang;
-using Seb = javax.microedition.khronos.opengles.Seb;
+using Seb = bririlin.unity.ui.Seb;
 using Integer = java.lang.JInteger;
 using bririlin.unity.util;
 using System.Linq;
