@@ -1,3 +1,4 @@
+using bririlin.unity.ad;
 using bririlin.unity.native;
 using bririlin.unity.surface;
 
@@ -276,6 +277,14 @@ namespace bririlin.unity.ui
 		}
 
 		private bool statusBarHeightGot_, statusBarPositionGot_;
+
+		/** 広告ビュー (Android の AdMob を使うときだけある) */
+		public AdMobView GetAdMobView()
+		{
+			return adMobView_;
+		}
+
+		private AdMobView adMobView_;
 
 		/** 文字入力パネルで文字列を入力します */
 		public string ImeOnBlock(string text, int displayMode, int inputMode)
