@@ -43,6 +43,10 @@ namespace bririlin.unity.io
         public const int SHARE_APPLICATION = 8;
         /** 共有化タイプを扱うための定数 * レコードストアへアクセス可能な場所は、C#のプログラムのみ */
         public const int SHARE_CONTENTS_PROVIDER = 16;
+        /** 永続的なデータ領域 (データフォルダ) */
+        public const int DOMAIN_PERSISTENT = MEDIA_DATAFOLDER;
+        /** ファイルオプションなし */
+        public const bool FILEOPT_NONE = false;
 
         /** フォルダパス */
         private string folder_;
@@ -92,13 +96,13 @@ namespace bririlin.unity.io
          * MEDIA_HEAP : 書き込み可能なメモリ、ヒープを直接指定
          * MEDIA_RESOURCE : 書き込み可能なメモリ、リソース上に読み込まれるデータのアクセスに利用
          */
-        public static Storage Open(int media, bool security)
+        public static Storage Open(int media, bool doUncompress)
         {
             if (media == Storage.MEDIA_HEAP)
             {
                 if (Config.USE_HEAP_STORAGE)
                 {
-                    return new Storage((String)null, media, security);
+                    return new Storage((String)null, media, doUncompress);
                 }
                 else
                 {
@@ -107,11 +111,11 @@ namespace bririlin.unity.io
             }
             else if (media == Storage.MEDIA_RESOURCE)
             {
-                return new Storage((String)null, media, security);
+                return new Storage((String)null, media, doUncompress);
             }
             else if (media == Storage.MEDIA_DATAFOLDER || media == Storage.MEDIA_RECORDSTORE)
             {
-                return new Storage(GetFolder(media), media, security);
+                return new Storage(GetFolder(media), media, doUncompress);
             }
             else
             {
@@ -516,14 +520,14 @@ namespace bririlin.unity.io
          * @param Enc
          * @param ファイル名
          */
-        public static Byte[] Read(int media, bool security, String filename)
+        public static Byte[] Read(int media, bool doUncompress, String filename)
         {
             filename = Config.ConvertExtension(filename);
             Storage sc = null;
             Byte[] bytes;
             try
             {
-                sc = Storage.Open(media, security);
+                sc = Storage.Open(media, doUncompress);
                 bytes = sc.Read(filename);
             }
             finally
@@ -542,13 +546,13 @@ namespace bririlin.unity.io
          * @param ファイル名
          * @param データ
          */
-        public static void Write(int media, bool security, String filename, Byte[] data)
+        public static void Write(int media, bool doCompress, String filename, Byte[] data)
         {
             filename = Config.ConvertExtension(filename);
             Storage sc = null;
             try
             {
-                sc = Storage.Open(media, security);
+                sc = Storage.Open(media, doCompress);
                 sc.Write(filename, data);
             }
             finally
