@@ -7,7 +7,6 @@ using bririlin.common.cfg;
 using bririlin.unity.native;
 using bririlin.unity.ui;
 using bririlin.unity.util;
-using bririlin.unity.ui.unity;
 
 using java.lang;
 using java.util;

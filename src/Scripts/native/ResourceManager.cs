@@ -6,7 +6,6 @@ using java.lang;
 using java.util;
 using bririlin.common.cfg;
 using bririlin.unity.io;
-using bririlin.unity.unityUtil;
 using bririlin.unity.util;
 using System;
 using System.Collections.Generic;

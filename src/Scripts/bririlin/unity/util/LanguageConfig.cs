@@ -67,7 +67,7 @@ namespace bririlin.unity.util
 			this.flag_ = LanguageConfig.Flag.Empty;
 			bool flag = false;
 			bool flag2 = false;
-			string text = bririlin.Language.GetGlobalCode().ToLower();
+			string text = Language.GetGlobalCode().ToLower();
 			if (Config.LANGUAGE == 0)
 			{
 				text = "ja";

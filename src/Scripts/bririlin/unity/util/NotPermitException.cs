@@ -35,7 +35,7 @@ namespace bririlin.unity.util
 			{
 				this.displayMessage_ = "アプリの設定画面から「アプリの権限」をすべてオンにして再起動して下さい。";
 			}
-			this.displayMessage_ = bririlin.Language.LT(this.displayMessage_, string.Empty) + "<br>" + message;
+			this.displayMessage_ = Language.LT(this.displayMessage_, string.Empty) + "<br>" + message;
 		}
 
 		public override string ToString()

@@ -58,7 +58,7 @@ namespace bririlin.unity.util
 			}
 			this.displayMessage_ = string.Concat(new object[]
 			{
-				bririlin.Language.LT(this.displayMessage_, string.Empty),
+				Language.LT(this.displayMessage_, string.Empty),
 				"<br>(",
 				(int)errorCode,
 				")<br>",

@@ -856,6 +856,11 @@ namespace bririlin.unity.util
             }
         }
 
+        public static string GetGlobalCode()
+        {
+            return JLocale.GetDefault().GetLanguage();
+        }
+
         public static int Get()
         {
             if (priorityLanguage_ != -1)

@@ -1,6 +1,5 @@
 using java.native;
 using bririlin.common.cfg;
-using bririlin.unity.ads;
 using bririlin.unity.native.util;
 using bririlin.unity.panel;
 using bririlin.unity.system;
@@ -8,6 +7,7 @@ using bririlin.unity.ui;
 using bririlin.unity.util;
 using UnityEngine;
 using SystemEnvironment = java.lang.JSystem;
+using StringUtil = bririlin.unity.native.util.StringUtil;
 
 namespace bririlin.unity.native
 {

@@ -6,7 +6,7 @@ using bririlin.common.cfg;
 using bririlin.unity.system;
 using bririlin.unity.ui;
 using bririlin.unity.util;
-using native;
+using bririlin.unity.native;
 
 namespace system.friend.ui
 {
@@ -26,10 +26,10 @@ public abstract class FriendData {
 	}
 
 	public int FRIEND_MAX = 5;
-	public string INTRODUCTION_APPLY_SUBJECT = bririlin.common.ui.BririlinText.LT("フレンド申請 お住まい夢物語");
-	public string INTRODUCTION_APPLY_TEXT = bririlin.common.ui.BririlinText.LT("お住まい夢物語for Androidで\nフレンド申請したよ!\n承認してね。");
-	public string INTRODUCTION_SUBJECT = bririlin.common.ui.BririlinText.LT("フレンド申請 お住まい夢物語");
-	public string INTRODUCTION_TEXT = bririlin.common.ui.BririlinText.LT("お住まい夢物語for Androidをインストールして\nフレンドで\nID：「<0>」\nを探してね。\n\nDLはこっちだよ\n") + "http://friends.example/friend/?gm=" + bririlin.common.cfg.Config.PID + "&dl=store";
+	public string INTRODUCTION_APPLY_SUBJECT = global::system.BririlinText.LT("フレンド申請 お住まい夢物語");
+	public string INTRODUCTION_APPLY_TEXT = global::system.BririlinText.LT("お住まい夢物語for Androidで\nフレンド申請したよ!\n承認してね。");
+	public string INTRODUCTION_SUBJECT = global::system.BririlinText.LT("フレンド申請 お住まい夢物語");
+	public string INTRODUCTION_TEXT = global::system.BririlinText.LT("お住まい夢物語for Androidをインストールして\nフレンドで\nID：「<0>」\nを探してね。\n\nDLはこっちだよ\n") + "http://friends.example/friend/?gm=" + bririlin.common.cfg.Config.PID + "&dl=store";
 	public int PLAY_BONUS_INTERVAL_MINUTE = 40;
 	public int PLAY_BONUS_MAX = 20;
 	public int PLAY_NEW_FRIEND_BONUS = 7;

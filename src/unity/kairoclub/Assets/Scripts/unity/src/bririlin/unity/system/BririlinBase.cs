@@ -147,11 +147,12 @@ namespace bririlin.unity.system {
 			return login_;
 		}
 
-		// CGI のアドレスを作ります. 最初のクエリの前にゲームとユーザーのIDを付けます.
-		public string MakeUrl(string cgi) {
+		// CGI のアドレスを作ります. 最初のクエリの前にゲームとユーザーのIDを付け, 送信データがあればその検査値を付けます.
+		public string MakeUrl(string cgi, byte[] send = null) {
 			int pos = cgi.IndexOf('&');
 			string query = (pos == -1) ? string.Empty : cgi.Substring(pos);
-			return URL + ((pos == -1) ? cgi : cgi.Substring(0, pos)) + "?gm=" + Config.PID + "&uid=" + userId_ + query;
+			return URL + ((pos == -1) ? cgi : cgi.Substring(0, pos)) + "?gm=" + Config.PID + "&uid=" + userId_ + query
+				+ ((send != null) ? "&crc=" + CRC64.GetValue(send) : string.Empty);
 		}
 
 		// CGI に付けるクエリ "&key=value" を作ります.
@@ -164,7 +165,7 @@ namespace bririlin.unity.system {
 		}
 
 		protected byte[][] Connect(string cgi, byte[] send, bool split) {
-			byte[][] result = http_.Connect(MakeUrl(cgi), send, true, split);
+			byte[][] result = http_.Connect(MakeUrl(cgi, send), send, true, split);
 			Connected(cgi, send, split);
 			return result;
 		}

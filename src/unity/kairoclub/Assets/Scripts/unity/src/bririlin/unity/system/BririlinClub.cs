@@ -5,7 +5,6 @@ namespace bririlin.unity.system {
     using bririlin.unity.io;
     using bririlin.unity.native;
 	using bririlin.unity.ui;
-    using bririlin.unity.ui.widget;
 	using bririlin.unity.util;
 
 	public class BririlinClub {

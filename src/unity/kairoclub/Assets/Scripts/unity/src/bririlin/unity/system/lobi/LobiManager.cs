@@ -7,7 +7,6 @@ namespace bririlin.unity.system.lobi {
 	using bririlin.common.cfg;
 
 	using bririlin.unity.native;
-	using bririlin.unity.ui.widget;
 
 	using bririlin.unity.util;
 

@@ -8,7 +8,6 @@ namespace bririlin.unity.system.notification.ui {
 	
 	using bririlin.unity.native;
     using bririlin.unity.ui;
-	using bririlin.unity.ui.widget;
 	using bririlin.unity.util;
 
     public class NotifyManager {
