@@ -14,11 +14,6 @@ namespace bririlin.unity.util
 			return (value & bits) != 0;
 		}
 
-		public static bool Check(long value, long bits)
-		{
-			return (value & bits) != 0;
-		}
-
 		/// <summary>bits を落とした値</summary>
 		public static int Off(int value, int bits)
 		{
