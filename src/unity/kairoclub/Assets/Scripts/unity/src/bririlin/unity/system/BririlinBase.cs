@@ -81,14 +81,23 @@ namespace bririlin.unity.system {
 				ByteArrayInputStream input = new ByteArrayInputStream(data);
 				userId_ = StreamUtil.ReadString(input);
 				friendId_ = StreamUtil.ReadString(input);
+				login_ = userId_.Length > 0;
 				OnLoad(input);
 			}
 			start_ = true;
 			OnStart();
 		}
 
-		// 終了処理です. サービスデータを保存します.
+		// 終了処理です.
 		public virtual void Finish() {
+			WriteData();
+		}
+
+		// 読み込み済みのサービスデータを保存します.
+		private void WriteData() {
+			if (!start_) {
+				return;
+			}
 			ByteArrayOutputStream os = new ByteArrayOutputStream();
 			StreamUtil.WriteString(os, userId_);
 			StreamUtil.WriteString(os, friendId_);
@@ -113,13 +122,14 @@ namespace bririlin.unity.system {
 			reserveSaveEnable = enable;
 		}
 
-		// ゲームの保存中は予約された保存を行いません.
+		// ゲームの保存中は予約された保存を行いません. 保存が終わったらサービスデータも保存します.
 		public void OnSaveGameBegin() {
 			reserveSaveEnable = false;
 		}
 
 		public void OnSaveGameEnd() {
 			reserveSaveEnable = true;
+			WriteData();
 		}
 
 		public string GetUserId() {
@@ -140,7 +150,7 @@ namespace bririlin.unity.system {
 				userId_ = ids[0];
 				friendId_ = ids[1];
 				login_ = true;
-				Finish();
+				WriteData();
 			} catch (System.Exception e) {
 				Log.Info(e);
 			}
