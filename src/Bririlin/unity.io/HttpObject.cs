@@ -7,7 +7,6 @@ using bririlin.unity.native;
 using bririlin.unity.ui;
 using Dialog = bririlin.unity.native.util.Dialog;
 using bririlin.unity.util;
-using bririlin.unity.ui.unity;
 
 using java.lang;
 using java.io;
