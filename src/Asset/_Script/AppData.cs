@@ -13,7 +13,7 @@ using game;
 namespace main {
 	public partial class AppData : SaveRecorder {
 		public static int RES_END = 0;				// リソースの最終番号
-		public static int GOBJP_END = 0;			// ゲームオブジェクトの最終番号
+		public static int GOBJP_END = 9;			// ゲームオブジェクトの最終番号
 		
 		public const int GOBJTYPE_FUKIDASHI = 0;
 		public const int GOBJTYPE_HUMAN = 1;

@@ -581,11 +581,11 @@ public partial class AppData: SaveRecorder
 		}
 		else if ( motion == 2 )
 		{
-			ft = y - Graph.Easing( 0, 3, 3, time );
+			ft = y - Graph.Easing( 0, 3, 3, time, 0 );
 		}
 		else if ( motion == 3 )
 		{
-			ft = y + Graph.Easing( 0, 3, 3, time );
+			ft = y + Graph.Easing( 0, 3, 3, time, 0 );
 		}
 		else if ( motion == 4 )
 		{
