@@ -1,6 +1,6 @@
 using java.lang;
 using java.util;
-using game.data;
+using data;
 using main;
 using bririlin.unity.math;
 using bririlin.unity.util;

@@ -3,14 +3,12 @@ using System;
 using java.lang;
 using java.util;
 using bririlin.common.cfg;
-using bririlin.unity.action;
 using bririlin.unity.form;
 using bririlin.unity.graph;
 using bririlin.unity.surface;
 using bririlin.unity.ui;
 using bririlin.unity.util;
 using main;
-using surface.layout.common;
 
 namespace surface {
 	/// <summary>

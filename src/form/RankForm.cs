@@ -5,10 +5,10 @@ using java.util;
 using bririlin.common;
 using bririlin.common.cfg;
 using bririlin.unity;
-using bririlin.unity.resource;
 using bririlin.unity.ui;
 using bririlin.unity.util;
 using main;
+using GameView = surface.GameView;
 
 namespace form
 {

@@ -9,12 +9,11 @@ namespace form
     using bririlin.unity.ui;
     using bririlin.unity.util;
     using main;
-    using panel;
+    using dalviren.panel;
     using System;
     using System.Threading;
     using surface;
     using system.form;
-    using ui.root;
 
     public class TitleForm : MyFormBase
     {

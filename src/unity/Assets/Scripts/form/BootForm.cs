@@ -5,7 +5,6 @@ namespace form
 	using IApplication = bririlin.unity.ui.IApplication;
 	using Image = bririlin.unity.ui.Image;
 	using bririlin.unity.util;
-	using DialogPopAction = bririlin.unity.ui.DialogPopAction;
 	using IOException = java.io.IOException;
 	using InputStream = java.io.InputStream;
 	using Exception = System.Exception;
@@ -15,7 +14,7 @@ namespace form
 	using Human = game.Human;
 	using Map = game.Map;
 	using MapChip = game.MapChip;
-	using MainPanel = panel.MainPanel;
+	using MainPanel = dalviren.panel.MainPanel;
 	using RecordStore = bririlin.unity.io.RecordStore;
 	using Graphics = bririlin.unity.ui.Graphics;
 	using TextLayout = bririlin.unity.ui.TextLayout;
