@@ -237,8 +237,8 @@ if(state_ == STATE_SLEEP)
 return;}
 if(home_ == null){if(lodgingDaysMax_ > 0 || BitUtil.Check(flag_,FLAG_ENTRANCE)){ReturnExit();}
 return;}
-if(lodgingDays_ >= lodgingDaysMax_ && time >= returnTime_ && time < 12 * 60 * 60){CheckOut();return;}
-if(state_ == STATE_HOME && visitTime_ >= 40 && !CheckSleepTime(time)){Visit();}
+if(lodgingDays_ >= lodgingDaysMax_ && time >= returnTime_){CheckOut();return;}
+if(state_ == STATE_HOME && visitTime_ >= 40 && !CheckSleepTime(time) && !Visit()){visitTime_ = 0;}
 }
 public void Update(int speed)
 {if(speed == -1){speed = BitUtil.Check(flag_,FLAG_RUN) ? 2 : 1;}
