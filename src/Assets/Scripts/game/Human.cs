@@ -215,7 +215,8 @@ if(!building.CheckEnable()){continue;}
 ChipModel model=building.GetModel(true);
 int l=Character.modelToInterestTable_[building.GetModelId()];
 if(l == -1 || interests_[l] <= 0){continue;}
-if((model.type_ == ChipModel.TYPE_BATH || model.type_ == ChipModel.TYPE_BATHHOUSE) && model.data_.Length > 0 && model.data_[ChipModel.DATA_BATH_GENDER] != c.gender_){continue;}
+if(model.type_ == ChipModel.TYPE_BATH && (model.data_[ChipModel.DATA_BATH_GENDER] != c.gender_ || apdat_.map_.GetBathVisitorNum(building.xi_,building.yi_,this) >= model.data_[ChipModel.DATA_BATH_CAPACITY])){continue;}
+if(model.type_ == ChipModel.TYPE_BATHHOUSE && model.data_[ChipModel.DATA_BATHHOUSE_GENDER] != c.gender_){continue;}
 list.AddElement(building);}
 if(list.Size() == 0){return false;}
 Building target=(Building)list.ElementAt(AppData.Random(list.Size()));
