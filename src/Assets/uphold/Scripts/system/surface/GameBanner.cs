@@ -11,7 +11,6 @@ using java.io;
 using java.lang;
 using java.util;
 using Font = bririlin.unity.ui.Font;
-using Color = bririlin.unity.ui.Color;
 using Image = bririlin.unity.ui.Image;
 
 namespace system.surface
