@@ -192,7 +192,7 @@ building.AddVisitorRecord(this,money,satisfaction);
 actionRecord_.AddElement(new object[]{building.name_,new int[]{money,satisfaction}});
 for(int i=0;i<apdat_.guideBookData_.Length;i++)
 {GuideBookData book=apdat_.guideBookData_[i];
-if(book.entry_ && building.Check(ChipModel.FLAG_VISIT)){book.VotePoints(characterIndex_,building,satisfaction * c.guideVotingRatio_[i % c.guideVotingRatio_.Length] / 100);}
+if(book.entry_ && building.Check(ChipModel.FLAG_VISIT)){book.VotePoints(characterIndex_,building,satisfaction * c.guideVotingRatio_[i] / 100);}
 }
 }
 private void CheckOut()
