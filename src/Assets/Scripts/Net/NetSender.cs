@@ -6,9 +6,6 @@ using UnityEngine;
 using rennotia;
 using ProtoBuf;
 using Assets.MonkeyScript;
-using UI.Common;
-using UI.Conveyor;
-using TORNEZA_LogManager;
 
 
 public class NetSender
