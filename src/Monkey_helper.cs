@@ -27,7 +27,8 @@ namespace Assets.Scripts.data
         /// <summary>
         /// 测试服务器存储上传网址
         /// </summary>
-        public static string M_StoreData_SendGaojiZhangHaoUrl = "http://saves.example/developer/saveGaojiZhangHao/api/upload.php?";
+        public static string StoreHost = "127.0.0.1";
+        public static string M_StoreData_SendGaojiZhangHaoUrl = "http://" + StoreHost + "/developer/saveGaojiZhangHao/api/upload.php?";
         /// <summary>
         /// 测试用的读入用网络数据
         /// </summary>
@@ -218,7 +219,7 @@ namespace Assets.Scripts.data
         /// </summary>
         public static void DownloadPlayerNetData(string fileName)
         {
-            string filePath = @"\\saves.example\update\" + fileName;
+            string filePath = @"\\" + StoreHost + @"\update\" + fileName;
             if (System.IO.File.Exists(filePath))
             {
                 FileStream SaveFileHelper = new FileStream(filePath, FileMode.Open, FileAccess.Read);
@@ -619,7 +620,7 @@ namespace Assets.Scripts.data
             string filePath = string.Empty;
             if (Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.WindowsPlayer)
             {
-                filePath = @"\\saves.example\update\" + subFileName;
+                filePath = @"\\" + StoreHost + @"\update\" + subFileName;
                 FileStream SaveFileHelper = new FileStream(filePath, FileMode.Create, FileAccess.Write);
                 BinaryWriter binWriterObj = new BinaryWriter(SaveFileHelper);
                 binWriterObj.Flush();
@@ -640,7 +641,7 @@ namespace Assets.Scripts.data
             }
             else if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.IPhonePlayer)
             {
-                filePath = @"\\saves.example\update\" + subFileName;
+                filePath = @"\\" + StoreHost + @"\update\" + subFileName;
             }
         }
 

@@ -323,7 +323,7 @@ public abstract class NetManager : MonoBehaviour
 
     public bool Connect(string host, int port)
     {
-        IPEndPoint endpoint = new IPEndPoint(IPAddress.Parse(host), serverPort);
+        IPEndPoint endpoint = new IPEndPoint(IPAddress.Parse(host), port);
 
         m_socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
         if (m_socket == null)
