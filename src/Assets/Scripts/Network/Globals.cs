@@ -17,8 +17,7 @@ public class Globals : Singleton<Globals>
 
     public Globals()
     {
-        GameObject go = new GameObject("Globals");
-        MGSNetManager = go.AddComponent<GSNetManager>();
-        MCYReceiver = go.AddComponent<CYReceiver>();
+        MGSNetManager = new GameObject("GSNetManager").AddComponent<GSNetManager>();
+        MCYReceiver = new GameObject("CYReceiver").AddComponent<CYReceiver>();
     }
 }

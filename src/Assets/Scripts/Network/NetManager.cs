@@ -277,7 +277,7 @@ public abstract class NetManager : MonoBehaviour
             yield break;
         }
         m_socket.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.NoDelay, 1);
-        m_socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.DontLinger, 1);
+        m_socket.LingerState = new LingerOption(false, 0);
         IAsyncResult ar = null;
         try
         {
@@ -334,7 +334,7 @@ public abstract class NetManager : MonoBehaviour
         }
 
         m_socket.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.NoDelay, 1);
-        m_socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.DontLinger, 1);
+        m_socket.LingerState = new LingerOption(false, 0);
 
         try
         {
