@@ -1,1 +1,2 @@
+using LitJson;
 internal delegate void ExporterFunc(object obj, JsonWriter writer);

@@ -1,1 +1,2 @@
+using LitJson;
 public delegate void ExporterFunc<T>(T obj, JsonWriter writer);

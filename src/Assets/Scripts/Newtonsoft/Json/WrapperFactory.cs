@@ -1,1 +1,2 @@
+using LitJson;
 public delegate IJsonWrapper WrapperFactory();

@@ -123,6 +123,7 @@ public abstract class Tapjoy : MonoBehaviour, ITapjoy {
 		Start,
 		Failed,
 		Disp,
+		Closed,
 	}
 }
 }
