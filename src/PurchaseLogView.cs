@@ -3,7 +3,7 @@ using system.billing.ui;
 using bririlin.unity.system;
 using bririlin.unity.ui;
 using bririlin.unity.util;
-using native;
+using bririlin.unity.native;
 using System;
 
 namespace system.billing.ui {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using bririlin.unity.io;
-using bririlin.unity.network;
 using bririlin.unity.util;
 using java.lang;
 

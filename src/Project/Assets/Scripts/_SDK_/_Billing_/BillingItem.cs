@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Runtime.CompilerServices;
 using bririlin.unity.io;
-using bririlin.unity.network;
 using bririlin.unity.util;
 using java.lang;
 using system.billing.util;
