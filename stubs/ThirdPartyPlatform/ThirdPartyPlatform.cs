@@ -1,0 +1,80 @@
+// Stand-in for the pay/login SDK's platform class (the Unity side of the publisher's SDK): the platform values the SDK
+// hands the game, its own-account (Atlantic) login answered through CYReceiver as the SDK does, and the hand-over of a
+// login to the game's login server. No account or payment exists here beyond a guest login on this device.
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+
+public class ThirdPartyPlatform
+{
+	public enum GameQuality { LOW, NORMAL, PERFECT }
+
+	// the login server: a setting, loopback unless the game options name another
+	public static string LoginAdress = "127.0.0.1";
+	public static int Port = 8000;
+
+	public static string System = Application.platform.ToString();
+	public static string ChannelId = string.Empty;
+	public static string ChannelID_Long = string.Empty;
+	public static string ServerListChannelID = string.Empty;
+	public static string PayChannelID = string.Empty;
+	public static string ChannelPayParam = string.Empty;
+	public static string SessionId = string.Empty;
+	public static string verifyId = string.Empty;
+	public static string PlatformName = string.Empty;
+	public static string SDKVersion = string.Empty;
+	public static string DeviceToken = string.Empty;
+	public static string CYLoginWarningStr = string.Empty;
+	public static string ForumUrl = string.Empty;
+	public static string AllPowerfulActiveCode = string.Empty;
+	public static float SDKDelay;
+	public static int GameServerStartID;
+	public static int GameServerEndID;
+	public static GameQuality Quality = GameQuality.NORMAL;
+
+	public static bool initSDKOK;
+	public static bool useSDKLogin;
+	public static bool isCYAllowLogin = true;
+	public static bool isSDKSetAdressOK;
+	public static bool isSDKNeedPlayedMoving = true;
+	public static bool needActivtionCode;
+	public static bool ForbidActiveCode;
+	public static bool NoticeContralLoginServer;
+	public static bool ShowWeiChatShare;
+	public static bool UseLink;
+	public static bool ShowPlayerCenter;
+	public static bool ShowForum;
+	public static bool ShowCustomerService;
+
+	// the game's remove-ads purchase state and what the server told of it
+	public static int iBuyGameNextPlayer;
+	public static bool IsBuyGameNextPlayer;
+	public static bool IsBuyGameDaZhe;
+	public static bool PaySuccess_removeAD;
+
+	public static void SetGameQuality(GameQuality quality)
+	{
+		Quality = quality;
+	}
+
+	// the SDK's own-account login: a guest account of this device, answered to CYReceiver.CY_Login
+	public static void AtlanticLogin()
+	{
+		JObject data = new JObject(
+			new JProperty("validateInfo", global::System.Guid.NewGuid().ToString("N")),
+			new JProperty("channel_id", ChannelId),
+			new JProperty("opcode", "login"),
+			new JProperty("verifyId", SystemInfo.deviceUniqueIdentifier),
+			new JProperty("platformname", PlatformName));
+		TalkingDataGA.Send("CY_Login", new JObject(new JProperty("state_code", "300"), new JProperty("data", data)).ToString());
+	}
+
+	// a finished SDK login goes on with the login server: connect, then check channel and version
+	public static void OnLogin(bool success)
+	{
+		if (!success) return;
+		Globals.Instance.MGSNetManager.BeginConnect(LoginAdress, Port, state => {
+			if (state == NetManager.ConnectionState.Connected)
+				NetSender.Instance.RequestCheckChannelAndVersion(ChannelId, main.AppData.APPLI_VERSION + string.Empty, SDKVersion);
+		});
+	}
+}
