@@ -106,7 +106,7 @@ namespace system.billing.ui {
 
       /// 決済のメンテナンス中は例外
       public void CheckPaymentMaintenance() {
-          BririlinBase.Connect("payment_maintenance.php");
+          BririlinBase.Connect("payment/maintenance.php");
       }
     }
 }

@@ -135,5 +135,24 @@ public class BririlinService : BririlinBase
 
   apdat_.SaveSystem();
  }
+
+ private static string[] ILLEGAL_PACKAGES = {"com.chelpus.lackypatch", "com.android.vending.billing.InAppBillingService.LUCK", "cc.madkite.freedom"};
+ private static string[] ILLEGAL_COUNTRIES = {"CN", "KP", "IR", "SY", "CU"};
+
+ //purchase-cracking app installed.
+ public bool IsIllegalPackage()
+ {
+  foreach(string pkg in ILLEGAL_PACKAGES)
+  {
+   if(bririlin.unity.native.BririlinPlugin.IsInstalledApplication(pkg)) return true;
+  }
+  return false;
+ }
+
+ //country without store billing.
+ public bool IsIllegalCountry()
+ {
+  return System.Array.IndexOf(ILLEGAL_COUNTRIES, java.util.JLocale.GetDefault().GetCountry()) != -1;
+ }
 }
 }
