@@ -59,9 +59,9 @@ public class ImageAtlas
 
 		atlas.imgAtlas_ = (Image)IApplication.GetCurrentApp().RunOnUiThread(
 			()=>{
-				Texture2D tex = new Texture2D(width, height, format, false);
+				Texture2D tex = new Texture2D(width, height, (UnityEngine.TextureFormat)format, false);
 				tex.wrapMode = UnityEngine.TextureWrapMode.Clamp;
-				tex.filterMode = filterMode;
+				tex.filterMode = (UnityEngine.FilterMode)filterMode;
 				return new Image(tex);
 			}, true);
 		atlas.imgAtlas_.SetName("ImageAtlas" + atlas.id_);
