@@ -36,6 +36,7 @@ namespace bririlin.unity.ui
 		{
 			current_ = this;
 			uiThread_ = Thread.CurrentThread;
+			BririlinPlugin.Init(Config.LANGUAGE, Config.PRINT, null);
 		}
 
 		/** UI スレッドのキューを処理し、フォームを実行します */
