@@ -11,7 +11,7 @@ namespace bririlin.unity.ui
 
 	/// <summary>
 	/// 描画処理。図形・画像・文字を MeshManager のメッシュへ積み、EndPaint() でエンジンへ出します.
-	/// 座標は (ローカル行列 → 原点 → 画面行列 [拡大率と描画領域]) の順に変換され、クリップはその画面座標で掛かります.
+	/// 座標は (ローカル行列 → 原点 → 画面行列 [拡大率と描画領域]) の順に変換され、クリップと描画領域はその画面座標で掛かります.
 	/// アンカーは 左1 中央2 右4 / 上16 中央32 下64 です.
 	/// </summary>
 	public class Graphics
@@ -395,12 +395,9 @@ namespace bririlin.unity.ui
 		public void ClipRect(float x, float y, float w, float h, bool intersect)
 		{
 			stack_.Push(new object[] { clipEnable_, clip_, clipLocal_ });
-			bool had = clipEnable_;
-			float[] old = clip_;
+			float[] old = intersect && clipEnable_ ? clip_ : null;
 			SetClip(x, y, w, h);
-			if (intersect && had) {
-				clip_ = new float[] { System.MathF.Max(old[0], clip_[0]), System.MathF.Max(old[1], clip_[1]), System.MathF.Min(old[2], clip_[2]), System.MathF.Min(old[3], clip_[3]) };
-			}
+			clip_ = Intersect(old, clip_);
 		}
 
 		public void PopClip()
@@ -647,6 +644,12 @@ namespace bririlin.unity.ui
 			return render_ != null ? render_.GetHeight() : Screen.height;
 		}
 
+		/** 2つの矩形 (左, 上, 右, 下) の重なり (a が null なら b) */
+		private static float[] Intersect(float[] a, float[] b)
+		{
+			return a == null ? b : new float[] { System.MathF.Max(a[0], b[0]), System.MathF.Max(a[1], b[1]), System.MathF.Min(a[2], b[2]), System.MathF.Min(a[3], b[3]) };
+		}
+
 		/// <summary>
 		/// 四角形 (テクスチャ座標 u, v, uw, vh) を変換・クリップして積みます.
 		/// </summary>
@@ -666,10 +669,12 @@ namespace bririlin.unity.ui
 			Transform(x + w, y + h, out xs[2], out ys[2]);
 			Transform(x, y + h, out xs[3], out ys[3]);
 			float[] clip = clipEnable_ ? clip_ : null;
+			if (renderRect_ != null) {
+				clip = Intersect(clip, new float[] { renderRect_[0], renderRect_[1], renderRect_[0] + renderRect_[2], renderRect_[1] + renderRect_[3] });
+			}
 			if (image != null && imageClip_ != null) {
 				RectangleF r = GetTransRectGUI(imageClip_[0], imageClip_[1], imageClip_[2], imageClip_[3], null);
-				clip = clip == null ? new float[] { r.left, r.top, r.right, r.bottom }
-					: new float[] { System.MathF.Max(clip[0], r.left), System.MathF.Max(clip[1], r.top), System.MathF.Min(clip[2], r.right), System.MathF.Min(clip[3], r.bottom) };
+				clip = Intersect(clip, new float[] { r.left, r.top, r.right, r.bottom });
 			}
 			if (clip != null) {
 				bool axis = ys[0] == ys[1] && xs[1] == xs[2] && xs[0] < xs[1] && ys[1] < ys[2];
