@@ -337,6 +337,13 @@ namespace bririlin.unity.ui
 			x = y = 0;
 		}
 
+		public void BeginLocalCoordination(ref int x, ref int y)
+		{
+			float fx = x, fy = y;
+			BeginLocalCoordination(ref fx, ref fy);
+			x = y = 0;
+		}
+
 		public void EndLocalCoordination()
 		{
 			lx_ = ly_ = 0;

@@ -12,5 +12,11 @@ namespace bririlin.unity.util
 		{
 			return System.Collections.Generic.EqualityComparer<T>.Default.Equals(a, b);
 		}
+
+		/** 整数として比べる (XInt 等の暗黙変換される値と整数) */
+		public static bool Eq(int a, int b)
+		{
+			return a == b;
+		}
 	}
 }
