@@ -9,7 +9,7 @@ namespace bririlin.unity.ui
 {
 	/// <summary>
 	/// アプリケーションの基底 (エンジンの MonoBehaviour)。UI スレッドの処理キューと、
-	/// 毎フレームの FormManagerBase の実行 (Update) と描画 (LateUpdate) を受け持ちます.
+	/// 毎フレームの FormManagerBase の実行 (Update) と描画 (カメラの OnPostRender) を受け持ちます.
 	/// サブクラスは Awake() で formManager_ (と resource_) を用意します.
 	/// </summary>
 	public abstract class IApplication : MonoBehaviour
@@ -48,8 +48,8 @@ namespace bririlin.unity.ui
 			}
 		}
 
-		/** フォームを描画します */
-		protected virtual void LateUpdate()
+		/** フォームを描画します (GL で描けるカメラの描画後) */
+		protected virtual void OnPostRender()
 		{
 			if (formManager_ != null) {
 				formManager_.OnDraw();
