@@ -361,6 +361,12 @@ namespace bririlin.unity.ui
 			SetOrigin(add ? ox_ + x : x, add ? oy_ + y : y);
 		}
 
+		public void PopOrigin()
+		{
+			float[] o = (float[])stack_.Pop();
+			SetOrigin(o[0], o[1]);
+		}
+
 		public int GetOriginX()
 		{
 			return (int)ox_;
