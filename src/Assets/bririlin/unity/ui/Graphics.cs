@@ -485,9 +485,13 @@ namespace bririlin.unity.ui
 			FillRect(x + w - r, y + r, r, h - r * 2);
 		}
 
-		/** 線 (太さ width) を細長い四角形で描きます */
+		/** 線 (太さ width、両端を含む) を細長い四角形で描きます */
 		public void DrawLine(float x1, float y1, float x2, float y2, float width = 1)
 		{
+			if (x1 == x2 || y1 == y2) {
+				FillRect(System.MathF.Min(x1, x2), System.MathF.Min(y1, y2), System.MathF.Abs(x2 - x1) + width, System.MathF.Abs(y2 - y1) + width);
+				return;
+			}
 			float len = System.MathF.Sqrt((x2 - x1) * (x2 - x1) + (y2 - y1) * (y2 - y1));
 			float angle = System.MathF.Atan2(y2 - y1, x2 - x1) * 180f / System.MathF.PI;
 			PushMatrix(Matrix.TranslateTemporary(x1, y1));
