@@ -11,7 +11,7 @@ namespace bririlin.unity.ui
 
 	/// <summary>
 	/// 描画処理。図形・画像・文字を MeshManager のメッシュへ積み、EndPaint() でエンジンへ出します.
-	/// 座標は (ローカル行列 → 原点 → 画面行列 [拡大率と描画領域]) の順に変換され、クリップはその画面座標で掛かります.
+	/// 座標は (ローカル行列 → 原点 → 画面行列 [拡大率と描画領域]) の順に変換され、クリップと描画領域はその画面座標で掛かります.
 	/// アンカーは 左1 中央2 右4 / 上16 中央32 下64 です.
 	/// </summary>
 	public class Graphics
@@ -337,6 +337,13 @@ namespace bririlin.unity.ui
 			x = y = 0;
 		}
 
+		public void BeginLocalCoordination(ref int x, ref int y)
+		{
+			float fx = x, fy = y;
+			BeginLocalCoordination(ref fx, ref fy);
+			x = y = 0;
+		}
+
 		public void EndLocalCoordination()
 		{
 			lx_ = ly_ = 0;
@@ -352,6 +359,12 @@ namespace bririlin.unity.ui
 		{
 			stack_.Push(new float[] { ox_, oy_ });
 			SetOrigin(add ? ox_ + x : x, add ? oy_ + y : y);
+		}
+
+		public void PopOrigin()
+		{
+			float[] o = (float[])stack_.Pop();
+			SetOrigin(o[0], o[1]);
 		}
 
 		public int GetOriginX()
@@ -395,12 +408,9 @@ namespace bririlin.unity.ui
 		public void ClipRect(float x, float y, float w, float h, bool intersect)
 		{
 			stack_.Push(new object[] { clipEnable_, clip_, clipLocal_ });
-			bool had = clipEnable_;
-			float[] old = clip_;
+			float[] old = intersect && clipEnable_ ? clip_ : null;
 			SetClip(x, y, w, h);
-			if (intersect && had) {
-				clip_ = new float[] { System.MathF.Max(old[0], clip_[0]), System.MathF.Max(old[1], clip_[1]), System.MathF.Min(old[2], clip_[2]), System.MathF.Min(old[3], clip_[3]) };
-			}
+			clip_ = Intersect(old, clip_);
 		}
 
 		public void PopClip()
@@ -475,9 +485,13 @@ namespace bririlin.unity.ui
 			FillRect(x + w - r, y + r, r, h - r * 2);
 		}
 
-		/** 線 (太さ width) を細長い四角形で描きます */
+		/** 線 (太さ width、両端を含む) を細長い四角形で描きます */
 		public void DrawLine(float x1, float y1, float x2, float y2, float width = 1)
 		{
+			if (x1 == x2 || y1 == y2) {
+				FillRect(System.MathF.Min(x1, x2), System.MathF.Min(y1, y2), System.MathF.Abs(x2 - x1) + width, System.MathF.Abs(y2 - y1) + width);
+				return;
+			}
 			float len = System.MathF.Sqrt((x2 - x1) * (x2 - x1) + (y2 - y1) * (y2 - y1));
 			float angle = System.MathF.Atan2(y2 - y1, x2 - x1) * 180f / System.MathF.PI;
 			PushMatrix(Matrix.TranslateTemporary(x1, y1));
@@ -647,6 +661,12 @@ namespace bririlin.unity.ui
 			return render_ != null ? render_.GetHeight() : Screen.height;
 		}
 
+		/** 2つの矩形 (左, 上, 右, 下) の重なり (a が null なら b) */
+		private static float[] Intersect(float[] a, float[] b)
+		{
+			return a == null ? b : new float[] { System.MathF.Max(a[0], b[0]), System.MathF.Max(a[1], b[1]), System.MathF.Min(a[2], b[2]), System.MathF.Min(a[3], b[3]) };
+		}
+
 		/// <summary>
 		/// 四角形 (テクスチャ座標 u, v, uw, vh) を変換・クリップして積みます.
 		/// </summary>
@@ -666,10 +686,12 @@ namespace bririlin.unity.ui
 			Transform(x + w, y + h, out xs[2], out ys[2]);
 			Transform(x, y + h, out xs[3], out ys[3]);
 			float[] clip = clipEnable_ ? clip_ : null;
+			if (renderRect_ != null) {
+				clip = Intersect(clip, new float[] { renderRect_[0], renderRect_[1], renderRect_[0] + renderRect_[2], renderRect_[1] + renderRect_[3] });
+			}
 			if (image != null && imageClip_ != null) {
 				RectangleF r = GetTransRectGUI(imageClip_[0], imageClip_[1], imageClip_[2], imageClip_[3], null);
-				clip = clip == null ? new float[] { r.left, r.top, r.right, r.bottom }
-					: new float[] { System.MathF.Max(clip[0], r.left), System.MathF.Max(clip[1], r.top), System.MathF.Min(clip[2], r.right), System.MathF.Min(clip[3], r.bottom) };
+				clip = Intersect(clip, new float[] { r.left, r.top, r.right, r.bottom });
 			}
 			if (clip != null) {
 				bool axis = ys[0] == ys[1] && xs[1] == xs[2] && xs[0] < xs[1] && ys[1] < ys[2];
