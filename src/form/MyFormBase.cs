@@ -7,7 +7,6 @@ using bririlin.common.cfg;
 using bririlin.unity;
 using bririlin.unity.form;
 using bririlin.unity.io;
-using bririlin.unity.resource;
 using bririlin.unity.surface;
 using bririlin.unity.ui;
 using bririlin.unity.util;
@@ -77,6 +76,17 @@ namespace form
 		internal static int WNDRET_BOX_END = 12;
 
 		internal static readonly int WNDFLAG_NONE_ARW = 8;
+
+		// キーマスク (1 << GameView.KEYID_*)
+		internal static int PAD_LEFT = 65536;
+
+		internal static int PAD_UP = 131072;
+
+		internal static int PAD_RIGHT = 262144;
+
+		internal static int PAD_DOWN = 524288;
+
+		internal static int PAD_ENTER = 1048576;
 
 		internal MyFormBase(int id) : base(id)
 		{
@@ -210,6 +220,21 @@ namespace form
 		{
 			dialog_ = SubForm.MakeDialog(text, cmds, defaultSelect);
 			return Push(dialog_);
+		}
+
+		internal bool Push(FormBase form)
+		{
+			return formMan_.Push(this, form);
+		}
+
+		internal bool Pop()
+		{
+			return formMan_.Pop(this);
+		}
+
+		internal void SetSoftLabel(string left, string right, string label3)
+		{
+			SetSoftLabel(left, right, label3, null);
 		}
 
 		internal bool Pop(int result)

@@ -1,19 +1,13 @@
 using System;
 
 using game;
-using util;
 using data;
-using bririlin.util;
 
 using bririlin.unity.ui;
 using bririlin.unity.util;
-using store;
-using effect;
 
-using soundvoltype = bririlin.unity.ui.SoundPlayer.soundvoltype;
 using ResourceManager = bririlin.unity.ui.ResourceManager;
 using Graphics = bririlin.unity.ui.Graphics;
-using bririlin.common.util;
 
 namespace form {
 public partial class SubForm : MyFormBase {

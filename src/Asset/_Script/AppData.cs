@@ -3,7 +3,6 @@ using bririlin;
 using bririlin.unity;
 using bririlin.unity.ui;
 using bririlin.unity.util;
-using bririlin.unity.texture;
 using java.util;
 using form;
 using data;

@@ -4,7 +4,6 @@ using java.lang;
 using java.util;
 
 using bririlin.common.cfg;
-using bririlin.unity.db;
 using bririlin.unity.graph;
 using bririlin.unity.util;
 
@@ -89,8 +88,8 @@ namespace form
 					catchX = catchMapChip_.drawX_ + game.Map.STEP_X;
 					catchY = catchMapChip_.drawY_ + game.Map.STEP_Y;
 				}
-				catchX = Graph.Easing(catchStartCursorX_, catchX, 5, catchFrame_);
-				catchY = Graph.Easing(catchStartCursorY_, catchY, 5, catchFrame_);
+				catchX = Graph.Easing(catchStartCursorX_, catchX, 5, catchFrame_, 0);
+				catchY = Graph.Easing(catchStartCursorY_, catchY, 5, catchFrame_, 0);
 				SetCursor(catchX, catchY);
 				cursorHideWait_ = CURSOR_HIDE_WAIT;
 
@@ -126,8 +125,8 @@ namespace form
 				int catchY = target.drawY_;
 				if (catchFrame_ <= 9)
 				{
-					catchX = Graph.Easing(catchStartCursorX_, catchX, 8, catchFrame_);
-					catchY = Graph.Easing(catchStartCursorY_, catchY, 8, catchFrame_);
+					catchX = Graph.Easing(catchStartCursorX_, catchX, 8, catchFrame_, 0);
+					catchY = Graph.Easing(catchStartCursorY_, catchY, 8, catchFrame_, 0);
 					SetCursor(catchX, catchY);
 					cursorHideWait_ = CURSOR_HIDE_WAIT;
 				}

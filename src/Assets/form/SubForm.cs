@@ -369,7 +369,7 @@ namespace form {
 					g.DrawString(CONFIG_NAMES[i], ctrlX, y);
 
 					// 選択値ボタン
-					int optVal = GetTouchValue(CONFIG_VALUES[i]);
+					int optVal = GetTouchValue(CONFIG_VALUES[i], 0);
 					if (CONFIG_VALUE_REVERSE[i]) {
 						optVal = (optVal + 1) % 2;
 					}
@@ -727,7 +727,7 @@ namespace form {
 					int x = WND_X + 66 + groupW * i;
 					GameView.AddTouch(g, 3, x, WND_Y + 20 + 6, 54, 20, TOUCHID_GROUP | i, TouchOption.Create().Margin(0, 0, 30, 0));
 				}
-				GameView.AddTouch(g, 14, WND_X + 64 + BOX_W - 6 + 1, WND_Y + 46 + 1, 3, 163, TOUCHID_SCROLL, TouchOption.Create((buildList_[buildCategory_].Length + 1) / 2, 3, TOUCHID_CHOICE));
+				GameView.AddTouch(g, 14, WND_X + 64 + BOX_W - 6 + 1, WND_Y + 46 + 1, 3, 163, TOUCHID_SCROLL, TouchOption.Create(new int[] { (buildList_[buildCategory_].Length + 1) / 2, 3, TOUCHID_CHOICE }));
 				GameView.AddTouch(g, 18, WND_X + 64 + 10 - (loopCounter_ % 20) / 5 - 5, WND_Y + 31 + 4, apdat_.resCom_.seb[AppData.RESCOM_SEB_BARW], 3, GameView.KEYID_LEFT, TouchOption.Create().Margin(50, 5, 20, 5));
 				GameView.AddTouch(g, 18, WND_X + 64 + BOX_W - 10 + (loopCounter_ % 20) / 5, WND_Y + 31 + 4, apdat_.resCom_.seb[AppData.RESCOM_SEB_BARW], 1, GameView.KEYID_RIGHT, TouchOption.Create().Margin(5, 50, 20, 5));
 				int listNum = (select_ - scrollValue_ * 2);

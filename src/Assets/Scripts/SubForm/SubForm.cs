@@ -173,7 +173,7 @@ namespace form {
 						Push(new SubForm(TYPE_CONFIG));
 					} else if (i == MENU_TUTORIAL) {			//チュートリアル
 						Push(new SubForm(TYPE_MANUAL));
-					} else if (i == this.m_Menu_Button_closeAd) //去广告
+					} else if (i == m_Menu_Button_closeAd) //去广告
 					{
 						UnityEngine.Debug.LogWarning("付费去广告按钮点击!!!!!!");
 						GameDefines.GoodsId = "offline_ad_off_case0";
@@ -332,7 +332,7 @@ namespace form {
 						select_ ++;
 					}
 				}
-				int val = GetTouchValue(CONFIG_VALUES[select_]);
+				int val = GetTouchValue(CONFIG_VALUES[select_], 0);
 				if (CONFIG_VALUE_REVERSE[select_]) val = (val+1) % 2;
 				if (select_ == CONFIG_ORIENTATION) {
 					if (val == -1) {
@@ -714,7 +714,7 @@ namespace form {
 							select_ = (select_+1)%list2_.Length;
 						}
 						if (canvas_.CheckKeyPulse(bririlin.unity.ui.Canvas.KEY_OK) && apdat_.efficacyData_[list2_[select_]].state_ == data.EfficacyData.STATE_FINDED) {
-							apdat_.ExecuteScript(apdat_.efficacyData_[list2_[select_]].selectScript_, true);
+							apdat_.ExecuteScript(apdat_.efficacyData_[list2_[select_]].selectScript_, true, null, null, 0);
 						}
 					}
 
@@ -754,7 +754,7 @@ namespace form {
 					
 				} else if (apdat_.IsPushSoftLabel(main.AppData.SOFT_KAIMEI)) {
 					game.Building building = mapchip_.GetBuilding(true);
-					panel.MainPanel namePanel = new panel.MainPanel("施設の名前変更", building.name_, 10);
+					dalviren.panel.MainPanel namePanel = new dalviren.panel.MainPanel("施設の名前変更", building.name_, 10);
 					namePanel.Show(canvas_, delegate(string name) {
 						if (name != null && building.name_.Equals(name) == false) {
 							//禁止語チェック

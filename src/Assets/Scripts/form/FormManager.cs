@@ -4,9 +4,7 @@ using java.lang;
 
 using bririlin;
 using bririlin.unity.form;
-using bririlin.unity.gs;
 using bririlin.unity.io;
-using bririlin.unity.naudio;
 using bririlin.unity.util;
 using bririlin.unity.ui;
 
@@ -37,7 +35,7 @@ namespace form {
 //---------------------[public 関数]---------------------
 
 		internal	FormManager() : base() {
-			FormManagerBase.SetTargetFps(20);
+			SetTargetFps(20);
 			this.lastTopFormId_ = -1;
 			this.lastTopFormType_ = -1;
 		}

@@ -3,18 +3,13 @@ using System;
 
 using bririlin;
 using bririlin.unity;
-using bririlin.unity.net;
 using bririlin.unity.io;
 using bririlin.unity.ui;
 using bririlin.unity.util;
-using bririlin.unity.tinyxml;
 
 using main;
 using data;
 using game;
-using ui;
-using ui.parts;
-using ui.comp;
 
 namespace form
 {

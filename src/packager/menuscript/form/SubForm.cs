@@ -1,10 +1,8 @@
 using main;
 using bririlin;
-using namecs;
 using bririlin.unity.ui;
 using game;
 using UnityEngine;
-using namespace_script;
 
 namespace form
 {

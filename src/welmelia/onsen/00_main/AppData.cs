@@ -18,7 +18,6 @@ using String = System.String;
 using Character = data.Character;
 using Map = game.Map;
 
-using Assets.Scripts.game;
 using Assets.Scripts.data;
 
 using Integer = java.lang.JInteger;

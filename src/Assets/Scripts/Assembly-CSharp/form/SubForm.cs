@@ -398,6 +398,11 @@ namespace form
 		//最大値
 		internal static int[] CONFIG_VALUE_MAX = new int[]{2, 2, 6, 6, 2, 2};
 
+		//タッチID (GetTouchValue の種類)
+		internal static int TOUCHID_CHOICE = 0x20000;
+		internal static int TOUCHID_SCROLL = 0x40000;
+		internal static int TOUCHID_GROUP = 0x50000;
+
 		private static int MENUHEIGHT_L = 26;//1つの高さ
 		private static int MENUHEIGHT_M = 24;//1つの高さ
 		

@@ -1,5 +1,4 @@
 using System;
-using bririlin.unity.device;
 using bririlin.unity.surface;
 using bririlin.unity.ui;
 using bririlin.unity.util;

@@ -113,7 +113,7 @@ namespace form
 			game.Human human = new game.Human();
 			game.Map map = new game.Map();
 			game.MapChip mapChip = new game.MapChip();
-			panel.MainPanel mainPanel = new panel.MainPanel();
+			dalviren.panel.MainPanel mainPanel = new dalviren.panel.MainPanel();
 		}
 
 		public override string ToString()
@@ -322,6 +322,23 @@ namespace form
 			}
 			this.apdat_.DrawZSortObjects(g, true);
 			this.resetOffscreen_ = false;
+			return true;
+		}
+
+		public bool RenderGameScreen(bririlin.unity.ui.Graphics g, bririlin.unity.graphics.Offscreen offscreen)
+		{
+			this.apdat_.ClearZSortObjects();
+			for (int i = 0; i < this.apdat_.humans_.Size(); i++)
+			{
+				game.Human human = (game.Human)this.apdat_.humans_.ElementAt(i);
+				for (int j = 0; j < human.paintNum_; j++)
+				{
+					int[] p = human.paintInfo_[j];
+					this.apdat_.InsertGameObject(p[main.AppData.GOBJP_TYPE], p[main.AppData.GOBJP_ID], p[main.AppData.GOBJP_DEPTH] / 2f, p[main.AppData.GOBJP_SEB], p[main.AppData.GOBJP_FRAME], p[main.AppData.GOBJP_X], p[main.AppData.GOBJP_Y], p[main.AppData.GOBJP_DARK] == 1, p[main.AppData.GOBJP_LAYER]);
+				}
+			}
+			this.apdat_.DrawZSortObjects(g, true);
+			this.apdat_.DrawEffect(g, 0, 0);
 			return true;
 		}
 	}

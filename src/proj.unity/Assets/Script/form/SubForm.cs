@@ -1,10 +1,7 @@
 using System;
-using bririlin.lib;
 using bririlin.unity.graph;
 using bririlin.unity.util;
-using bririlin.util;
 using main;
-using unity;
 using UnityEngine;
 using game;
 using data;

@@ -7,7 +7,6 @@ using java.lang;
 
 using data;
 using main;
-using menu;
 
 namespace form
 {
