@@ -5,11 +5,12 @@ using System.Text;
 using bririlin.common.cfg;
 using bririlin.unity.native;
 using bririlin.unity.ui;
+using Dialog = bririlin.unity.native.util.Dialog;
 using bririlin.unity.util;
-using bririlin.unity.ui.unity;
 
 using java.lang;
 using java.io;
+using IOException = java.io.IOException;
 using java.util;
 
 using UnityEngine;

@@ -7,6 +7,7 @@ using bririlin.unity.form;
 using bririlin.unity.io;
 using bririlin.unity.util;
 using bririlin.unity.ui;
+using Dialog = bririlin.unity.native.util.Dialog;
 
 using main;
 

@@ -12,6 +12,7 @@ using bririlin.unity.analytics;
 using bririlin.unity.io;
 using bririlin.unity.system;
 using bririlin.unity.ui;
+using Dialog = bririlin.unity.native.util.Dialog;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -854,6 +855,11 @@ namespace bririlin.unity.util
                     SetLanguagePack(null);
                 }
             }
+        }
+
+        public static string GetGlobalCode()
+        {
+            return JLocale.GetDefault().GetLanguage();
         }
 
         public static int Get()
