@@ -640,6 +640,9 @@ namespace main {
             }
             return model;
             }
+            public void DrawSebRepeat(bririlin.unity.ui.Graphics g, int x, int y, bririlin.unity.ui.Seb seb, int frame, int width) {
+            DrawSebRepeat(g, x, y, seb, frame, width, -1);
+            }
             public void DrawSebRepeat(bririlin.unity.ui.Graphics g, int x, int y, bririlin.unity.ui.Seb seb, int frame, int width, int height) {
             short[] rect = seb.GetBoundingRect(frame);
             if (width == -1) {

@@ -506,6 +506,11 @@ namespace main
 
 		}
 
+		public void DrawSebScale(Graphics g, int x, int y, Seb seb, int frame, int width)
+		{
+			DrawSebScale(g, x, y, seb, frame, width, -1);
+		}
+
 		public void DrawSebScale(Graphics g, int x, int y, Seb seb, int frame, int width, int height)
 		{
 			ResourceManager manager = seb.GetManager();

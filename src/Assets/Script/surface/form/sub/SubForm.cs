@@ -262,7 +262,7 @@ namespace form
 					g.DrawString("宿泊記録", left, y);
 					g.DrawString("使用金額", wret[WNDRET_BOX_RIGHT]-10, y, bririlin.unity.ui.Graphics.POSITION_RIGHT);
 					int num = apdat_.lodgingLog_.Size()+1;
-					DrawScroll(g, wret, num, SHOW_LOG_H, 0);
+					DrawScroll(g, wret, num, SHOW_LOG_H, 0, -1);
 					y = wret[WNDRET_BOX_TOP]+7+4;
 					g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(206, 187, 153));
 					g.DrawLine(left+30+3, wret[WNDRET_BOX_TOP]+2, left+30+3, wret[WNDRET_BOX_BOTTOM]-3);
@@ -457,7 +457,7 @@ namespace form
 					g.DrawString("施設", left, y);
 					g.DrawString("料金", wret[WNDRET_BOX_RIGHT]-10, y, bririlin.unity.ui.Graphics.POSITION_RIGHT);
 					g.DrawString("満足", wret[WNDRET_BOX_RIGHT]-80, y, bririlin.unity.ui.Graphics.POSITION_RIGHT);
-					DrawScroll(g, wret, num, SHOW_ACTREC_H, 0);
+					DrawScroll(g, wret, num, SHOW_ACTREC_H, 0, -1);
 					y = wret[WNDRET_BOX_TOP]+7;
 					for(int i=scrollValue_; i<scrollValue_+SHOW_ACTREC_H; i++){
 						if(i >= num){ break; }
@@ -662,11 +662,11 @@ namespace form
 					if(itemData2.category_ == data.CategoryData.ID_ITEM){ // 品物は半角空けない
 						bririlin.unity.ui.TextLayout.Draw(LF("10,,+1"), g, itemData2.explain_,
 								wret[WNDRET_BOX_LEFT]+10, y, wret[WNDRET_BOX_RIGHT]-wret[WNDRET_BOX_LEFT]-20, 32,
-								bririlin.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
+								bririlin.unity.ui.Graphics.GetColorOfRGB(30, 30, 30), 4);
 					}else{
 						bririlin.unity.ui.TextLayout.Draw(LF("10,,+1"), g, itemData2.explain_,
 								wret[WNDRET_BOX_LEFT]+10, y, wret[WNDRET_BOX_RIGHT]-wret[WNDRET_BOX_LEFT]-20, 32,
-								bririlin.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
+								bririlin.unity.ui.Graphics.GetColorOfRGB(30, 30, 30), 4);
 					}
 					if(!itemData2.Check(data.ItemData.FLAG_UNIQUE)){
 						g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(60, 100, 200));
