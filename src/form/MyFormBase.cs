@@ -77,16 +77,15 @@ namespace form
 
 		internal static readonly int WNDFLAG_NONE_ARW = 8;
 
-		// キーマスク (1 << GameView.KEYID_*)
-		internal static int PAD_LEFT = 65536;
+		internal static int PAD_LEFT = Canvas.KEY_LEFT;
 
-		internal static int PAD_UP = 131072;
+		internal static int PAD_UP = Canvas.KEY_UP;
 
-		internal static int PAD_RIGHT = 262144;
+		internal static int PAD_RIGHT = Canvas.KEY_RIGHT;
 
-		internal static int PAD_DOWN = 524288;
+		internal static int PAD_DOWN = Canvas.KEY_DOWN;
 
-		internal static int PAD_ENTER = 1048576;
+		internal static int PAD_ENTER = Canvas.KEY_OK;
 
 		internal MyFormBase(int id) : base(id)
 		{
