@@ -1378,7 +1378,7 @@ namespace surface {
     				g.FillRect(GetX(), GetY(), 14, 14);
     				g.SetRenderMode();
     				g.SetColor(255, 255, 255);
-    				g.DrawString(formMan_.GetFps(), GetX() + 1, GetY() + 1);
+    				g.DrawString("" + formMan_.GetFps(), GetX() + 1, GetY() + 1);
     				Font f = g.GetFont();
     				g.SetColor(255, 255, 255);
     				g.DrawString("" + f.GetFont().ascent + "," + f.GetFont().lineHeight + "," + f.GetFont().fontSize,

@@ -5,6 +5,7 @@ using java.util;
 using bririlin.common;
 using bririlin.common.cfg;
 using bririlin.unity;
+using bririlin.unity.io;
 using bririlin.unity.ui;
 using bririlin.unity.util;
 using main;

@@ -568,7 +568,7 @@ namespace form
 			int[] rect;
 			try
 			{
-				rect = MyFormBase.DrawWindow(g, 220, height, "セーブデータの送信", 6, 6, 21, 80, MyFormBase.WNDFLAG_BOX);
+				rect = DrawWindow(g, 220, height, "セーブデータの送信", 6, 6, 21, 80, MyFormBase.WNDFLAG_BOX);
 			}
 			catch (global::System.Exception)
 			{
