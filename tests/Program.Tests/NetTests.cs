@@ -11,12 +11,12 @@ namespace Program.Tests
     {
         static readonly byte[] Key = System.Text.Encoding.ASCII.GetBytes("session-key");
 
-        // The game's client connected to a loopback socket playing the server, headers encrypted.
+        // A client (out of the scene, so no frame drives it) connected to a loopback socket playing the server.
         static GSNetManager Connect(out Socket server)
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            GSNetManager net = Globals.Instance.MGSNetManager;
+            GSNetManager net = new GSNetManager();
             Assert.True(net.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port));
             server = listener.AcceptSocket();
             listener.Stop();
