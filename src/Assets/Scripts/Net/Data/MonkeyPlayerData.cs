@@ -20,7 +20,7 @@ public class MonkeyPlayerData
     public Queue<NoticeInfo> NoticeStr = new Queue<NoticeInfo>();
     public ShopListManager MShopListManager = new ShopListManager();
 
-    public int TotalBuyNum;
+    private int totalBuyNum;
     //商品注册ID -> 购买次数
     private Dictionary<string, int> shopBuyTimes = new Dictionary<string, int>();
 
@@ -34,14 +34,14 @@ public class MonkeyPlayerData
 
     public void UpdatePlayerTotalBuyNum(int totalBuyTimes)
     {
-        TotalBuyNum = totalBuyTimes;
+        totalBuyNum = totalBuyTimes;
     }
 
     public void UpdatePlayerShopState(string goodRegId, int buyTimes, int totalBuyTimes)
     {
         shopBuyTimes[goodRegId] = buyTimes;
-        TotalBuyNum = totalBuyTimes;
-        string store = TotalBuyNum.ToString();
+        totalBuyNum = totalBuyTimes;
+        string store = totalBuyNum.ToString();
         foreach (KeyValuePair<string, int> pair in shopBuyTimes)
             store += "\n" + pair.Key + "\t" + pair.Value;
         PlayerPrefs.SetString("PayInfo" + PlayerID, store);
@@ -53,7 +53,7 @@ public class MonkeyPlayerData
     public void LoadLocalPayData()
     {
         string[] lines = PlayerPrefs.GetString("PayInfo" + PlayerID).Split('\n');
-        TotalBuyNum = StrParser.ParseDecInt(lines[0], 0);
+        totalBuyNum = StrParser.ParseDecInt(lines[0], 0);
         for (int i = 1; i < lines.Length; i++)
         {
             string[] pair = lines[i].Split('\t');
