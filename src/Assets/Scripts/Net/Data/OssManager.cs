@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using Assets.Scripts.data;
+using bririlin.unity.io;
 
 /// <summary>
-/// 云存档(OSS): 服务器下发的访问密匙与存档列表, 上传下载交给SDK的OSS客户端
+/// 云存档(OSS): 服务器下发的访问密匙与存档列表, 存档的上传下载
 /// </summary>
 public class OssManager
 {
@@ -76,20 +78,29 @@ public class OssManager
     }
 
     /// <summary>
-    /// 上传完成后SDK回调CYReceiver.CY_SaveScordCallBack
+    /// 上传到存档服务器(地址为设置), 然后通知服务器结果
     /// </summary>
     public void UpLoadToOss(int bufIndex, int operateId, string bucket, string objKey, byte[] content)
     {
-        TalkingDataGA.UpLoadToOss(bucket, objKey, content, upLoadStru.accessKeyId, upLoadStru.accessKeySecret, upLoadStru.securityToken, operateId, bufIndex);
+        int result = 1;
+        try
+        {
+            Http.Connect(MonkeyData.M_StoreData_SendGaojiZhangHaoUrl + "file=" + objKey.Replace('/', '_') + "&index=1&date=(" + MonkeyData.getDate() + ")", content, true);
+        }
+        catch (Exception)
+        {
+            result = 0;
+        }
+        MonkeyData.OssUpdateListDic.Remove(bufIndex);
+        NetSender.Instance.RequestCheckSaveResult(operateId, result, DataHelper.GetMD5HashFromByteArry(content));
     }
 
     /// <summary>
-    /// 下载完成后SDK回调CYReceiver.CY_GetScordSuccess
+    /// 从存档服务器下载, 完成后isDownLoadDataPrepared为true
     /// </summary>
     public void DownLoadFromOss(int operatId)
     {
-        ScordStru scord = scordDic[operatId];
         isDownLoadDataPrepared = false;
-        TalkingDataGA.DownLoadFromOss(scord.bucket, scord.objKey, downLoadStru.accessKeyId, downLoadStru.accessKeySecret, downLoadStru.securityToken);
+        MonkeyData.DownloadPlayerNetData(scordDic[operatId].objKey);
     }
 }
