@@ -33,9 +33,9 @@ public class ThirdPartyPlatform
 
 	public static bool initSDKOK;
 	public static bool useSDKLogin;
-	public static bool isCYAllowLogin = true;
+	public static bool isCYAllowLogin;
 	public static bool isSDKSetAdressOK;
-	public static bool isSDKNeedPlayedMoving = true;
+	public static bool isSDKNeedPlayedMoving;
 	public static bool needActivtionCode;
 	public static bool ForbidActiveCode;
 	public static bool NoticeContralLoginServer;
