@@ -3,14 +3,12 @@ using System;
 using java.lang;
 using java.util;
 using bririlin.common.cfg;
-using bririlin.unity.action;
 using bririlin.unity.form;
 using bririlin.unity.graph;
 using bririlin.unity.surface;
 using bririlin.unity.ui;
 using bririlin.unity.util;
 using main;
-using surface.layout.common;
 
 namespace surface {
 	/// <summary>
@@ -594,7 +592,7 @@ namespace surface {
 			}
 			
 			if (value < 0 && Config.PRINT) {
-				bririlin.unity.ui.Dialog scr = new bririlin.unity.ui.Dialog(1, "GameTouch._addTouch");
+				bririlin.unity.native.util.Dialog scr = new bririlin.unity.native.util.Dialog(1, "GameTouch._addTouch");
 				scr.SetText("valueの値が不正です(value=" + value + ")");
 				scr.Show();
 				app_.Terminate();
