@@ -1,7 +1,9 @@
 // Stand-in for the pay/login SDK's call side (TalkingDataGA: analytics events, login, payment, quit, ads, notifications,
 // OSS client). Answers come back to CYReceiver by name, as the SDK's UnitySendMessage does: payments end unpaid,
-// analytics, ads and notifications only go to the log, the clock is this machine's uptime.
+// analytics, ads and notifications only go to the log, the clock is this machine's uptime, the cloud storage (OSS) is
+// a folder under the data folder.
 using System;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 
@@ -48,6 +50,34 @@ public class TalkingDataGA
 	public static void InitOssClient(string endpoint)
 	{
 		Debug.Log("[SDK] oss " + endpoint);
+	}
+
+	static string OssPath(string bucket, string objKey)
+	{
+		return Path.Combine(Application.persistentDataPath, "oss", bucket, objKey);
+	}
+
+	// stores the object, then answers "result|operate id|md5|buffer index"
+	public static void UpLoadToOss(string bucket, string objKey, byte[] content, string keyId, string keySecret, string token, int operateId, int bufIndex)
+	{
+		string path = OssPath(bucket, objKey);
+		Directory.CreateDirectory(Path.GetDirectoryName(path));
+		File.WriteAllBytes(path, content);
+		Send("CY_SaveScordCallBack", "1|" + operateId + "|" + Convert.ToHexString(System.Security.Cryptography.MD5.HashData(content)).ToLowerInvariant() + "|" + bufIndex);
+	}
+
+	// fetches the object into the game's data folder; a missing one is a service error
+	public static void DownLoadFromOss(string bucket, string objKey, string keyId, string keySecret, string token)
+	{
+		string path = OssPath(bucket, objKey);
+		if (!File.Exists(path))
+		{
+			Send("CY_GetScordCallBack", "1");
+			return;
+		}
+		string local = PathKit.RESROOT + Path.GetFileName(objKey);
+		File.Copy(path, local, true);
+		Send("CY_GetScordSuccess", local);
 	}
 
 	public static void DoCallAD(string channel)
