@@ -11,12 +11,22 @@ namespace java.lang
 
 		public static string New(byte[] bytes)
 		{
-			return Encoding.UTF8.GetString(bytes);
+			return New(bytes, 0, bytes.Length);
 		}
 
 		public static string New(byte[] bytes, string charsetName)
 		{
-			return Encoding.GetEncoding(charsetName).GetString(bytes);
+			return New(bytes, 0, bytes.Length, charsetName);
+		}
+
+		public static string New(byte[] bytes, int offset, int length)
+		{
+			return Encoding.UTF8.GetString(bytes, offset, length);
+		}
+
+		public static string New(byte[] bytes, int offset, int length, string charsetName)
+		{
+			return Encoding.GetEncoding(charsetName).GetString(bytes, offset, length);
 		}
 
 		public static string ValueOf(object obj)
