@@ -41,6 +41,12 @@ namespace UnityEngine
 			File.WriteAllBytes(filename, new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false).EncodeToPNG());
 		}
 
+		// No browser here: the address is printed.
+		public static void OpenURL(string url)
+		{
+			Console.WriteLine("OpenURL " + url);
+		}
+
 		public static void Quit()
 		{
 			PlayerLoop.Send("OnApplicationQuit");

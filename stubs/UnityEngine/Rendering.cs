@@ -25,6 +25,11 @@ namespace UnityEngine
 			triangles_ = triangles;
 		}
 
+		public void SetTriangles(List<int> triangles, int submesh)
+		{
+			triangles_ = triangles.ToArray();
+		}
+
 		public void MarkDynamic()
 		{
 		}
@@ -95,6 +100,14 @@ namespace UnityEngine
 		public void SetBuffer(string name, ComputeBuffer value) => properties_[name] = value;
 
 		public bool SetPass(int pass) => true;
+	}
+
+	// No font data here: the framework measures text itself.
+	public sealed class Font : Object
+	{
+		public int ascent { get; }
+		public int lineHeight { get; }
+		public int fontSize { get; }
 	}
 
 	public sealed class ComputeBuffer
