@@ -17,7 +17,7 @@ namespace bririlin.unity.native
 		/// <summary>購入履歴を表示します. 履歴の消去が選ばれたら 1 を返します.</summary>
 		public static int ShowPurchaseLog(string title, int num, string text, bool log)
 		{
-			bririlin.unity.ui.Dialog dialog = new bririlin.unity.ui.Dialog(log ? 3 : 0, title);
+			bririlin.unity.native.util.Dialog dialog = new bririlin.unity.native.util.Dialog(log ? 3 : 0, title);
 			dialog.SetText(text);
 			if (log)
 			{
