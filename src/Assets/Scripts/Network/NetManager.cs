@@ -250,7 +250,7 @@ public abstract class NetManager : MonoBehaviour
     {
         if (m_socket != null)
         {
-            m_socket.EndConnect(ar);
+            try { m_socket.EndConnect(ar); } catch (Exception ex) { Debug.LogWarning("m_socket.EndConnect Exception:" + ex.Message); }
         }
 
     }
