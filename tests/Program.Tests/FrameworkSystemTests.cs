@@ -1,5 +1,6 @@
 using System.IO;
 using System.IO.Compression;
+using bririlin.unity.io;
 using bririlin.unity.util;
 using Xunit;
 
@@ -7,6 +8,31 @@ namespace Program.Tests
 {
     public class FrameworkSystemTests
     {
+        class TestApp : bririlin.unity.ui.IApplication
+        {
+            public TestApp()
+            {
+                Awake();
+            }
+        }
+
+        [Fact]
+        public void RecordStoreReadsBackWhatItWroteAndRefusesAChangedRecord()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "fwsys-tests");
+            UnityEngine.Application.persistentDataPath = dir;
+            new TestApp();
+            RecordStore.Setup();
+            byte[] data = { 1, 2, 3, 250 };
+            RecordStore.WriteRecord(3, 7, data);
+            Assert.Equal(data, RecordStore.ReadRecord(3, 7));
+            string file = Path.Combine(Storage.GetFolder(4), "3007");
+            byte[] raw = File.ReadAllBytes(file);
+            raw[raw.Length - 1] ^= 1;
+            File.WriteAllBytes(file, raw);
+            Assert.Throws<IllegalFileException>(() => RecordStore.ReadRecord(3, 7));
+        }
+
         [Fact]
         public void JarInflaterReadsNamedEntryAndSaysWhenMissing()
         {
