@@ -611,6 +611,12 @@ namespace bririlin.unity.ui
 			Quad(null, p[0], p[1] + (fontScaleOffsetEnable_ ? Font.offset_ : 0), font_.StringWidthF(text), font_.GetHeight(), 0, 0, 1, 1);
 		}
 
+		/** 数値を描きます */
+		public void DrawString(int value, float x, float y, int anchor = 17)
+		{
+			DrawString(value.ToString(), x, y, anchor);
+		}
+
 		/** 書式 (大きさ・位置) 付きで描きます */
 		public void DrawString(TextFormat format, string text, float x, float y, int anchor = 17)
 		{
