@@ -158,7 +158,7 @@ for(int i=0;i<route.Size();i++)
 AddCommandMove(apdat_.GetCellCenter(cell[0],cell[1]),0);}
 AddCommandMove(apdat_.GetCellCenter(xi,yi),0);
 return true;}
-public void CheckIn()
+private void CheckIn()
 {ClearQueue();
 Building room=reserve_;
 if(room == null || room.humans_.Size() > 0)
