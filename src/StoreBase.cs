@@ -62,7 +62,7 @@ namespace system.billing.ui {
           BillingItem[] items = GetItems();
           for (int i = 0; i < items.Length; i++) {
               BillingItem item = items[i];
-              if (item != null && item.GetProvisionType().Equals(PAYMENT_PRODUCT) && inventory.HasPurchase(item.GetProductId()) && !incomplete_.Contains(item)) {
+              if (IsPayment(item) && inventory.HasPurchase(item.GetProductId()) && !incomplete_.Contains(item)) {
                   item.SetPurchase(inventory.GetPurchase(item.GetProductId()));
                   incomplete_.AddElement(item);
               }
@@ -104,9 +104,19 @@ namespace system.billing.ui {
           return purchase;
       }
 
-      /// 決済のメンテナンス中は例外
+      private bool IsPayment(BillingItem item) {
+          return item != null && item.GetProvisionType().Equals(PAYMENT_PRODUCT);
+      }
+
+      /// 決済商品を売っていて決済がメンテナンス中なら例外
       public void CheckPaymentMaintenance() {
-          BririlinBase.Connect("payment/maintenance.php");
+          BillingItem[] items = GetItems();
+          for (int i = 0; i < items.Length; i++) {
+              if (IsPayment(items[i])) {
+                  BririlinBase.Connect("payment/maintenance.php");
+                  return;
+              }
+          }
       }
     }
 }
