@@ -4,6 +4,7 @@
 /// </summary>
 public class GameDefines
 {
+	/// タイトル番号（TYCOON053。SDK のゲーム設定で上書きされる）
 	public static int GAME_ID = 53;
 	public static string GoodsId = "offline_ad_off_case0";
 	public static string URL_SITE = "http://127.0.0.1/";
