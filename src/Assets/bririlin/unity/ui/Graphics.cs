@@ -35,6 +35,8 @@ namespace bririlin.unity.ui
 		public Image render_;
 		public Offscreen offscreen_;
 		private MeshManager meshMan_;
+		/** この描画の間に中断している描画 (オフスクリーン描画中の画面など) */
+		private Graphics previous_;
 
 		public int renderOperator_ = BRIRILIN_NORMAL, renderSrcRatio_ = ALPHA_MAX, renderDstRatio_;
 		public BlendMode blendMode_ = BLEND_NORMAL;
@@ -87,6 +89,9 @@ namespace bririlin.unity.ui
 
 		public void BeginPaint()
 		{
+			if (current_ != this) {
+				previous_ = current_;
+			}
 			current_ = this;
 			ResetRender();
 			meshMan_.BeginMesh();
@@ -97,7 +102,7 @@ namespace bririlin.unity.ui
 			meshMan_.EndMesh();
 			meshMan_.RenderMesh(Matrix4x4.identity);
 			if (current_ == this) {
-				current_ = null;
+				current_ = previous_;
 			}
 		}
 
