@@ -4,6 +4,7 @@ using UnityEngine;
 using bririlin.common.cfg;
 using bririlin.unity.form;
 using bririlin.unity.native;
+using bririlin.unity.surface;
 
 namespace bririlin.unity.ui
 {
@@ -23,6 +24,7 @@ namespace bririlin.unity.ui
 
 		private Thread uiThread_;
 		private Queue<UIMethod> queue_ = new Queue<UIMethod>();
+		private bool touching_;
 		private bool termination_, waiting_, focus_ = true, visible_ = true;
 		private int totalFrames_;
 		private int orientation_ = -1;
@@ -43,8 +45,25 @@ namespace bririlin.unity.ui
 		protected virtual void Update()
 		{
 			RunUiMethods();
+			DispatchTouch();
 			if (formManager_ != null) {
 				formManager_.Execute();
+			}
+		}
+
+		/** マウス (タッチ) の押下・移動・離しを、画面座標のタッチイベントとして各サーフェスへ渡します */
+		private void DispatchTouch()
+		{
+			bool down = Input.GetMouseButton(0);
+			if (!down && !touching_) {
+				return;
+			}
+			int action = !down ? MotionEvent.ACTION_UP : touching_ ? MotionEvent.ACTION_MOVE : MotionEvent.ACTION_DOWN;
+			touching_ = down;
+			MotionEvent evt = new MotionEvent(action, new int[] { 0 }, new float[] { Input.mousePosition.x, Screen.height - Input.mousePosition.y }, null, true);
+			java.util.Vector<SurfaceBase> surfaces = Canvas.GetInstance().GetSurfaceManager().GetSurfaceList();
+			for (int i = 0; i < surfaces.Size(); i++) {
+				surfaces.ElementAt(i).OnReceiveTouchEvent(evt);
 			}
 		}
 
@@ -171,9 +190,11 @@ namespace bririlin.unity.ui
 			return totalFrames_;
 		}
 
+		/** アプリを終了します (フォームは次の実行で全て外れます) */
 		public void Terminate()
 		{
 			termination_ = true;
+			Application.Quit();
 		}
 
 		public bool IsTermination()
