@@ -2,7 +2,9 @@
 """Makes the game's placeholder data under src/Assets/Resources/Data (read through Resources.Load by AssetReader).
 
 xls.dat    zip of the tables in tools/data/xls (BootForm.Load, Language)
-*.dat      resource archives read by ResourceManager: img.inf/seb.inf lists, one blank PNG, one blank Seb
+*.dat      resource archives read by ResourceManager: img.inf/seb.inf lists (img2/seb2 for RankForm), one blank PNG
+           and one blank Seb shared by every entry
+system.dat the touch effect and pad images of GameView/GamePad (SurfaceManager.Setup), blank, in the sizes they are cut from
 sound/     snd.inf and a silent WAV (ResourceManager.Load("sound"), SoundOGG.Load)
 map/       map00.map, the starting map (AppData.LoadGame/NewGame through JarInflater("map"))
 Run from anywhere: python3 tools/mkdata.py
@@ -16,6 +18,9 @@ XLS = os.path.join(ROOT, 'tools', 'data', 'xls')
 ARCHIVES = ['load', 'com', 'title', 'game', 'chip', 'season_chip', 'body', 'head', 'resident', 'guide', 'event', 'billing']
 IMAGES, SEBS, SOUNDS = 8, 64, 12  # enough for every image id (resident talk ids), seb id and sound id the code uses
 SIZE, LAYERS, FRAMES = 16, 4, 16
+# widths are GameView/GamePad.IMAGE_WIDTH, heights cover their TEXTURES rectangles
+SYSTEM = [('buttoneffect.png', 128, 128), ('notes.png', 63, 22), ('keypad01.png', 512, 256), ('keypad02.png', 512, 256),
+          ('battery.png', 128, 64)]
 
 
 def png(w, h):
@@ -70,10 +75,12 @@ def write(path, data):
 
 
 def main():
-    blank = [('img.inf', '\n'.join(['blank.png'] * IMAGES)), ('seb.inf', '\n'.join(['blank.seb'] * SEBS)),
+    imgs, sebs = '\n'.join(['blank.png'] * IMAGES), '\n'.join(['blank.seb'] * SEBS)
+    blank = [('img.inf', imgs), ('seb.inf', sebs), ('img2.inf', imgs), ('seb2.inf', sebs),
              ('blank.png', png(SIZE, SIZE)), ('blank.seb', seb())]
     for name in ARCHIVES:
         zip_file(os.path.join(OUT, name + '.dat'), blank)
+    zip_file(os.path.join(OUT, 'system.dat'), [(n, png(w, h)) for n, w, h in SYSTEM])
     zip_file(os.path.join(OUT, 'xls.dat'),
              [(n, open(os.path.join(XLS, n), 'rb').read()) for n in sorted(os.listdir(XLS))])
     write(os.path.join(OUT, 'sound', 'snd.inf'), '\n'.join(['silent.wav'] * SOUNDS).encode())
