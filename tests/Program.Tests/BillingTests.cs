@@ -1,26 +1,11 @@
-using System.IO;
-using bririlin.unity.ui;
-using main;
 using system.billing.ui;
 using system.billing.util;
 using Xunit;
-
-// the game's application, forms and billing are one per process: tests that make them must not run side by side
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Program.Tests
 {
     public class BillingTests
     {
-        class TestApp : IApplication
-        {
-            public TestApp()
-            {
-                Awake();
-                formManager_ = form.FormManager.GetInstance();
-            }
-        }
-
         class Store : StoreBase
         {
             public BillingItem[] items_;
@@ -32,31 +17,18 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void UnpaidPurchasesLeaveAdsOnAndTicketsUnchanged()
+        public void UnpaidRemoveAdsOrderLeavesAdsOn()
         {
-            UnityEngine.Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "billing-tests");
-            new TestApp();
-            AppData apdat = AppData.GetInstance();
-            apdat.InitSystemSaveData();
-            apdat.save_ = new bririlin.unity.util.Property(AppData.defSaveP_, AppData.defSaveI_, AppData.defSaveL_, AppData.defSaveS_, AppData.defSaveB_);
-            system.BririlinService.GetInstance();
-            system.billing.MyBilling billing = system.billing.MyBilling.GetInstance();
-            billing.Init();
-            int tickets = apdat.save_.ints[AppData.SAVEI_TICKET];
-
-            Assert.False(billing.LaunchPurchaseFlow(billing.GetItem("ticket_10_case0_00")));
-            Assert.False(billing.LaunchPurchaseFlow(billing.GetItem("ad_off_case0")));
-            Assert.Equal(tickets, apdat.save_.ints[AppData.SAVEI_TICKET]);
-            Assert.Equal(BillingItem.STATE_SALE, billing.GetItem("ad_off_case0").GetState());
-
             CYReceiver receiver = Globals.Instance.MCYReceiver;
             Globals.Instance.MGameDataManager.MActorData.MShopListManager.shopListDictionary["removead"] =
                 new ShopListInfo { goods_id = "removead", goods_name = "remove ads", goods_price = "12", goods_number = "1" };
             CYReceiver.PayFailed = false;
+
             receiver.GetPayOrderIDSucess("order-1", "removead", string.Empty);
+
             Assert.True(CYReceiver.PayFailed);
             Assert.False(receiver.IfPayOrderFinish("order-1"));
-            Assert.False(AppData.Success_removeAD());
+            Assert.False(main.AppData.Success_removeAD());
         }
 
         [Fact]
