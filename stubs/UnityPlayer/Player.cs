@@ -85,11 +85,16 @@ static class Player
 	}
 
 	static string lastForm_;
+	static readonly System.Diagnostics.Stopwatch clock_ = System.Diagnostics.Stopwatch.StartNew();
+	static long frames_;
 
-	// One frame of the player loop; prints the top form whenever it changes.
+	// One frame of the player loop, paced to real time as the engine's frame rate is; prints the top form whenever it changes.
 	static bool Frame()
 	{
 		bool running = PlayerLoop.RunFrame(FrameTime);
+		int ahead = (int)(++frames_ * FrameTime * 1000 - clock_.ElapsedMilliseconds);
+		if (ahead > 0)
+			System.Threading.Thread.Sleep(ahead);
 		string form = bririlin.unity.form.FormManagerBase.GetInstance()?.GetTopForm()?.GetType().Name;
 		if (form != lastForm_)
 		{
