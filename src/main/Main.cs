@@ -31,6 +31,7 @@ namespace main
 			base.Awake();
 			formManager_ = FormManager.GetInstance();
 			apdat_ = AppData.GetInstance();
+			system.BririlinService.GetInstance();
 			formManager_.Push(apdat_.frmBoot_);
 		}
 
