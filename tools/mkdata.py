@@ -4,6 +4,7 @@
 xls.dat    zip of the tables in tools/data/xls (BootForm.Load, Language)
 *.dat      resource archives read by ResourceManager: img.inf/seb.inf lists (img2/seb2 for RankForm), one blank PNG
            and one blank Seb shared by every entry
+banner.dat the house banner of GameBanner (a friend-invite text and a blank 320x50 banner)
 system.dat the touch effect and pad images of GameView/GamePad (SurfaceManager.Setup), blank, in the sizes they are cut from
 sound/     snd.inf and a silent WAV (ResourceManager.Load("sound"), SoundOGG.Load)
 map/       map00.map, the starting map (AppData.LoadGame/NewGame through JarInflater("map"))
@@ -57,14 +58,16 @@ def zip_file(path, entries):
             z.writestr(info, data)
 
 
-def map_text(w=40, h=40):
-    # line 0: appear points; line 1: rows (tab) of cells (comma) "model&frame". The lot is x 23-34, y 24-32 (Map.Init).
+def map_text(w=48, h=48):
+    # line 0: appear points; line 1: rows (tab) of cells (comma) "model&frame". The lot is x 23-35, y 24-33 (Map.Init);
+    # guests come along the sidewalks of Map.SIDEWALK_START (rows 34-35, columns 36-37) and in at the gate.
     cells = [[0] * w for _ in range(h)]
-    for x in range(w):
-        cells[36][x] = 1                      # street (sidewalk)
-    for y in range(33, 36):
-        cells[y][28] = 1                      # path up to the inn
-    cells[32][28], cells[32][29], cells[32][27] = 7, 8, 9  # entrance, check-in and check-out counters
+    for i in range(w):
+        cells[34][i] = cells[35][i] = 1
+    for i in range(36):
+        cells[i][36] = cells[i][37] = 1
+    cells[33][28] = 5                                      # gate (bottom side)
+    cells[32][27], cells[32][28], cells[32][29] = 8, 7, 9  # check-in counter, entrance, check-out counter
     return '0,0\n' + '\t'.join(','.join('%d&0' % c for c in row) for row in cells)
 
 
@@ -81,6 +84,8 @@ def main():
     for name in ARCHIVES:
         zip_file(os.path.join(OUT, name + '.dat'), blank)
     zip_file(os.path.join(OUT, 'system.dat'), [(n, png(w, h)) for n, w, h in SYSTEM])
+    zip_file(os.path.join(OUT, 'banner.dat'), [('friend_banner.txt', '友達にこのゲームを紹介しよう'),
+                                               ('friend_banner_00.png', png(320, 50))])
     zip_file(os.path.join(OUT, 'xls.dat'),
              [(n, open(os.path.join(XLS, n), 'rb').read()) for n in sorted(os.listdir(XLS))])
     write(os.path.join(OUT, 'sound', 'snd.inf'), '\n'.join(['silent.wav'] * SOUNDS).encode())
