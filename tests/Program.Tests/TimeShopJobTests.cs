@@ -1,0 +1,198 @@
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using main;
+using form;
+using Canvas = bririlin.unity.ui.Canvas;
+
+namespace Program.Tests
+{
+	/// <summary>Time, events and the trial end; guide book; invest; shop items — on a new game as the title starts it.</summary>
+	public class TimeShopJobTests : System.IDisposable
+	{
+		// AppData's instance and the classes that keep it once they have seen it
+		static readonly FieldInfo[] apdats_ = System.Array.ConvertAll(new[] { typeof(AppData), typeof(game.Human), typeof(game.Building), typeof(game.MapChip), typeof(data.ItemData), typeof(data.GuideBookData) },
+			t => t.GetField(t == typeof(AppData) ? "instance_" : "apdat_", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static));
+		static AppData a_;
+		readonly object[] before_ = System.Array.ConvertAll(apdats_, f => f.GetValue(null));
+
+		// Other tests keep their own game there: give it back.
+		public void Dispose()
+		{
+			for (int i = 0; i < apdats_.Length; i++)
+				apdats_[i].SetValue(null, before_[i]);
+		}
+
+		// The game from its start (main.Main under the player loop) to a new game on the map, as TitleForm.NewGame does it.
+		static AppData Game()
+		{
+			if (a_ == null)
+			{
+				foreach (FieldInfo f in apdats_)
+					f.SetValue(null, null);
+				Application.dataPath = Path.Combine(PlayerRun.Root, "src", "Assets");
+				Application.persistentDataPath = PlayerRun.NewSave();
+				new GameObject("Main").AddComponent<main.Main>();
+				for (int i = 0; i < 3000 && !(Top() is TitleForm); i++)
+				{
+					Frames(1);
+					System.Threading.Thread.Sleep(5);
+				}
+				a_ = AppData.GetInstance();
+			}
+			foreach (FieldInfo f in apdats_)
+				f.SetValue(null, a_);
+			a_.characters_ = new data.Character[a_.characterSource_.Length];
+			for (int i = 0; i < a_.characterSource_.Length; i++)
+				a_.characters_[i] = new data.Character(i, a_.characterSource_[i]);
+			a_.characters_ = (data.Character[])a_.AdjustDataList(a_.characters_, AppData.DATA_CHARA);
+			Assert.True(a_.NewGame(0, "Test"));
+			a_.frmGame_ = new GameForm();
+			FormManager.GetInstance().ChangeCurrentForm(a_.frmGame_, false);
+			Frames(2);
+			return a_;
+		}
+
+		static bririlin.unity.form.FormBase Top()
+		{
+			return FormManager.GetInstance().GetTopForm();
+		}
+
+		static void Frames(int n)
+		{
+			for (; n > 0; n--)
+				PlayerLoop.RunFrame(1f / 30);
+		}
+
+		// Presses OK once the form on top has had its frames.
+		static void Ok(int frames = 1)
+		{
+			Canvas.GetInstance().KeyClick(Canvas.KEY_OK);
+			Frames(frames);
+		}
+
+		// Pages through the talk and dialog forms over the map.
+		static void CloseForms(AppData a)
+		{
+			for (int i = 0; i < 200 && Top() != a.frmGame_ && Top() != null; i++)
+				Ok(8);
+		}
+
+		[Fact]
+		public void LastWeekOfTheMonthRollsIntoTheNextMonthSeasonAndYear()
+		{
+			AppData a = Game();
+			a.map_.Build(AppData.CHIP_UME, 24, 26, true);
+			a.save_.ints[AppData.SAVEI_MONTH] = 1;
+			a.save_.ints[AppData.SAVEI_WEEK] = 3;
+			a.save_.ints[AppData.SAVEI_TIME] = 86400 - 60;
+			a.recordReports_[AppData.REPORTTERM_MONTH][0][0] = 500;
+			a.frmGame_.ProgressTime(120, 0);
+			Assert.Equal(new[] { 0, 2, 0, 60 }, new[] { a.save_.ints[AppData.SAVEI_YEAR], a.save_.ints[AppData.SAVEI_MONTH], a.save_.ints[AppData.SAVEI_WEEK], a.save_.ints[AppData.SAVEI_TIME] });
+			Assert.Equal(0, a.loadedChipResourceSeason_); // March: spring, and the plum's bloom event fires
+			Assert.True(a.CheckAlreadyEvent(AppData.EVENT_BLOOM));
+			Assert.Equal(0, a.recordReports_[AppData.REPORTTERM_MONTH][0][0]);
+			int[] log = (int[])a.lodgingLog_.FirstElement();
+			Assert.Equal(new[] { AppData.LOGTYPE_MONTH, 1 }, new[] { log[AppData.LOG_TYPE], log[AppData.LOG_ARG] });
+
+			a.save_.ints[AppData.SAVEI_MONTH] = 11;
+			a.save_.ints[AppData.SAVEI_WEEK] = 3;
+			a.save_.ints[AppData.SAVEI_TIME] = 86400 - 60;
+			a.frmGame_.ProgressTime(120, 0);
+			Assert.Equal(new[] { 1, 0, 0 }, new[] { a.save_.ints[AppData.SAVEI_YEAR], a.save_.ints[AppData.SAVEI_MONTH], a.save_.ints[AppData.SAVEI_WEEK] });
+		}
+
+		[Fact]
+		public void TrialEndsTheGameAfterYear1Month2Week3()
+		{
+			AppData a = Game();
+			CloseForms(a);
+			a.save_.ints[AppData.SAVEI_YEAR] = 1;
+			a.save_.ints[AppData.SAVEI_MONTH] = 2;
+			a.save_.ints[AppData.SAVEI_WEEK] = 2;
+			a.save_.ints[AppData.SAVEI_TIME] = 86400 - 30;
+			Frames(1);
+			Assert.Same(a.frmGame_, Top());
+			Assert.Equal(3, a.save_.ints[AppData.SAVEI_WEEK]);
+			a.save_.ints[AppData.SAVEI_TIME] = 86400 - 30;
+			Frames(1);
+			Assert.IsType<SubForm>(Top());
+			CloseForms(a);
+			Frames(2);
+			Assert.Null(Top());
+		}
+
+		[Fact]
+		public void GuideBookRanksByItsPointsAndPaysTheRankPrize()
+		{
+			AppData a = Game();
+			CloseForms(a);
+			data.GuideBookData g = a.guideBookData_[0];
+			game.Building inn = a.map_.Build(40, 26, 28, true).GetBuilding(true);
+			g.VotePoints(3, inn, (g.topScore_ + 1) * 5); // a guest's vote: a fifth of it counts
+			g.passageMonth_ = g.publishInterval_ - 1;
+			a.save_.ints[AppData.SAVEI_TIME] = 43800 - 30;
+			long money = a.save_.lngs[AppData.SAVEL_MONEY];
+			a.frmGame_.ProgressTime(60, 0);
+			Frames(2);
+			Assert.Equal(1, g.ranking_);
+			Assert.True(a.CheckAlreadyEvent(AppData.EVENT_RANKING));
+			CloseForms(a);
+			Assert.Equal(money + 10000, a.save_.lngs[AppData.SAVEL_MONEY]);
+		}
+
+		[Fact]
+		public void InvestTakesItsCostAndGivesItsEffectWhenDone()
+		{
+			AppData a = Game();
+			CloseForms(a);
+			a.save_.ints[AppData.SAVEI_MONTH] = 2;
+			a.save_.ints[AppData.SAVEI_TIME] = 43800 - 30;
+			a.frmGame_.ProgressTime(60, 0); // the investor's greeting opens investing
+			CloseForms(a);
+			data.InvestData inv = a.investData_[0];
+			a.SetFindInvest(0, false);
+			long money = a.save_.lngs[AppData.SAVEL_MONEY];
+			int boom = a.save_.ints[AppData.SAVEI_LODGING_BOOM];
+			FormManager.GetInstance().Push(new SubForm(SubForm.TYPE_INVEST_INFO));
+			Frames(2);
+			Ok(3);
+			Ok(3);
+			Assert.Equal(money - inv.cost_, a.save_.lngs[AppData.SAVEL_MONEY]);
+			Assert.Equal(data.InvestData.STATE_DEVELOP, inv.state_);
+			a.frmGame_.ProgressTime(inv.developTimeMax_, 0);
+			Assert.Equal(data.InvestData.STATE_COMPLETE, inv.state_);
+			Assert.Equal(boom + 10, a.save_.ints[AppData.SAVEI_LODGING_BOOM]);
+		}
+
+		[Fact]
+		public void BoughtItemTakesItsPriceAndUsingItRaisesTheFacility()
+		{
+			AppData a = Game();
+			CloseForms(a);
+			data.ItemData item = a.itemData_[0];
+			a.SetFindItem(0, false);
+			long money = a.save_.lngs[AppData.SAVEL_MONEY];
+			FormManager.GetInstance().Push(new SubForm(SubForm.TYPE_PURCHASE));
+			Frames(2);
+			Ok(3);
+			Assert.Equal(money - 1000, a.save_.lngs[AppData.SAVEL_MONEY]);
+			Assert.Equal(1, a.stock_[0]);
+
+			game.MapChip room = a.map_.Build(40, 26, 28, true);
+			data.ChipModel model = room.GetBuilding(true).GetModel(true);
+			int earnings = model.bonusEarnings_, satisfaction = model.bonusSatisfaction_;
+			SubForm use = new SubForm(SubForm.TYPE_USE_ITEM);
+			use.list1_ = new[] { 0 };
+			use.mapchip_ = room;
+			use.chipModel_ = model;
+			FormManager.GetInstance().Push(use);
+			Frames(2);
+			Ok(3);
+			Assert.Equal(0, a.stock_[0]);
+			Assert.Equal(earnings + 1000, model.bonusEarnings_);
+			Assert.Equal(satisfaction + 10, model.bonusSatisfaction_);
+		}
+	}
+}
