@@ -124,6 +124,19 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void TillUnder50000ForAWhileBringsTheSecretSavings()
+		{
+			AppData a = Game();
+			CloseForms(a);
+			a.save_.lngs[AppData.SAVEL_MONEY] = 40000;
+			Frames(98);
+			Assert.False(a.CheckAlreadyEvent(AppData.EVENT_SECRET_MONEY1));
+			Frames(4);
+			Assert.True(a.CheckAlreadyEvent(AppData.EVENT_SECRET_MONEY1));
+			Assert.Equal(190000, a.save_.lngs[AppData.SAVEL_MONEY]);
+		}
+
+		[Fact]
 		public void GuideBookRanksByItsPointsAndPaysTheRankPrize()
 		{
 			AppData a = Game();
@@ -163,6 +176,9 @@ namespace Program.Tests
 			Assert.Equal(data.InvestData.STATE_DEVELOP, inv.state_);
 			a.frmGame_.ProgressTime(inv.developTimeMax_, 0);
 			Assert.Equal(data.InvestData.STATE_COMPLETE, inv.state_);
+			Assert.Equal(boom, a.save_.ints[AppData.SAVEI_LODGING_BOOM]); // its finish script waits in a DelayEvent
+			CloseForms(a);
+			Frames(60);
 			Assert.Equal(boom + 10, a.save_.ints[AppData.SAVEI_LODGING_BOOM]);
 		}
 
