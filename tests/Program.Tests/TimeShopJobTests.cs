@@ -104,6 +104,22 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void JuneNoonBringsTheGuideBookEventAndItsNews()
+		{
+			AppData a = Game();
+			CloseForms(a);
+			a.save_.ints[AppData.SAVEI_MONTH] = 5;
+			a.save_.ints[AppData.SAVEI_TIME] = 43800 - 30;
+			a.frmGame_.ProgressTime(60, 0);
+			Assert.True(a.CheckAlreadyEvent(AppData.EVENT_GUIDEBOOK));
+			Assert.True(bririlin.unity.util.BitUtil.Check(a.save_.ints[AppData.SAVEI_FLAG], AppData.FLAG_GUIDEBOOK));
+			Frames(2);
+			Assert.Equal(SubForm.TYPE_NEWS, ((SubForm)Top()).type_);
+			CloseForms(a);
+			Assert.Same(a.frmGame_, Top());
+		}
+
+		[Fact]
 		public void TrialEndsTheGameAfterYear1Month2Week3()
 		{
 			AppData a = Game();
