@@ -1,4 +1,3 @@
-using System.IO;
 using system.billing.ui;
 using system.billing.util;
 using Xunit;
@@ -20,7 +19,6 @@ namespace Program.Tests
         [Fact]
         public void UnpaidRemoveAdsOrderLeavesAdsOn()
         {
-            UnityEngine.Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "billing-tests");
             CYReceiver receiver = Globals.Instance.MCYReceiver;
             Globals.Instance.MGameDataManager.MActorData.MShopListManager.shopListDictionary["removead"] =
                 new ShopListInfo { goods_id = "removead", goods_name = "remove ads", goods_price = "12", goods_number = "1" };

@@ -35,6 +35,8 @@ namespace bririlin.unity.ui
 		public Image render_;
 		public Offscreen offscreen_;
 		private MeshManager meshMan_;
+		/** この描画の間に中断している描画 (オフスクリーン描画中の画面など) */
+		private Graphics previous_;
 
 		public int renderOperator_ = BRIRILIN_NORMAL, renderSrcRatio_ = ALPHA_MAX, renderDstRatio_;
 		public BlendMode blendMode_ = BLEND_NORMAL;
@@ -87,6 +89,9 @@ namespace bririlin.unity.ui
 
 		public void BeginPaint()
 		{
+			if (current_ != this) {
+				previous_ = current_;
+			}
 			current_ = this;
 			ResetRender();
 			meshMan_.BeginMesh();
@@ -97,7 +102,7 @@ namespace bririlin.unity.ui
 			meshMan_.EndMesh();
 			meshMan_.RenderMesh(Matrix4x4.identity);
 			if (current_ == this) {
-				current_ = null;
+				current_ = previous_;
 			}
 		}
 
@@ -609,6 +614,12 @@ namespace bririlin.unity.ui
 			}
 			float[] p = GetAnchorPositionF(x, y, font_.StringWidthF(text), font_.GetHeight(), anchor);
 			Quad(null, p[0], p[1] + (fontScaleOffsetEnable_ ? Font.offset_ : 0), font_.StringWidthF(text), font_.GetHeight(), 0, 0, 1, 1);
+		}
+
+		/** 数値を描きます */
+		public void DrawString(int value, float x, float y, int anchor = 17)
+		{
+			DrawString(value.ToString(), x, y, anchor);
 		}
 
 		/** 書式 (大きさ・位置) 付きで描きます */
