@@ -99,5 +99,23 @@ namespace Program.Tests
             Assert.Equal(listed.md5, DataHelper.GetMD5HashFromByteArry(stored));
             Assert.Equal(save, CompressioManager.Instance.DecompressionMemoryData(stored));
         }
+        [Fact]
+        public void PayOrderIsCreatedButNeverPaidAndTheAccountLogsInAgain()
+        {
+            NetSender.Instance.RequestPayAddOrder(GameDefines.GoodsId, "12", ThirdPartyPlatform.ChannelId);
+            ServerFixture.Frames(() => fx_.Server.Store.Orders.Count == 1);
+            Assert.False(fx_.Server.Store.Orders[0].Paid);
+            NetSender.Instance.SendGetPayIsBuy();
+            ServerFixture.Frames(() => !Globals.Instance.MGSNetManager.IsValidate());
+            Assert.False(ThirdPartyPlatform.IsBuyGameNextPlayer);
+            Assert.Equal(fx_.Server.Store.Prices[GameDefines.GoodsId], MonkeyGameLog.OfflineGamePrice);
+
+            ThirdPartyPlatform.iBuyGameNextPlayer = 0;
+            GameDefines.loginFinish = false;
+            ThirdPartyPlatform.AtlanticLogin();
+            ServerFixture.Frames(() => GameDefines.loginFinish);
+            Assert.Equal(account_.Id, Globals.Instance.MGameDataManager.MActorData.PlayerID);
+            Assert.Single(fx_.Server.Store.Accounts);
+        }
     }
 }
