@@ -32,6 +32,8 @@ namespace main
 			formManager_ = FormManager.GetInstance();
 			apdat_ = AppData.GetInstance();
 			system.BririlinService.GetInstance();
+			bririlin.unity.util.Language.Init();
+			StartCoroutine(data.StreamingData.GetInstance().LoadBanWordData());
 			formManager_.Push(apdat_.frmBoot_);
 		}
 
