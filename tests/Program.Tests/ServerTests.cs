@@ -23,7 +23,10 @@ namespace Program.Tests
             bririlin.common.cfg.Config.URL_SP = http + "/sp.php?gm=53";
             MonkeyData.GetField("M_StoreData_SendGaojiZhangHaoUrl").SetValue(null, http + "/developer/saveGaojiZhangHao/api/upload.php?");
             new GameObject("App").AddComponent<App>();
-            Frames(() => Globals.Instance.MCYReceiver != null && ThirdPartyPlatform.Port == Server.LoginPort);
+            // the SDK's start message, as in the editor: fetch the game options, which name the login server
+            typeof(CYReceiver).GetMethod("CheckGameHttpOptionsCall", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Globals.Instance.MCYReceiver, new object[] { "100|1000" });
+            Frames(() => ThirdPartyPlatform.Port == Server.LoginPort);
+            GameDefines.loginFinish = false;
             ThirdPartyPlatform.AtlanticLogin();
             Frames(() => GameDefines.loginFinish);
         }
