@@ -44,6 +44,20 @@ namespace GameServer
 			new Thread(() => { while (true) Answer(http_.GetContext()); }) { IsBackground = true }.Start();
 		}
 
+		void Answer(HttpListenerContext context)
+		{
+			try
+			{
+				Answer(context, context.Request.QueryString);
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine("[server] " + e.Message);
+				context.Response.StatusCode = 500;
+			}
+			context.Response.Close();
+		}
+
 		int Listen(int port)
 		{
 			TcpListener listener = new TcpListener(IPAddress.Loopback, port);
@@ -52,9 +66,8 @@ namespace GameServer
 			return ((IPEndPoint)listener.LocalEndpoint).Port;
 		}
 
-		void Answer(HttpListenerContext context)
+		void Answer(HttpListenerContext context, System.Collections.Specialized.NameValueCollection q)
 		{
-			var q = context.Request.QueryString;
 			string path = context.Request.Url.AbsolutePath;
 			Console.WriteLine("[server] http " + context.Request.HttpMethod + " " + context.Request.RawUrl);
 			byte[] answer;
@@ -67,7 +80,6 @@ namespace GameServer
 			context.Response.StatusCode = answer == null ? 404 : 200;
 			if (answer != null)
 				context.Response.OutputStream.Write(answer);
-			context.Response.Close();
 		}
 
 		static byte[] Text(string text) => Encoding.UTF8.GetBytes(text);

@@ -43,8 +43,10 @@ namespace GameServer
 						Handle(op, body);
 				}
 			}
-			catch (Exception e) when (e is IOException || e is SocketException || e is ObjectDisposedException)
+			catch (Exception e)
 			{
+				if (!(e is IOException || e is SocketException))
+					Console.WriteLine("[server] " + e.Message);
 			}
 			socket_.Close();
 		}
