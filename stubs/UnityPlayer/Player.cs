@@ -1,7 +1,8 @@
 // Stand-in for the Unity player: the host that starts the game's MonoBehaviour and runs its frames.
 // usage: UnityPlayer [--save DIR] [--assets DIR] [--size WxH] SCRIPT
 // Script lines (# starts a comment; x,y are screen pixels from the top left):
-//   tap X Y | drag X1 Y1 X2 Y2 [FRAMES] | key NAME | wait FRAMES | quit
+//   tap X Y | drag X1 Y1 X2 Y2 [FRAMES] | key NAME | wait FRAMES | dialog VALUE... | quit
+// `dialog` queues the reply to the game's next dialog: its values (the button pressed, then any text entered).
 using System;
 using System.IO;
 using UnityEngine;
@@ -28,6 +29,11 @@ static class Player
 			}
 		}
 		Directory.CreateDirectory(save);
+		// The editor's assembly, as the game's dialogs look it up, is this player's.
+		System.Runtime.Loader.AssemblyLoadContext.Default.Resolving += (context, name) => name.Name == "UnityEditor.dll" ? typeof(Player).Assembly : null;
+		string replies = Path.Combine(Path.GetFullPath(save), "dialog-replies.txt");
+		File.WriteAllText(replies, "");
+		Environment.SetEnvironmentVariable("UNITY_DIALOG_REPLIES", replies);
 		Application.dataPath = Path.GetFullPath(assets);
 		Application.persistentDataPath = Path.GetFullPath(save);
 
@@ -68,6 +74,9 @@ static class Player
 				case "wait":
 					for (int n = int.Parse(w[1]); n > 0; n--)
 						if (!Frame()) return 0;
+					break;
+				case "dialog":
+					File.AppendAllText(replies, string.Join(" ", Array.ConvertAll(w[1..], v => "\"" + Uri.EscapeDataString(v) + "\"")) + "\n");
 					break;
 				case "quit":
 					Application.Quit();
