@@ -29,6 +29,7 @@ namespace main
 		protected override void Awake()
 		{
 			base.Awake();
+			_ = Globals.Instance;
 			formManager_ = FormManager.GetInstance();
 			apdat_ = AppData.GetInstance();
 			system.BririlinService.GetInstance();

@@ -8,9 +8,13 @@ public class ThirdPartyPlatform
 {
 	public enum GameQuality { LOW, NORMAL, PERFECT }
 
+	// the run's setting SDK_LOGIN_PORT (unset: off): the SDK tells the game at its start to log in to the login server on that port
+	static readonly string loginPort = global::System.Environment.GetEnvironmentVariable("SDK_LOGIN_PORT");
+	public static bool UseServerLogin = loginPort != null;
+
 	// the login server: a setting, loopback unless the game options name another
 	public static string LoginAdress = "127.0.0.1";
-	public static int Port = 8000;
+	public static int Port = loginPort == null ? 8000 : int.Parse(loginPort);
 
 	public static string System = Application.platform.ToString();
 	public static string ChannelId = string.Empty;
@@ -50,6 +54,12 @@ public class ThirdPartyPlatform
 	public static bool IsBuyGameNextPlayer;
 	public static bool IsBuyGameDaZhe;
 	public static bool PaySuccess_removeAD;
+
+	// the SDK's start: its answer whether the game logs in to the server, "login_ads" (the server-login channel shows no ads)
+	static ThirdPartyPlatform()
+	{
+		TalkingDataGA.Send("CY_IfUseSDKLogin", UseServerLogin ? "true_false" : "false_true");
+	}
 
 	public static void SetGameQuality(GameQuality quality)
 	{
