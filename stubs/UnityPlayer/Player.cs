@@ -28,6 +28,7 @@ static class Player
 			}
 		}
 		Directory.CreateDirectory(save);
+		AppDomain.CurrentDomain.AssemblyResolve += (s, e) => e.Name.StartsWith("UnityEditor.dll,") ? typeof(UnityEditor.PlayerSettings).Assembly : null;
 		Application.dataPath = Path.GetFullPath(assets);
 		Application.persistentDataPath = Path.GetFullPath(save);
 
