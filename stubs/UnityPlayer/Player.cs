@@ -34,6 +34,7 @@ static class Player
 		string replies = Path.Combine(Path.GetFullPath(save), "dialog-replies.txt");
 		File.WriteAllText(replies, "");
 		Environment.SetEnvironmentVariable("UNITY_DIALOG_REPLIES", replies);
+		Environment.SetEnvironmentVariable("PATH", AppContext.BaseDirectory + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
 		Application.dataPath = Path.GetFullPath(assets);
 		Application.persistentDataPath = Path.GetFullPath(save);
 

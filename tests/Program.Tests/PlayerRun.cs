@@ -31,8 +31,6 @@ namespace Program.Tests
 			string file = Path.Combine(save, "script.txt");
 			File.WriteAllLines(file, script);
 			var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = Root };
-			// the editor's dialog program stands beside the player
-			info.Environment["PATH"] = AppContext.BaseDirectory + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH");
 			foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "UnityPlayer.dll"), "--save", save, file })
 				info.ArgumentList.Add(arg);
 			using Process p = Process.Start(info);
