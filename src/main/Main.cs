@@ -29,7 +29,7 @@ namespace main
 		protected override void Awake()
 		{
 			base.Awake();
-			_ = Globals.Instance;
+			_ = Globals.Instance;	// 通信と SDK の受け口 (GSNetManager, CYReceiver) を作ります
 			formManager_ = FormManager.GetInstance();
 			apdat_ = AppData.GetInstance();
 			system.BririlinService.GetInstance();
