@@ -16,4 +16,10 @@ namespace UnityEditor
 	public class GameView : EditorWindow
 	{
 	}
+
+	// The project's settings, read for the package name: the trial's, whose last letter TitleForm and GameForm drop for the full version's.
+	public static class PlayerSettings
+	{
+		public static string bundleIdentifier => "net.welmelia.android.onsenl";
+	}
 }
