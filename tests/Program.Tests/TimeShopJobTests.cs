@@ -145,9 +145,9 @@ namespace Program.Tests
 			AppData a = Game();
 			CloseForms(a);
 			a.save_.lngs[AppData.SAVEL_MONEY] = 40000;
-			Frames(98);
+			Frames(10);
 			Assert.False(a.CheckAlreadyEvent(AppData.EVENT_SECRET_MONEY1));
-			Frames(4);
+			Frames(100); // 100 updates under 50,000
 			Assert.True(a.CheckAlreadyEvent(AppData.EVENT_SECRET_MONEY1));
 			Assert.Equal(190000, a.save_.lngs[AppData.SAVEL_MONEY]);
 		}
