@@ -45,8 +45,8 @@ namespace Program.Tests
             if (a == null)
             {
                 a = new main.AppData();
-                typeof(main.AppData).GetField("instance_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, a);
             }
+            InProcessGame.Use(a);
             a.save_ = new bririlin.unity.util.Property(main.AppData.defSaveP_, main.AppData.defSaveI_, main.AppData.defSaveL_, main.AppData.defSaveS_, main.AppData.defSaveB_);
             a.sysSave_ = new bririlin.unity.util.Property(main.AppData.defSysSaveP_, main.AppData.defSysSaveI_, main.AppData.defSysSaveL_, main.AppData.defSysSaveS_, main.AppData.defSysSaveB_);
             a.humans_ = new java.util.Vector();

@@ -13,32 +13,13 @@ using Xunit;
 namespace Program.Tests
 {
 	/// <summary>Info, system and debug menus, played in this process from the game's start through its own forms with the keys its touches press.</summary>
-	public class MenuJobTests : System.IDisposable
+	public class MenuJobTests
 	{
 		const int LEFT = 1 << 16, UP = 1 << 17, RIGHT = 1 << 18, DOWN = 1 << 19, OK = 1 << 20, SOFT2 = 1 << 22;
 
-		static FormManagerBase fm;
-		static AppData game_;
+		static FormManagerBase fm => FormManagerBase.GetInstance();
 
-		// The game's classes keep the AppData they first meet; other tests make their own, so each test here hands the game's back.
-		static void Use(AppData a)
-		{
-			typeof(AppData).GetField("instance_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, a);
-			foreach (System.Type t in typeof(AppData).Assembly.GetTypes())
-			{
-				FieldInfo f = t.GetField("apdat_", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static);
-				if (f != null && f.FieldType == typeof(AppData) && !t.ContainsGenericParameters)
-					f.SetValue(null, a);
-			}
-		}
-
-		public void Dispose() => Use(null);
-
-		static void Frames(int n)
-		{
-			for (int i = 0; i < n; i++)
-				PlayerLoop.RunFrame(1f / 30);
-		}
+		static void Frames(int n) => InProcessGame.Frames(n);
 
 		static void Key(params int[] keys)
 		{
@@ -51,23 +32,10 @@ namespace Program.Tests
 
 		static int TopSub() => fm.GetTopForm() is SubForm s ? s.type_ : -1;
 
-		// Boots the game once to the title, then starts a new game as the title's name entry does and closes its first talks.
+		// A new game as the title's name entry starts it, with its first talks closed.
 		static AppData NewGame()
 		{
-			Use(game_);
-			if (fm == null)
-			{
-				Application.dataPath = Path.Combine(PlayerRun.Root, "src", "Assets");
-				Application.persistentDataPath = PlayerRun.NewSave();
-				new GameObject("Main").AddComponent<main.Main>();
-				fm = FormManagerBase.GetInstance();
-				for (int i = 0; i < 3000 && !(fm.GetTopForm() is TitleForm); i++)
-					Frames(1);
-			}
-			AppData a = game_ = AppData.GetInstance();
-			Assert.True(a.NewGame(0, "inn"));
-			a.frmGame_ = new GameForm();
-			fm.ChangeCurrentForm(a.frmGame_, false);
+			AppData a = InProcessGame.NewGame();
 			for (int i = 0; i < 20 && (i == 0 || fm.GetTopForm() != a.frmGame_); i++)
 			{
 				Frames(20);

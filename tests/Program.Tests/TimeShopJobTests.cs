@@ -9,61 +9,13 @@ using Canvas = bririlin.unity.ui.Canvas;
 namespace Program.Tests
 {
 	/// <summary>Time, events and the trial end; guide book; invest; shop items — on a new game as the title starts it.</summary>
-	public class TimeShopJobTests : System.IDisposable
+	public class TimeShopJobTests
 	{
-		// AppData's instance and the classes that keep it once they have seen it
-		static readonly FieldInfo[] apdats_ = System.Array.ConvertAll(new[] { typeof(AppData), typeof(game.Human), typeof(game.Building), typeof(game.MapChip), typeof(data.ItemData), typeof(data.GuideBookData) },
-			t => t.GetField(t == typeof(AppData) ? "instance_" : "apdat_", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static));
-		static AppData a_;
-		readonly object[] before_ = System.Array.ConvertAll(apdats_, f => f.GetValue(null));
+		static AppData Game() => InProcessGame.NewGame();
 
-		// Other tests keep their own game there: give it back.
-		public void Dispose()
-		{
-			for (int i = 0; i < apdats_.Length; i++)
-				apdats_[i].SetValue(null, before_[i]);
-		}
+		static bririlin.unity.form.FormBase Top() => InProcessGame.Top();
 
-		// The game from its start (main.Main under the player loop) to a new game on the map, as TitleForm.NewGame does it.
-		static AppData Game()
-		{
-			if (a_ == null)
-			{
-				foreach (FieldInfo f in apdats_)
-					f.SetValue(null, null);
-				Application.dataPath = Path.Combine(PlayerRun.Root, "src", "Assets");
-				Application.persistentDataPath = PlayerRun.NewSave();
-				new GameObject("Main").AddComponent<main.Main>();
-				for (int i = 0; i < 3000 && !(Top() is TitleForm); i++)
-				{
-					Frames(1);
-					System.Threading.Thread.Sleep(5);
-				}
-				a_ = AppData.GetInstance();
-			}
-			foreach (FieldInfo f in apdats_)
-				f.SetValue(null, a_);
-			a_.characters_ = new data.Character[a_.characterSource_.Length];
-			for (int i = 0; i < a_.characterSource_.Length; i++)
-				a_.characters_[i] = new data.Character(i, a_.characterSource_[i]);
-			a_.characters_ = (data.Character[])a_.AdjustDataList(a_.characters_, AppData.DATA_CHARA);
-			Assert.True(a_.NewGame(0, "Test"));
-			a_.frmGame_ = new GameForm();
-			FormManager.GetInstance().ChangeCurrentForm(a_.frmGame_, false);
-			Frames(2);
-			return a_;
-		}
-
-		static bririlin.unity.form.FormBase Top()
-		{
-			return FormManager.GetInstance().GetTopForm();
-		}
-
-		static void Frames(int n)
-		{
-			for (; n > 0; n--)
-				PlayerLoop.RunFrame(1f / 30);
-		}
+		static void Frames(int n) => InProcessGame.Frames(n);
 
 		// Presses OK once the form on top has had its frames.
 		static void Ok(int frames = 1)
