@@ -1,7 +1,8 @@
 // Stand-in for the Unity player: the host that starts the game's MonoBehaviour and runs its frames.
 // usage: UnityPlayer [--save DIR] [--assets DIR] [--size WxH] SCRIPT
 // Script lines (# starts a comment; x,y are screen pixels from the top left):
-//   tap X Y | drag X1 Y1 X2 Y2 [FRAMES] | key NAME | wait FRAMES | dialog VALUE... | quit
+//   tap X Y | drag X1 Y1 X2 Y2 [FRAMES] | pinch X Y D1 D2 [FRAMES] | key NAME | wait FRAMES | dialog VALUE... | quit
+// `pinch` moves two fingers apart (D2 > D1) or together around X,Y, D1 to D2 pixels between them.
 // `dialog` queues the reply to the game's next dialog: its values (the button pressed, then any text entered).
 using System;
 using System.IO;
@@ -65,6 +66,18 @@ static class Player
 					Press(x2, y2, false);
 					if (!Frame()) return 0;
 					break;
+				case "pinch":
+					float px = float.Parse(w[1]), py = float.Parse(w[2]), d1 = float.Parse(w[3]), d2 = float.Parse(w[4]);
+					int pinchSteps = w.Length > 5 ? int.Parse(w[5]) : 10;
+					for (int s = 0; s <= pinchSteps; s++)
+					{
+						float d = (d1 + (d2 - d1) * s / pinchSteps) / 2;
+						Input.SetTouches(Finger(0, px - d, py), Finger(1, px + d, py));
+						if (!Frame()) return 0;
+					}
+					Input.SetTouches();
+					if (!Frame()) return 0;
+					break;
 				case "key":
 					KeyCode key = Enum.Parse<KeyCode>(w[1]);
 					Input.SetKey(key, true);
@@ -87,6 +100,8 @@ static class Player
 		}
 		return 0;
 	}
+
+	static Touch Finger(int id, float x, float y) => new Touch { fingerId = id, position = new Vector2(x, Screen.height - y) };
 
 	static void Press(float x, float y, bool down)
 	{

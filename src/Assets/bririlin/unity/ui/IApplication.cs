@@ -51,16 +51,29 @@ namespace bririlin.unity.ui
 			}
 		}
 
-		/** マウス (タッチ) の押下・移動・離しを、画面座標のタッチイベントとして各サーフェスへ渡します */
+		/** マウスまたはタッチ (複数の指) の押下・移動・離しを、画面座標のタッチイベントとして各サーフェスへ渡します */
 		private void DispatchTouch()
 		{
-			bool down = Input.GetMouseButton(0);
+			int count = Input.touchCount;
+			bool down = count > 0 || Input.GetMouseButton(0);
 			if (!down && !touching_) {
 				return;
 			}
 			int action = !down ? MotionEvent.ACTION_UP : touching_ ? MotionEvent.ACTION_MOVE : MotionEvent.ACTION_DOWN;
 			touching_ = down;
-			MotionEvent evt = new MotionEvent(action, new int[] { 0 }, new float[] { Input.mousePosition.x, Screen.height - Input.mousePosition.y }, null, true);
+			int[] ids = { 0 };
+			float[] pos = { Input.mousePosition.x, Screen.height - Input.mousePosition.y };
+			if (count > 0) {
+				ids = new int[count];
+				pos = new float[count * 2];
+				for (int i = 0; i < count; i++) {
+					Touch t = Input.GetTouch(i);
+					ids[i] = t.fingerId;
+					pos[i * 2] = t.position.x;
+					pos[i * 2 + 1] = Screen.height - t.position.y;
+				}
+			}
+			MotionEvent evt = new MotionEvent(action, ids, pos, null, count == 0);
 			java.util.Vector<SurfaceBase> surfaces = Canvas.GetInstance().GetSurfaceManager().GetSurfaceList();
 			for (int i = 0; i < surfaces.Size(); i++) {
 				surfaces.ElementAt(i).OnReceiveTouchEvent(evt);
