@@ -11,18 +11,30 @@ namespace Program.Tests
 	// The game started as the player starts it (main.Main on a GameObject) and taken to the title, whose update runs the
 	// remove-ads purchase (frmGame_.Purchase) while one is asked for. The test plays the login server's answers through the
 	// game's own NetReceiver handlers; the desktop dialogs answer "cancel".
-	public class AdsJobTests
+	public class AdsJobTests : IDisposable
 	{
+		static AppData game_;
+		static readonly System.Reflection.FieldInfo inst_ = typeof(AppData).GetField("instance_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+		readonly object other_ = inst_.GetValue(null);
+
+		// other tests keep their own AppData: the game's is put in for each test and theirs back after it
+		public void Dispose()
+		{
+			inst_.SetValue(null, other_);
+		}
+
 		static AppData Title()
 		{
-			if (!(bririlin.unity.ui.IApplication.GetCurrentApp() is main.Main))
+			inst_.SetValue(null, game_);
+			if (game_ == null)
 			{
 				Application.dataPath = Path.Combine(PlayerRun.Root, "src", "Assets");
 				Application.persistentDataPath = PlayerRun.NewSave();
 				new GameObject("Main").AddComponent<main.Main>();
+				game_ = AppData.GetInstance();
 			}
 			Until(() => form.FormManager.GetInstance().GetTopForm() is form.TitleForm);
-			return AppData.GetInstance();
+			return game_;
 		}
 
 		static void Until(Func<bool> done)
