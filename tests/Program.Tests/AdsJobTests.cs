@@ -16,11 +16,14 @@ namespace Program.Tests
 		static AppData game_;
 		static readonly System.Reflection.FieldInfo inst_ = typeof(AppData).GetField("instance_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
 		readonly object other_ = inst_.GetValue(null);
+		readonly bool adOff_ = GameDefines.IsUseAdOff, login_ = GameDefines.loginFinish;
 
-		// other tests keep their own AppData: the game's is put in for each test and theirs back after it
+		// other tests keep their own AppData and SDK/login state: the game's is put in for each test and theirs back after it
 		public void Dispose()
 		{
 			inst_.SetValue(null, other_);
+			GameDefines.IsUseAdOff = adOff_;
+			GameDefines.loginFinish = login_;
 		}
 
 		static AppData Title()
@@ -55,13 +58,18 @@ namespace Program.Tests
 			NetReceiver.Instance.ReceivePayIsBuy(new Packet { m_object = new GS2C_Pay_Is_Buy_Res { errorCode = ErrorCodes.OK, isBuy = bought, discountPrice = "12.00" } });
 		}
 
-		// what the system menu's remove-ads item does, where the SDK sells ad removal (CY_IfUseSDKLogin "true_true")
+		// the system menu's last item (remove ads), listed where the SDK sells ad removal (CY_IfUseSDKLogin "true_true")
 		static void AskRemoveAds()
 		{
 			GameDefines.IsUseAdOff = true;
-			GameDefines.GoodsId = "offline_ad_off_case0";
-			AppData.b_isClickToPurchase = true;
+			form.FormManager.GetInstance().Push(new form.SubForm(form.SubForm.TYPE_SYSTEM_MENU, 100, 50));
 			Frames(2);
+			bririlin.unity.ui.Canvas.GetInstance().KeyClick(0x20000);
+			Frames(2);
+			bririlin.unity.ui.Canvas.GetInstance().KeyClick(0x100000);
+			Frames(2);
+			Assert.True(form.FormManager.GetInstance().GetTopForm() is form.TitleForm);
+			Assert.Equal("offline_ad_off_case0", GameDefines.GoodsId);
 			Assert.Equal(1, ThirdPartyPlatform.iBuyGameNextPlayer);
 			GameDefines.loginFinish = true;
 		}
@@ -116,6 +124,7 @@ namespace Program.Tests
 			Assert.True(AppData.Success_removeAD());
 			Assert.False(GameDefines.ADMOB_ENABLE);
 			Assert.Equal(1, a.sysSave_.ints[AppData.SYSSAVEI_closeAd]);
+			Assert.Equal(Screen.height, surface.SurfaceManager.gban_.GetY());
 
 			// the title asks no more once it is taken; then the game is put back as it was for the other tests
 			Frames(3);
@@ -126,6 +135,7 @@ namespace Program.Tests
 			GameDefines.ADMOB_ENABLE = true;
 			a.sysSave_.ints[AppData.SYSSAVEI_closeAd] = 0;
 			a.SaveSystem();
+			Frames(1);
 		}
 
 		[Fact]

@@ -46,6 +46,7 @@ public partial class SubForm : MyFormBase {
 			AddMenu(MENU_TUTORIAL, 1);
 			AddMenu(MENU_RANKING, 1);
 			AddMenu(MENU_TITLE, 1);
+			if (GameDefines.IsUseAdOff && main.AppData.m_IsPaySuccess_removeAD == 0) AddMenu(m_Menu_Button_closeAd, 1);
 		} else if (type_ == TYPE_INFO_MENU) {
 			AddMenu(MENU_FACILITY_LIST, 1);
 			AddMenu(MENU_HOTEL_INFO, 1);
