@@ -97,7 +97,8 @@ namespace Program.Tests
 			Assert.False(AppData.b_isClickToPurchase);
 			AdsOn(a);
 
-			// bought at the offer: the order is made, the SDK does not pay, the game's "purchase failed" ends it
+			// "buy" pressed at the offer (the state it leads to; no dialog answers in this process), the goods list as the SDK
+			// hands it: the order is made, the SDK does not pay, the game's "purchase failed" (cancelled) ends it
 			AskRemoveAds();
 			ThirdPartyPlatform.iBuyGameNextPlayer = 2;
 			Globals.Instance.MGameDataManager.MActorData.UpdatePlayerGoodsDataFromBilling(new ShopListInfo { goods_id = GameDefines.GoodsId, goods_name = "remove ads", goods_price = "12.00", goods_number = "1" });
