@@ -14,21 +14,30 @@ namespace Program.Tests
 	public class AdsJobTests : IDisposable
 	{
 		static AppData game_;
-		static readonly System.Reflection.FieldInfo inst_ = typeof(AppData).GetField("instance_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-		readonly object other_ = inst_.GetValue(null);
+		readonly AppData other_ = Use(null);
 		readonly bool adOff_ = GameDefines.IsUseAdOff, login_ = GameDefines.loginFinish;
 
-		// other tests keep their own AppData and SDK/login state: the game's is put in for each test and theirs back after it
+		// The game's classes keep their AppData in static fields: the game's is put in them for each test and the other
+		// tests' (AppData, SDK and login state) back after it.
+		static AppData Use(AppData data)
+		{
+			AppData old = (AppData)typeof(AppData).GetField("instance_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+			foreach (Type t in typeof(AppData).Assembly.GetTypes())
+				foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.DeclaredOnly))
+					if (f.FieldType == typeof(AppData) && !f.IsInitOnly)
+						f.SetValue(null, data);
+			return old;
+		}
+
 		public void Dispose()
 		{
-			inst_.SetValue(null, other_);
+			Use(other_);
 			GameDefines.IsUseAdOff = adOff_;
 			GameDefines.loginFinish = login_;
 		}
 
 		static AppData Title()
 		{
-			inst_.SetValue(null, game_);
 			if (game_ == null)
 			{
 				Application.dataPath = Path.Combine(PlayerRun.Root, "src", "Assets");
@@ -36,6 +45,7 @@ namespace Program.Tests
 				new GameObject("Main").AddComponent<main.Main>();
 				game_ = AppData.GetInstance();
 			}
+			Use(game_);
 			Until(() => form.FormManager.GetInstance().GetTopForm() is form.TitleForm);
 			return game_;
 		}
