@@ -56,9 +56,12 @@ public class ThirdPartyPlatform
 		Quality = quality;
 	}
 
-	// the SDK's own-account login: a guest account of this device, answered to CYReceiver.CY_Login
+	// the SDK's own-account login: a guest account of this device, answered to CYReceiver.CY_Login; the SDK hands down
+	// the game's goods list with it (the remove-ads product)
 	public static void AtlanticLogin()
 	{
+		Globals.Instance.MGameDataManager.MActorData.UpdatePlayerGoodsDataFromBilling(
+			new ShopListInfo { goods_id = GameDefines.GoodsId, goods_name = "去广告", goods_price = "12", goods_number = "1" });
 		JObject data = new JObject(
 			new JProperty("validateInfo", global::System.Guid.NewGuid().ToString("N")),
 			new JProperty("channel_id", ChannelId),

@@ -107,11 +107,10 @@ namespace Program.Tests
 			Assert.False(AppData.b_isClickToPurchase);
 			AdsOn(a);
 
-			// "buy" pressed at the offer (the state it leads to; no dialog answers in this process), the goods list as the SDK
-			// hands it: the order is made, the SDK does not pay, the game's "purchase failed" (cancelled) ends it
+			// "buy" pressed at the offer (the state it leads to; no dialog answers in this process): the order is made, the SDK
+			// does not pay, the game's "purchase failed" (cancelled) ends it
 			AskRemoveAds();
 			ThirdPartyPlatform.iBuyGameNextPlayer = 2;
-			Globals.Instance.MGameDataManager.MActorData.UpdatePlayerGoodsDataFromBilling(new ShopListInfo { goods_id = GameDefines.GoodsId, goods_name = "remove ads", goods_price = "12.00", goods_number = "1" });
 			Frames(1);
 			Assert.Equal(3, ThirdPartyPlatform.iBuyGameNextPlayer);
 			NetReceiver.Instance.ReceivePayAddOrder(new Packet { m_object = new GS2C_Pay_Add_Order_Res { errorCode = ErrorCodes.OK, orderId = "O-unpaid", goodsId = GameDefines.GoodsId, extra = "" } });
