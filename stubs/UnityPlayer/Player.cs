@@ -30,10 +30,11 @@ static class Player
 		}
 		Directory.CreateDirectory(save);
 		// The editor's assembly, as the game's dialogs look it up, is this player's.
-		System.Runtime.Loader.AssemblyLoadContext.Default.Resolving += (context, name) => name.Name == "UnityEditor.dll" ? typeof(Player).Assembly : null;
+		AppDomain.CurrentDomain.AssemblyResolve += (s, e) => new System.Reflection.AssemblyName(e.Name).Name == "UnityEditor.dll" ? typeof(Player).Assembly : null;
 		string replies = Path.Combine(Path.GetFullPath(save), "dialog-replies.txt");
 		File.WriteAllText(replies, "");
 		Environment.SetEnvironmentVariable("UNITY_DIALOG_REPLIES", replies);
+		Environment.SetEnvironmentVariable("PATH", AppContext.BaseDirectory + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
 		Application.dataPath = Path.GetFullPath(assets);
 		Application.persistentDataPath = Path.GetFullPath(save);
 
