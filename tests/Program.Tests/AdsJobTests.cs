@@ -11,11 +11,34 @@ namespace Program.Tests
 	// The game started as the player starts it (main.Main on a GameObject) and taken to the title, whose update runs the
 	// remove-ads purchase (frmGame_.Purchase) while one is asked for. The test plays the login server's answers through the
 	// game's own NetReceiver handlers; the desktop dialogs answer "cancel".
-	public class AdsJobTests : IDisposable
+	// the game of these tests, ended after them so that it runs no frames of the other tests
+	public class AdsGame : IDisposable
+	{
+		public readonly GameObject Main = new GameObject("Main");
+
+		public void Dispose()
+		{
+			UnityEngine.Object.Destroy(Main);
+		}
+	}
+
+	public class AdsJobTests : IDisposable, IClassFixture<AdsGame>
 	{
 		static AppData game_;
 		readonly AppData other_ = Use(null);
 		readonly bool adOff_ = GameDefines.IsUseAdOff, login_ = GameDefines.loginFinish;
+
+		public AdsJobTests(AdsGame game)
+		{
+			if (game_ == null)
+			{
+				Application.dataPath = Path.Combine(PlayerRun.Root, "src", "Assets");
+				Application.persistentDataPath = PlayerRun.NewSave();
+				game.Main.AddComponent<main.Main>();
+				game_ = AppData.GetInstance();
+			}
+			Use(game_);
+		}
 
 		// The game's classes keep their AppData in static fields: the game's is put in them for each test and the other
 		// tests' (AppData, SDK and login state) back after it.
@@ -38,14 +61,6 @@ namespace Program.Tests
 
 		static AppData Title()
 		{
-			if (game_ == null)
-			{
-				Application.dataPath = Path.Combine(PlayerRun.Root, "src", "Assets");
-				Application.persistentDataPath = PlayerRun.NewSave();
-				new GameObject("Main").AddComponent<main.Main>();
-				game_ = AppData.GetInstance();
-			}
-			Use(game_);
 			Until(() => form.FormManager.GetInstance().GetTopForm() is form.TitleForm);
 			return game_;
 		}
