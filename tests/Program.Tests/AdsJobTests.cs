@@ -8,10 +8,7 @@ using main;
 
 namespace Program.Tests
 {
-	// The game started as the player starts it (main.Main on a GameObject) and taken to the title, whose update runs the
-	// remove-ads purchase (frmGame_.Purchase) while one is asked for. The test plays the login server's answers through the
-	// game's own NetReceiver handlers; the desktop dialogs answer "cancel".
-	// the game of these tests, ended after them so that it runs no frames of the other tests
+	// The game of these tests, ended after them so that it runs no frames of the other tests.
 	public class AdsGame : IDisposable
 	{
 		public readonly GameObject Main = new GameObject("Main");
@@ -22,6 +19,9 @@ namespace Program.Tests
 		}
 	}
 
+	// The game started as the player starts it (main.Main on a GameObject) and taken to the title, whose update runs the
+	// remove-ads purchase (frmGame_.Purchase) while one is asked for. The tests play the login server's answers through the
+	// game's own NetReceiver handlers; with no dialog program in this process the game's dialogs answer "cancel".
 	public class AdsJobTests : IDisposable, IClassFixture<AdsGame>
 	{
 		static AppData game_;
