@@ -1,0 +1,181 @@
+using System;
+using System.IO;
+using System.Threading;
+using rennotia;
+using UnityEngine;
+using Xunit;
+using main;
+
+namespace Program.Tests
+{
+	// The game of these tests, ended after them so that it runs no frames of the other tests.
+	public class AdsGame : IDisposable
+	{
+		public readonly GameObject Main = new GameObject("Main");
+
+		public void Dispose()
+		{
+			UnityEngine.Object.Destroy(Main);
+		}
+	}
+
+	// The game started as the player starts it (main.Main on a GameObject) and taken to the title, whose update runs the
+	// remove-ads purchase (frmGame_.Purchase) while one is asked for. The tests play the login server's answers through the
+	// game's own NetReceiver handlers; with no dialog program in this process the game's dialogs answer "cancel".
+	public class AdsJobTests : IDisposable, IClassFixture<AdsGame>
+	{
+		static AppData game_;
+		readonly AppData other_ = Use(null);
+		readonly bool adOff_ = GameDefines.IsUseAdOff, login_ = GameDefines.loginFinish;
+
+		public AdsJobTests(AdsGame game)
+		{
+			if (game_ == null)
+			{
+				Application.dataPath = Path.Combine(PlayerRun.Root, "src", "Assets");
+				Application.persistentDataPath = PlayerRun.NewSave();
+				game.Main.AddComponent<main.Main>();
+				game_ = AppData.GetInstance();
+			}
+			Use(game_);
+		}
+
+		// The game's classes keep their AppData in static fields: the game's is put in them for each test and the other
+		// tests' (AppData, SDK and login state) back after it.
+		static AppData Use(AppData data)
+		{
+			AppData old = (AppData)typeof(AppData).GetField("instance_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+			foreach (Type t in typeof(AppData).Assembly.GetTypes())
+				foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.DeclaredOnly))
+					if (f.FieldType == typeof(AppData) && !f.IsInitOnly)
+						f.SetValue(null, data);
+			return old;
+		}
+
+		public void Dispose()
+		{
+			Use(other_);
+			GameDefines.IsUseAdOff = adOff_;
+			GameDefines.loginFinish = login_;
+		}
+
+		static AppData Title()
+		{
+			Until(() => form.FormManager.GetInstance().GetTopForm() is form.TitleForm);
+			return game_;
+		}
+
+		static void Until(Func<bool> done)
+		{
+			for (DateTime end = DateTime.Now.AddSeconds(20); !done() && DateTime.Now < end; Thread.Sleep(2))
+				PlayerLoop.RunFrame(1f / 30);
+			Assert.True(done());
+		}
+
+		static void Frames(int n)
+		{
+			for (; n > 0; n--)
+				PlayerLoop.RunFrame(1f / 30);
+		}
+
+		static void IsBuy(bool bought)
+		{
+			NetReceiver.Instance.ReceivePayIsBuy(new Packet { m_object = new GS2C_Pay_Is_Buy_Res { errorCode = ErrorCodes.OK, isBuy = bought, discountPrice = "12.00" } });
+		}
+
+		// the system menu's last item (remove ads), listed where the SDK sells ad removal (CY_IfUseSDKLogin "true_true")
+		static void AskRemoveAds()
+		{
+			GameDefines.IsUseAdOff = true;
+			form.FormManager.GetInstance().Push(new form.SubForm(form.SubForm.TYPE_SYSTEM_MENU, 100, 50));
+			Frames(2);
+			bririlin.unity.ui.Canvas.GetInstance().KeyClick(0x20000);
+			Frames(2);
+			bririlin.unity.ui.Canvas.GetInstance().KeyClick(0x100000);
+			Frames(2);
+			Assert.True(form.FormManager.GetInstance().GetTopForm() is form.TitleForm);
+			Assert.Equal("offline_ad_off_case0", GameDefines.GoodsId);
+			Assert.Equal(1, ThirdPartyPlatform.iBuyGameNextPlayer);
+			GameDefines.loginFinish = true;
+		}
+
+		static void AdsOn(AppData a)
+		{
+			Assert.False(AppData.Success_removeAD());
+			Assert.True(GameDefines.ADMOB_ENABLE);
+			Assert.Equal(0, a.sysSave_.ints[AppData.SYSSAVEI_closeAd]);
+			Assert.Equal(Screen.height - GameDefines.GetAdHeight(), surface.SurfaceManager.gban_.GetY());
+			Assert.Equal(GameDefines.GetAdHeight(), surface.SurfaceManager.gban_.GetHeight());
+		}
+
+		[Fact]
+		public void UnpaidRemoveAdsPurchaseEndsWithAdsOn()
+		{
+			AppData a = Title();
+			AdsOn(a);
+
+			// the price is offered and declined
+			AskRemoveAds();
+			IsBuy(false);
+			Frames(2);
+			Assert.Equal(0, ThirdPartyPlatform.iBuyGameNextPlayer);
+			Assert.False(AppData.b_isClickToPurchase);
+			AdsOn(a);
+
+			// "buy" pressed at the offer (the state it leads to; no dialog answers in this process): the order is made, the SDK
+			// does not pay, the game's "purchase failed" (cancelled) ends it
+			AskRemoveAds();
+			ThirdPartyPlatform.iBuyGameNextPlayer = 2;
+			Frames(1);
+			Assert.Equal(3, ThirdPartyPlatform.iBuyGameNextPlayer);
+			NetReceiver.Instance.ReceivePayAddOrder(new Packet { m_object = new GS2C_Pay_Add_Order_Res { errorCode = ErrorCodes.OK, orderId = "O-unpaid", goodsId = GameDefines.GoodsId, extra = "" } });
+			Assert.True(CYReceiver.PayFailed);
+			Frames(3);
+			Assert.Equal(0, ThirdPartyPlatform.iBuyGameNextPlayer);
+			Assert.False(AppData.b_isClickToPurchase);
+			Assert.False(CYReceiver.PayFailed);
+			AdsOn(a);
+		}
+
+		[Fact]
+		public void PaidRemoveAdsIsTakenOnceAndTurnsAdsOff()
+		{
+			AppData a = Title();
+			AskRemoveAds();
+			IsBuy(true);
+			Assert.True(ThirdPartyPlatform.PaySuccess_removeAD);
+			Frames(3);
+			Assert.Equal(0, ThirdPartyPlatform.iBuyGameNextPlayer);
+			Assert.True(AppData.Success_removeAD());
+			Assert.False(GameDefines.ADMOB_ENABLE);
+			Assert.Equal(1, a.sysSave_.ints[AppData.SYSSAVEI_closeAd]);
+			Assert.Equal(Screen.height, surface.SurfaceManager.gban_.GetY());
+
+			// the title asks no more once it is taken; then the game is put back as it was for the other tests
+			Frames(3);
+			Assert.Equal(0, ThirdPartyPlatform.iBuyGameNextPlayer);
+			AppData.b_isClickToPurchase = false;
+			ThirdPartyPlatform.PaySuccess_removeAD = false;
+			AppData.m_IsPaySuccess_removeAD = 0;
+			GameDefines.ADMOB_ENABLE = true;
+			a.sysSave_.ints[AppData.SYSSAVEI_closeAd] = 0;
+			a.SaveSystem();
+			Frames(1);
+		}
+
+		[Fact]
+		public void StoreMadeAtStartSellsNothing()
+		{
+			AppData a = Title();
+			system.billing.MyBilling store = (system.billing.MyBilling)system.billing.ui.BillingManager.GetInstance();
+			foreach (string id in new[] { "ad_off_case0", "ticket_1_case0" })
+			{
+				system.billing.ui.BillingItem item = store.GetItem(id);
+				Assert.False(store.LaunchPurchaseFlow(item));
+				Assert.Equal(0, item.GetState());
+			}
+			Assert.Equal(0, store.GetPurchaseLog().Size());
+			AdsOn(a);
+		}
+	}
+}
