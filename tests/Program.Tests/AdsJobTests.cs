@@ -8,59 +8,28 @@ using main;
 
 namespace Program.Tests
 {
-	// The game of these tests, ended after them so that it runs no frames of the other tests.
-	public class AdsGame : IDisposable
-	{
-		public readonly GameObject Main = new GameObject("Main");
-
-		public void Dispose()
-		{
-			UnityEngine.Object.Destroy(Main);
-		}
-	}
-
 	// The game started as the player starts it (main.Main on a GameObject) and taken to the title, whose update runs the
 	// remove-ads purchase (frmGame_.Purchase) while one is asked for. The tests play the login server's answers through the
 	// game's own NetReceiver handlers; with no dialog program in this process the game's dialogs answer "cancel".
-	public class AdsJobTests : IDisposable, IClassFixture<AdsGame>
+	public class AdsJobTests : IDisposable
 	{
 		static AppData game_;
-		readonly AppData other_ = Use(null);
 		readonly bool adOff_ = GameDefines.IsUseAdOff, login_ = GameDefines.loginFinish;
 
-		public AdsJobTests(AdsGame game)
+		public AdsJobTests()
 		{
-			if (game_ == null)
-			{
-				Application.dataPath = Path.Combine(PlayerRun.Root, "src", "Assets");
-				Application.persistentDataPath = PlayerRun.NewSave();
-				game.Main.AddComponent<main.Main>();
-				game_ = AppData.GetInstance();
-			}
-			Use(game_);
-		}
-
-		// The game's classes keep their AppData in static fields: the game's is put in them for each test and the other
-		// tests' (AppData, SDK and login state) back after it.
-		static AppData Use(AppData data)
-		{
-			AppData old = (AppData)typeof(AppData).GetField("instance_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-			foreach (Type t in typeof(AppData).Assembly.GetTypes())
-				foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.DeclaredOnly))
-					if (f.FieldType == typeof(AppData) && !f.IsInitOnly)
-						f.SetValue(null, data);
-			return old;
+			game_ = InProcessGame.Boot();
 		}
 
 		public void Dispose()
 		{
-			Use(other_);
 			GameDefines.IsUseAdOff = adOff_;
 			GameDefines.loginFinish = login_;
 		}
 
 		static AppData Title()
 		{
+			form.FormManager.GetInstance().ChangeCurrentForm(game_.frmTitle_, false);
 			Until(() => form.FormManager.GetInstance().GetTopForm() is form.TitleForm);
 			return game_;
 		}

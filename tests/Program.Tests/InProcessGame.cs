@@ -35,7 +35,8 @@ namespace Program.Tests
 				PlayerLoop.RunFrame(1f / 30);
 		}
 
-		public static AppData NewGame()
+		/// <summary>The game booted to the title (once), made the game's AppData again.</summary>
+		public static AppData Boot()
 		{
 			if (a_ == null)
 			{
@@ -51,6 +52,14 @@ namespace Program.Tests
 				a_ = AppData.GetInstance();
 			}
 			Use(a_);
+			// the engine runs every frame on its main thread: this test's
+			typeof(bririlin.unity.ui.IApplication).GetField("uiThread_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(bririlin.unity.ui.IApplication.GetCurrentApp(), System.Threading.Thread.CurrentThread);
+			return a_;
+		}
+
+		public static AppData NewGame()
+		{
+			Boot();
 			a_.characters_ = new data.Character[a_.characterSource_.Length];
 			for (int i = 0; i < a_.characterSource_.Length; i++)
 				a_.characters_[i] = new data.Character(i, a_.characterSource_[i]);
