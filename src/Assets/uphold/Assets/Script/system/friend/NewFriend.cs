@@ -230,7 +230,7 @@ public abstract class FriendData {
 	public void CgiApproveFriend(string friendId) {
 		if (!CheckRegistFriend()) throw new System.Exception();
 
-		var query  = bririlin.unity.system.BririlinBase.MakeQuery("friendid=", friendId);
+		var query  = bririlin.unity.system.BririlinBase.MakeQuery("friendid", friendId);
 		var mquery = bririlin.unity.system.BririlinBase.MakeQuery("max", JString.ValueOf(FRIEND_MAX));
 		bririlin.unity.system.BririlinBase.Connect("friend/friend_approve.php" + query + mquery);
 	}
@@ -238,7 +238,7 @@ public abstract class FriendData {
 	public void CgiRefuseFriend(string friendId) {
 		if (!CheckRegistFriend()) throw new System.Exception();
 
-		var query = bririlin.unity.system.BririlinBase.MakeQuery("friendid=", friendId);
+		var query = bririlin.unity.system.BririlinBase.MakeQuery("friendid", friendId);
 		bririlin.unity.system.BririlinBase.Connect("friend/friend_refuse.php" + query);
 	}
 

@@ -1,0 +1,92 @@
+using System;
+using System.Reflection;
+using System.Threading;
+using bririlin.unity.system;
+using UnityEngine;
+using Xunit;
+
+namespace Program.Tests
+{
+	// The game started in-process as the player starts it (main.Main on a GameObject), run to the title, no server.
+	public class GameFixture : IDisposable
+	{
+		public readonly string Save = PlayerRun.NewSave();
+		readonly GameObject main_ = new GameObject("Main");
+
+		public GameFixture()
+		{
+			Application.dataPath = System.IO.Path.Combine(PlayerRun.Root, "src", "Assets");
+			Application.persistentDataPath = Save;
+			PlayerPrefs.SetString("_notification_data", "gift\nnews");
+			Reset(typeof(main.AppData), typeof(BririlinBase), typeof(bririlin.unity.system.notification.ui.NotifyManager));
+			main_.AddComponent<main.Main>();
+			Frames(0, () => bririlin.unity.form.FormManagerBase.GetInstance().GetTopForm() is form.TitleForm);
+		}
+
+		public static void Reset(params Type[] types)
+		{
+			foreach (Type t in types)
+				t.GetField("instance_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		}
+
+		// Runs frames (at least min, at most 10 s) until the condition holds; the calling thread is the game's UI thread.
+		public void Frames(int min, Func<bool> until)
+		{
+			typeof(bririlin.unity.ui.IApplication).GetField("uiThread_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(main.Main.GetInstance(), Thread.CurrentThread);
+			for (DateTime end = DateTime.Now.AddSeconds(10); (min-- > 0 || !until()) && DateTime.Now < end; Thread.Sleep(2))
+				PlayerLoop.RunFrame(1f / 30);
+			Assert.True(until());
+		}
+
+		public void Dispose()
+		{
+			UnityEngine.Object.Destroy(main_);
+		}
+	}
+
+	public class ServiceJobTests : IClassFixture<GameFixture>
+	{
+		readonly GameFixture game_;
+
+		public ServiceJobTests(GameFixture game)
+		{
+			game_ = game;
+			game.Frames(0, () => true);
+		}
+
+		[Fact]
+		public void FriendIdIsMadeAtRegistAndKeptOverARestart()
+		{
+			system.friend.MyFriend friend = system.friend.MyFriend.GetInstance();
+			Assert.Equal("0", BririlinBase.GetInstance().GetFriendId());
+			friend.SetFriendName("Taro");
+			Assert.True(system.BririlinService.GetInstance().CheckUserId());
+			Assert.Equal("100", BririlinBase.GetInstance().GetFriendId());
+
+			Assert.False(friend.UpdateRandomFriend());
+			Assert.ThrowsAny<Exception>(() => friend.CgiApproveFriend("7"));
+			var http = (bririlin.unity.io.HttpObject)typeof(BririlinBase).GetField("http_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(BririlinBase.GetInstance());
+			Assert.Contains("friend/friend_approve.php?", http.GetErrorUrl());
+			Assert.Contains("&friendid=7&max=5", http.GetErrorUrl());
+
+			friend.SetFriendName("");
+			GameFixture.Reset(typeof(BririlinBase));
+			system.BririlinService.GetInstance();
+			game_.Frames(0, () => BririlinBase.GetInstance().GetFriendId() == "100");
+			Assert.Equal("1", BririlinBase.GetInstance().GetUserId());
+			Assert.Equal("Taro", friend.GetFriendName());
+		}
+
+		[Fact]
+		public void NotificationsReceivedAreKeptWhileFramesRunWithoutServer()
+		{
+			var notify = bririlin.unity.system.notification.ui.NotifyManager.GetInstance();
+			Assert.IsType<system.notification.MyNotify>(notify);
+			game_.Frames(30, () => true);
+			Assert.Equal(2, notify.GetValuesNum());
+			notify.RemoveValues(0);
+			Assert.Equal("news", notify.GetValue(0));
+			Assert.Equal("news", PlayerPrefs.GetString("_notification_data"));
+		}
+	}
+}
