@@ -44,7 +44,13 @@ namespace Program.Tests
 		}
 	}
 
-	public class ServiceJobTests : IClassFixture<GameFixture>
+	[CollectionDefinition("game")]
+	public class GameCollection : ICollectionFixture<GameFixture>
+	{
+	}
+
+	[Collection("game")]
+	public class ServiceJobTests
 	{
 		readonly GameFixture game_;
 
@@ -87,6 +93,65 @@ namespace Program.Tests
 			notify.RemoveValues(0);
 			Assert.Equal("news", notify.GetValue(0));
 			Assert.Equal("news", PlayerPrefs.GetString("_notification_data"));
+		}
+	}
+}
+namespace Program.Tests
+{
+	// The support form (SpForm, shown with Config.DEBUG) over HTTP to the servers at Config's addresses.
+	[Collection("game")]
+	public class SupportJobTests
+	{
+		readonly GameFixture game_;
+		readonly bririlin.unity.form.FormManagerBase forms_ = bririlin.unity.form.FormManagerBase.GetInstance();
+
+		public SupportJobTests(GameFixture game)
+		{
+			game_ = game;
+			game.Frames(0, () => true);
+			bririlin.common.cfg.Config.DEBUG = true;
+		}
+
+		static FieldInfo Field(string name)
+		{
+			for (Type t = typeof(form.SpForm); ; t = t.BaseType)
+				if (t.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance) is FieldInfo f)
+					return f;
+		}
+
+		// Opens the form and answers yes to the command with the given id, as its own dialog does.
+		form.SpForm Choose(form.SpForm sp, int id)
+		{
+			forms_.Push(sp);
+			game_.Frames(2, () => forms_.GetTopForm() == sp);
+			var commands = (java.util.Vector)Field("commands_").GetValue(sp);
+			int i = 0;
+			while (((string[])commands.ElementAt(i))[0] != id.ToString())
+				i++;
+			sp.SetTouchValue(131072, i);
+			form.SubForm yes = new form.SubForm(form.SubForm.TYPE_DIALOG);
+			Field("result_").SetValue(yes, 0);
+			Field("dialog_").SetValue(sp, yes);
+			return sp;
+		}
+
+		[Fact]
+		public void ErrorReportTellsTheFailedCgiAndRestoreWithoutServerAsksToRetry()
+		{
+			Exception error = Assert.ThrowsAny<Exception>(() => main.AppData.GetInstance().CgiRanking("1", "2", "3"));
+			form.SpForm sp = Choose(new form.SpForm(error), -4);
+			Assert.StartsWith("ranking,-98\n", (string)Field("text_").GetValue(sp));
+			Assert.Contains("IOException", (string)Field("text_").GetValue(sp));
+			game_.Frames(1, () => (int)Field("state_").GetValue(sp) == 2 && Field("th_").GetValue(sp) == null && forms_.GetTopForm() is form.SubForm);
+			Assert.Contains("sp.php?gm=53&ver=100&load=save.bin&size=1", (string)Field("errorText_").GetValue(sp));
+			Close(sp);
+		}
+
+		void Close(form.SpForm sp)
+		{
+			forms_.Pop(forms_.GetTopForm());
+			forms_.Pop(sp);
+			game_.Frames(1, () => forms_.GetTopForm() is form.TitleForm);
 		}
 	}
 }

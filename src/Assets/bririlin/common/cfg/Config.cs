@@ -69,10 +69,10 @@ namespace bririlin.common.cfg
 		public static string OUTPUT_CSV_NAME = "language";
 		/** サーバーのURL（設定） */
 		public static string URL_DATA = "http://127.0.0.1/data/";
-		public static string URL_REGIST = "http://127.0.0.1/regist.php";
-		public static string URL_REGIST_SCORE = "http://127.0.0.1/regist_score.php";
-		public static string URL_GET_SCORE = "http://127.0.0.1/get_score.php";
-		public static string URL_RANKING = "http://127.0.0.1/ranking.php";
+		public static string URL_REGIST = "http://127.0.0.1/regist.php?gm=53";
+		public static string URL_REGIST_SCORE = "http://127.0.0.1/regist_score.php?gm=53";
+		public static string URL_GET_SCORE = "http://127.0.0.1/get_score.php?gm=53";
+		public static string URL_RANKING = "http://127.0.0.1/ranking.php?gm=53";
 		public static string URL_SP = "http://127.0.0.1/sp.php?gm=53";
 		/** 描画数・面積の計測値 */
 		public static int drawImageCount_, drawStringCount_, drawShapeCount_, createImageArea_;
