@@ -100,7 +100,7 @@ namespace Program.Tests
 {
 	// The support form (SpForm, shown with Config.DEBUG) over HTTP to the servers at Config's addresses.
 	[Collection("game")]
-	public class SupportJobTests
+	public partial class SupportJobTests
 	{
 		readonly GameFixture game_;
 		readonly bririlin.unity.form.FormManagerBase forms_ = bririlin.unity.form.FormManagerBase.GetInstance();
