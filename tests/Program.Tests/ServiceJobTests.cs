@@ -100,7 +100,7 @@ namespace Program.Tests
 {
 	// The support form (SpForm, shown with Config.DEBUG) over HTTP to the servers at Config's addresses.
 	[Collection("game")]
-	public partial class SupportJobTests
+	public partial class SupportJobTests : IDisposable
 	{
 		readonly GameFixture game_;
 		readonly bririlin.unity.form.FormManagerBase forms_ = bririlin.unity.form.FormManagerBase.GetInstance();
@@ -110,6 +110,11 @@ namespace Program.Tests
 			game_ = game;
 			game.Frames(0, () => true);
 			bririlin.common.cfg.Config.DEBUG = true;
+		}
+
+		public void Dispose()
+		{
+			bririlin.common.cfg.Config.DEBUG = false;
 		}
 
 		static FieldInfo Field(string name)
