@@ -38,9 +38,14 @@ namespace Program.Tests
 			Assert.True(until());
 		}
 
+		// The game ends; what holds its AppData lets go of it, as before the start.
 		public void Dispose()
 		{
 			UnityEngine.Object.Destroy(main_);
+			foreach (Type t in typeof(main.AppData).Assembly.GetTypes())
+				foreach (FieldInfo f in t.GetFields(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static))
+					if (f.FieldType == typeof(main.AppData) && !f.IsInitOnly && !t.ContainsGenericParameters)
+						f.SetValue(null, null);
 		}
 	}
 
