@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using bririlin.unity.system;
@@ -7,45 +8,78 @@ using Xunit;
 
 namespace Program.Tests
 {
-	// The game started in-process as the player starts it (main.Main on a GameObject), run to the title, no server.
+	// The game in this process, as the player starts it (main.Main on a GameObject, run to the title), no server.
+	// One game serves every in-process game test: a running one is taken over, and one started here is handed to the menu tests.
 	public class GameFixture : IDisposable
 	{
-		public readonly string Save = PlayerRun.NewSave();
-		readonly GameObject main_ = new GameObject("Main");
+		const BindingFlags ANY = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
+		public readonly main.Main Main;
+		readonly object[] before_;
 
 		public GameFixture()
 		{
-			Application.dataPath = System.IO.Path.Combine(PlayerRun.Root, "src", "Assets");
-			Application.persistentDataPath = Save;
+			GameObject go = GameObject.Find("Main");
+			bool start = go == null;
+			if (start)
+			{
+				Application.dataPath = System.IO.Path.Combine(PlayerRun.Root, "src", "Assets");
+				Application.persistentDataPath = PlayerRun.NewSave();
+				Use(null);
+				(go = new GameObject("Main")).AddComponent<main.Main>();
+			}
+			Main = ((System.Collections.IEnumerable)typeof(GameObject).GetField("components_", ANY).GetValue(go)).OfType<main.Main>().First();
+			before_ = new[] { Field(typeof(bririlin.unity.ui.IApplication), "current_").GetValue(null), Field(typeof(bririlin.unity.ui.IApplication), "uiThread_").GetValue(Main) };
+			Field(typeof(bririlin.unity.ui.IApplication), "current_").SetValue(null, Main);
+			Field(typeof(bririlin.unity.native.BririlinPlugin), "app_").SetValue(null, Main);
+			Use((main.AppData)Field(typeof(main.Main), "apdat_").GetValue(Main));
+			Field(typeof(bririlin.unity.form.FormManagerBase), "instance_").SetValue(null, Main.GetFormManager());
+			Frames(0, () => !start || bririlin.unity.form.FormManagerBase.GetInstance().GetTopForm() is form.TitleForm);
+			if (typeof(GameFixture).Assembly.GetType("Program.Tests.MenuJobTests") is Type menu && Field(menu, "fm").GetValue(null) == null)
+			{
+				Field(menu, "fm").SetValue(null, bririlin.unity.form.FormManagerBase.GetInstance());
+				Field(menu, "game_").SetValue(null, main.AppData.GetInstance());
+			}
+			string dat = System.IO.Path.Combine(Application.persistentDataPath, "files", "bririlin.dat");
+			if (System.IO.File.Exists(dat))
+				System.IO.File.Delete(dat);
 			PlayerPrefs.SetString("_notification_data", "gift\nnews");
-			Reset(typeof(main.AppData), typeof(BririlinBase), typeof(bririlin.unity.system.notification.ui.NotifyManager));
-			main_.AddComponent<main.Main>();
-			Frames(0, () => bririlin.unity.form.FormManagerBase.GetInstance().GetTopForm() is form.TitleForm);
+			Reset(typeof(BririlinBase), typeof(bririlin.unity.system.notification.ui.NotifyManager));
+			system.BririlinService.GetInstance();
+			system.notification.MyNotify.GetInstance();
 		}
+
+		static FieldInfo Field(Type t, string name) => t.GetField(name, ANY);
 
 		public static void Reset(params Type[] types)
 		{
 			foreach (Type t in types)
-				t.GetField("instance_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+				Field(t, "instance_").SetValue(null, null);
+		}
+
+		// The game's classes keep the AppData they first meet: hands them the game's (or none). Its form manager is handed back above.
+		static void Use(main.AppData a)
+		{
+			foreach (Type t in typeof(main.AppData).Assembly.GetTypes())
+				foreach (FieldInfo f in t.GetFields(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static))
+					if (f.FieldType == typeof(main.AppData) && !f.IsInitOnly && !t.ContainsGenericParameters)
+						f.SetValue(null, a);
 		}
 
 		// Runs frames (at least min, at most 10 s) until the condition holds; the calling thread is the game's UI thread.
 		public void Frames(int min, Func<bool> until)
 		{
-			typeof(bririlin.unity.ui.IApplication).GetField("uiThread_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(main.Main.GetInstance(), Thread.CurrentThread);
+			Field(typeof(bririlin.unity.ui.IApplication), "uiThread_").SetValue(Main, Thread.CurrentThread);
 			for (DateTime end = DateTime.Now.AddSeconds(10); (min-- > 0 || !until()) && DateTime.Now < end; Thread.Sleep(2))
 				PlayerLoop.RunFrame(1f / 30);
 			Assert.True(until());
 		}
 
-		// The game ends; what holds its AppData lets go of it, as before the start.
 		public void Dispose()
 		{
-			UnityEngine.Object.Destroy(main_);
-			foreach (Type t in typeof(main.AppData).Assembly.GetTypes())
-				foreach (FieldInfo f in t.GetFields(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static))
-					if (f.FieldType == typeof(main.AppData) && !f.IsInitOnly && !t.ContainsGenericParameters)
-						f.SetValue(null, null);
+			Field(typeof(bririlin.unity.ui.IApplication), "current_").SetValue(null, before_[0]);
+			Field(typeof(bririlin.unity.native.BririlinPlugin), "app_").SetValue(null, before_[0]);
+			Field(typeof(bririlin.unity.ui.IApplication), "uiThread_").SetValue(Main, before_[1]);
+			Use(null);
 		}
 	}
 
@@ -109,6 +143,7 @@ namespace Program.Tests
 	{
 		readonly GameFixture game_;
 		readonly bririlin.unity.form.FormManagerBase forms_ = bririlin.unity.form.FormManagerBase.GetInstance();
+		bririlin.unity.form.FormBase below_;
 
 		public SupportJobTests(GameFixture game)
 		{
@@ -132,8 +167,9 @@ namespace Program.Tests
 		// Opens the form and answers yes to the command with the given id, as its own dialog does.
 		form.SpForm Choose(form.SpForm sp, int id)
 		{
+			below_ = forms_.GetTopForm();
 			forms_.Push(sp);
-			game_.Frames(2, () => forms_.GetTopForm() == sp);
+			game_.Frames(2, () => forms_.GetTopForm() == sp && Field("commands_").GetValue(sp) != null);
 			var commands = (java.util.Vector)Field("commands_").GetValue(sp);
 			int i = 0;
 			while (((string[])commands.ElementAt(i))[0] != id.ToString())
@@ -149,10 +185,13 @@ namespace Program.Tests
 		public void ErrorReportTellsTheFailedCgiAndRestoreWithoutServerAsksToRetry()
 		{
 			Exception error = Assert.ThrowsAny<Exception>(() => main.AppData.GetInstance().CgiRanking("1", "2", "3"));
+			string url = bririlin.common.cfg.Config.URL_SP;
+			bririlin.common.cfg.Config.URL_SP = "http://127.0.0.1/sp.php?gm=53";
 			form.SpForm sp = Choose(new form.SpForm(error), -4);
 			Assert.StartsWith("ranking,-98\n", (string)Field("text_").GetValue(sp));
 			Assert.Contains("IOException", (string)Field("text_").GetValue(sp));
 			game_.Frames(1, () => (int)Field("state_").GetValue(sp) == 2 && Field("th_").GetValue(sp) == null && forms_.GetTopForm() is form.SubForm);
+			bririlin.common.cfg.Config.URL_SP = url;
 			Assert.Contains("sp.php?gm=53&ver=100&load=save.bin&size=1", (string)Field("errorText_").GetValue(sp));
 			Close(sp);
 		}
@@ -161,7 +200,7 @@ namespace Program.Tests
 		{
 			forms_.Pop(forms_.GetTopForm());
 			forms_.Pop(sp);
-			game_.Frames(1, () => forms_.GetTopForm() is form.TitleForm);
+			game_.Frames(1, () => forms_.GetTopForm() == below_);
 		}
 	}
 }

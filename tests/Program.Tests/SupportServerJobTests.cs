@@ -34,7 +34,7 @@ namespace Program.Tests
 			Close(sp);
 
 			sp = Choose(new form.SpForm(), -4);
-			game_.Frames(1, () => forms_.GetTopForm() is form.TitleForm);
+			game_.Frames(1, () => forms_.GetTopForm() == below_);
 			bririlin.common.cfg.Config.URL_SP = url;
 			Assert.Equal(record, bririlin.unity.io.RecordStore.ReadRecord(main.AppData.RS_SYSTEM, main.AppData.RSSYS_SAVE1));
 			Assert.Equal("Yumoto", apdat.sysSave_.strs[main.AppData.SYSSAVES_SAVE1_NAME]);
