@@ -8,8 +8,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-	// The game in this process, as the player starts it (main.Main on a GameObject, run to the title), no server.
-	// One game serves every in-process game test: a running one is taken over, and one started here is handed to the menu tests.
+	// The one in-process game of the job tests (a new game on the map), made this fixture's UI thread and app; no server.
 	public class GameFixture : IDisposable
 	{
 		const BindingFlags ANY = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
@@ -18,27 +17,12 @@ namespace Program.Tests
 
 		public GameFixture()
 		{
-			GameObject go = GameObject.Find("Main");
-			bool start = go == null;
-			if (start)
-			{
-				Application.dataPath = System.IO.Path.Combine(PlayerRun.Root, "src", "Assets");
-				Application.persistentDataPath = PlayerRun.NewSave();
-				Use(null);
-				(go = new GameObject("Main")).AddComponent<main.Main>();
-			}
-			Main = ((System.Collections.IEnumerable)typeof(GameObject).GetField("components_", ANY).GetValue(go)).OfType<main.Main>().First();
+			InProcessGame.NewGame();
+			Main = ((System.Collections.IEnumerable)typeof(GameObject).GetField("components_", ANY).GetValue(GameObject.Find("Main"))).OfType<main.Main>().First();
 			before_ = new[] { Field(typeof(bririlin.unity.ui.IApplication), "current_").GetValue(null), Field(typeof(bririlin.unity.ui.IApplication), "uiThread_").GetValue(Main) };
 			Field(typeof(bririlin.unity.ui.IApplication), "current_").SetValue(null, Main);
 			Field(typeof(bririlin.unity.native.BririlinPlugin), "app_").SetValue(null, Main);
-			Use((main.AppData)Field(typeof(main.Main), "apdat_").GetValue(Main));
 			Field(typeof(bririlin.unity.form.FormManagerBase), "instance_").SetValue(null, Main.GetFormManager());
-			Frames(0, () => !start || bririlin.unity.form.FormManagerBase.GetInstance().GetTopForm() is form.TitleForm);
-			if (typeof(GameFixture).Assembly.GetType("Program.Tests.MenuJobTests") is Type menu && Field(menu, "fm").GetValue(null) == null)
-			{
-				Field(menu, "fm").SetValue(null, bririlin.unity.form.FormManagerBase.GetInstance());
-				Field(menu, "game_").SetValue(null, main.AppData.GetInstance());
-			}
 			string dat = System.IO.Path.Combine(Application.persistentDataPath, "files", "bririlin.dat");
 			if (System.IO.File.Exists(dat))
 				System.IO.File.Delete(dat);
@@ -56,15 +40,6 @@ namespace Program.Tests
 				Field(t, "instance_").SetValue(null, null);
 		}
 
-		// The game's classes keep the AppData they first meet: hands them the game's (or none). Its form manager is handed back above.
-		static void Use(main.AppData a)
-		{
-			foreach (Type t in typeof(main.AppData).Assembly.GetTypes())
-				foreach (FieldInfo f in t.GetFields(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static))
-					if (f.FieldType == typeof(main.AppData) && !f.IsInitOnly && !t.ContainsGenericParameters)
-						f.SetValue(null, a);
-		}
-
 		// Runs frames (at least min, at most 10 s) until the condition holds; the calling thread is the game's UI thread.
 		public void Frames(int min, Func<bool> until)
 		{
@@ -79,7 +54,7 @@ namespace Program.Tests
 			Field(typeof(bririlin.unity.ui.IApplication), "current_").SetValue(null, before_[0]);
 			Field(typeof(bririlin.unity.native.BririlinPlugin), "app_").SetValue(null, before_[0]);
 			Field(typeof(bririlin.unity.ui.IApplication), "uiThread_").SetValue(Main, before_[1]);
-			Use(null);
+			InProcessGame.Use(null);
 		}
 	}
 
