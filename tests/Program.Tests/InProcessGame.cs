@@ -13,6 +13,7 @@ namespace Program.Tests
 	static class InProcessGame
 	{
 		static AppData a_;
+		static main.Main main_;
 
 		/// <summary>Makes a the game's AppData: AppData's and SaveRecorder's instance, and every class that keeps its first one (apdat_).</summary>
 		public static void Use(AppData a)
@@ -43,7 +44,7 @@ namespace Program.Tests
 				Use(null);
 				Application.dataPath = Path.Combine(PlayerRun.Root, "src", "Assets");
 				Application.persistentDataPath = PlayerRun.NewSave();
-				new GameObject("Main").AddComponent<main.Main>();
+				main_ = new GameObject("Main").AddComponent<main.Main>();
 				for (int i = 0; i < 3000 && !(Top() is TitleForm); i++)
 				{
 					Frames(1);
@@ -52,8 +53,11 @@ namespace Program.Tests
 				a_ = AppData.GetInstance();
 			}
 			Use(a_);
-			// the engine runs every frame on its main thread: this test's
-			typeof(bririlin.unity.ui.IApplication).GetField("uiThread_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(bririlin.unity.ui.IApplication.GetCurrentApp(), System.Threading.Thread.CurrentThread);
+			// other tests make their own application and form manager: the game's are put back, and the engine
+			// runs every frame on its main thread: this test's
+			typeof(bririlin.unity.ui.IApplication).GetField("current_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, main_);
+			typeof(FormManagerBase).GetField("instance_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, FormManager.GetInstance());
+			typeof(bririlin.unity.ui.IApplication).GetField("uiThread_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(main_, System.Threading.Thread.CurrentThread);
 			return a_;
 		}
 

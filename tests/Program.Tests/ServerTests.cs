@@ -8,10 +8,8 @@ using Xunit;
 namespace Program.Tests
 {
     // The game's own client (options over HTTP, SDK login, SRP6 login, enter game) against the server stand-in on loopback.
-    public class ServerFixture
+    public class ServerFixture : IDisposable
     {
-        public class App : bririlin.unity.ui.IApplication { }
-
         public readonly GameServer.Server Server = new GameServer.Server();
         public static readonly Type MonkeyData = typeof(NetReceiver).Assembly.GetType("Assets.Scripts.data.MonkeyData");
 
@@ -22,13 +20,19 @@ namespace Program.Tests
             GameDefines.URL_GetGameOptions = http + "/options";
             bririlin.common.cfg.Config.URL_SP = http + "/sp.php?gm=53";
             MonkeyData.GetField("M_StoreData_SendGaojiZhangHaoUrl").SetValue(null, http + "/developer/saveGaojiZhangHao/api/upload.php?");
-            new GameObject("App").AddComponent<App>();
+            InProcessGame.Boot();
             // the SDK's start message, as in the editor: fetch the game options, which name the login server
             typeof(CYReceiver).GetMethod("CheckGameHttpOptionsCall", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Globals.Instance.MCYReceiver, new object[] { "100|1000" });
             Frames(() => ThirdPartyPlatform.Port == Server.LoginPort);
             GameDefines.loginFinish = false;
             ThirdPartyPlatform.AtlanticLogin();
             Frames(() => GameDefines.loginFinish);
+        }
+
+        // the game's client leaves the server, so that the later tests' frames talk to no one
+        public void Dispose()
+        {
+            Globals.Instance.MGSNetManager.Disconnect();
         }
 
         public static void Frames(Func<bool> until)
@@ -47,6 +51,7 @@ namespace Program.Tests
         public ServerTests(ServerFixture fx)
         {
             fx_ = fx;
+            InProcessGame.Boot();
             account_ = fx.Server.Store.Accounts[Globals.Instance.MGSNetManager.GetUserMacDevice()];
         }
 
