@@ -31,7 +31,7 @@ namespace bririlin.unity.util
         public static String Replace(String value, String oldStr, String newStr)
         {
             int index;
-            while ((index = value.IndexOf(oldStr)) != -1)
+            while ((index = value.IndexOf(oldStr, StringComparison.Ordinal)) != -1)
             {
                 value = java.lang.StringEx.SubstringJ(value, 0, index) + newStr
                     + java.lang.StringEx.SubstringJ(value, index + java.lang.StringEx.Length(oldStr));
