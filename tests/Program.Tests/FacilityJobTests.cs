@@ -50,6 +50,8 @@ namespace Program.Tests
 			a.sysSave_ = new Property(main.AppData.defSysSaveP_, main.AppData.defSysSaveI_, main.AppData.defSysSaveL_, main.AppData.defSysSaveS_, main.AppData.defSysSaveB_);
 			a.humans_ = new java.util.Vector();
 			a.customerTask_ = new java.util.Vector();
+			a.reserveCustomerNum_ = new int[a.characters_.Length];
+			a.customerSlot_ = new int[] { -1, -1, -1, -1, -1 };
 			a.NewData();
 			a.frmGame_ = new form.GameForm();
 			a.map_ = new game.Map();
@@ -57,7 +59,7 @@ namespace Program.Tests
 			return a.frmGame_;
 		}
 
-		const int SHOP = 10, BATH_MALE = 12, TUB = 24, ROOM = 40, GUEST = 5, ENTRANCE_X = 28, ENTRANCE_Y = 32;
+		const int SHOP = 10, BATH_MALE = 12, TUB = 24, ROOM = 40, ENTRANCE_X = 28, ENTRANCE_Y = 32;
 
 		[Fact]
 		public void FacilityGoesOnlyOnFreeLandOfTheLotAndItsRemovalCostsItsRemovalPrice()
@@ -70,7 +72,9 @@ namespace Program.Tests
 			game.MapChip c = m.Build(SHOP, 25, 26, true);
 			Assert.False(g.IsBuildPossible(SHOP, 25, 26));
 			Assert.Equal(a.chipModels_[SHOP].removal_, c.GetDestructCost());
+			Assert.True(g.DestructMode());
 			m.Destruct(c);
+			Assert.True(g.BuildMode(SHOP));
 			Assert.True(g.IsBuildPossible(SHOP, 25, 26));
 		}
 
@@ -86,18 +90,19 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void ReservedGuestAppearsWalksInChecksInToTheRoomAndPays()
+		public void FirstGuestsAreBookedAtCheckInHourThenOneWalksInChecksInToTheRoomAndPays()
 		{
 			form.GameForm g = Game();
 			game.Building room = (game.Building)a.map_.Build(ROOM, 28, 30, true).GetBuilding();
 			a.map_.Build(1, 28, 31, true);
 			a.map_.UpdateEntranceLink(false);
-			int[] task = new int[main.AppData.CTASK_END];
-			task[main.AppData.CTASK_INVEST] = -1;
-			task[main.AppData.CTASK_CHARA] = GUEST;
+			a.save_.ints[main.AppData.SAVEI_TIME] = main.AppData.CHECK_IN_HOUR * 3600 - 60;
+			g.ProgressTime(120, 0);
+			Assert.Equal(2, a.customerTask_.Size());
+			int[] task = (int[])a.customerTask_.ElementAt(0);
+			Assert.True(a.characters_[task[main.AppData.CTASK_CHARA]].Check(data.Character.FLAG_INIT_CUSTOMER));
 			game.Human h = g.AppearReserve(task);
 			Assert.Same(room, h.reserve_);
-			Assert.Same(h, room.reserveCustomer_);
 			Assert.True(a.humans_.Contains(h));
 			long money = a.save_.lngs[main.AppData.SAVEL_MONEY];
 			for (int i = 0; i < 3000 && h.home_ == null; i++) { h.Update(-1); h.Control(a.GetTime()); }
