@@ -35,9 +35,11 @@ namespace Program.Tests
 		form.GameForm Game()
 		{
 			Use(a = new main.AppData());
-			string data = Path.Combine(PlayerRun.Root, "src/Assets/Resources/Data/");
-			JarInflater ji = new JarInflater(File.ReadAllBytes(data + "xls.dat"));
+			string dir = Path.Combine(PlayerRun.Root, "src/Assets/Resources/Data/");
+			JarInflater ji = new JarInflater(File.ReadAllBytes(dir + "xls.dat"));
 			a.chipModels_ = Load(ji, "chips.txt", (i, s) => new data.ChipModel(i, s));
+			data.Character.modelToInterestTable_ = new int[a.chipModels_.Length];
+			for (int i = 0; i < a.chipModels_.Length; i++) data.Character.modelToInterestTable_[i] = System.Array.IndexOf(data.Character.interestsFacilitys_, i);
 			a.combinationData_ = Load(ji, "combinations.txt", (i, s) => new data.CombinationData(i, s));
 			a.efficacyData_ = Load(ji, "efficacies.txt", (i, s) => new data.EfficacyData(i, s));
 			a.itemData_ = Load(ji, "items.txt", (i, s) => new data.ItemData(i, s));
@@ -55,7 +57,7 @@ namespace Program.Tests
 			a.NewData();
 			a.frmGame_ = new form.GameForm();
 			a.map_ = new game.Map();
-			a.map_.Init(File.ReadAllText(data + "map/map00.map"));
+			a.map_.Init(File.ReadAllText(dir + "map/map00.map"));
 			return a.frmGame_;
 		}
 
@@ -90,7 +92,7 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void FirstGuestsAreBookedAtCheckInHourThenOneWalksInChecksInToTheRoomAndPays()
+		public void FirstGuestsAreBookedAtCheckInHourThenOneChecksInPaysForTheRoomAndForTheBathItVisits()
 		{
 			form.GameForm g = Game();
 			game.Building room = (game.Building)a.map_.Build(ROOM, 28, 30, true).GetBuilding();
@@ -108,6 +110,12 @@ namespace Program.Tests
 			for (int i = 0; i < 3000 && h.home_ == null; i++) { h.Update(-1); h.Control(a.GetTime()); }
 			Assert.Same(room, h.home_);
 			Assert.Equal(money + a.chipModels_[ROOM].earnings_, a.save_.lngs[main.AppData.SAVEL_MONEY]);
+			int bath = BATH_MALE + a.characters_[task[main.AppData.CTASK_CHARA]].gender_;
+			a.map_.Build(bath, 29, 30, true);
+			a.map_.Build(1, 29, 31, true);
+			money = a.save_.lngs[main.AppData.SAVEL_MONEY];
+			for (int i = 0; i < 3000 && a.save_.lngs[main.AppData.SAVEL_MONEY] == money; i++) { h.Update(-1); h.Control(a.GetTime()); a.save_.ints[main.AppData.SAVEI_TIME] += 6; }
+			Assert.Equal(money + a.chipModels_[bath].earnings_, a.save_.lngs[main.AppData.SAVEL_MONEY]);
 		}
 	}
 }
