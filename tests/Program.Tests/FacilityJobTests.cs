@@ -1,121 +1,132 @@
 using System.IO;
 using System.Reflection;
-using bririlin.unity.util;
+using bririlin.unity.form;
+using bririlin.unity.ui;
 using Xunit;
 
 namespace Program.Tests
 {
-	/// <summary>Jobs 5 and 6 through the game's own classes, on the shipped tables and map (the title's name entry has no panel here).</summary>
+	/// <summary>Building and guests, played in this process from the game's start through its own forms with the keys its touches press.</summary>
 	public class FacilityJobTests : System.IDisposable
 	{
-		static readonly FieldInfo Instance = typeof(main.AppData).GetField("instance_", BindingFlags.NonPublic | BindingFlags.Static);
-		readonly object before = Instance.GetValue(null);
-		main.AppData a;
-
-		// The game keeps its AppData and chip table in statics of the map classes: point them at this test's game, then back.
-		static void Use(object app)
+		// The game's classes keep the AppData (and chip table) they first meet; other tests make their own, so each test here hands the game's back.
+		static void Use(main.AppData app)
 		{
-			Instance.SetValue(null, app);
-			foreach (System.Type t in new[] { typeof(game.Building), typeof(game.MapChip), typeof(game.Human) })
-				foreach (string f in new[] { "apdat_", "chipModels_" })
-					t.GetField(f, BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, null);
+			typeof(main.AppData).GetField("instance_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, app);
+			foreach (System.Type t in typeof(main.AppData).Assembly.GetTypes())
+				foreach (FieldInfo f in t.GetFields(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static))
+					if (!t.ContainsGenericParameters && (f.Name == "apdat_" && f.FieldType == typeof(main.AppData) || f.Name == "chipModels_" && f.FieldType == typeof(data.ChipModel[])))
+						f.SetValue(null, f.Name == "apdat_" ? app : app?.chipModels_);
 		}
 
-		public void Dispose() => Use(before);
+		public void Dispose() => Use(null);
 
-		static T[] Load<T>(JarInflater ji, string name, System.Func<int, string, T> make)
+		// The game from its start, in this process: the boot loads the tables and the title is reached (or the game already
+		// running in this process is taken), then a new game is begun as the name entry does and its first talks are closed.
+		static form.GameForm Start(out main.AppData app)
 		{
-			string[] ss = StringUtil.LoadStringArray(ji, name);
-			T[] r = new T[ss.Length];
-			for (int i = 0; i < ss.Length; i++) r[i] = make(i, ss[i]);
-			return r;
+			if (UnityEngine.GameObject.Find("Main") == null)
+			{
+				UnityEngine.Application.dataPath = Path.Combine(PlayerRun.Root, "src", "Assets");
+				UnityEngine.Application.persistentDataPath = PlayerRun.NewSave();
+				new UnityEngine.GameObject("Main").AddComponent<main.Main>();
+				for (int i = 0; i < 3000 && !(FormManagerBase.GetInstance().GetTopForm() is form.TitleForm); i++)
+					Frames(1);
+			}
+			FormManagerBase fm = FormManagerBase.GetInstance();
+			app = (main.AppData)typeof(form.MyFormBase).GetField("apdat_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(fm.GetTopForm());
+			Use(app);
+			Assert.True(app.NewGame(0, "inn"));
+			app.frmGame_ = new form.GameForm();
+			fm.ChangeCurrentForm(app.frmGame_, false);
+			for (int i = 0; i < 20 && (i == 0 || fm.GetTopForm() != app.frmGame_); i++)
+			{
+				Frames(20);
+				Key(OK);
+			}
+			return app.frmGame_;
 		}
 
-		// A new game: the boot's tables from xls.dat, the new-game map, a GameForm on it.
-		form.GameForm Game()
+		static void Frames(int n)
 		{
-			Use(a = new main.AppData());
-			string dir = Path.Combine(PlayerRun.Root, "src/Assets/Resources/Data/");
-			JarInflater ji = new JarInflater(File.ReadAllBytes(dir + "xls.dat"));
-			a.chipModels_ = Load(ji, "chips.txt", (i, s) => new data.ChipModel(i, s));
-			data.Character.modelToInterestTable_ = new int[a.chipModels_.Length];
-			for (int i = 0; i < a.chipModels_.Length; i++) data.Character.modelToInterestTable_[i] = System.Array.IndexOf(data.Character.interestsFacilitys_, i);
-			a.combinationData_ = Load(ji, "combinations.txt", (i, s) => new data.CombinationData(i, s));
-			a.efficacyData_ = Load(ji, "efficacies.txt", (i, s) => new data.EfficacyData(i, s));
-			a.itemData_ = Load(ji, "items.txt", (i, s) => new data.ItemData(i, s));
-			a.investData_ = Load(ji, "invests.txt", (i, s) => new data.InvestData(i, s));
-			a.characters_ = Load(ji, "charas.txt", (i, s) => new data.Character(i, s));
-			a.customerZone_ = Load(ji, "customerZones.txt", (i, s) => new data.CustomerZone(i, s));
-			a.guideBookData_ = Load(ji, "guideBooks.txt", (i, s) => new data.GuideBookData(i, s));
-			a.categoryData_ = Load(ji, "category.txt", (i, s) => new data.CategoryData(i, s));
-			a.save_ = new Property(main.AppData.defSaveP_, main.AppData.defSaveI_, main.AppData.defSaveL_, main.AppData.defSaveS_, main.AppData.defSaveB_);
-			a.sysSave_ = new Property(main.AppData.defSysSaveP_, main.AppData.defSysSaveI_, main.AppData.defSysSaveL_, main.AppData.defSysSaveS_, main.AppData.defSysSaveB_);
-			a.humans_ = new java.util.Vector();
-			a.customerTask_ = new java.util.Vector();
-			a.reserveCustomerNum_ = new int[a.characters_.Length];
-			a.customerSlot_ = new int[] { -1, -1, -1, -1, -1 };
-			a.NewData();
-			a.frmGame_ = new form.GameForm();
-			a.map_ = new game.Map();
-			a.map_.Init(File.ReadAllText(dir + "map/map00.map"));
-			return a.frmGame_;
+			for (int i = 0; i < n; i++)
+				UnityEngine.PlayerLoop.RunFrame(1f / 30);
+		}
+
+		static void Key(int key)
+		{
+			Canvas.GetInstance().KeyClick(key);
+			Frames(4);
+		}
+
+		const int OK = 1 << 20;
+
+		[Fact]
+		public void ShopIsBuiltWhereTheCursorIsForItsPriceRefusedOnTakenLandAndRemovedForItsRemovalCost()
+		{
+			form.GameForm g = Start(out main.AppData app);
+			FormManagerBase fm = FormManagerBase.GetInstance();
+			long money = app.save_.lngs[main.AppData.SAVEL_MONEY];
+			Assert.True(g.BuildMode(SHOP));
+			int[] p = app.GetCellCenter(25, 26);
+			g.SetCursor(p[0], p[1]);
+			Key(OK);
+			Assert.Equal(SHOP, app.map_.mapchips_[26][25].GetModelId());
+			Assert.Equal(money - app.chipModels_[SHOP].price_, app.save_.lngs[main.AppData.SAVEL_MONEY]);
+			Key(OK);
+			Assert.Equal(form.SubForm.TYPE_DIALOG, ((form.SubForm)fm.GetTopForm()).type_);
+			Assert.Equal(money - app.chipModels_[SHOP].price_, app.save_.lngs[main.AppData.SAVEL_MONEY]);
+			Key(OK);
+			Assert.Same(g, fm.GetTopForm());
+			Assert.True(g.DestructMode());
+			Key(OK);
+			Assert.Equal(main.AppData.CHIP_GROUND, app.map_.mapchips_[26][25].GetModelId());
+			Assert.Equal(money - app.chipModels_[SHOP].price_ - app.chipModels_[SHOP].removal_, app.save_.lngs[main.AppData.SAVEL_MONEY]);
+		}
+
+		static void Build(form.GameForm g, main.AppData app, int model, int xi, int yi)
+		{
+			Assert.True(g.BuildMode(model));
+			int[] p = app.GetCellCenter(xi, yi);
+			g.SetCursor(p[0], p[1]);
+			Key(OK);
+		}
+
+		[Fact]
+		public void GuestsComeToTheInnFromItsStartOneChecksInToTheNewRoomPaysAndLeavesAfterItsNight()
+		{
+			form.GameForm g = Start(out main.AppData app);
+			Assert.True(app.humans_.Size() > 0);
+			Build(g, app, ROOM, ENTRANCE_X, ENTRANCE_Y - 1);
+			Key(1 << 22);
+			game.Building room = app.map_.mapchips_[ENTRANCE_Y - 1][ENTRANCE_X].GetBuilding();
+			game.Human guest = null;
+			for (int i = 0; i < 3000 && guest == null; i++)
+			{
+				Frames(1);
+				for (int k = 0; k < app.humans_.Size(); k++)
+					if (((game.Human)app.humans_.ElementAt(k)).home_ == room) guest = (game.Human)app.humans_.ElementAt(k);
+			}
+			Assert.NotNull(guest);
+			int[] paid = (int[])room.visitorRecord_[app.save_.ints[main.AppData.SAVEI_MONTH]].FirstElement();
+			Assert.Equal(guest.characterIndex_, paid[game.Building.VRECORD_CHARA]);
+			Assert.True(paid[game.Building.VRECORD_MONEY] > 0);
+			for (int i = 0; i < 3000 && app.humans_.Contains(guest); i++)
+				Frames(1);
+			Assert.False(app.humans_.Contains(guest));
+			Assert.Null(guest.home_);
+		}
+
+		[Fact]
+		public void BathtubBuiltBesideTheMensBathIsFoundAsACombination()
+		{
+			form.GameForm g = Start(out main.AppData app);
+			Assert.Equal(data.CombinationData.STATE_UNFINDED, app.combinationData_[0].state_);
+			Build(g, app, BATH_MALE, 25, 26);
+			Build(g, app, TUB, 26, 26);
+			Assert.Equal(data.CombinationData.STATE_FINDED, app.combinationData_[0].state_);
 		}
 
 		const int SHOP = 10, BATH_MALE = 12, TUB = 24, ROOM = 40, ENTRANCE_X = 28, ENTRANCE_Y = 32;
-
-		[Fact]
-		public void FacilityGoesOnlyOnFreeLandOfTheLotAndItsRemovalCostsItsRemovalPrice()
-		{
-			form.GameForm g = Game();
-			game.Map m = a.map_;
-			Assert.True(g.IsBuildPossible(SHOP, 25, 26));
-			Assert.False(g.IsBuildPossible(SHOP, 10, 10));
-			Assert.False(g.IsBuildPossible(SHOP, ENTRANCE_X, ENTRANCE_Y));
-			game.MapChip c = m.Build(SHOP, 25, 26, true);
-			Assert.False(g.IsBuildPossible(SHOP, 25, 26));
-			Assert.Equal(a.chipModels_[SHOP].removal_, c.GetDestructCost());
-			Assert.True(g.DestructMode());
-			m.Destruct(c);
-			Assert.True(g.BuildMode(SHOP));
-			Assert.True(g.IsBuildPossible(SHOP, 25, 26));
-		}
-
-		[Fact]
-		public void BathtubBesideTheMensBathIsFoundAsACombination()
-		{
-			Game();
-			Assert.Equal(data.CombinationData.STATE_UNFINDED, a.combinationData_[0].state_);
-			a.map_.Build(BATH_MALE, 25, 26, true);
-			a.map_.Build(TUB, 26, 26, true);
-			a.map_.UpdateAroundCombination();
-			Assert.Equal(data.CombinationData.STATE_FINDED, a.combinationData_[0].state_);
-		}
-
-		[Fact]
-		public void FirstGuestsAreBookedAtCheckInHourThenOneChecksInPaysForTheRoomAndForTheBathItVisits()
-		{
-			form.GameForm g = Game();
-			game.Building room = (game.Building)a.map_.Build(ROOM, 28, 30, true).GetBuilding();
-			a.map_.Build(1, 28, 31, true);
-			a.map_.UpdateEntranceLink(false);
-			a.save_.ints[main.AppData.SAVEI_TIME] = main.AppData.CHECK_IN_HOUR * 3600 - 60;
-			g.ProgressTime(120, 0);
-			Assert.Equal(2, a.customerTask_.Size());
-			int[] task = (int[])a.customerTask_.ElementAt(0);
-			Assert.True(a.characters_[task[main.AppData.CTASK_CHARA]].Check(data.Character.FLAG_INIT_CUSTOMER));
-			game.Human h = g.AppearReserve(task);
-			Assert.Same(room, h.reserve_);
-			Assert.True(a.humans_.Contains(h));
-			long money = a.save_.lngs[main.AppData.SAVEL_MONEY];
-			for (int i = 0; i < 3000 && h.home_ == null; i++) { h.Update(-1); h.Control(a.GetTime()); }
-			Assert.Same(room, h.home_);
-			Assert.Equal(money + a.chipModels_[ROOM].earnings_, a.save_.lngs[main.AppData.SAVEL_MONEY]);
-			int bath = BATH_MALE + a.characters_[task[main.AppData.CTASK_CHARA]].gender_;
-			a.map_.Build(bath, 29, 30, true);
-			a.map_.Build(1, 29, 31, true);
-			money = a.save_.lngs[main.AppData.SAVEL_MONEY];
-			for (int i = 0; i < 3000 && a.save_.lngs[main.AppData.SAVEL_MONEY] == money; i++) { h.Update(-1); h.Control(a.GetTime()); a.save_.ints[main.AppData.SAVEI_TIME] += 6; }
-			Assert.Equal(money + a.chipModels_[bath].earnings_, a.save_.lngs[main.AppData.SAVEL_MONEY]);
-		}
 	}
 }
