@@ -1,6 +1,3 @@
-using System.IO;
-using System.Linq;
-using System.Reflection;
 using bririlin.unity.form;
 using bririlin.unity.ui;
 using Xunit;
@@ -8,64 +5,12 @@ using Xunit;
 namespace Program.Tests
 {
 	/// <summary>Building and guests, played in this process from the game's start through its own forms with the keys its touches press.</summary>
-	public class FacilityJobTests : System.IDisposable
+	public class FacilityJobTests
 	{
-		static readonly FieldInfo Instance = typeof(main.AppData).GetField("instance_", BindingFlags.NonPublic | BindingFlags.Static);
-		readonly main.AppData before = (main.AppData)Instance.GetValue(null);
-
-		// The game's classes keep the AppData (and chip table) they first meet; other tests make their own, so each test here
-		// hands the game's to them, and the one it found back after.
-		static void Use(main.AppData app)
-		{
-			Instance.SetValue(null, app);
-			foreach (System.Type t in typeof(main.AppData).Assembly.GetTypes())
-				foreach (FieldInfo f in t.GetFields(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static))
-					if (!t.ContainsGenericParameters && (f.Name == "apdat_" && f.FieldType == typeof(main.AppData) || f.Name == "chipModels_" && f.FieldType == typeof(data.ChipModel[])))
-						f.SetValue(null, f.Name == "apdat_" ? app : app?.chipModels_);
-		}
-
-		// A game this class started is stopped after each test, so that other tests start their own.
-		static main.Main started_;
-
-		public void Dispose()
-		{
-			Use(before);
-			if (started_ != null)
-			{
-				started_.gameObject.name = "";
-				UnityEngine.Object.Destroy(started_);
-				started_ = null;
-			}
-		}
-
-		// The game from its start, in this process: the boot loads the tables and the title is reached (or the game already
-		// running in this process is taken), then a new game is begun as the name entry does and its first talks are closed.
+		// The game from its start, in this process, on a new game's map with its first talks closed.
 		static form.GameForm Start(out main.AppData app)
 		{
-			UnityEngine.GameObject go = UnityEngine.GameObject.Find("Main");
-			if (go == null)
-			{
-				Use(null);
-				UnityEngine.Application.dataPath = Path.Combine(PlayerRun.Root, "src", "Assets");
-				UnityEngine.Application.persistentDataPath = PlayerRun.NewSave();
-				started_ = (go = new UnityEngine.GameObject("Main")).AddComponent<main.Main>();
-				for (int i = 0; i < 3000 && !(form.FormManager.GetInstance().GetTopForm() is form.TitleForm); i++)
-					Frames(1);
-			}
-			FormManagerBase fm = form.FormManager.GetInstance();
-			main.Main main = ((System.Collections.IEnumerable)typeof(UnityEngine.GameObject).GetField("components_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(go)).OfType<main.Main>().First();
-			app = (main.AppData)typeof(main.Main).GetField("apdat_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
-			typeof(IApplication).GetField("current_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, main);
-			bririlin.unity.io.RecordStore.Setup();
-			Use(app);
-			Assert.True(app.NewGame(0, "inn"));
-			app.frmGame_ = new form.GameForm();
-			fm.ChangeCurrentForm(app.frmGame_, false);
-			for (int i = 0; i < 20 && (i == 0 || fm.GetTopForm() != app.frmGame_); i++)
-			{
-				Frames(20);
-				Key(OK);
-			}
+			app = InProcessGame.NewGameOnMap();
 			return app.frmGame_;
 		}
 

@@ -61,6 +61,20 @@ namespace Program.Tests
 			return a_;
 		}
 
+		/// <summary>A new game with its first talks closed by OK, as a player taps them away.</summary>
+		public static AppData NewGameOnMap()
+		{
+			AppData a = NewGame();
+			for (int i = 0; i < 20 && (i == 0 || Top() != a.frmGame_); i++)
+			{
+				Frames(20);
+				bririlin.unity.ui.Canvas.GetInstance().KeyClick(bririlin.unity.ui.Canvas.KEY_OK);
+				Frames(4);
+			}
+			Assert.Same(a.frmGame_, Top());
+			return a;
+		}
+
 		public static AppData NewGame()
 		{
 			Boot();

@@ -32,18 +32,7 @@ namespace Program.Tests
 
 		static int TopSub() => fm.GetTopForm() is SubForm s ? s.type_ : -1;
 
-		// A new game as the title's name entry starts it, with its first talks closed.
-		static AppData NewGame()
-		{
-			AppData a = InProcessGame.NewGame();
-			for (int i = 0; i < 20 && (i == 0 || fm.GetTopForm() != a.frmGame_); i++)
-			{
-				Frames(20);
-				Key(OK);
-			}
-			Assert.Same(a.frmGame_, fm.GetTopForm());
-			return a;
-		}
+		static AppData NewGame() => InProcessGame.NewGameOnMap();
 
 		[Fact]
 		public void TrialTitleLinksToTheFullVersionInsteadOfTheHighScore()
