@@ -41,11 +41,7 @@ namespace Program.Tests
 			Assert.True(done());
 		}
 
-		static void Frames(int n)
-		{
-			for (; n > 0; n--)
-				PlayerLoop.RunFrame(1f / 30);
-		}
+		static void Frames(int n) => InProcessGame.Frames(n);
 
 		static void IsBuy(bool bought)
 		{

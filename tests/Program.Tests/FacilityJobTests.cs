@@ -14,11 +14,7 @@ namespace Program.Tests
 			return app.frmGame_;
 		}
 
-		static void Frames(int n)
-		{
-			for (int i = 0; i < n; i++)
-				UnityEngine.PlayerLoop.RunFrame(1f / 30);
-		}
+		static void Frames(int n) => InProcessGame.Frames(n);
 
 		static void Key(int key)
 		{
