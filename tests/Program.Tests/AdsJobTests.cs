@@ -131,7 +131,8 @@ namespace Program.Tests
 		[Fact]
 		public void StoreMadeAtStartSellsNothing()
 		{
-			AppData a = Title();
+			AppData a = InProcessGame.NewGame();
+			int tickets = a.save_.ints[AppData.SAVEI_TICKET];
 			system.billing.MyBilling store = (system.billing.MyBilling)system.billing.ui.BillingManager.GetInstance();
 			foreach (string id in new[] { "ad_off_case0", "ticket_1_case0" })
 			{
@@ -140,6 +141,7 @@ namespace Program.Tests
 				Assert.Equal(0, item.GetState());
 			}
 			Assert.Equal(0, store.GetPurchaseLog().Size());
+			Assert.Equal(tickets, a.save_.ints[AppData.SAVEI_TICKET]);
 			AdsOn(a);
 		}
 	}

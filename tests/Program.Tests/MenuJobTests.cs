@@ -63,8 +63,9 @@ namespace Program.Tests
 			AppData a = NewGame();
 			Key(SOFT2, UP, OK, DOWN, DOWN, DOWN, OK);
 			Assert.Equal(SubForm.TYPE_TALK, TopSub());
-			Frames(30);
-			Key(OK, OK, DOWN, OK);
+			System.Threading.Thread.Sleep(2000);	// the talk's text is shown over real time
+			Frames(1);
+			Key(OK, DOWN, OK);
 			Assert.Equal(SubForm.TYPE_DIALOG, TopSub());
 			Key(LEFT, OK);
 			Frames(10);

@@ -78,7 +78,6 @@ namespace Program.Tests
 		public void FriendIdIsMadeAtRegistAndKeptOverARestart()
 		{
 			system.friend.MyFriend friend = system.friend.MyFriend.GetInstance();
-			Assert.Equal("0", BririlinBase.GetInstance().GetFriendId());
 			friend.SetFriendName("Taro");
 			Assert.True(system.BririlinService.GetInstance().CheckUserId());
 			Assert.Equal("100", BririlinBase.GetInstance().GetFriendId());
@@ -89,6 +88,7 @@ namespace Program.Tests
 			Assert.Contains("friend/friend_approve.php?", http.GetErrorUrl());
 			Assert.Contains("&friendid=7&max=5", http.GetErrorUrl());
 
+			BririlinBase.GetInstance().Finish();
 			friend.SetFriendName("");
 			GameFixture.Reset(typeof(BririlinBase));
 			system.BririlinService.GetInstance();

@@ -79,6 +79,22 @@ public class BririlinService : BririlinBase
   base.Update();
 
   if(!start_) return;
+
+  //restore purchases from the store and the market server once, then provide them.
+  if(provideThread_ == null)
+  {
+   provideThread_ = new JThread(() =>
+   {
+    try
+    {
+     billing_.UpdateBillingItems(false);
+    }
+    catch(System.Exception)
+    {}
+    if(autoProvision_) bririlin.unity.ui.IApplication.GetCurrentApp().RunOnUiThread(() => billing_.UpdateApplyTask(false));
+   });
+   provideThread_.Start();
+  }
  }
 
  public override void Finish()
