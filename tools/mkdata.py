@@ -59,13 +59,18 @@ def zip_file(path, entries):
 
 
 def map_text(w=48, h=48):
-    # line 0: appear points; line 1: rows (tab) of cells (comma) "model&frame". The lot is x 23-35, y 24-33 (Map.Init);
-    # guests come along the sidewalks of Map.SIDEWALK_START (rows 34-35, columns 36-37) and in at the gate.
+    # line 0: appear points; line 1: rows (tab) of cells (comma) "model&frame". The lot is x 23-34, y 24-32 inside the
+    # fence of Map.Init's bounds (x 22 and lotRight_ 35, y 23 and lotBottom_ 33); guests come along the sidewalks of
+    # Map.SIDEWALK_START (rows 34-35, columns 36-37) and in at the gate.
     cells = [[0] * w for _ in range(h)]
     for i in range(w):
         cells[34][i] = cells[35][i] = 1
     for i in range(36):
         cells[i][36] = cells[i][37] = 1
+    for i in range(22, 36):                                # fence
+        cells[23][i] = cells[33][i] = 2
+    for i in range(23, 34):
+        cells[i][22] = cells[i][35] = 2
     cells[33][28] = 5                                      # gate (bottom side)
     cells[32][27], cells[32][28], cells[32][29] = 8, 7, 9  # check-in counter, entrance, check-out counter
     return '0,0\n' + '\t'.join(','.join('%d&0' % c for c in row) for row in cells)

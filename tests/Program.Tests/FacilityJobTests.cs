@@ -90,6 +90,17 @@ namespace Program.Tests
 			Assert.Equal(data.CombinationData.STATE_FINDED, app.combinationData_[0].state_);
 		}
 
+		[Fact]
+		public void RoomOnTheLotsFenceIsRefused()
+		{
+			form.GameForm g = Start(out main.AppData app);
+			long money = app.save_.lngs[main.AppData.SAVEL_MONEY];
+			Build(g, app, ROOM, 25, app.map_.lotBottom_);
+			Assert.Equal(form.SubForm.TYPE_DIALOG, ((form.SubForm)form.FormManager.GetInstance().GetTopForm()).type_);
+			Assert.Equal(main.AppData.CHIP_WALL, app.map_.mapchips_[app.map_.lotBottom_][25].GetModelId());
+			Assert.Equal(money, app.save_.lngs[main.AppData.SAVEL_MONEY]);
+		}
+
 		const int SHOP = 10, BATH_MALE = 12, TUB = 24, ROOM = 40, ENTRANCE_X = 28, ENTRANCE_Y = 32;
 	}
 }

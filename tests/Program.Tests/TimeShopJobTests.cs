@@ -123,31 +123,84 @@ namespace Program.Tests
 			Assert.Equal(money + 10000, a.save_.lngs[AppData.SAVEL_MONEY]);
 		}
 
+		// Runs the game, its forms closed as they come, until cond holds.
+		static void Until(AppData a, System.Func<bool> cond)
+		{
+			for (int i = 0; i < 1000 && !cond(); i++)
+			{
+				CloseForms(a);
+				Frames(1);
+			}
+		}
+
+		static void Key(int key)
+		{
+			Canvas.GetInstance().KeyClick(key);
+			Frames(4);
+		}
+
+		const int SOFT2 = 1 << 22;
+
+		// The investor's greeting (noon of the third month on the game's clock) opens investing: the main menu's invest
+		// item lists what the game has found; the player picks the investment, opens its page and answers yes.
+		static void Invest(AppData a, data.InvestData inv)
+		{
+			int t = (43800 - 30) * AppData.ONE_DAY_WEEK;
+			a.save_.ints[AppData.SAVEI_MONTH] = AppData.INVEST_GREET_MONTH - 1;
+			a.save_.ints[AppData.SAVEI_WEEK] = t / 86400;
+			a.save_.ints[AppData.SAVEI_TIME] = t % 86400;
+			Frames(5);
+			CloseForms(a);
+			Key(SOFT2);
+			Key(Canvas.KEY_DOWN);
+			Key(Canvas.KEY_DOWN);
+			Key(Canvas.KEY_OK);
+			SubForm list = (SubForm)Top();
+			Assert.Equal(SubForm.TYPE_INVEST_LIST, list.type_);
+			Assert.Contains(inv.id_, list.list1_);
+			for (int i = System.Array.IndexOf(list.list1_, inv.id_); i > 0; i--)
+				Key(Canvas.KEY_DOWN);
+			Ok(3);
+			Ok(3);
+			Ok(3);
+			Key(SOFT2);
+		}
+
 		[Fact]
 		public void InvestTakesItsCostAndGivesItsEffectWhenDone()
 		{
 			AppData a = Game();
 			CloseForms(a);
-			a.save_.ints[AppData.SAVEI_MONTH] = 2;
-			a.save_.ints[AppData.SAVEI_TIME] = 43800 - 30;
-			a.frmGame_.ProgressTime(60, 0); // the investor's greeting opens investing
-			CloseForms(a);
 			data.InvestData inv = a.investData_[0];
-			a.SetFindInvest(0, false);
 			long money = a.save_.lngs[AppData.SAVEL_MONEY];
 			int boom = a.save_.ints[AppData.SAVEI_LODGING_BOOM];
-			FormManager.GetInstance().Push(new SubForm(SubForm.TYPE_INVEST_INFO));
-			Frames(2);
-			Ok(3);
-			Ok(3);
+			Invest(a, inv);
+			Assert.Same(a.frmGame_, Top());
 			Assert.Equal(money - inv.cost_, a.save_.lngs[AppData.SAVEL_MONEY]);
 			Assert.Equal(data.InvestData.STATE_DEVELOP, inv.state_);
 			a.frmGame_.ProgressTime(inv.developTimeMax_, 0);
+			Until(a, () => inv.state_ == data.InvestData.STATE_COMPLETE); // it completes in the daytime
 			Assert.Equal(data.InvestData.STATE_COMPLETE, inv.state_);
 			Assert.Equal(boom, a.save_.ints[AppData.SAVEI_LODGING_BOOM]); // its finish script waits in a DelayEvent
-			CloseForms(a);
-			Frames(60);
+			Until(a, () => a.save_.ints[AppData.SAVEI_LODGING_BOOM] != boom);
 			Assert.Equal(boom + 10, a.save_.ints[AppData.SAVEI_LODGING_BOOM]);
+		}
+
+		[Fact]
+		public void LandInvestBuysARowAndAColumnAndMovesTheFenceOut()
+		{
+			AppData a = Game();
+			CloseForms(a);
+			data.InvestData land = a.investData_[2];
+			game.Map map = a.map_;
+			int top = map.lotTop_, left = map.lotLeft_;
+			Invest(a, land);
+			a.frmGame_.ProgressTime(land.developTimeMax_, 0);
+			Until(a, () => a.CheckAlreadyEvent(AppData.EVENT_PURCHASE_LOT));
+			Assert.Equal(new[] { top - 1, left - 1 }, new[] { map.lotTop_, map.lotLeft_ });
+			Assert.Equal(AppData.CHIP_WALL, map.mapchips_[top - 2][30].GetModelId());
+			Assert.Equal(AppData.CHIP_WALL, map.mapchips_[28][left - 2].GetModelId());
+			Assert.Equal(AppData.CHIP_GROUND, map.mapchips_[top - 1][30].GetModelId());
 		}
 
 		[Fact]
