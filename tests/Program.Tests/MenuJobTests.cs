@@ -85,6 +85,14 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void DictionaryWithNoCombinationFoundShowsItsDialog()
+		{
+			NewGame();
+			Key(SOFT2, UP, UP, OK, DOWN, DOWN, OK);
+			Assert.Equal(SubForm.TYPE_DIALOG, TopSub());
+		}
+
+		[Fact]
 		public void DebugFormAddsMoneyToTheSave()
 		{
 			AppData a = NewGame();

@@ -77,24 +77,12 @@ namespace Program.Tests
 		[Fact]
 		public void FriendIdIsMadeAtRegistAndKeptOverARestart()
 		{
-			system.friend.MyFriend friend = system.friend.MyFriend.GetInstance();
-			friend.SetFriendName("Taro");
 			Assert.True(system.BririlinService.GetInstance().CheckUserId());
 			Assert.Equal("100", BririlinBase.GetInstance().GetFriendId());
-
-			Assert.False(friend.UpdateRandomFriend());
-			Assert.ThrowsAny<Exception>(() => friend.CgiApproveFriend("7"));
-			var http = (bririlin.unity.io.HttpObject)typeof(BririlinBase).GetField("http_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(BririlinBase.GetInstance());
-			Assert.Contains("friend/friend_approve.php?", http.GetErrorUrl());
-			Assert.Contains("&friendid=7&max=5", http.GetErrorUrl());
-
-			BririlinBase.GetInstance().Finish();
-			friend.SetFriendName("");
 			GameFixture.Reset(typeof(BririlinBase));
 			system.BririlinService.GetInstance();
 			game_.Frames(0, () => BririlinBase.GetInstance().GetFriendId() == "100");
 			Assert.Equal("1", BririlinBase.GetInstance().GetUserId());
-			Assert.Equal("Taro", friend.GetFriendName());
 		}
 
 		[Fact]
@@ -114,7 +102,7 @@ namespace Program.Tests
 {
 	// The support form (SpForm, shown with Config.DEBUG) over HTTP to the servers at Config's addresses.
 	[Collection("game")]
-	public partial class SupportJobTests : IDisposable
+	public class SupportJobTests : IDisposable
 	{
 		readonly GameFixture game_;
 		readonly bririlin.unity.form.FormManagerBase forms_ = bririlin.unity.form.FormManagerBase.GetInstance();

@@ -139,6 +139,13 @@ namespace form {
 						}
 						Push(new SubForm(TYPE_GUIDEBOOK_LIST));
 					} else if (i == MENU_DICTIONARY) {			//施設相性辞典
+						int found = 0;
+						for (int c=0; c<apdat_.combinationData_.Length; c++) {
+							if (apdat_.combinationData_[c].state_ != data.CombinationData.STATE_UNFINDED) found++;
+						}
+						if (found == 0) {
+							return Push(MakeDialog("組み合わせは\n一つも見つかっていません"));
+						}
 						Push(new SubForm(TYPE_DICTIONARY));
 					}
 					return apdat_.RemoveAllMenuForms();
