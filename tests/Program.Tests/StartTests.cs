@@ -47,6 +47,18 @@ namespace Program.Tests
 			Assert.Contains("[form] GameForm", output[refused.Length..]);
 		}
 
+		// cancel (2) at the name entry, whatever text it has: back to the slots, no game; the slot then takes a name
+		[Fact]
+		public void CancelledNameEntryGoesBackToTheSlots()
+		{
+			string output = PlayerRun.Play(PlayerRun.NewSave(), "wait 150", "tap 367 310", "wait 30", "dialog 2 Foo", "tap 240 300", "wait 20",
+				"dialog 1 MyInn", "tap 240 300", "wait 30", "quit");
+			string cancelled = output[output.IndexOf("[form] TitleForm")..output.IndexOf("> dialog 1 MyInn")];
+			Assert.DoesNotContain("[form]", cancelled[1..]);
+			Assert.DoesNotContain("Exception", cancelled);
+			Assert.Contains("[form] SubForm", output[output.IndexOf("> dialog 1 MyInn")..]);
+		}
+
 		[Fact]
 		public void SavedGameLoadsInASecondRun()
 		{
