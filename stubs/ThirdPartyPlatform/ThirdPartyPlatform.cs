@@ -11,6 +11,8 @@ public class ThirdPartyPlatform
 	// the run's setting SDK_LOGIN_PORT (unset: off): the SDK tells the game at its start to log in to the login server on that port
 	static readonly string loginPort = global::System.Environment.GetEnvironmentVariable("SDK_LOGIN_PORT");
 	public static bool UseServerLogin = loginPort != null;
+	// the run's setting SDK_ADS (unset: on; "off": this channel shows no ads, so sells no ad removal)
+	static readonly bool ads = global::System.Environment.GetEnvironmentVariable("SDK_ADS") != "off";
 
 	// the login server: a setting, loopback unless the game options name another
 	public static string LoginAdress = "127.0.0.1";
@@ -55,10 +57,11 @@ public class ThirdPartyPlatform
 	public static bool IsBuyGameDaZhe;
 	public static bool PaySuccess_removeAD;
 
-	// the SDK's start: its answer whether the game logs in to the server, "login_ads" (the server-login channel shows no ads)
+	// the SDK's start: its answer "login_ads", whether the game logs in to the server and whether it shows ads (both
+	// on: the game sells ad removal and logs in when a purchase starts; server login with ads off: it logs in while booting)
 	static ThirdPartyPlatform()
 	{
-		TalkingDataGA.Send("CY_IfUseSDKLogin", UseServerLogin ? "true_false" : "false_true");
+		TalkingDataGA.Send("CY_IfUseSDKLogin", (UseServerLogin ? "true_" : "false_") + (ads ? "true" : "false"));
 	}
 
 	public static void SetGameQuality(GameQuality quality)
@@ -81,10 +84,13 @@ public class ThirdPartyPlatform
 		TalkingDataGA.Send("CY_Login", new JObject(new JProperty("state_code", "300"), new JProperty("data", data)).ToString());
 	}
 
-	// a finished SDK login goes on with the login server: connect, then check channel and version
+	// a finished SDK login goes on with the login server: connect, then check channel and version; a game-server
+	// connection still open from an earlier login is closed first, as this login starts over at the login server
 	public static void OnLogin(bool success)
 	{
 		if (!success) return;
+		if (Globals.Instance.MGSNetManager.Connected)
+			Globals.Instance.MGSNetManager.Disconnect();
 		Globals.Instance.MGSNetManager.BeginConnect(LoginAdress, Port, state => {
 			if (state == NetManager.ConnectionState.Connected)
 				NetSender.Instance.RequestCheckChannelAndVersion(ChannelId, main.AppData.APPLI_VERSION + string.Empty, SDKVersion);
