@@ -71,8 +71,9 @@ namespace GameServer
 			string path = context.Request.Url.AbsolutePath;
 			Console.WriteLine("[server] http " + context.Request.HttpMethod + " " + context.Request.RawUrl);
 			byte[] answer;
+			// the options' name labels the site key: the game shows that key only under a site name it knows (ｻｲﾄ, site, web)
 			lock (Store)
-				answer = path.EndsWith("/options") ? Text("{\"name\":\"温泉\",\"gid\":\"" + q["gid"] + "\",\"chid\":\"" + q["chid"] + "\",\"success\":\"1\",\"weburl\":\"http://" + Host + ":" + HttpPort
+				answer = path.EndsWith("/options") ? Text("{\"name\":\"ｻｲﾄ\",\"gid\":\"" + q["gid"] + "\",\"chid\":\"" + q["chid"] + "\",\"success\":\"1\",\"weburl\":\"http://" + Host + ":" + HttpPort
 						+ "/\",\"php_s_addr\":\"\",\"java_s_addr\":\"" + Host + ":" + LoginPort + "\",\"gdchannel\":\"\"}")
 					: path.EndsWith("/upload.php") ? Upload(q["file"], StrParser.ParseDecInt(q["index"], 0), context.Request)
 					: path.EndsWith("/sp.php") ? Support(q)

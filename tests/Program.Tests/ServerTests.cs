@@ -17,11 +17,14 @@ namespace Program.Tests
         {
             Server.Start(0, 0);
             string http = "http://127.0.0.1:" + Server.HttpPort;
-            GameDefines.URL_GetGameOptions = http + "/options";
             bririlin.common.cfg.Config.URL_SP = http + "/sp.php?gm=53";
             MonkeyData.GetField("M_StoreData_SendGaojiZhangHaoUrl").SetValue(null, http + "/developer/saveGaojiZhangHao/api/upload.php?");
+            // the title up, as at boot, when the SDK's start message comes: fetch the game options, which name the login server and the site
             InProcessGame.Boot();
-            // the SDK's start message, as in the editor: fetch the game options, which name the login server
+            if (!(form.FormManager.GetInstance().GetTopForm() is form.TitleForm))
+                form.FormManager.GetInstance().ChangeCurrentForm(main.AppData.GetInstance().frmTitle_, false);
+            Frames(() => form.FormManager.GetInstance().GetTopForm() is form.TitleForm);
+            GameDefines.URL_GetGameOptions = http + "/options";
             typeof(CYReceiver).GetMethod("CheckGameHttpOptionsCall", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Globals.Instance.MCYReceiver, new object[] { "100|1000" });
             Frames(() => ThirdPartyPlatform.Port == Server.LoginPort);
             GameDefines.loginFinish = false;
@@ -61,6 +64,31 @@ namespace Program.Tests
             Assert.Equal(account_.Id, Globals.Instance.MGameDataManager.MActorData.PlayerID);
             Assert.Equal(account_.SessionKey, Globals.Instance.MGSNetManager.sessionKey);
             Assert.True(Globals.Instance.MGSNetManager.isEncryptProtol);
+        }
+
+        // the title's site key (left soft key), labelled before the options came: a tap opens the site they name
+        [Fact]
+        public void TitleSiteKeyOpensTheSiteTheOptionsName()
+        {
+            Assert.IsType<form.TitleForm>(form.FormManager.GetInstance().GetTopForm());
+            System.IO.TextWriter output = Console.Out;
+            System.IO.StringWriter log = new System.IO.StringWriter();
+            Console.SetOut(log);
+            try
+            {
+                Input.mousePosition = new Vector3(50, Screen.height - 550, 0);
+                foreach (bool down in new[] { true, false })
+                {
+                    Input.SetMouseButton(0, down);
+                    InProcessGame.Frames(1);
+                }
+                InProcessGame.Frames(2);
+            }
+            finally
+            {
+                Console.SetOut(output);
+            }
+            Assert.Contains("OpenURL http://127.0.0.1:" + fx_.Server.HttpPort + "/", log.ToString());
         }
 
         [Fact]
