@@ -202,7 +202,7 @@ namespace main {
 		public const int TIMING_ALWAYS = 0, TIMING_WEEK = 1, TIMING_MONTH = 2;
 
 		// time: SAVEI_TIME runs 0..86400 per week, ONE_DAY_WEEK weeks make a day; FRAME_TIME per frame
-		public const int ONE_DAY_WEEK = 1, FRAME_TIME = 60;
+		public const int ONE_DAY_WEEK = 4, FRAME_TIME = 60;
 		public const int CHECK_IN_HOUR = 9, CHECK_OUT_HOUR = 8, NIGHT_HOUR = 18, SAMEDAY_HOUR_START = 8,
 			SAMEDAY_HOUR_LAST = 20, GW_MONTH = 5, INVEST_GREET_MONTH = 3, ENDING_YEAR = 20;
 		public const int MONEY_MINIMUM_FIG = 100, REGIST_WAIT = 5, FILL_MARGIN_W = 2, FILL_MARGIN_H = 1;

@@ -74,7 +74,7 @@ namespace Program.Tests
 			int[] paid = (int[])room.visitorRecord_[app.save_.ints[main.AppData.SAVEI_MONTH]].FirstElement();
 			Assert.Equal(guest.characterIndex_, paid[game.Building.VRECORD_CHARA]);
 			Assert.True(paid[game.Building.VRECORD_MONEY] > 0);
-			for (int i = 0; i < 3000 && app.humans_.Contains(guest); i++)
+			for (int i = 0; i < 6000 && app.humans_.Contains(guest); i++) // its night ends on the next clock day: a month on
 				Frames(1);
 			Assert.False(app.humans_.Contains(guest));
 			Assert.Null(guest.home_);

@@ -79,10 +79,10 @@ namespace Program.Tests
 		public void TheGameSavesItselfWhenTheDayTurns()
 		{
 			string save = PlayerRun.NewSave();
-			PlayerRun.Play(save, Script(NewGame, "wait 750", "quit"));
+			PlayerRun.Play(save, Script(NewGame, "wait 4000", "quit")); // the clock's day is a month
 			Property auto = Record(save, AppData.RSSYS_AUTO1);
 			Assert.Equal(Inn, auto.strs[AppData.SAVES_NAME]);
-			Assert.Equal(1, auto.ints[AppData.SAVEI_WEEK] / AppData.ONE_DAY_WEEK);
+			Assert.Equal(new[] { 1, 0 }, new[] { auto.ints[AppData.SAVEI_MONTH], auto.ints[AppData.SAVEI_WEEK] });
 		}
 	}
 }

@@ -56,12 +56,34 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void TheClockDayLastsAMonth()
+		{
+			AppData a = Game();
+			CloseForms(a);
+			data.GuideBookData g = a.guideBookData_[0]; // the town book, entered from the start
+			var saves = new System.Collections.Generic.List<int>();
+			var steps = new System.Collections.Generic.List<int>();
+			while (a.save_.ints[AppData.SAVEI_MONTH] < 1)
+			{
+				int date = a.sysSave_.ints[AppData.SYSSAVEI_AUTO1_DATE];
+				long passage = g.passageMonth_;
+				Frames(1);
+				CloseForms(a);
+				if (date != a.sysSave_.ints[AppData.SYSSAVEI_AUTO1_DATE]) saves.Add(a.sysSave_.ints[AppData.SYSSAVEI_AUTO1_DATE]);
+				if (passage != g.passageMonth_) steps.Add(a.save_.ints[AppData.SAVEI_MONTH] * 100 + a.save_.ints[AppData.SAVEI_WEEK]);
+			}
+			Assert.Equal(new[] { 100 }, saves); // one autosave, as the next month begins (year*10000+month*100+week)
+			Assert.Equal(new[] { 2 }, steps); // 12:10 comes once, in the third week
+		}
+
+		[Fact]
 		public void JuneNoonBringsTheGuideBookEventAndItsNews()
 		{
 			AppData a = Game();
 			CloseForms(a);
 			a.save_.ints[AppData.SAVEI_MONTH] = 5;
-			a.save_.ints[AppData.SAVEI_TIME] = 43800 - 30;
+			a.save_.ints[AppData.SAVEI_WEEK] = 2; // the clock's day is the month: 12:10 (43800) is week 2's 2400 s
+			a.save_.ints[AppData.SAVEI_TIME] = 2400 - 30;
 			a.frmGame_.ProgressTime(60, 0);
 			Assert.True(a.CheckAlreadyEvent(AppData.EVENT_GUIDEBOOK));
 			Assert.True(bririlin.unity.util.BitUtil.Check(a.save_.ints[AppData.SAVEI_FLAG], AppData.FLAG_GUIDEBOOK));
@@ -113,7 +135,8 @@ namespace Program.Tests
 			game.Building inn = a.map_.Build(40, 26, 28, true).GetBuilding(true);
 			g.VotePoints(3, inn, (g.topScore_ + 1) * 5); // a guest's vote: a fifth of it counts
 			g.passageMonth_ = g.publishInterval_ - 1;
-			a.save_.ints[AppData.SAVEI_TIME] = 43800 - 30;
+			a.save_.ints[AppData.SAVEI_WEEK] = 2;
+			a.save_.ints[AppData.SAVEI_TIME] = 2400 - 30;
 			long money = a.save_.lngs[AppData.SAVEL_MONEY];
 			a.frmGame_.ProgressTime(60, 0);
 			Frames(2);
@@ -129,7 +152,8 @@ namespace Program.Tests
 			AppData a = Game();
 			CloseForms(a);
 			a.save_.ints[AppData.SAVEI_MONTH] = 2;
-			a.save_.ints[AppData.SAVEI_TIME] = 43800 - 30;
+			a.save_.ints[AppData.SAVEI_WEEK] = 2;
+			a.save_.ints[AppData.SAVEI_TIME] = 2400 - 30;
 			a.frmGame_.ProgressTime(60, 0); // the investor's greeting opens investing
 			CloseForms(a);
 			data.InvestData inv = a.investData_[0];
@@ -142,7 +166,7 @@ namespace Program.Tests
 			Ok(3);
 			Assert.Equal(money - inv.cost_, a.save_.lngs[AppData.SAVEL_MONEY]);
 			Assert.Equal(data.InvestData.STATE_DEVELOP, inv.state_);
-			a.frmGame_.ProgressTime(inv.developTimeMax_, 0);
+			a.frmGame_.ProgressTime(inv.developTimeMax_ + 2 * 86400, 0); // to 12:10 again: it completes by day
 			Assert.Equal(data.InvestData.STATE_COMPLETE, inv.state_);
 			Assert.Equal(boom, a.save_.ints[AppData.SAVEI_LODGING_BOOM]); // its finish script waits in a DelayEvent
 			CloseForms(a);
