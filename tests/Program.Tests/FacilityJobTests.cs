@@ -81,6 +81,21 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void EveryGuestInSightIsInTheDrawPoolUnderItsIndex()
+		{
+			Start(out main.AppData app);
+			Frames(30);
+			var visible = new System.Collections.Generic.List<int>();
+			var drawn = new System.Collections.Generic.List<int>();
+			for (int k = 0; k < app.humans_.Size(); k++)
+				if (((game.Human)app.humans_.ElementAt(k)).Visible()) visible.Add(k);
+			for (int i = 0; i < app.gameObjectPoolIndex_; i++)
+				if (app.gameObjectPool_[i][main.AppData.GOBJP_TYPE] == 1) drawn.Add(app.gameObjectPool_[i][main.AppData.GOBJP_ID]);
+			Assert.Contains(visible, k => ((game.Human)app.humans_.ElementAt(k)).type_ == game.Human.TYPE_CUSTOMER);
+			Assert.Equal(visible, drawn);
+		}
+
+		[Fact]
 		public void BathtubBuiltBesideTheMensBathIsFoundAsACombination()
 		{
 			form.GameForm g = Start(out main.AppData app);

@@ -1174,6 +1174,10 @@ public partial class AppData: SaveRecorder
 		}
 
 		humans_.RemoveElement( human );
+		for ( int i = 0; i < humans_.Size(); i++ )
+		{
+			( ( Human )humans_.ElementAt( i ) ).Paint();
+		}
 	}
 	
 	public void ClearZSortObjects()

@@ -28,6 +28,7 @@ private static int CMD_REMOVE=1;
 private static int CMD_VISIT=2;
 private static int CMD_HOME=3;
 private static int CMD_CHECKIN=4;
+private static int[] WALK_SEB={AppData.RESBODY_WALK_U,AppData.RESBODY_WALK_R,AppData.RESBODY_WALK_D,AppData.RESBODY_WALK_L};
 public int id_;
 public int type_;
 public int characterIndex_;
@@ -67,7 +68,7 @@ public int visitorEvent_;
 public Vector actionRecord_=new Vector();
 public Vector scripts_=new Vector();
 public int paintNum_;
-public int[][] paintInfo_=new int[0][];
+public int[][] paintInfo_=new int[][]{new int[AppData.GOBJP_END]};
 private int[] deserializeLinks_;
 public Human()
 {if(apdat_ == null){apdat_ = AppData.GetInstance();}
@@ -241,7 +242,23 @@ return;}
 if(lodgingDays_ >= lodgingDaysMax_ && time >= returnTime_){CheckOut();return;}
 if(state_ == STATE_HOME && visitTime_ >= 40 && !CheckSleepTime(time) && !Visit()){visitTime_ = 0;}
 }
+public void Paint()
+{int[] p=paintInfo_[0];
+int[] cell=apdat_.GetCellLocation((int)x_,(int)y_);
+paintNum_ = Visible() ? 1 : 0;
+p[AppData.GOBJP_TYPE] = 1;
+p[AppData.GOBJP_ID] = apdat_.humans_.IndexOf(this);
+p[AppData.GOBJP_DEPTH] = (int)(y_ * 2);
+p[AppData.GOBJP_SEB] = state_ == STATE_VISIT && visit_ != null && visit_.GetModel(true).type_ == ChipModel.TYPE_BATH ? AppData.RESBODY_BATH : scripts_.Size() > 0 ? WALK_SEB[dir_] : AppData.RESBODY_STAND_D;
+p[AppData.GOBJP_FRAME] = scripts_.Size() > 0 ? visitTime_ % apdat_.resBody_.seb[p[AppData.GOBJP_SEB]].GetMaxFrame() : 0;
+p[AppData.GOBJP_X] = (int)x_;
+p[AppData.GOBJP_Y] = (int)y_ - h_;
+p[AppData.GOBJP_DARK] = apdat_.CheckNightTime() && apdat_.map_.CheckDataRange(cell[0],cell[1]) && !apdat_.map_.mapchips_[cell[1]][cell[0]].Check(ChipModel.FLAG_LIGHT) ? 1 : 0;
+p[AppData.GOBJP_LAYER] = -1;}
 public void Update(int speed)
+{Execute(speed);
+Paint();}
+private void Execute(int speed)
 {if(speed == -1){speed = BitUtil.Check(flag_,FLAG_RUN) ? 2 : 1;}
 if(scripts_.Size() == 0){addSatisfactionValue_ = 0;return;}
 int[] cmd=(int[])scripts_.FirstElement();
