@@ -74,10 +74,25 @@ namespace Program.Tests
 			int[] paid = (int[])room.visitorRecord_[app.save_.ints[main.AppData.SAVEI_MONTH]].FirstElement();
 			Assert.Equal(guest.characterIndex_, paid[game.Building.VRECORD_CHARA]);
 			Assert.True(paid[game.Building.VRECORD_MONEY] > 0);
-			for (int i = 0; i < 3000 && app.humans_.Contains(guest); i++)
+			for (int i = 0; i < 6000 && app.humans_.Contains(guest); i++) // its night ends on the next clock day: a month on
 				Frames(1);
 			Assert.False(app.humans_.Contains(guest));
 			Assert.Null(guest.home_);
+		}
+
+		[Fact]
+		public void EveryGuestInSightIsInTheDrawPoolUnderItsIndex()
+		{
+			Start(out main.AppData app);
+			Frames(30);
+			var visible = new System.Collections.Generic.List<int>();
+			var drawn = new System.Collections.Generic.List<int>();
+			for (int k = 0; k < app.humans_.Size(); k++)
+				if (((game.Human)app.humans_.ElementAt(k)).Visible()) visible.Add(k);
+			for (int i = 0; i < app.gameObjectPoolIndex_; i++)
+				if (app.gameObjectPool_[i][main.AppData.GOBJP_TYPE] == 1) drawn.Add(app.gameObjectPool_[i][main.AppData.GOBJP_ID]);
+			Assert.Contains(visible, k => ((game.Human)app.humans_.ElementAt(k)).type_ == game.Human.TYPE_CUSTOMER);
+			Assert.Equal(visible, drawn);
 		}
 
 		[Fact]

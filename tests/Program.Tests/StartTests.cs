@@ -47,6 +47,18 @@ namespace Program.Tests
 			Assert.Contains("[form] GameForm", output[refused.Length..]);
 		}
 
+		// cancel (2) at the name entry, whatever text it has: back to the slots, no game; the slot then takes a name
+		[Fact]
+		public void CancelledNameEntryGoesBackToTheSlots()
+		{
+			string output = PlayerRun.Play(PlayerRun.NewSave(), "wait 150", "tap 367 310", "wait 30", "dialog 2 Foo", "tap 240 300", "wait 20",
+				"dialog 1 MyInn", "tap 240 300", "wait 30", "quit");
+			string cancelled = output[output.IndexOf("[form] TitleForm")..output.IndexOf("> dialog 1 MyInn")];
+			Assert.DoesNotContain("[form]", cancelled[1..]);
+			Assert.DoesNotContain("Exception", cancelled);
+			Assert.Contains("[form] SubForm", output[output.IndexOf("> dialog 1 MyInn")..]);
+		}
+
 		[Fact]
 		public void SavedGameLoadsInASecondRun()
 		{
@@ -79,10 +91,10 @@ namespace Program.Tests
 		public void TheGameSavesItselfWhenTheDayTurns()
 		{
 			string save = PlayerRun.NewSave();
-			PlayerRun.Play(save, Script(NewGame, "wait 750", "quit"));
+			PlayerRun.Play(save, Script(NewGame, "wait 4000", "quit")); // the clock's day is a month
 			Property auto = Record(save, AppData.RSSYS_AUTO1);
 			Assert.Equal(Inn, auto.strs[AppData.SAVES_NAME]);
-			Assert.Equal(1, auto.ints[AppData.SAVEI_WEEK] / AppData.ONE_DAY_WEEK);
+			Assert.Equal(new[] { 1, 0 }, new[] { auto.ints[AppData.SAVEI_MONTH], auto.ints[AppData.SAVEI_WEEK] });
 		}
 	}
 }
