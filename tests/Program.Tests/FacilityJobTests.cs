@@ -90,6 +90,28 @@ namespace Program.Tests
 			Assert.Equal(data.CombinationData.STATE_FINDED, app.combinationData_[0].state_);
 		}
 
+		// A finger's tap at screen pixel x, y (from the top left), as the player's script taps.
+		static void Tap(int x, int y)
+		{
+			UnityEngine.Input.mousePosition = new UnityEngine.Vector3(x, UnityEngine.Screen.height - y, 0);
+			UnityEngine.Input.SetMouseButton(0, true);
+			Frames(1);
+			UnityEngine.Input.SetMouseButton(0, false);
+			Frames(10);
+		}
+
+		[Fact]
+		public void FacilityTappedInTheBuildMenuIsChosenForBuilding()
+		{
+			form.GameForm g = Start(out _);
+			Tap(430, 550);	// right soft key: the main menu
+			Tap(100, 70);	// its first item: the build menu
+			Tap(240, 40);	// its second tab
+			Tap(300, 170);	// the tab's second row: selected
+			Tap(300, 170);	// and chosen
+			Assert.Equal(form.GameForm.STATE_BUILD, g.state_);
+		}
+
 		const int SHOP = 10, BATH_MALE = 12, TUB = 24, ROOM = 40, ENTRANCE_X = 28, ENTRANCE_Y = 32;
 	}
 }

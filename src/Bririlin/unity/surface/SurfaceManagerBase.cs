@@ -578,8 +578,8 @@ namespace bririlin.unity.surface
 	/// </summary>
 	public class TouchComponent
 	{
-		/** フラグ：最初に押した領域だけが反応する / イベントを下に伝えない (TouchOption のフラグと併用) */
-		public const int FLAG_ONE_TOUCH = 0x1000, FLAG_EVENT_CONSUME = 0x2000;
+		/** フラグ：最初に押した領域だけが反応する / イベントを下の領域にも渡す (TouchOption のフラグと併用) */
+		public const int FLAG_ONE_TOUCH = 0x1000, FLAG_EVENT_CONSUME = TouchOption.FLAG_THROUGH;
 		/** サーフェス. */
 		public SurfaceBase surface_;
 		/** 識別ID. */
