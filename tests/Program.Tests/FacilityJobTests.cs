@@ -16,11 +16,7 @@ namespace Program.Tests
 
 		static void Frames(int n) => InProcessGame.Frames(n);
 
-		static void Key(int key)
-		{
-			Canvas.GetInstance().KeyClick(key);
-			Frames(4);
-		}
+		static void Key(int key) => InProcessGame.Key(key);
 
 		const int OK = 1 << 20;
 
@@ -116,25 +112,15 @@ namespace Program.Tests
 			Assert.Equal(money, app.save_.lngs[main.AppData.SAVEL_MONEY]);
 		}
 
-		// A finger's tap at screen pixel x, y (from the top left), as the player's script taps.
-		static void Tap(int x, int y)
-		{
-			UnityEngine.Input.mousePosition = new UnityEngine.Vector3(x, UnityEngine.Screen.height - y, 0);
-			UnityEngine.Input.SetMouseButton(0, true);
-			Frames(1);
-			UnityEngine.Input.SetMouseButton(0, false);
-			Frames(10);
-		}
-
 		[Fact]
 		public void FacilityTappedInTheBuildMenuIsChosenForBuilding()
 		{
 			form.GameForm g = Start(out _);
-			Tap(430, 550);	// right soft key: the main menu
-			Tap(100, 70);	// its first item: the build menu
-			Tap(240, 40);	// its second tab
-			Tap(300, 170);	// the tab's second row: selected
-			Tap(300, 170);	// and chosen
+			InProcessGame.Tap(430, 550);	// right soft key: the main menu
+			InProcessGame.Tap(100, 70);	// its first item: the build menu
+			InProcessGame.Tap(240, 40);	// its second tab
+			InProcessGame.Tap(300, 170);	// the tab's second row: selected
+			InProcessGame.Tap(300, 170);	// and chosen
 			Assert.Equal(form.GameForm.STATE_BUILD, g.state_);
 		}
 

@@ -36,6 +36,26 @@ namespace Program.Tests
 				PlayerLoop.RunFrame(1f / 30);
 		}
 
+		/// <summary>Presses each key for one click, as the game's pad does, the form given its frames after each.</summary>
+		public static void Key(params int[] keys)
+		{
+			foreach (int key in keys)
+			{
+				bririlin.unity.ui.Canvas.GetInstance().KeyClick(key);
+				Frames(4);
+			}
+		}
+
+		/// <summary>A finger's tap at screen pixel x, y (from the top left), as the player's script taps.</summary>
+		public static void Tap(int x, int y)
+		{
+			Input.mousePosition = new Vector3(x, Screen.height - y, 0);
+			Input.SetMouseButton(0, true);
+			Frames(1);
+			Input.SetMouseButton(0, false);
+			Frames(10);
+		}
+
 		/// <summary>The game booted to the title (once), made the game's AppData again.</summary>
 		public static AppData Boot()
 		{

@@ -21,14 +21,7 @@ namespace Program.Tests
 
 		static void Frames(int n) => InProcessGame.Frames(n);
 
-		static void Key(params int[] keys)
-		{
-			foreach (int key in keys)
-			{
-				Canvas.GetInstance().KeyClick(key);
-				Frames(4);
-			}
-		}
+		static void Key(params int[] keys) => InProcessGame.Key(keys);
 
 		static int TopSub() => fm.GetTopForm() is SubForm s ? s.type_ : -1;
 

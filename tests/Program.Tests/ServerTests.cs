@@ -76,13 +76,7 @@ namespace Program.Tests
             Console.SetOut(log);
             try
             {
-                Input.mousePosition = new Vector3(50, Screen.height - 550, 0);
-                foreach (bool down in new[] { true, false })
-                {
-                    Input.SetMouseButton(0, down);
-                    InProcessGame.Frames(1);
-                }
-                InProcessGame.Frames(2);
+                InProcessGame.Tap(50, 550);
             }
             finally
             {

@@ -156,11 +156,7 @@ namespace Program.Tests
 			}
 		}
 
-		static void Key(int key)
-		{
-			Canvas.GetInstance().KeyClick(key);
-			Frames(4);
-		}
+		static void Key(int key) => InProcessGame.Key(key);
 
 		const int SOFT2 = 1 << 22;
 
