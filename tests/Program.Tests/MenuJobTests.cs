@@ -77,6 +77,16 @@ namespace Program.Tests
 			Assert.Equal(SubForm.TYPE_FACILITY_GROUP_LIST, TopSub());
 		}
 
+		// the page draws its rows through the total (in and out) and the guests footer
+		[Fact]
+		public void InnInfoReportPageDrawsWhole()
+		{
+			NewGame();
+			Key(SOFT2, UP, UP, OK, DOWN, OK, RIGHT);
+			Assert.Equal(SubForm.TYPE_HOTEL_INFO, TopSub());
+			fm.GetTopForm().Draw(new bririlin.unity.ui.Graphics());
+		}
+
 		[Fact]
 		public void DictionaryWithNoCombinationFoundShowsItsDialog()
 		{
