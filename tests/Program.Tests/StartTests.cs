@@ -82,9 +82,10 @@ namespace Program.Tests
 			await Task.WhenAll(Task.Run(() => PlayerRun.Play(still, Script(NewGame, Save, "wait 10", "quit"))),
 				Task.Run(() => PlayerRun.Play(dragged, Script(NewGame, "drag 300 300 150 250", "wait 5", Save, "wait 10", "quit"))));
 			Property a = Record(still, AppData.RSSYS_SAVE1), b = Record(dragged, AppData.RSSYS_SAVE1);
-			// the finger moves left and up: the camera (the cursor at its centre) moves right and down
-			Assert.True(b.ints[AppData.SAVEI_CURSOR_X] > a.ints[AppData.SAVEI_CURSOR_X], a.ints[AppData.SAVEI_CURSOR_X] + " -> " + b.ints[AppData.SAVEI_CURSOR_X]);
-			Assert.True(b.ints[AppData.SAVEI_CURSOR_Y] > a.ints[AppData.SAVEI_CURSOR_Y], a.ints[AppData.SAVEI_CURSOR_Y] + " -> " + b.ints[AppData.SAVEI_CURSOR_Y]);
+			// the finger moves 75 map pixels left and 25 up (the map's surface is half the screen's pixels, zoom 100): the
+			// camera (the saved cursor is its centre) moves as far right and down, and glides a little after the release
+			Assert.InRange(b.ints[AppData.SAVEI_CURSOR_X] - a.ints[AppData.SAVEI_CURSOR_X], 75, 100);
+			Assert.InRange(b.ints[AppData.SAVEI_CURSOR_Y] - a.ints[AppData.SAVEI_CURSOR_Y], 25, 35);
 		}
 
 		[Fact]

@@ -151,6 +151,7 @@ namespace form
                     }
                     break;
 
+                case (int)(TouchEvent.TYPE_DRAG_GRID):
                 case (int)(TouchEvent.TYPE_MOVE):
                     // マップ操作
                     {
