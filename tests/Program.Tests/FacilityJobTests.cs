@@ -76,6 +76,62 @@ namespace Program.Tests
 			Assert.Null(guest.home_);
 		}
 
+		// Each guest's home, reservation, visited building, workshop (by cell) and group parent (by index).
+		static string Links(main.AppData app)
+		{
+			string s = "";
+			for (int k = 0; k < app.humans_.Size(); k++)
+			{
+				game.Human h = (game.Human)app.humans_.ElementAt(k);
+				foreach (game.Building b in new[] { h.home_, h.reserve_, h.visit_, h.workshop_ })
+					s += b == null ? "- " : b.xi_ + "," + b.yi_ + " ";
+				s += app.humans_.IndexOf(h.groupParent_) + "; ";
+			}
+			return s;
+		}
+
+		static game.Human Guest(main.AppData app, System.Func<game.Human, bool> f)
+		{
+			for (int k = 0; k < app.humans_.Size(); k++)
+				if (f((game.Human)app.humans_.ElementAt(k))) return (game.Human)app.humans_.ElementAt(k);
+			return null;
+		}
+
+		[Fact]
+		public void ContinuedAutoSaveKeepsTheGuestsRoomsAndVisitAndTheVisitorPays()
+		{
+			form.GameForm g = Start(out main.AppData app);
+			Build(g, app, ROOM, ENTRANCE_X, ENTRANCE_Y - 1);
+			Build(g, app, ROOM, 26, 28);
+			Build(g, app, SHOP, 25, 26);
+			Key(1 << 22);
+			System.Func<game.Human, bool> visiting = h => h.state_ == game.Human.STATE_VISIT && h.visitWait_ > 10;
+			System.Func<game.Human, bool> staying = h => h.home_ != null && !visiting(h);
+			for (int i = 0; i < 6000 && (Guest(app, visiting) == null || Guest(app, staying) == null); i++)
+				Frames(1);
+			Assert.NotNull(Guest(app, staying));
+			string saved = Links(app);
+			app.SaveGame(true);	// the game's auto save
+			form.FormManager.GetInstance().ChangeCurrentForm(app.frmTitle_, false);
+			Frames(2);
+			Key(OK);
+			Key(1 << 17);	// up to the auto save
+			Key(OK);	// continue
+			Assert.Same(app.frmGame_, form.FormManager.GetInstance().GetTopForm());
+			Assert.Equal(saved, Links(app));
+			game.Human visitor = Guest(app, visiting);
+			game.Building shop = visitor.visit_;
+			var thrown = new System.Collections.Generic.List<System.Exception>();
+			System.EventHandler<System.Runtime.ExceptionServices.FirstChanceExceptionEventArgs> log = (o, e) => thrown.Add(e.Exception);
+			System.AppDomain.CurrentDomain.FirstChanceException += log;
+			for (int i = 0; i < 600 && visitor.visit_ != null; i++)
+				Frames(1);
+			System.AppDomain.CurrentDomain.FirstChanceException -= log;
+			Assert.Empty(thrown);
+			Assert.Null(visitor.visit_);
+			Assert.Equal(visitor.characterIndex_, ((int[])shop.visitorRecord_[app.save_.ints[main.AppData.SAVEI_MONTH]].LastElement())[game.Building.VRECORD_CHARA]);
+		}
+
 		[Fact]
 		public void EveryGuestInSightIsInTheDrawPoolUnderItsIndex()
 		{

@@ -319,8 +319,11 @@ actionRecord_.AddElement(new object[]{name,new int[]{StreamUtil.ReadInt(stream),
 scripts_ = apdat_.DeserializeScripts(stream);
 groupChara_ = GetCharacter().group_;}
 private static Building ReadLink(int link)
-{if(link == -1){return null;}
-return apdat_.map_.mapchips_[link / 1000][link % 1000].GetBuilding();}
+{for(int i=0;i<apdat_.map_.buildings_.Size();i++)
+{Building building=(Building)apdat_.map_.buildings_.ElementAt(i);
+if(building.yi_ * 1000 + building.xi_ == link){return building;}
+}
+return null;}
 public void Deserialize2()
 {home_ = ReadLink(deserializeLinks_[0]);
 reserve_ = ReadLink(deserializeLinks_[1]);
