@@ -102,6 +102,21 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void TurnedMensBathIsBuiltForTheMensBathsPrice()
+		{
+			form.GameForm g = Start(out main.AppData app);
+			long money = app.save_.lngs[main.AppData.SAVEL_MONEY];
+			Assert.True(g.BuildMode(BATH_MALE));
+			Frames(1);
+			Key(1 << 21);	// left soft key: turn
+			int[] p = app.GetCellCenter(25, 26);
+			g.SetCursor(p[0], p[1]);
+			Key(OK);
+			Assert.Equal(main.AppData.CHIP_BATH_MALE_H, app.map_.mapchips_[26][25].GetModelId());
+			Assert.Equal(money - app.chipModels_[BATH_MALE].price_, app.save_.lngs[main.AppData.SAVEL_MONEY]);
+		}
+
+		[Fact]
 		public void RoomOnTheLotsFenceIsRefused()
 		{
 			form.GameForm g = Start(out main.AppData app);
