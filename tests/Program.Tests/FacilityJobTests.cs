@@ -92,6 +92,24 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void GuestWhoPaidForItsRoomHasItsBarAndNightsBalloonInTheDrawPoolUntilTheirTimeIsUp()
+		{
+			form.GameForm g = Start(out main.AppData app);
+			Build(g, app, ROOM, ENTRANCE_X, ENTRANCE_Y - 1);
+			Key(1 << 22);
+			game.Building room = app.map_.mapchips_[ENTRANCE_Y - 1][ENTRANCE_X].GetBuilding();
+			for (int i = 0; i < 3000 && room.humans_.Size() == 0; i++)
+				Frames(1);
+			int guest = app.humans_.IndexOf(room.humans_.FirstElement());
+			System.Func<int, bool> drawn = type => System.Linq.Enumerable.Any(System.Linq.Enumerable.Take(app.gameObjectPool_, app.gameObjectPoolIndex_), go => go[main.AppData.GOBJP_TYPE] == type && go[main.AppData.GOBJP_ID] == guest);
+			Assert.True(drawn(6) && drawn(9));
+			for (int i = 0; i < 3000 && ((game.Human)room.humans_.FirstElement()).addSatisfactionValue_ != 0; i++)
+				Frames(1);
+			Frames(1);
+			Assert.False(drawn(6) || drawn(9));
+		}
+
+		[Fact]
 		public void BathtubBuiltBesideTheMensBathIsFoundAsACombination()
 		{
 			form.GameForm g = Start(out main.AppData app);

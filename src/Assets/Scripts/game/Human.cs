@@ -68,7 +68,8 @@ public int visitorEvent_;
 public Vector actionRecord_=new Vector();
 public Vector scripts_=new Vector();
 public int paintNum_;
-public int[][] paintInfo_=new int[][]{new int[AppData.GOBJP_END]};
+public int[][] paintInfo_=new int[][]{new int[AppData.GOBJP_END],new int[AppData.GOBJP_END],new int[AppData.GOBJP_END]};
+public int checkInFrame_=int.MaxValue;
 private int[] deserializeLinks_;
 public Human()
 {if(apdat_ == null){apdat_ = AppData.GetInstance();}
@@ -175,6 +176,7 @@ reserve_ = null;
 home_ = room;
 room.humans_.AddElement(this);
 room.checkInOutFrame_ = 0;
+checkInFrame_ = 0;
 lodgingDays_ = 0;
 GetCharacter().lodgingCount_++;
 Pay(room);
@@ -254,7 +256,18 @@ p[AppData.GOBJP_FRAME] = scripts_.Size() > 0 ? visitTime_ % apdat_.resBody_.seb[
 p[AppData.GOBJP_X] = (int)x_;
 p[AppData.GOBJP_Y] = (int)y_ - h_;
 p[AppData.GOBJP_DARK] = apdat_.CheckNightTime() && apdat_.map_.CheckDataRange(cell[0],cell[1]) && !apdat_.map_.mapchips_[cell[1]][cell[0]].Check(ChipModel.FLAG_LIGHT) ? 1 : 0;
-p[AppData.GOBJP_LAYER] = -1;}
+p[AppData.GOBJP_LAYER] = -1;
+if(paintNum_ > 0 && addSatisfactionValue_ != 0){PaintOver(6,0);}
+if(checkInFrame_ < 30){checkInFrame_++;
+if(paintNum_ > 0){PaintOver(9,checkInFrame_);}
+}
+}
+private void PaintOver(int type,int frame)
+{int[] p=paintInfo_[paintNum_++];
+System.Array.Copy(paintInfo_[0],p,p.Length);
+p[AppData.GOBJP_TYPE] = type;
+p[AppData.GOBJP_FRAME] = frame;
+p[AppData.GOBJP_Y] = GetBoundingRect()[1];}
 public void Update(int speed)
 {Execute(speed);
 Paint();}

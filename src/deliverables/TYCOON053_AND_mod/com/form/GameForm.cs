@@ -337,6 +337,22 @@ namespace form
 					this.apdat_.InsertGameObject(p[main.AppData.GOBJP_TYPE], p[main.AppData.GOBJP_ID], p[main.AppData.GOBJP_DEPTH] / 2f, p[main.AppData.GOBJP_SEB], p[main.AppData.GOBJP_FRAME], p[main.AppData.GOBJP_X], p[main.AppData.GOBJP_Y], p[main.AppData.GOBJP_DARK] == 1, p[main.AppData.GOBJP_LAYER]);
 				}
 			}
+			for (int i = 0; i < this.apdat_.map_.buildings_.Size(); i++)
+			{
+				game.Building building = (game.Building)this.apdat_.map_.buildings_.ElementAt(i);
+				bool draw = building.fukidashiNo_ == -1;
+				int no = draw ? building.drawFukidashiNo_ : building.fukidashiNo_;
+				if (no == -1)
+				{
+					continue;
+				}
+				int[] c = building.GetCenter();
+				this.apdat_.InsertGameObject(0, draw ? building.drawFukidashiTime_++ : building.fukidashiTime_, c[1], 0, no, c[0], c[1] - game.Building.FUKIDASHI_HEIGHT, false, -1);
+				if (draw && building.drawFukidashiTime_ > building.drawFukidashiTimeMax_)
+				{
+					building.drawFukidashiNo_ = -1;
+				}
+			}
 			this.apdat_.DrawZSortObjects(g, true);
 			this.apdat_.DrawEffect(g, 0, 0);
 			return true;
