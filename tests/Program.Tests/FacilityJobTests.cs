@@ -63,8 +63,7 @@ namespace Program.Tests
 			for (int i = 0; i < 3000 && guest == null; i++)
 			{
 				Frames(1);
-				for (int k = 0; k < app.humans_.Size(); k++)
-					if (((game.Human)app.humans_.ElementAt(k)).home_ == room) guest = (game.Human)app.humans_.ElementAt(k);
+				guest = Guest(app, h => h.home_ == room);
 			}
 			Assert.NotNull(guest);
 			int[] paid = (int[])room.visitorRecord_[app.save_.ints[main.AppData.SAVEI_MONTH]].FirstElement();
