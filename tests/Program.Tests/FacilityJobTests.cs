@@ -115,7 +115,8 @@ namespace Program.Tests
 			Frames(2);
 			Key(OK);
 			Key(1 << 17);	// up to the auto save
-			Key(OK);	// continue
+			Canvas.GetInstance().KeyClick(OK);	// continue, its links read before the loaded game's first frame moves anyone
+			Frames(1);
 			Assert.Same(app.frmGame_, form.FormManager.GetInstance().GetTopForm());
 			Assert.Equal(saved, Links(app));
 			game.Human visitor = Guest(app, visiting);
