@@ -43,12 +43,23 @@ namespace Program.Tests
 			Assert.Equal(money - app.chipModels_[SHOP].price_ - app.chipModels_[SHOP].removal_, app.save_.lngs[main.AppData.SAVEL_MONEY]);
 		}
 
-		static void Build(form.GameForm g, main.AppData app, int model, int xi, int yi)
+		internal static void Build(form.GameForm g, main.AppData app, int model, int xi, int yi)
 		{
 			Assert.True(g.BuildMode(model));
 			int[] p = app.GetCellCenter(xi, yi);
 			g.SetCursor(p[0], p[1]);
 			Key(OK);
+		}
+
+		// Built, then back on the map (right soft key) until its construction is over.
+		internal static game.Building Built(form.GameForm g, main.AppData app, int model, int xi, int yi)
+		{
+			Build(g, app, model, xi, yi);
+			Key(1 << 22);
+			game.Building building = app.map_.mapchips_[yi][xi].GetBuilding();
+			for (int i = 0; i < 300 && building.IsConstructing(); i++)
+				Frames(1);
+			return building;
 		}
 
 		[Fact]
@@ -171,7 +182,7 @@ namespace Program.Tests
 			form.GameForm g = Start(out main.AppData app);
 			Assert.Equal(data.CombinationData.STATE_UNFINDED, app.combinationData_[0].state_);
 			Build(g, app, BATH_MALE, 25, 26);
-			Build(g, app, TUB, 26, 26);
+			Built(g, app, TUB, 26, 26);
 			Assert.Equal(data.CombinationData.STATE_FINDED, app.combinationData_[0].state_);
 		}
 
