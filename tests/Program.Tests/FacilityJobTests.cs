@@ -43,7 +43,7 @@ namespace Program.Tests
 			Assert.Equal(money - app.chipModels_[SHOP].price_ - app.chipModels_[SHOP].removal_, app.save_.lngs[main.AppData.SAVEL_MONEY]);
 		}
 
-		static void Build(form.GameForm g, main.AppData app, int model, int xi, int yi)
+		internal static void Build(form.GameForm g, main.AppData app, int model, int xi, int yi)
 		{
 			Assert.True(g.BuildMode(model));
 			int[] p = app.GetCellCenter(xi, yi);
@@ -89,7 +89,7 @@ namespace Program.Tests
 			return s;
 		}
 
-		static game.Human Guest(main.AppData app, System.Func<game.Human, bool> f)
+		internal static game.Human Guest(main.AppData app, System.Func<game.Human, bool> f)
 		{
 			for (int k = 0; k < app.humans_.Size(); k++)
 				if (f((game.Human)app.humans_.ElementAt(k))) return (game.Human)app.humans_.ElementAt(k);

@@ -25,7 +25,7 @@ namespace Program.Tests
 		}
 
 		// Pages through the talk and dialog forms over the map.
-		static void CloseForms(AppData a)
+		internal static void CloseForms(AppData a)
 		{
 			for (int i = 0; i < 200 && Top() != a.frmGame_ && Top() != null; i++)
 				Ok(8);
