@@ -100,7 +100,7 @@ namespace Program.Tests
 			return s;
 		}
 
-		static game.Human Guest(main.AppData app, System.Func<game.Human, bool> f)
+		internal static game.Human Guest(main.AppData app, System.Func<game.Human, bool> f)
 		{
 			for (int k = 0; k < app.humans_.Size(); k++)
 				if (f((game.Human)app.humans_.ElementAt(k))) return (game.Human)app.humans_.ElementAt(k);
