@@ -26,12 +26,7 @@ namespace Program.Tests
 		}
 
 		// Sets the clock just before 12:10 of a clock day (the month), where the day's checks run.
-		static void BeforeNoon(AppData a)
-		{
-			int t = 43800 * AppData.ONE_DAY_WEEK - 30;
-			a.save_.ints[AppData.SAVEI_WEEK] = t / 86400;
-			a.save_.ints[AppData.SAVEI_TIME] = t % 86400;
-		}
+		static void BeforeNoon(AppData a) => InProcessGame.Before(a, a.save_.ints[AppData.SAVEI_MONTH], 43800);
 
 		static void EndMonth(AppData a)
 		{
@@ -54,7 +49,7 @@ namespace Program.Tests
 			BeforeNoon(a);
 			int salts = a.stock_[2];
 			Assert.Equal(data.GuideBookData.STATE_UNFINDED, national.state_);
-			a.frmGame_.ProgressTime(60, 0);
+			a.frmGame_.ProgressTime(30 * AppData.ONE_DAY_WEEK, 0);
 			PlayUntil(a, () => area.acquiredTrophy_ && Top() == a.frmGame_ && a.popupMessages_.Size() == 0);
 			Assert.Equal(1, area.ranking_);
 			Assert.Equal(data.GuideBookData.STATE_FINDED, national.state_);
@@ -78,7 +73,7 @@ namespace Program.Tests
 			Assert.Equal(0, a.stock_[0]);
 			Assert.Equal(model.earnings_ * 3, model.bonusEarnings_);
 			BeforeNoon(a);
-			a.frmGame_.ProgressTime(60, 0);
+			a.frmGame_.ProgressTime(30 * AppData.ONE_DAY_WEEK, 0);
 			Assert.True(a.CheckAlreadyEvent(AppData.EVENT_GOURMET_GUIDEBOOK));
 			Assert.Equal(data.GuideBookData.STATE_FINDED, a.guideBookData_[6].state_);
 		}

@@ -30,6 +30,15 @@ namespace Program.Tests
 
 		public static FormBase Top() => FormManagerBase.GetInstance().GetTopForm();
 
+		/// <summary>The game's clock set half a minute before the time of day (s) of the month (a clock day lasts the month).</summary>
+		public static void Before(AppData a, int month, int time)
+		{
+			int t = (time - 30) * AppData.ONE_DAY_WEEK;
+			a.save_.ints[AppData.SAVEI_MONTH] = month;
+			a.save_.ints[AppData.SAVEI_WEEK] = t / 86400;
+			a.save_.ints[AppData.SAVEI_TIME] = t % 86400;
+		}
+
 		public static void Frames(int n)
 		{
 			for (; n > 0; n--)

@@ -10,13 +10,10 @@ namespace Program.Tests
 	{
 		const int OK = Canvas.KEY_OK, SOFT2 = 1 << 22;
 
-		// The game's clock set half a minute before the time of day (s) of the month, then run (a clock day lasts the month).
+		// The game's clock set half a minute before the time of day (s) of the month, then run.
 		static void Before(AppData app, int month, int time)
 		{
-			int t = (time - 30) * AppData.ONE_DAY_WEEK;
-			app.save_.ints[AppData.SAVEI_MONTH] = month;
-			app.save_.ints[AppData.SAVEI_WEEK] = t / 86400;
-			app.save_.ints[AppData.SAVEI_TIME] = t % 86400;
+			InProcessGame.Before(app, month, time);
 			InProcessGame.Frames(5);
 		}
 
@@ -139,10 +136,7 @@ namespace Program.Tests
 			FacilityJobTests.Build(app.frmGame_, app, AppData.CHIP_BATH_MALE, 25, 26);
 			game.Building bath = app.map_.mapchips_[26][25].GetBuilding();
 			int men = bath.GetAffinityRank(0), women = bath.GetAffinityRank(1);
-			FacilityJobTests.Build(app.frmGame_, app, AppData.CHIP_BATHTUB, 26, 26);
-			InProcessGame.Key(SOFT2);
-			for (int i = 0; i < 600 && (bath.IsConstructing() || app.map_.mapchips_[26][26].IsConstructing()); i++)
-				InProcessGame.Frames(1);	// the bath's affinity counts what is built
+			FacilityJobTests.Built(app.frmGame_, app, AppData.CHIP_BATHTUB, 26, 26);	// the bath's affinity counts what is built
 			InProcessGame.Frames(2);
 			Assert.Equal(new[] { men + 1, women }, new[] { bath.GetAffinityRank(0), bath.GetAffinityRank(1) });
 		}

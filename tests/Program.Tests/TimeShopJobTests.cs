@@ -164,10 +164,7 @@ namespace Program.Tests
 		// item lists what the game has found; the player picks the investment, opens its page and answers yes.
 		static void Invest(AppData a, data.InvestData inv)
 		{
-			int t = (43800 - 30) * AppData.ONE_DAY_WEEK;
-			a.save_.ints[AppData.SAVEI_MONTH] = AppData.INVEST_GREET_MONTH - 1;
-			a.save_.ints[AppData.SAVEI_WEEK] = t / 86400;
-			a.save_.ints[AppData.SAVEI_TIME] = t % 86400;
+			InProcessGame.Before(a, AppData.INVEST_GREET_MONTH - 1, 43800);
 			Frames(5);
 			CloseForms(a);
 			Key(SOFT2);
