@@ -15,16 +15,6 @@ namespace Program.Tests
 
 		static void Key(int key) => InProcessGame.Key(key);
 
-		// OK on each form that opens over the map, frames while none does, until done holds.
-		static void PlayUntil(AppData a, System.Func<bool> done)
-		{
-			for (int i = 0; i < 3000 && !done(); i++)
-			{
-				if (Top() == a.frmGame_) Frames(1);
-				else Key(Canvas.KEY_OK);
-			}
-		}
-
 		// Sets the clock just before 12:10 of a clock day (the month), where the day's checks run.
 		static void BeforeNoon(AppData a) => InProcessGame.Before(a, a.save_.ints[AppData.SAVEI_MONTH], 43800);
 
@@ -50,7 +40,7 @@ namespace Program.Tests
 			int salts = a.stock_[2];
 			Assert.Equal(data.GuideBookData.STATE_UNFINDED, national.state_);
 			a.frmGame_.ProgressTime(30 * AppData.ONE_DAY_WEEK, 0);
-			PlayUntil(a, () => area.acquiredTrophy_ && Top() == a.frmGame_ && a.popupMessages_.Size() == 0);
+			TimeShopJobTests.Until(a, () => area.acquiredTrophy_ && Top() == a.frmGame_ && a.popupMessages_.Size() == 0);
 			Assert.Equal(1, area.ranking_);
 			Assert.Equal(data.GuideBookData.STATE_FINDED, national.state_);
 			Assert.Equal(salts + 1, a.stock_[2]);
@@ -65,11 +55,7 @@ namespace Program.Tests
 			data.ChipModel model = kitchen.GetBuilding(true).GetModel(true);
 			a.stock_[0] = 2;	// two buns: the first use at most doubles the kitchen's earnings
 			for (int i = 0; i < 2; i++)
-			{
-				FormManager.GetInstance().Push(new SubForm(SubForm.TYPE_USE_ITEM) { list1_ = new[] { 0 }, mapchip_ = kitchen, chipModel_ = model });
-				Frames(2);
-				Key(Canvas.KEY_OK);
-			}
+				InProcessGame.UseItem(0, kitchen, model);
 			Assert.Equal(0, a.stock_[0]);
 			Assert.Equal(model.earnings_ * 3, model.bonusEarnings_);
 			BeforeNoon(a);
@@ -100,10 +86,10 @@ namespace Program.Tests
 			a.save_.ints[AppData.SAVEI_FLAG] |= AppData.FLAG_INVEST;
 			a.StartInvest(land);
 			a.frmGame_.ProgressTime(land.developTimeMax_, 0);
-			PlayUntil(a, () => a.CheckAlreadyEvent(AppData.EVENT_PURCHASE_LOT));
+			TimeShopJobTests.Until(a, () => a.CheckAlreadyEvent(AppData.EVENT_PURCHASE_LOT));
 			Assert.Equal(data.InvestData.STATE_COMPLETE, land.state_);
 			a.frmGame_.ProgressTime(land.reAppearInterval_ * 86400, 0);	// the interval counts weeks of the clock
-			PlayUntil(a, () => land.state_ == data.InvestData.STATE_FINDED);
+			TimeShopJobTests.Until(a, () => land.state_ == data.InvestData.STATE_FINDED);
 			Assert.Equal(data.InvestData.STATE_FINDED, land.state_);
 			Assert.Equal(1, land.reAppearCount_);
 		}

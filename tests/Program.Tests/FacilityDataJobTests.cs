@@ -27,14 +27,12 @@ namespace Program.Tests
 			game.Building shop = app.map_.mapchips_[26][25].GetBuilding();
 			Assert.True(shop.IsConstructing());
 			InProcessGame.Key(1 << 22);
-			var thrown = new System.Collections.Generic.List<System.Exception>();
-			System.EventHandler<System.Runtime.ExceptionServices.FirstChanceExceptionEventArgs> log = (o, e) => thrown.Add(e.Exception);
-			System.AppDomain.CurrentDomain.FirstChanceException += log;
 			int frames = 0;
-			for (; frames < 300 && shop.IsConstructing(); frames++)
-				Frames(1);
-			System.AppDomain.CurrentDomain.FirstChanceException -= log;
-			Assert.Empty(thrown);	// its construction stage drawn
+			Assert.Empty(InProcessGame.Thrown(() =>
+			{
+				for (; frames < 300 && shop.IsConstructing(); frames++)
+					Frames(1);
+			}));	// its construction stage drawn
 			Assert.InRange(frames, 30, 150);	// 1 to 5 seconds at 30 frames a second
 			Assert.Equal(AppData.FUKIDASHI_KANRYOU, shop.fukidashiNo_);
 		}
@@ -88,13 +86,7 @@ namespace Program.Tests
 			Start(out AppData app);
 			game.MapChip bath = app.map_.Build(AppData.CHIP_BATH_MALE, 25, 26, true);
 			app.stock_[BATH_SALT] = 1;
-			form.SubForm use = new form.SubForm(form.SubForm.TYPE_USE_ITEM);
-			use.list1_ = new[] { BATH_SALT };
-			use.mapchip_ = bath;
-			use.chipModel_ = bath.GetModel();
-			form.FormManager.GetInstance().Push(use);
-			Frames(2);
-			InProcessGame.Key(bririlin.unity.ui.Canvas.KEY_OK);
+			InProcessGame.UseItem(BATH_SALT, bath, bath.GetModel());
 			Assert.Equal(0, app.stock_[BATH_SALT]);
 			Frames(120);	// its earnings and satisfaction page, then its efficacy page
 			InProcessGame.Key(bririlin.unity.ui.Canvas.KEY_OK);	// back on the item list

@@ -132,13 +132,11 @@ namespace Program.Tests
 			Assert.Equal(saved, Links(app));
 			game.Human visitor = Guest(app, visiting);
 			game.Building shop = visitor.visit_;
-			var thrown = new System.Collections.Generic.List<System.Exception>();
-			System.EventHandler<System.Runtime.ExceptionServices.FirstChanceExceptionEventArgs> log = (o, e) => thrown.Add(e.Exception);
-			System.AppDomain.CurrentDomain.FirstChanceException += log;
-			for (int i = 0; i < 600 && visitor.visit_ != null; i++)
-				Frames(1);
-			System.AppDomain.CurrentDomain.FirstChanceException -= log;
-			Assert.Empty(thrown);
+			Assert.Empty(InProcessGame.Thrown(() =>
+			{
+				for (int i = 0; i < 600 && visitor.visit_ != null; i++)
+					Frames(1);
+			}));
 			Assert.Null(visitor.visit_);
 			Assert.Equal(visitor.characterIndex_, ((int[])shop.visitorRecord_[app.save_.ints[main.AppData.SAVEI_MONTH]].LastElement())[game.Building.VRECORD_CHARA]);
 		}

@@ -39,6 +39,26 @@ namespace Program.Tests
 			a.save_.ints[AppData.SAVEI_TIME] = t % 86400;
 		}
 
+		/// <summary>Runs what is given (the game's frames) and gives back every exception thrown meanwhile, caught or not:
+		/// the form manager swallows what a form throws while it draws.</summary>
+		public static System.Collections.Generic.List<System.Exception> Thrown(System.Action run)
+		{
+			var thrown = new System.Collections.Generic.List<System.Exception>();
+			System.EventHandler<System.Runtime.ExceptionServices.FirstChanceExceptionEventArgs> log = (o, e) => thrown.Add(e.Exception);
+			System.AppDomain.CurrentDomain.FirstChanceException += log;
+			try { run(); }
+			finally { System.AppDomain.CurrentDomain.FirstChanceException -= log; }
+			return thrown;
+		}
+
+		/// <summary>The item's use form opened on the facility's map chip, as the facility's page opens it, and OK pressed.</summary>
+		public static void UseItem(int item, game.MapChip chip, data.ChipModel model)
+		{
+			FormManager.GetInstance().Push(new SubForm(SubForm.TYPE_USE_ITEM) { list1_ = new[] { item }, mapchip_ = chip, chipModel_ = model });
+			Frames(2);
+			Key(bririlin.unity.ui.Canvas.KEY_OK);
+		}
+
 		public static void Frames(int n)
 		{
 			for (; n > 0; n--)

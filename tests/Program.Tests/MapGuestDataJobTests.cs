@@ -39,18 +39,22 @@ namespace Program.Tests
 			InProcessGame.Tap(100, 70);
 		}
 
-		// A guest at home in the room.
-		static game.Human GuestAtHome(AppData app, game.Building room)
+		// The game's frames until a guest that f picks is there.
+		static game.Human Arrives(AppData app, System.Func<game.Human, bool> f)
 		{
 			game.Human guest = null;
 			for (int i = 0; i < 4000 && guest == null; i++)
 			{
 				InProcessGame.Frames(1);
-				guest = FacilityJobTests.Guest(app, h => h.home_ == room && h.state_ == game.Human.STATE_HOME && h.scripts_.Size() == 0);
+				guest = FacilityJobTests.Guest(app, f);
 			}
 			Assert.NotNull(guest);
 			return guest;
 		}
+
+		// A guest at home in the room.
+		static game.Human GuestAtHome(AppData app, game.Building room) =>
+			Arrives(app, h => h.home_ == room && h.state_ == game.Human.STATE_HOME && h.scripts_.Size() == 0);
 
 		[Fact]
 		public void FacilityFoundWhenInvestingIsExplainedIsChosenFromTheBuildListAndBuiltWhileAGateIsRefused()
@@ -155,13 +159,7 @@ namespace Program.Tests
 				app.characters_[c].popularity_ = 0;	// the bookings beyond the first guests' go to the found ones
 			app.save_.ints[AppData.SAVEI_LODGING_BOOM] = 6;
 			Before(app, AppData.INVEST_GREET_MONTH + 1, AppData.CHECK_IN_HOUR * 3600);	// the next clock day's check-in
-			game.Human guest = null;
-			for (int i = 0; i < 4000 && guest == null; i++)
-			{
-				InProcessGame.Frames(1);
-				guest = FacilityJobTests.Guest(app, h => found(h.characterIndex_) && h.home_ != null);
-			}
-			Assert.NotNull(guest);
+			Arrives(app, h => found(h.characterIndex_) && h.home_ != null);
 		}
 
 		// NOON: the game's noon checks (12:10 on its clock)

@@ -147,7 +147,7 @@ namespace Program.Tests
 		}
 
 		// Runs the game, its forms closed as they come, until cond holds.
-		static void Until(AppData a, System.Func<bool> cond)
+		internal static void Until(AppData a, System.Func<bool> cond)
 		{
 			for (int i = 0; i < 1000 && !cond(); i++)
 			{
@@ -236,13 +236,7 @@ namespace Program.Tests
 			game.MapChip room = a.map_.Build(40, 26, 28, true);
 			data.ChipModel model = room.GetBuilding(true).GetModel(true);
 			int earnings = model.bonusEarnings_, satisfaction = model.bonusSatisfaction_;
-			SubForm use = new SubForm(SubForm.TYPE_USE_ITEM);
-			use.list1_ = new[] { 0 };
-			use.mapchip_ = room;
-			use.chipModel_ = model;
-			FormManager.GetInstance().Push(use);
-			Frames(2);
-			Ok(3);
+			InProcessGame.UseItem(0, room, model);
 			Assert.Equal(0, a.stock_[0]);
 			Assert.Equal(earnings + 1000, model.bonusEarnings_);
 			Assert.Equal(satisfaction + 10, model.bonusSatisfaction_);
