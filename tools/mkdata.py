@@ -2,7 +2,8 @@
 """Makes the game's placeholder data under src/Assets/Resources/Data (read through Resources.Load by AssetReader).
 
 xls.dat    zip of the tables in tools/data/xls (BootForm.Load, Language)
-*.dat      resource archives read by ResourceManager: img.inf/seb.inf lists (img2/seb2 for RankForm), one blank PNG
+*.dat      resource archives read by ResourceManager: img.inf/seb.inf lists (img0-5/seb0-5 for SubForm's event
+           frames, RankForm's img2/seb2 and season_chip's seasons), one blank PNG
            and one blank Seb shared by every entry
 banner.dat the house banner of GameBanner (a friend-invite text and a blank 320x50 banner)
 system.dat the touch effect and pad images of GameView/GamePad (SurfaceManager.Setup), blank, in the sizes they are cut from
@@ -84,8 +85,8 @@ def write(path, data):
 
 def main():
     imgs, sebs = '\n'.join(['blank.png'] * IMAGES), '\n'.join(['blank.seb'] * SEBS)
-    blank = [('img.inf', imgs), ('seb.inf', sebs), ('img2.inf', imgs), ('seb2.inf', sebs),
-             ('blank.png', png(SIZE, SIZE)), ('blank.seb', seb())]
+    blank = [(kind + str(n) + '.inf', text) for n in ('', 0, 1, 2, 3, 4, 5) for kind, text in (('img', imgs), ('seb', sebs))]
+    blank += [('blank.png', png(SIZE, SIZE)), ('blank.seb', seb())]
     for name in ARCHIVES:
         zip_file(os.path.join(OUT, name + '.dat'), blank)
     zip_file(os.path.join(OUT, 'system.dat'), [(n, png(w, h)) for n, w, h in SYSTEM])

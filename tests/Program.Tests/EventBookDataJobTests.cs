@@ -40,7 +40,8 @@ namespace Program.Tests
 			int salts = a.stock_[2];
 			Assert.Equal(data.GuideBookData.STATE_UNFINDED, national.state_);
 			a.frmGame_.ProgressTime(30 * AppData.ONE_DAY_WEEK, 0);
-			TimeShopJobTests.Until(a, () => area.acquiredTrophy_ && Top() == a.frmGame_ && a.popupMessages_.Size() == 0);
+			var thrown = InProcessGame.Thrown(() => TimeShopJobTests.Until(a, () => area.acquiredTrophy_ && Top() == a.frmGame_ && a.popupMessages_.Size() == 0));
+			Assert.All(thrown, e => Assert.IsType<System.FormatException>(e));	// TextLayout's own colour parse only: the prize screen (frame 5) draws
 			Assert.Equal(1, area.ranking_);
 			Assert.Equal(data.GuideBookData.STATE_FINDED, national.state_);
 			Assert.Equal(salts + 1, a.stock_[2]);

@@ -185,18 +185,32 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void TurnedMensBathIsBuiltForTheMensBathsPrice()
+		public void TurnedBathIsBuiltForTheBathsPriceAndTheGuestWhoWantsABathOfItsGenderGoesToIt()
 		{
 			form.GameForm g = Start(out main.AppData app);
+			Build(g, app, ROOM, ENTRANCE_X, ENTRANCE_Y - 1);
+			Key(1 << 22);
+			game.Human guest = null;
+			for (int i = 0; i < 3000 && guest == null; i++)
+			{
+				Frames(1);
+				guest = Guest(app, h => h.state_ == game.Human.STATE_HOME);
+			}
+			int bath = guest.GetCharacter().gender_ == 0 ? BATH_MALE : main.AppData.CHIP_BATH_FEMALE;
 			long money = app.save_.lngs[main.AppData.SAVEL_MONEY];
-			Assert.True(g.BuildMode(BATH_MALE));
+			Assert.True(g.BuildMode(bath));
 			Frames(1);
 			Key(1 << 21);	// left soft key: turn
 			int[] p = app.GetCellCenter(25, 26);
 			g.SetCursor(p[0], p[1]);
 			Key(OK);
-			Assert.Equal(main.AppData.CHIP_BATH_MALE_H, app.map_.mapchips_[26][25].GetModelId());
-			Assert.Equal(money - app.chipModels_[BATH_MALE].price_, app.save_.lngs[main.AppData.SAVEL_MONEY]);
+			Assert.Equal(bath + 2, app.map_.mapchips_[26][25].GetModelId());	// turned: 男湯 12 to 14, 女湯 13 to 15
+			Assert.Equal(money - app.chipModels_[bath].price_, app.save_.lngs[main.AppData.SAVEL_MONEY]);
+			Key(1 << 22);
+			game.Building built = app.map_.mapchips_[26][25].GetBuilding();
+			for (int i = 0; i < 3000 && guest.visit_ != built; i++)
+				Frames(1);
+			Assert.Same(built, guest.visit_);
 		}
 
 		[Fact]

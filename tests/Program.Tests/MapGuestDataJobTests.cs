@@ -79,7 +79,7 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void SidewalkFirstInTheBuildListIsLaidAsALineForItsPricePerCell()
+		public void SidewalkFirstInTheBuildListIsLaidAsALineForItsPricePerCellAndRemovedAsALineBackToTheGround()
 		{
 			AppData app = InProcessGame.NewGameOnMap();
 			form.GameForm g = app.frmGame_;
@@ -95,6 +95,13 @@ namespace Program.Tests
 			for (int y = 25; y <= 30; y++)
 				Assert.Equal(AppData.CHIP_SIDEWALK, app.map_.mapchips_[y][24].GetModelId());
 			Assert.Equal(money - 6 * app.chipModels_[AppData.CHIP_SIDEWALK].price_, app.save_.lngs[AppData.SAVEL_MONEY]);
+			Assert.True(g.DestructMode());
+			Cursor(g, app, 24, 25);
+			InProcessGame.Key(OK);	// a path's cell starts the line removal
+			Cursor(g, app, 24, 30);
+			InProcessGame.Key(OK);
+			for (int y = 25; y <= 30; y++)
+				Assert.Equal(AppData.CHIP_GROUND, app.map_.mapchips_[y][24].GetModelId());
 		}
 
 		[Fact]

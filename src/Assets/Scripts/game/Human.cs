@@ -216,7 +216,7 @@ for(int i=0;i<apdat_.map_.buildings_.Size();i++)
 {Building building=(Building)apdat_.map_.buildings_.ElementAt(i);
 if(!building.CheckEnable()){continue;}
 ChipModel model=building.GetModel(true);
-int l=Character.modelToInterestTable_[building.GetModelId()];
+int l=Character.modelToInterestTable_[model.id_];
 if(l == -1 || interests_[l] <= 0){continue;}
 if(model.type_ == ChipModel.TYPE_BATH && (model.data_[ChipModel.DATA_BATH_GENDER] != c.gender_ || apdat_.map_.GetBathVisitorNum(building.xi_,building.yi_,this) >= model.data_[ChipModel.DATA_BATH_CAPACITY])){continue;}
 if(model.type_ == ChipModel.TYPE_BATHHOUSE && model.data_[ChipModel.DATA_BATHHOUSE_GENDER] != c.gender_){continue;}
@@ -224,7 +224,7 @@ list.AddElement(building);}
 if(list.Size() == 0){return false;}
 Building target=(Building)list.ElementAt(AppData.Random(list.Size()));
 if(!MoveTo(target.xi_,target.yi_)){return false;}
-interests_[Character.modelToInterestTable_[target.GetModelId()]]--;
+interests_[Character.modelToInterestTable_[target.GetModel(true).id_]]--;
 visit_ = target;
 scripts_.AddElement(new int[]{CMD_VISIT});
 ChangeState(STATE_NORMAL);
