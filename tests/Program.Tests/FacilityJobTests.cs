@@ -70,13 +70,7 @@ namespace Program.Tests
 			Build(g, app, ROOM, ENTRANCE_X, ENTRANCE_Y - 1);
 			Key(1 << 22);
 			game.Building room = app.map_.mapchips_[ENTRANCE_Y - 1][ENTRANCE_X].GetBuilding();
-			game.Human guest = null;
-			for (int i = 0; i < 3000 && guest == null; i++)
-			{
-				Frames(1);
-				guest = Guest(app, h => h.home_ == room);
-			}
-			Assert.NotNull(guest);
+			game.Human guest = Arrives(app, h => h.home_ == room, 3000);
 			int[] paid = (int[])room.visitorRecord_[app.save_.ints[main.AppData.SAVEI_MONTH]].FirstElement();
 			Assert.Equal(guest.characterIndex_, paid[game.Building.VRECORD_CHARA]);
 			Assert.True(paid[game.Building.VRECORD_MONEY] > 0);
@@ -105,6 +99,19 @@ namespace Program.Tests
 			for (int k = 0; k < app.humans_.Size(); k++)
 				if (f((game.Human)app.humans_.ElementAt(k))) return (game.Human)app.humans_.ElementAt(k);
 			return null;
+		}
+
+		// The game's frames (at most the given number) until a guest that f picks is there.
+		internal static game.Human Arrives(main.AppData app, System.Func<game.Human, bool> f, int frames)
+		{
+			game.Human guest = null;
+			for (int i = 0; i < frames && guest == null; i++)
+			{
+				Frames(1);
+				guest = Guest(app, f);
+			}
+			Assert.NotNull(guest);
+			return guest;
 		}
 
 		[Fact]
@@ -190,12 +197,7 @@ namespace Program.Tests
 			form.GameForm g = Start(out main.AppData app);
 			Build(g, app, ROOM, ENTRANCE_X, ENTRANCE_Y - 1);
 			Key(1 << 22);
-			game.Human guest = null;
-			for (int i = 0; i < 3000 && guest == null; i++)
-			{
-				Frames(1);
-				guest = Guest(app, h => h.state_ == game.Human.STATE_HOME);
-			}
+			game.Human guest = Arrives(app, h => h.state_ == game.Human.STATE_HOME, 3000);
 			int bath = guest.GetCharacter().gender_ == 0 ? BATH_MALE : main.AppData.CHIP_BATH_FEMALE;
 			long money = app.save_.lngs[main.AppData.SAVEL_MONEY];
 			Assert.True(g.BuildMode(bath));

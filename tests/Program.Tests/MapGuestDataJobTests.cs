@@ -40,17 +40,7 @@ namespace Program.Tests
 		}
 
 		// The game's frames until a guest that f picks is there.
-		static game.Human Arrives(AppData app, System.Func<game.Human, bool> f)
-		{
-			game.Human guest = null;
-			for (int i = 0; i < 4000 && guest == null; i++)
-			{
-				InProcessGame.Frames(1);
-				guest = FacilityJobTests.Guest(app, f);
-			}
-			Assert.NotNull(guest);
-			return guest;
-		}
+		static game.Human Arrives(AppData app, System.Func<game.Human, bool> f) => FacilityJobTests.Arrives(app, f, 4000);
 
 		// A guest at home in the room.
 		static game.Human GuestAtHome(AppData app, game.Building room) =>
