@@ -80,16 +80,19 @@ namespace Program.Tests
 			Assert.Null(guest.home_);
 		}
 
-		// Each guest's home, reservation, visited building, workshop (by cell) and group parent (by index).
+		// Each guest's home, reservation, visited building, workshop (by cell) and group parent (by character), for the
+		// guests that hold a building: the passers-by, who hold none, come and go in any frame of the game.
 		static string Links(main.AppData app)
 		{
 			string s = "";
 			for (int k = 0; k < app.humans_.Size(); k++)
 			{
 				game.Human h = (game.Human)app.humans_.ElementAt(k);
+				if (h.home_ == null && h.reserve_ == null && h.visit_ == null && h.workshop_ == null) continue;
+				s += h.characterIndex_ + ": ";
 				foreach (game.Building b in new[] { h.home_, h.reserve_, h.visit_, h.workshop_ })
 					s += b == null ? "- " : b.xi_ + "," + b.yi_ + " ";
-				s += app.humans_.IndexOf(h.groupParent_) + "; ";
+				s += (h.groupParent_ == null ? -1 : h.groupParent_.characterIndex_) + "; ";
 			}
 			return s;
 		}
@@ -133,7 +136,7 @@ namespace Program.Tests
 			Frames(2);
 			Key(OK);
 			Key(1 << 17);	// up to the auto save
-			Canvas.GetInstance().KeyClick(OK);	// continue, its links read before the loaded game's first frame moves anyone
+			Canvas.GetInstance().KeyClick(OK);	// continue: the loaded game's first frame runs its first minute
 			Frames(1);
 			Assert.Same(app.frmGame_, form.FormManager.GetInstance().GetTopForm());
 			Assert.Equal(saved, Links(app));
