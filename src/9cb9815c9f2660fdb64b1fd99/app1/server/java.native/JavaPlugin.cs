@@ -103,6 +103,9 @@ namespace java.native
 			IApplication uiApp = IApplication.GetCurrentApp();
 			return (System.Int64)uiApp.RunOnUiThread(new IApplication.UIMethod(() =>
 		    {
+		        if(!init_)
+		            Init();
+
 		        if (bririlin.common.cfg.Config.APPLI_TYPE == 2 && (!bririlin.common.cfg.Config.UNITY_EDITOR))
 		        {
 		            using (AndroidJavaObject runtime = Runtime.CallStatic<AndroidJavaObject>("getRuntime"))
@@ -122,6 +125,9 @@ namespace java.native
 			IApplication uiApp = IApplication.GetCurrentApp();
 			return (System.Int64)uiApp.RunOnUiThread(new IApplication.UIMethod(() =>
 		    {
+		        if(!init_)
+		            Init();
+
 		        if (bririlin.common.cfg.Config.APPLI_TYPE == 2 && (!bririlin.common.cfg.Config.UNITY_EDITOR))
 		        {
 		            using (AndroidJavaObject runtime = Runtime.CallStatic<AndroidJavaObject>("getRuntime"))
