@@ -581,7 +581,7 @@ public class NetReceiver : Singleton<NetReceiver>
 		int total = response.totalMailNum;
 		if (response.errorCode == ErrorCodes.OK)
 		{
-			if (mailNumReceived == 0)
+			if (mailNumReceived == 1)
 			{
 				Globals.Instance.MMailManager.ClearBoxMail();
 			}
