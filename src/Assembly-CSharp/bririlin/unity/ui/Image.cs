@@ -202,6 +202,12 @@ namespace bririlin.unity.ui
 			requestFilter_ = filterMode;
 			Image created = CreateImage(width, height, requestFormat_, requestFilter_);
 			created.SetRGBPixels(0, 0, width, height, rgb, 0);
+			image_ = created.image_;
+			isCreateImage_ = true;
+			lockExpiration_ = true;
+			checkCount_ = created.checkCount_;
+			sourceImageList_.RemoveElement(created);
+			sourceImageList_.AddElement(this);
 			width_ = width;
 			height_ = height;
 		}
@@ -317,7 +323,7 @@ namespace bririlin.unity.ui
 						int alphaType = GetAlphaType(data);
 						if (alphaType != - 1)
 						{
-							img.SetAlpha(alphaType);
+							img.SetAlphaType(alphaType);
 						}
 						
 						return img;
@@ -424,7 +430,9 @@ namespace bririlin.unity.ui
 						short slice8Access = - 1;
 						if (s8Copy[OPT_REF] != s8[tmp] || (s8Copy[OPT_X] & 0xff) != s8[tmp + OPT_X] || (s8Copy[OPT_Y] & 0xff) != s8[tmp + OPT_Y] || (s8Copy[OPT_SRCX] & 0xff) != s8[tmp + OPT_SRCX] || (s8Copy[OPT_SRCY] & 0xff) != s8[tmp + OPT_SRCY] || (s8Copy[OPT_SRCW] & 0xff) != s8[tmp + OPT_SRCW] || (s8Copy[OPT_SRCH] & 0xff) != s8[tmp + OPT_SRCH])
 						{
-							optEx.AddElement(s8);
+							short[] s8Ex = new short[OPT_END];
+							JSystem.Arraycopy(s8, tmp, s8Ex, 0, OPT_END);
+							optEx.AddElement(s8Ex);
 							slice8Access = (short) (optEx.Size() - 1);
 							if (maxIndex < slice8Access)
 								maxIndex = slice8Access;
@@ -498,7 +506,9 @@ namespace bririlin.unity.ui
 							short slice8Access = - 1;
 							if (s8Copy[OPT_REF] != s8[index] || (s8Copy[OPT_X] & 0xff) != s8[index + OPT_X] || (s8Copy[OPT_Y] & 0xff) != s8[index + OPT_Y] || (s8Copy[OPT_SRCX] & 0xff) != s8[index + OPT_SRCX] || (s8Copy[OPT_SRCY] & 0xff) != s8[index + OPT_SRCY] || (s8Copy[OPT_SRCW] & 0xff) != s8[index + OPT_SRCW] || (s8Copy[OPT_SRCH] & 0xff) != s8[index + OPT_SRCH])
 							{
-								optEx.AddElement(s8);
+								short[] s8Ex = new short[OPT_END];
+								JSystem.Arraycopy(s8, index, s8Ex, 0, OPT_END);
+								optEx.AddElement(s8Ex);
 								slice8Access = (short) (optEx.Size() - 1);
 								if (maxIndex < (int) slice8Access)
 									maxIndex = (int) slice8Access;
@@ -770,7 +780,7 @@ namespace bririlin.unity.ui
 				{
 					try
 					{
-						image_ = DecodeByteArray(data);
+						image_ = DecodeByteArray(data, requestFormat_, requestFilter_);
 						break;
 					}
 					catch (System.OutOfMemoryException error)
@@ -790,7 +800,7 @@ namespace bririlin.unity.ui
 					int alphaType = GetAlphaType(data);
 					if (alphaType != - 1)
 					{
-						SetAlpha(alphaType);
+						SetAlphaType(alphaType);
 					}
 				}
 				
@@ -920,7 +930,7 @@ namespace bririlin.unity.ui
 				{
 					return ;
 				}
-				if (alpha_ != alpha)
+				if (alpha_ == alpha)
 				{
 					return ;
 				}
@@ -1007,6 +1017,7 @@ namespace bririlin.unity.ui
 		{
 			Unuse(); // このメソッド内で更にRunOnUiThreadが呼ばれてしまうが、
 			//この場合APIが呼ばれるのでスレッドはメインスレッドで待たない。（呼び出し側のスレッドはメインスレッドである前提）
+			sourceImageList_.RemoveElement(this);
 			if (Config.COUNT_ENABLE && !object.ReferenceEquals(image_, null))
 			{
 				Config.createImageArea_ -= GetWidth() * GetHeight();
@@ -1222,7 +1233,7 @@ namespace bririlin.unity.ui
 					int cur = data[offset] << 8 | data[offset + 1];
 					offset += 2;
 					int size = data[offset] << 8 | data[offset + 1];
-					if (cur == 0xffc0)
+					if (cur >= 0xffc0 && cur <= 0xffcf && cur != 0xffc4 && cur != 0xffc8 && cur != 0xffcc)
 					{
 						result[1] = data[offset + 3] << 8 | data[offset + 4];
 						result[0] = data[offset + 5] << 8 | data[offset + 6];
