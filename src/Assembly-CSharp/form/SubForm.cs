@@ -189,7 +189,7 @@ public partial class SubForm : MyFormBase {
 			}
 			ary2_ = new java.util.Vector();
 			ary2_.AddElement(new int[0]);
-			if ((mapchip_ != null) && (building.Check(ChipModel.FLAG_VISIT)) && (building.Check(ChipModel.FLAG_BUILD_ENABLE))) {
+			if ((building != null) && (building.Check(ChipModel.FLAG_VISIT)) && (building.Check(ChipModel.FLAG_BUILD_ENABLE))) {
 				var vec2 = new java.util.Vector();
 				var buf = 0;
 				for (int j = 0; j < building.combinations_.Length; ++j) {
