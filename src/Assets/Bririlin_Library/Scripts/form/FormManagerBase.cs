@@ -198,7 +198,15 @@ namespace bririlin.unity.form {
 				/* forms_の先頭に指定したFormを追加する */
 				if (remove == -1)
 				{
+					if (lock_)
+					{
+						EndSynchronize();
+					}
 					Push(form);
+					if (lock_)
+					{
+						BeginSynchronize();
+					}
 				}
 				else
 				{
