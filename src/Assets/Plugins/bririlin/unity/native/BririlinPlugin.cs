@@ -862,6 +862,7 @@ namespace bririlin.unity.native
 					}
 					System.IO.File.WriteAllBytes(path + "/" + file, data);
 					Log.Info(path + "/" + file);
+					return file;
 				}
 				else if (bririlin.common.cfg.Config.APPLI_TYPE == ANDROID)
 				{
@@ -910,6 +911,7 @@ namespace bririlin.unity.native
 					}
 					System.IO.File.WriteAllBytes(path + "/" + file, data);
 					Log.Info(path + "/" + file);
+					return file;
 				}
 				return null;
 			});
