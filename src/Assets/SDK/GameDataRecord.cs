@@ -156,6 +156,7 @@ public class GameDataRecord{
 		to = def;
 		byte[] value;
 		if(!TryGetData(name, out value)) return false;
+		if(value == null) return true;
 		to = JInteger.ParseInt(System.Text.Encoding.UTF8.GetString(value));
 		return true;
 	}
@@ -163,6 +164,7 @@ public class GameDataRecord{
 		to = def;
 		byte[] value;
 		if(!TryGetData(name, out value)) return false;
+		if(value == null) return true;
 		to = JLong.ParseLong(System.Text.Encoding.UTF8.GetString(value));
 		return true;
 	}
@@ -170,6 +172,7 @@ public class GameDataRecord{
 		to = def;
 		byte[] value;
 		if(!TryGetData(name, out value)) return false;
+		if(value == null) return true;
 		to = System.Text.Encoding.UTF8.GetString(value);
 		return true;
 	}
@@ -250,7 +253,7 @@ public class GameDataRecord{
 	}
 	public GameDataRecord Copy(bool to_set){
 		GameDataRecord n = new GameDataRecord(friendId_.Get(), number_.Get(), isInsert_);
-		n.friendId_ = new SecureInt(friendId_);
+		n.userId_ = new SecureInt(userId_);
 		for(int i = 0; i < dataSet_.Size(); i++){
 			Data data = (Data)dataSet_.ElementAt(i);
 			if(data.toset_ != to_set) continue;
