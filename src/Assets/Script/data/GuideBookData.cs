@@ -311,13 +311,13 @@ namespace data {
 
 			Vector bonusVec=new Vector();
 			int ind=GetRankingBonusIndex(ranking_);
-			bonusVec.AddElement(rankingBonus_[ind][0]);
+			bonusVec.AddElement((int[])rankingBonus_[ind][0].Clone());
 			for (int i = rankingBonus_.Length - 1; i >= ind; i--) {
 				int[][] exBonusAry=rankingBonus_[i];
 				if(exBonusAry.Length==0) continue;
 				for (int j = 1; j < exBonusAry.Length; j++) {
 					if(exBonusAry[j][2]==1 || !rankingExtraBonusGet_[i])
-					bonusVec.AddElement(exBonusAry[j]);
+					bonusVec.AddElement((int[])exBonusAry[j].Clone());
 				}
 				rankingExtraBonusGet_[i] = true;
 			}
