@@ -58,7 +58,7 @@ namespace bririlin.unity.graph
 		public static int Lerp(int v1, int v2, int length, int frame)
 		{
 			if (frame >= length) {
-				frame = length - 1;
+				return v2;
 			}
 			long vv1 = v1 * 100000000L;
 			long vv2 = v2 * 100000000L;
