@@ -211,8 +211,8 @@ namespace bririlin.unity.graphics
 				this.materlas_[img] = map = new Dictionary<string, Material>();
 			}
 			if (map.ContainsKey(material.key_)) {
-				material.NotAccessFrame = 0;
-				return material;
+				map[material.key_].NotAccessFrame = 0;
+				return map[material.key_];
 			}
 			var m = new Material(material.GetMaterial(), image);
 			map[material.key_] = m;
