@@ -69,7 +69,7 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void SidewalkFirstInTheBuildListIsLaidAsALineForItsPricePerCellAndRemovedAsALineBackToTheGround()
+		public void SidewalkFirstInTheBuildListIsLaidAsALineForItsPricePerCellAndRemovedAsALineForItsRemovalPricePerCellBackToTheGround()
 		{
 			AppData app = InProcessGame.NewGameOnMap();
 			form.GameForm g = app.frmGame_;
@@ -92,6 +92,7 @@ namespace Program.Tests
 			InProcessGame.Key(OK);
 			for (int y = 25; y <= 30; y++)
 				Assert.Equal(AppData.CHIP_GROUND, app.map_.mapchips_[y][24].GetModelId());
+			Assert.Equal(money - 6 * (app.chipModels_[AppData.CHIP_SIDEWALK].price_ + app.chipModels_[AppData.CHIP_SIDEWALK].removal_), app.save_.lngs[AppData.SAVEL_MONEY]);
 		}
 
 		[Fact]

@@ -917,6 +917,9 @@ namespace form
 							{
 								BuildBefore();
 
+								apdat_.SubMoney(price);
+								apdat_.AddReport(main.AppData.REPORTTYPE_OUT, main.AppData.REPORT_BUILD, price);
+
 								apdat_.map_.update_ = false;
 								Vector buildList = GetBuildRoadList();
 								for (int i = 0; i < buildList.Size(); i++)
