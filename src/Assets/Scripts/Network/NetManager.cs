@@ -553,6 +553,7 @@ public abstract class NetManager : MonoBehaviour
             if (iCntSend <= 0 && cnt < len)
             {
                 m_socket.Close();
+                m_state = ConnectionState.NotConnect;
                 Debug.LogWarning("ForceReadByte 1024 Close this socket! Current Length need read<" + len + "> has been read<" + cnt + ">");
             }
 
@@ -564,8 +565,10 @@ public abstract class NetManager : MonoBehaviour
 
         }
 
-        catch (Exception)
+        catch (Exception ex)
         {
+            Debug.LogWarning("ForceReadByte Exception:" + ex.Message);
+            m_state = ConnectionState.NotConnect;
             return false;
         }
 
