@@ -78,7 +78,7 @@ namespace Assets.Scripts.data
 			string theFilepath = IApplication.GetCurrentApp().GetDataPath() + "/HighLevelPlayer";
 			
 			PathKit.CreateDirIfNotExists(theFilepath);
-			FileStream file=new FileStream(theFilepath,FileMode.OpenOrCreate,FileAccess.Write);	
+			FileStream file=new FileStream(theFilepath,FileMode.Create,FileAccess.Write);	
 			BinaryWriter write=new BinaryWriter(file);
 			write.Flush();
 			write.BaseStream.Seek(0, 0);
