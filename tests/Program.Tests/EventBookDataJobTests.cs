@@ -73,7 +73,9 @@ namespace Program.Tests
 			a.SetFindItem(bun.id_, false);
 			a.save_.ints[AppData.SAVEI_FLAG] |= AppData.FLAG_MERCHANT;
 			bun.saleNum_ = 0;	// sold out
-			EndMonth(a);	// the months since its last arrival must pass its max (1) before the merchant brings more
+			EndMonth(a);	// the months since its last arrival must pass its interval (1, at least 2) before the merchant brings more
+			EndMonth(a);
+			Assert.Equal(0, bun.saleNum_);
 			EndMonth(a);
 			Assert.Equal(1, bun.saleNum_);
 			Assert.Equal(0, bun.arrivalMonth_);

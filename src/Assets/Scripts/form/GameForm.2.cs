@@ -409,7 +409,7 @@ namespace form
 						if(data.arrivalMonth_ == data.arrivalData_[ItemData.ARRIVAL_THROW_INTERVAL] && data.saleNum_ > 0) {
 							data.saleNum_ = 0; //破棄
 						}
-						else if(data.arrivalMonth_ > max && data.saleNum_ == 0) { //入荷
+						else if(data.arrivalMonth_ > interval && data.saleNum_ == 0) { //入荷
 							int diff = data.arrivalData_[ItemData.ARRIVAL_DIFFICULTY];
 							int rate = 0;
 							if(diff == 0) {
