@@ -63,7 +63,7 @@ public partial class GameForm : MyFormBase {
 				continue;
 			}
 			else if(type==SCR_SPECIAL){
-				if(cmd[1]==0){
+				if(cmd.Length>1 && cmd[1]==0){
 					GuideRoomMode(apdat_.investData_[ cmd[2] ]);
 				}
 				script_.RemoveElementAt(0);
