@@ -269,7 +269,7 @@ namespace bririlin.unity.ui
 				for (int j = 0; j < port_.Length; j++) {
 					Port port = port_[j];
 					if (port.sound.priority_ == i) {
-						return nullport;
+						return j;
 					}
 				}
 			}
