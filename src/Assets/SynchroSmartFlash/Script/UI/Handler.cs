@@ -35,10 +35,12 @@ namespace bririlin.unity.ui {
 				public bool PostAtTime (ThreadStart start, long uptimeMillis) {
 						PostData postData = new PostData(start);
 						postData.uptimeMillis = uptimeMillis;
+						lock (postQueue_) {
 						postQueue_.Add(postData);
 						if (thread_ == null) {
 								thread_ = new Thread(new ThreadStart(Run));
 								thread_.Start();
+						}
 						}
 						return true;
 				}
@@ -46,10 +48,12 @@ namespace bririlin.unity.ui {
 				public bool PostDelayed (ThreadStart start, long delayMillis) {
 						PostData postData = new PostData(start);
 						postData.delayMillis = delayMillis;
+						lock (postQueue_) {
 						postQueue_.Add(postData);
 						if (thread_ == null) {
 								thread_ = new Thread(new ThreadStart(Run));
 								thread_.Start();
+						}
 						}
 						return true;
 				}
@@ -58,6 +62,7 @@ namespace bririlin.unity.ui {
 						try {
 								do {
 										long nextUptime = 1000;
+										lock (postQueue_) {
 										for (int msgIndex = 0; msgIndex < postQueue_.Count; msgIndex++) {
 												PostData msg = postQueue_[msgIndex];
 												bool bCallback = false;
@@ -87,13 +92,28 @@ namespace bririlin.unity.ui {
 														}
 												}
 										}
+										}
 
 										if (nextUptime > 0) {
 												JThread.Sleep(nextUptime);
 										}
-								} while (postQueue_.Count > 0);
+								} while (!StopIfEmpty());
 						} finally {
+								lock (postQueue_) {
+										if (thread_ == Thread.CurrentThread) {
+												thread_ = null;
+										}
+								}
+						}
+				}
+
+				private bool StopIfEmpty () {
+						lock (postQueue_) {
+								if (postQueue_.Count > 0) {
+										return false;
+								}
 								thread_ = null;
+								return true;
 						}
 				}
 		}
