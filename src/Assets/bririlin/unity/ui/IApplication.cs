@@ -116,16 +116,29 @@ namespace bririlin.unity.ui
 				return method();
 			}
 			object result = null;
+			System.Exception error = null;
 			bool done = false;
 			lock (queue_) {
 				queue_.Enqueue(delegate {
-					result = method();
-					done = true;
+					try {
+						result = method();
+					} catch (System.Exception e) {
+						if (wait) {
+							error = e;
+						} else {
+							Debug.LogError(e);
+						}
+					} finally {
+						done = true;
+					}
 					return null;
 				});
 			}
 			while (wait && !done && !termination_) {
 				Thread.Sleep(1);
+			}
+			if (error != null) {
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
 			}
 			return result;
 		}
