@@ -371,6 +371,7 @@ namespace bririlin.unity.ui
 						return false;
 					}
 				}
+				return true;
 			}
 			return base.Equals(obj);
 		}
