@@ -160,6 +160,7 @@ namespace bririlin.unity.io
 				{
 					break;
 				}
+				url = url.Remove(index, "NULLGWDOCOMO".Length);
 			}
 			if (url.Contains("?"))
 			{
