@@ -137,6 +137,7 @@ namespace dalviren.bsp
                 }
             }
             list_.Remove(contents);
+            contents.SetBspKey(null);
         }
 
         /// <summary>
