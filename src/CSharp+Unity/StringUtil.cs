@@ -161,10 +161,10 @@ namespace bririlin.unity.native.util {
             if (src == null)
                 return null;
 
-            string[] ary = Split(src, '&');
+            string[] ary = Split(src, ',');
             string[][] ary2 = new string[ary.Length][];
             for (int i = 0; i < ary2.Length; i++)
-                ary2[i] = GetStrArray(ary[i]);
+                ary2[i] = GetStrArray(ary[i], '&');
             return ary2;
         }
 
@@ -175,11 +175,29 @@ namespace bririlin.unity.native.util {
             if (src == null)
                 return null;
 
-            string[] ary = Split(src, '@');
+            string[] ary = Split(src, ',');
             string[][][] ary3 = new string[ary.Length][][];
             for (int i = 0; i < ary3.Length; i++)
-                ary3[i] = GetStrArray2(ary[i]);
+                ary3[i] = GetStrArray2(ary[i], '&', '@');
             return ary3;
+        }
+
+        /// <summary> sep で区切られた文字列配列をアンシリアライズ </summary>
+        private static string[] GetStrArray(string src, char sep) {
+            string[] parts = Split(src, sep);
+            string[] ary = new string[parts.Length];
+            for (int i = 0; i < ary.Length; i++)
+                ary[i] = Unescape(parts[i]);
+            return ary;
+        }
+
+        /// <summary> sep1, sep2 で区切られた２次元の文字列配列をアンシリアライズ </summary>
+        private static string[][] GetStrArray2(string src, char sep1, char sep2) {
+            string[] ary = Split(src, sep1);
+            string[][] ary2 = new string[ary.Length][];
+            for (int i = 0; i < ary2.Length; i++)
+                ary2[i] = GetStrArray(ary[i], sep2);
+            return ary2;
         }
     }
 }
