@@ -44,7 +44,7 @@ namespace bririlin.unity.panel {
             // BSがちゃんとしてない…!
             this.text_ = StringUtil.Replace(text, "\b", string.Empty);
             this.columns_ = columns;
-            this.mode_ = KANA;
+            this.mode_ = mode;
         }
 
         /// <summary>
