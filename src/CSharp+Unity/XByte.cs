@@ -115,11 +115,11 @@ namespace bririlin.unity.secure {
             if (value is XByte) {
                 return this.Value.CompareTo(((XByte)value).Value);
             } else if (value is XShort) {
-                return this.Value.CompareTo(((XShort)value).Value);
+                return ((long)this.Value).CompareTo(((XShort)value).Value);
             } else if (value is XInt) {
-                return this.Value.CompareTo(((XInt)value).Value);
+                return ((long)this.Value).CompareTo(((XInt)value).Value);
             } else if (value is XLong) {
-                return this.Value.CompareTo(((XLong)value).Value);
+                return ((long)this.Value).CompareTo(((XLong)value).Value);
             } else {
                 return this.Value.CompareTo(value);
             }

@@ -662,7 +662,8 @@ namespace bririlin.unity.secure
         public int CompareTo(object value)
         {
             if (value is XShort) return (Value).CompareTo(((XShort)value).Value);
-            if (value is XLong) return (Value).CompareTo((object)((XLong)value).Value);
+            if (value is XInt) return ((long)Value).CompareTo(((XInt)value).Value);
+            if (value is XLong) return ((long)Value).CompareTo(((XLong)value).Value);
             return Value.CompareTo(value);
         }
         public override int GetHashCode()
