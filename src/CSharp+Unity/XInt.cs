@@ -119,7 +119,7 @@ namespace bririlin.unity.secure {
             } else if (value is XInt) {
                 return this.Value.CompareTo(((XInt)value).Value);
             } else if (value is XLong) {
-                return this.Value.CompareTo(((XLong)value).Value);
+                return ((long)this.Value).CompareTo(((XLong)value).Value);
             } else {
                 return this.Value.CompareTo(value);
             }
