@@ -874,7 +874,7 @@ namespace surface
 			// 12時間制
 			JCalendar jc = JCalendar.GetInstance();
 			jc.SetTime(new JDate());
-			String f24 = jc.Get(JCalendar.HOUR_OF_DAY).ToString();
+			String f24 = System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern.Contains("H") ? "24" : "12";
 			if (f24 == null || f24.Equals("12"))
 			{
 				if (h < 12) DrawImage(g, x - 81, y, TEX_AM);
