@@ -126,7 +126,8 @@ public class CYReceiver : MonoBehaviour
         }
         else
         {
-
+            try
+            {
             string www_text = www_instance.text;
             JsonData jsonData = JsonMapper.ToObject(www_text);
             string webName = jsonData["name"].ToString();
@@ -176,7 +177,11 @@ public class CYReceiver : MonoBehaviour
                     TalkingDataGA.DoCallAD(ADchannel);
                 }
             }
-
+            }
+            catch (Exception e)
+            {
+                Debug.LogWarning("URL GAME OPTION  parse error" + e.Message);
+            }
         }
 
         Debug.LogWarning("URL GAME OPTION  waitLoadingLogin");
