@@ -26,6 +26,10 @@ public class NotificationSDK
         int newday = System.DateTime.Now.Day;
 
         DateTime newDate = new DateTime(new_year, newMonth, newday, hour, 0, 0);
+        if (newDate <= DateTime.Now)
+        {
+            newDate = newDate.AddDays(1);
+        }
 
         NotificationMessage(message, newDate, isRepeatDay);
     }
