@@ -407,6 +407,7 @@ public class BitArrayOutputStream
 	public void Reset()
 	{
 		blos_.Reset();
+		buf_ = len_ = count_ = 0;
 	}
 
 
@@ -436,7 +437,7 @@ public class BitArrayOutputStream
 	//----------------------------------------------------------------------
 	public byte[] ToByteArray()
 	{
-		if(len_ >= 0)
+		if(len_ > 0)
 		{
 			blos_.Write(buf_);
 			buf_ = len_ = 0;
@@ -459,7 +460,7 @@ public class BitArrayOutputStream
 	//----------------------------------------------------------------------
 	public byte[] ToByteArray(int index, int length, byte[] dst)
 	{
-		if(len_ >= 0)
+		if(len_ > 0)
 		{
 			blos_.Write(buf_);
 			buf_ = len_ = 0;
