@@ -191,7 +191,7 @@ public class SecureProperty : PropertyBase {
 		if(type == 0) {
 			if(pros == null) pros = new SecureProperty[size];							// 入れ物を作る
 			for(int i = 0; i < size; i++) {
-				SecureProperty pro = new SecureProperty(pros[i]);
+				SecureProperty pro = new SecureProperty(i < pros.Length ? pros[i] : null);
 				pro.Load(StreamUtil.Read(stream, true));
 				if(0 <= i && i < pros.Length) pros[i] = pro;
 			}

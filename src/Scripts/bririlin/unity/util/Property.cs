@@ -297,7 +297,7 @@ namespace bririlin.unity.util
 				}
 				for (int i = 0; i < size; i++)
 				{
-					Property property = new Property(this.pros[i]);
+					Property property = new Property((i < this.pros.Length) ? this.pros[i] : null);
 					property.Load(StreamUtil.Read(stream, true));
 					if (0 <= i && i < this.pros.Length)
 					{
