@@ -12,7 +12,7 @@ public class MyTapjoy : system.tapjoy.ui.Tapjoy {
     }
 
 	public static MyTapjoy GetInstance() {
-        if (Tapjoy.instance_ == null) {
+        if (object.ReferenceEquals(Tapjoy.instance_, null)) {
 			Tapjoy.instance_ = new MyTapjoy();
 		}
 		return (MyTapjoy)Tapjoy.instance_;
