@@ -36,7 +36,7 @@ public sealed class SecureByteArray : SecureNumber {
 		// ビットマスク作成
 		bitmask_ = 2 | 32 | random_.NextInt();
 		
-		this.original_ = ary;
+		this.original_ = (byte[])ary.Clone();
 		this.value_ = new byte[ary.Length];
 		
 		Generate(original_, value_);
