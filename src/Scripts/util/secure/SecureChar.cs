@@ -73,7 +73,7 @@ public class SecureChar : SecureNumber {
 	}
 	
 	public override int GetHashCode() {
-		return nq.GetHashCode();
+		return Get().GetHashCode();
 	}
 	
 	public static implicit operator char(SecureChar s) {
