@@ -73,7 +73,7 @@ public class SecureInt : SecureNumber {
 	}
 	
 	public override int GetHashCode() {
-		return nq.GetHashCode();
+		return Get().GetHashCode();
 	}
 	
 	public static implicit operator int(SecureInt s) {

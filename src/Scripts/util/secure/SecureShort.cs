@@ -73,7 +73,7 @@ public class SecureShort : SecureNumber {
 	}
 	
 	public override int GetHashCode() {
-		return nq.GetHashCode();
+		return Get().GetHashCode();
 	}
 	
 	public static implicit operator short(SecureShort s) {

@@ -88,7 +88,7 @@ namespace bririlin.unity.util
 
 		public override int GetHashCode()
 		{
-			return this.nq.GetHashCode();
+			return this.Get().GetHashCode();
 		}
 
 		public static implicit operator sbyte(SecureByte s)
