@@ -73,7 +73,7 @@ public class SecureLong : SecureNumber {
 	}
 	
 	public override int GetHashCode() {
-		return nq.GetHashCode();
+		return Get().GetHashCode();
 	}
 	
 	public static implicit operator long(SecureLong s) {
