@@ -59,7 +59,9 @@ public class SecureProperty : PropertyBase {
 		
 		ints = new SecureInt[data.Length];
 		
-		JSystem.Arraycopy(data, 0, ints, 0, ints.Length);
+		for(int i = 0; i < ints.Length; i++) {
+			ints[i] = data[i] != null ? new SecureInt(data[i].Get()) : null;
+		}
 	}
 
 	public void SetData(int[] data) {
@@ -78,7 +80,9 @@ public class SecureProperty : PropertyBase {
 		
 		lngs = new SecureLong[data.Length];
 		
-		JSystem.Arraycopy(data, 0, lngs, 0, lngs.Length);
+		for(int i = 0; i < lngs.Length; i++) {
+			lngs[i] = data[i] != null ? new SecureLong(data[i].Get()) : null;
+		}
 	}
 
 	public void SetData(long[] data) {
