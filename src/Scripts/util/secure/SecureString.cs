@@ -85,7 +85,7 @@ public class SecureString : SecureNumber {
 		// 独自ハッシュコードを値の設定時に一回だけ作ることにした
 		hashCode_ = 0;
 		for (int i = 0; i < value_.Length; i++) {
-			hashCode_ ^= value_[i];
+			hashCode_ ^= Generate(value_[i]);
 		}
 		
 		return this;
