@@ -31,10 +31,12 @@ namespace bririlin.unity.util
         public static String Replace(String value, String oldStr, String newStr)
         {
             int index;
-            while ((index = value.IndexOf(oldStr, StringComparison.Ordinal)) != -1)
+            int start = 0;
+            while (java.lang.StringEx.Length(oldStr) > 0 && (index = value.IndexOf(oldStr, start, StringComparison.Ordinal)) != -1)
             {
                 value = java.lang.StringEx.SubstringJ(value, 0, index) + newStr
                     + java.lang.StringEx.SubstringJ(value, index + java.lang.StringEx.Length(oldStr));
+                start = index + (newStr == null ? 0 : java.lang.StringEx.Length(newStr));
             }
             return value;
         }
@@ -134,7 +136,7 @@ namespace bririlin.unity.util
         {
             StringBuilder sb = new StringBuilder();
             Join(sb, sep, args);
-            return sb.ToString();
+            return sb.ToString().Substring(Math.Min(sb.Length, sep == null ? 0 : sep.Length));
         }
 
         private static void Join(StringBuilder sb, String sep, params object[] args)
@@ -151,7 +153,7 @@ namespace bririlin.unity.util
                 }
                 else
                 {
-                    if (sb.Length > 0)
+                    if (sep != null)
                     {
                         sb.Append(sep);
                     }
