@@ -843,7 +843,7 @@ namespace bririlin.unity.ui
                 {
                     for (int i = 0; i < textBlocks_.Length; i++)
                     {
-                        if (textBlocks_[i].x_ + textBlocks_[i].width_ > width_ || textBlocks_[i].y_ + textBlocks_[i].font_.GetHeight() > height_)
+                        if (textBlocks_[i].x_ + textBlocks_[i].width_ > width_ || (height_ != -1 && textBlocks_[i].y_ + textBlocks_[i].font_.GetHeight() > height_))
                         {
                             overArea_ = true;
                             break;
@@ -984,7 +984,7 @@ namespace bririlin.unity.ui
                 // 文字が収まらないならクリッピングする
                 if (overArea_)
                 {
-                    g.ClipRect(dx, dy, width_, height_ + lineHeightOver, true);
+                    g.ClipRect(dx, dy, width_, (height_ == -1 ? GetHeight() : height_) + lineHeightOver, true);
                 }
                 int t_cur_pos = pos_ / 1000;
                 for (int i = 0; i < textBlocks_.Length; i++)
