@@ -273,6 +273,7 @@ namespace bririlin.unity.ui {
 							}
 							buff[ind + 0] = -128;
 							buff[ind + 1] = (sbyte)spritesbufferEx_templist.Size();
+							buff[ind + 6] = (sbyte)(spritesbufferEx_templist.Size() >> 8);
 							buff[ind + 2] = (sbyte)((sbufworks[SP_COLOR] >> 24) & 0xff);
 							buff[ind + 3] = (sbyte)((sbufworks[SP_COLOR] >> 16) & 0xff);
 							buff[ind + 4] = (sbyte)((sbufworks[SP_COLOR] >> 8) & 0xff);
@@ -363,6 +364,7 @@ namespace bririlin.unity.ui {
 							}
 							boundingRects_[_sty] = -128;
 							boundingRects_[_sty + 1] = (sbyte)(spritesbufferEx_templist.Size() / 4);
+							boundingRects_[_sty + 2] = (sbyte)((spritesbufferEx_templist.Size() / 4) >> 8);
 							spritesbufferEx_templist.AddElement(new java.lang.JShort((short)left));
 							spritesbufferEx_templist.AddElement(new java.lang.JShort((short)top));
 							spritesbufferEx_templist.AddElement(new java.lang.JShort((short)sty));
@@ -425,7 +427,7 @@ namespace bririlin.unity.ui {
 			short[] result = GetWorkStaticValue().getBoundingRect_result;
 			int x = frame * 4;
 			if (boundingRects_[x] == -128) {
-				x = (boundingRects_[x + 1] & 0xff) * 4;
+				x = (((boundingRects_[x + 2] & 0xff) << 8) | (boundingRects_[x + 1] & 0xff)) * 4;
 				result[0] = boundingRectsEx_[x];
 				result[1] = boundingRectsEx_[x + 1];
 				result[2] = boundingRectsEx_[x + 2];
@@ -702,7 +704,7 @@ namespace bririlin.unity.ui {
 			int _ind = index * 8;
 			if (spriteBuffer_[_ind] == -128) {
 				sprite[SP_COLOR] = ((spriteBuffer_[_ind + 2] & 0xff) << 24) | ((spriteBuffer_[_ind + 3] & 0xff) << 16) | ((spriteBuffer_[_ind + 4] & 0xff) << 8) | (spriteBuffer_[_ind + 5] & 0xff);
-				int ind_ex = (spriteBuffer_[_ind + 1] & 0xff) * 7;
+				int ind_ex = (((spriteBuffer_[_ind + 6] & 0xff) << 8) | (spriteBuffer_[_ind + 1] & 0xff)) * 7;
 				sprite[SP_TEX_ID] = spritesBufferEx_[ind_ex + 0];
 				sprite[SP_TRANS_X] = spritesBufferEx_[ind_ex + 1];
 				sprite[SP_TRANS_Y] = spritesBufferEx_[ind_ex + 2];
@@ -943,7 +945,7 @@ namespace bririlin.unity.ui {
 				int spriteId = -1;
 				if (i < sprites.Length) {
 					sprite = sprites[i];
-					spriteId = sprite[SP_TEX_ID];
+					spriteId = sprite != null ? sprite[SP_TEX_ID] : -1;
 				}
 				if (i == sprites.Length || spriteId == TEXID_HIDERECT || spriteId == TEXID_HIDELINE) {
 					
@@ -957,10 +959,10 @@ namespace bririlin.unity.ui {
 						var b = int.MinValue;
 						for (int j = 0; j < info.length; j++) {
 							var s = sprites[info.start + j];
-							if (s[SP_TEX_ID] >= 0 
+							if (s != null && (s[SP_TEX_ID] >= 0 
 								|| s[SP_TEX_ID] == TEXID_FRECT 
 								|| s[SP_TEX_ID] == TEXID_LINE 
-								|| s[SP_TEX_ID] == TEXID_RECT) {
+								|| s[SP_TEX_ID] == TEXID_RECT)) {
 								if (s[SP_TRANS_X] < l) {
 									l = s[SP_TRANS_X];
 								}
