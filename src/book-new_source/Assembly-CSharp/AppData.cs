@@ -867,7 +867,7 @@ public partial class AppData: SaveRecorder
 				{
 					continue;
 				}
-				averageCustLevel++;
+				averageCustLevel += characters_[customerSlot_[i]].claimLevel_;
 			}
 			averageCustLevel = averageCustLevel / custSlotNum;
 		}
