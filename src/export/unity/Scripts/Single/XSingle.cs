@@ -333,7 +333,7 @@ namespace bririlin.unity.secure
                 }
                 for (int j = 0; j < size; ++j)
                 {
-                    XProperty readDat = new XProperty(this.pros[j]);
+                    XProperty readDat = new XProperty(j < this.pros.Length ? this.pros[j] : null);
                     readDat.Load(StreamUtil.Read(stream, true));
                     if (j >= 0 && j < this.pros.Length)
                     {
@@ -789,6 +789,7 @@ namespace bririlin.unity.secure
         }
         public int CompareTo(object value)
         {
+            if (value is XString) return this.Value.CompareTo(((XString)value).Value);
             return this.Value.CompareTo(value);
         }
         public int CompareTo(string strB)
