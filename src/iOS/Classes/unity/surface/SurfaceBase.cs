@@ -198,7 +198,7 @@ namespace bririlin.unity.surface
 				for (int i = tps.Size() - 1; i >= 0; i--) {
 					bool del = true;
 					for (int j = 0; j < components_.Size(); j++) {
-						if (CheckTouchKey(tps, components_.ElementAt(j).GetKey())) {
+						if (tps.ElementAt(i).key == components_.ElementAt(j).GetKey()) {
 							del = false;
 							break;
 						}
@@ -1121,9 +1121,9 @@ namespace bririlin.unity.surface
 								continue;
 							}
 							
-							pinchPointer_[i][0] = (int)evt.GetX(i);
-							pinchPointer_[i][1] = (int)evt.GetY(i) + (!evt.IsMousePointer() ? GetTouchOffset() : 0);
-							pinchPointer_[i][2] = pid;
+							pinchPointer_[pid][0] = (int)evt.GetX(i);
+							pinchPointer_[pid][1] = (int)evt.GetY(i) + (!evt.IsMousePointer() ? GetTouchOffset() : 0);
+							pinchPointer_[pid][2] = pid;
 						}
 
 						int dis2 = -1;
