@@ -85,6 +85,7 @@ namespace java.lang
 		
 		public static JThread CurrentThread()
 		{
+			lock (threadBuffer_) {
 			for (int i = 0; i < threadBuffer_.Count; i++) {
 				if (threadBuffer_[i].thread_ == Thread.CurrentThread) {
 					return threadBuffer_[i];
@@ -106,6 +107,7 @@ namespace java.lang
 			thread.thread_ = Thread.CurrentThread;
 			threadBuffer_.Add(thread);
 			return thread;
+			}
 		}
 		
 		public static bool IsCurrentThread(JThread thread)
