@@ -598,7 +598,7 @@ public bool CheckTermScript(int[] terms) {
 		value = map_.modelTable_[object_[i++]].Size();
 	} break;
 	case TERM_RANDOM: {
-		answer = Random(ZLOW) < value;
+		answer = Random(ZLOW) < object_[i++];
 	} break;
 	case TERM_SCRIPT_ARG_ESTIMATION: {
 		value = scriptArgEstimation_;
