@@ -342,6 +342,10 @@ namespace bririlin.unity.io
 				string[] files = storage_.GetFiles();
 				foreach (string file in files)
 				{
+					if (! IsRecordOf(Path.GetFileNameWithoutExtension(file), this.rsId_))
+					{
+						continue;
+					}
 					storage_.Delete(file);
 				}
 			}
@@ -350,6 +354,10 @@ namespace bririlin.unity.io
 				string[] keys = BririlinPlugin.GetPreferenceKeys();
 				foreach (string key in keys)
 				{
+					if (! IsRecordOf(key, this.rsId_))
+					{
+						continue;
+					}
 					BririlinPlugin.RemovePreference(key);
 				}
 			}
@@ -497,6 +505,12 @@ namespace bririlin.unity.io
 			return;
 		}
 		
+		private static bool IsRecordOf(string name, int rsId)
+		{
+			int val;
+			return name != null && name.Length >= 4 && int.TryParse(name, out val) && val / 1000 == rsId;
+		}
+
 		private static string GetFileName(int rsId, int rcId)
 		{
 			return ("" + rsId) + StringUtil.FormatString(JString.ValueOf(rcId), 3, '0', false);
