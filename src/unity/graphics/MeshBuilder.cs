@@ -49,6 +49,7 @@ namespace bririlin.unity.graphics
 		{
 			foreach (var layer in layers.Values)
 			{
+				layer.currentGroup = 0;
 				foreach (var group in layer.groups)
 				{
 					group.vertexCount = 0;
@@ -81,8 +82,12 @@ namespace bririlin.unity.graphics
 
 			if (group.vertexCount >= 60000 || group.indexCount >= 55000)
 			{
-				layer.groups.Add(group = new Group(this));
+				if (layer.currentGroup + 1 >= layer.groups.Count)
+				{
+					layer.groups.Add(new Group(this));
+				}
 				layer.currentGroup++;
+				group = layer.Current;
 			}
 			group.change = true;
 		}
@@ -471,14 +476,21 @@ namespace bririlin.unity.graphics
 			}
 			group.mesh.Clear();
 
-			group.mesh.vertices = group.verticies;
-			group.mesh.uv = group.texcoords;
+			group.mesh.vertices = Trim(group.verticies, group.vertexCount);
+			group.mesh.uv = Trim(group.texcoords, group.vertexCount);
 			if (vertexColor)
 			{
-				group.mesh.colors = group.colors;
+				group.mesh.colors = Trim(group.colors, group.vertexCount);
 			}
 			group.mesh.SetTriangles(group.triangles, 0);
 			return group.mesh;
+		}
+
+		private static T[] Trim<T>(T[] source, int count)
+		{
+			var result = new T[count];
+			Array.Copy(source, 0, result, 0, Math.Min(count, source.Length));
+			return result;
 		}
 
 		public Mesh GetMesh(int layer = 0)
