@@ -50,7 +50,7 @@ namespace bririlin.unity.system.notification.ui {
             SendString(0, delay, text, customField);
         }
 		public void SendString(int id, long delay, string text, string customField = "") {
-            if (!Regex.IsMatch(customField, @"\b@level\s")) {
+            if (!Regex.IsMatch(customField, @"(^|\s)@level\s")) {
                 customField = "@level 0 " + customField;
             }
             customField = "@id " + id + " " + customField;
@@ -63,8 +63,8 @@ namespace bririlin.unity.system.notification.ui {
         }
         public void SendText(int id, long delay, string text, string customField = "")
         {
-            customField = "@id " + id + " @multiline on " + customField;
-            SendString(delay, text, customField);
+            customField = "@multiline on " + customField;
+            SendString(id, delay, text, customField);
         }
 		
 		public void SendPushString(string friendId, string text, string customField = "")
@@ -72,7 +72,7 @@ namespace bririlin.unity.system.notification.ui {
             SendPushString(100, friendId, text, customField);
         }
 		public void SendPushString(int id, string friendId, string text, string customField = "") {
-            if (!Regex.IsMatch(customField, @"\b@level\s")) {
+            if (!Regex.IsMatch(customField, @"(^|\s)@level\s")) {
                 customField = "@level 1 " + customField;
             }
 			BririlinBase bririlin = BririlinBase.GetInstance();
@@ -87,8 +87,8 @@ namespace bririlin.unity.system.notification.ui {
         }
         public void SendPushText(int id, string friendId, string text, string customField = "")
         {
-            customField = "@id " + id + " @multiline on " + customField;
-            SendPushString(friendId, text, customField);
+            customField = "@multiline on " + customField;
+            SendPushString(id, friendId, text, customField);
         }
 
         internal void DoNotify() {
