@@ -153,12 +153,14 @@ namespace main
 				// アイテム
 				for (int i = 0; i < itemData_.Length; i++)
 				{
+					if (itemData_[i] == null) continue;
 					itemData_[i].NewGame();
 				}
 				bais = new ByteArrayInputStream(save_.bins[SAVEB_ITEMS]);
 				int itemNums = StreamUtil.ReadInt(bais);
 				for (int i = 0; i < itemNums && i < itemData_.Length; i++)
 				{
+					if (itemData_[i] == null) continue;
 					itemData_[i].Deserialize(bais);
 				}
 				bais.Close();

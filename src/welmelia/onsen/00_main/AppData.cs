@@ -736,6 +736,7 @@ namespace main
                 StreamUtil.WriteInt(os, itemData_.Length);
                 for (int i = 0; i < itemData_.Length; i++)
                 {
+                    if (itemData_[i] == null) continue;
                     itemData_[i].Serialize(os);
                 }
                 save_.bins[SAVEB_ITEMS] = os.ToByteArray();
