@@ -1,960 +1,725 @@
-using game;
-using java.lang;
-using java.util;
-using bririlin.unity.ui;
-using bririlin.unity.surface;
-using main;
-using surface;
-
 namespace form
 {
-	public partial class SubForm : MyFormBase
+	using data;
+	using game;
+	using java.lang;
+	using java.util;
+	using bririlin.unity.ui;
+	using bririlin.unity.util;
+	using main;
+
+    public partial class SubForm : MyFormBase
 	{
-		private void _draw3(Graphics g)
+		//小さいダイアログ
+		public static int TYPE_TALK = 0;
+
+		//でかいダイアログ
+		public static int TYPE_DIALOG = 1;
+
+		//メインメニューの表示
+		public static int TYPE_MAIN_MENU = 2;
+
+		//情報メニュー
+		public static int TYPE_INFO_MENU = 3;
+
+		//システムメニュー
+		public static int TYPE_SYSTEM_MENU = 4;
+
+		//イベント中
+		public static int TYPE_EVENT = 5;
+
+		//環境設定
+		public static int TYPE_CONFIG = 6;
+
+		//遊び方
+		public static int TYPE_MANUAL = 7;
+
+		//セーブ
+		public static int TYPE_SAVE = 8;
+
+		public static int TYPE_NEWS = 9;
+
+		public static int TYPE_WAIT = 10;
+
+		//月別収支報告
+		public static int TYPE_CLEARPOINT = 11;
+
+		//ENDINGのサブフォーム
+		public static int TYPE_ENDING = 12;
+
+		//メインメニューを使わない
+		public static int TYPE_NO_MYMENU = 13;
+
+		//セーブメニュー
+		public static int TYPE_SAVE_MENU = 14;
+
+		//詳細
+		public static int TYPE_BUILD = 15;
+
+		public static int TYPE_BUILD_INFO = 16;
+
+		public static int TYPE_NEW_BUILD = 17;
+
+		//ホテル情報
+		public static int TYPE_HOTEL_INFO = 18;
+
+		//収支報告
+		public static int TYPE_REPORT = 19;
+
+		//客種一覧
+		public static int TYPE_CUSTOMER_LIST = 20;
+
+		//来客
+		public static int TYPE_CUSTOMER = 21;
+
+		//購入
+		public static int TYPE_PURCHASE = 22;
+
+		//お客様一覧
+		public static int TYPE_CUSTOMER_TARGET = 23;
+
+		//ガイドブック
+		public static int TYPE_GUIDE_BOOK = 24;
+
+		//施設利用
+		public static int TYPE_USE_FACILITY = 25;
+
+		//宿泊客
+		public static int TYPE_COME_INVITE_CUSTOMER = 26;
+
+		//所持品
+		public static int TYPE_ITEM = 27;
+
+		//アイテム利用
+		public static int TYPE_USE_ITEM = 28;
+
+		//投資一覧
+		public static int TYPE_INVEST_LIST = 29;
+
+		//投資詳細
+		public static int TYPE_INVEST_INFO = 30;
+
+		//維持費
+		public static int TYPE_UPKEEP = 31;
+
+		public static int TYPE_GUIDEBOOK_LIST = 32;
+
+		public static int TYPE_GUIDEBOOK_ENTRY = 33;
+
+		public static int TYPE_PRIZE = 34;
+
+		//初心者教示
+		public static int TYPE_NEW_CUSTOMER = 35;
+
+		//施設グループ一覧
+		public static int TYPE_FACILITY_GROUP_LIST = 36;
+
+		//施設一覧
+		public static int TYPE_FACILITY_LIST = 37;
+
+		//個室グループ一覧
+		public static int TYPE_LODGING_GROUP_LIST = 38;
+
+		//個室一覧
+		public static int TYPE_LODGING_LIST = 39;
+
+		//語録TOP10
+		public static int TYPE_MOOD_TOP10 = 40;
+
+		//効能出現
+		public static int TYPE_NEW_EFFICACY = 41;
+
+		//辞典
+		public static int TYPE_DICTIONARY = 42;
+
+		//相性ソートメニュー
+		public static int TYPE_SORT_MENU = 43;
+
+		public static int TYPE_NOTES = 44;
+
+		//設定値
+
+		//(文字１列分)
+		private static int[][] configData_ =
 		{
-			if (type_ == TYPE_GUIDE_BOOK)
-			{
-				int[] array = DrawWindow(g, AppData.WINDOW22_WIDTH, AppData.WINDOW22_HEIGHT, LT("<0>　<1>月号", guideBook_.name_ + "\t" + (apdat_.save_.ints[AppData.SAVEI_MONTH] + 1)), 8, 8, 21, 0, WNDFLAG_BOX);
-				if (prizeState_ == 1 && !guideBookExplain_)
-				{
-					DrawScroll(g, array, 2, 1, 0, 131072);
-				}
-				int num = array[WNDRET_BOX_LEFT] + 10;
-				int num2 = array[WNDRET_BOX_TOP] + 7;
-				num2 += 18;
-				int num3 = 114;
-				if (select_ == 0)
-				{
-					g.SetColor(Graphics.GetColorOfRGB(255, 255, 255));
-					g.DrawStringBold(apdat_.save_.strs[AppData.SAVES_NAME], 120f, num2 - 5, Graphics.GetColorOfRGB(60, 200, 100), 2);
-					num2 += 4;
-					apdat_.resCom_.DrawSeb(g, num + (num3 - 10 - num) / 2, num2 + 96, AppData.RESCOM_SEB_HOTEL, 0);
-					if (prizeState_ == 0)
-					{
-						apdat_.resCom_.DrawSeb(g, num + 30, num2 + 94, AppData.RESCOM_SEB_CHARA, 0);
-						apdat_.resCom_.DrawSeb(g, num + 48, num2 + 94, AppData.RESCOM_SEB_CHARA, 3);
-					}
-					else if (guideBook_.lastScore_ < guideBook_.points_)
-					{
-						apdat_.resCom_.DrawSeb(g, num + 30, num2 + 94, AppData.RESCOM_SEB_CHARA, 1 + frame_ / 2 % 2);
-						apdat_.resCom_.DrawSeb(g, num + 48, num2 + 94, AppData.RESCOM_SEB_CHARA, 4 + frame_ / 14 % 2);
-					}
-					else
-					{
-						apdat_.resCom_.DrawSeb(g, num + 30, num2 + 94, AppData.RESCOM_SEB_CHARA, 0);
-						apdat_.resCom_.DrawSeb(g, num + 48, num2 + 94, AppData.RESCOM_SEB_CHARA, 3);
-					}
-					num2 += 24;
-					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					g.DrawString("総合順位", num3, num2);
-					if (prizeState_ == 1)
-					{
-						string str = JString.ValueOf(guideBook_.ranking_);
-						int num4 = array[WNDRET_BOX_RIGHT] - 10 - 14 - 4 - (StringEx.Length(str) - 1) * 5;
-						apdat_.resCom_.DrawSeb(g, num4, num2 + 4, AppData.RESCOM_SEB_BUILD_EFFECT, AppData.ClampMax(frame_ * 2, apdat_.resCom_.seb[AppData.RESCOM_SEB_BUILD_EFFECT].GetMaxFrame() - 1));
-						apdat_.DrawNumImage(g, AppData.RESCOM_SEB_NUM9, str, array[WNDRET_BOX_RIGHT] - 10 - 14, num2, 0, 4);
-					}
-					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString("位", array[WNDRET_BOX_RIGHT] - 10, num2, 4);
-					num2 += 16;
-					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					g.DrawString("前回", num3 + 24, num2);
-					g.SetColor(Graphics.GetColorOfRGB(64, 64, 64));
-					g.DrawString((guideBook_.lastRanking_ != -1) ? (guideBook_.lastRanking_ + "〃") : "--", array[WNDRET_BOX_RIGHT] - 10, num2, 4);
-					num2 += 20;
-					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					g.DrawString("獲得点数", num3, num2);
-					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString("点", array[WNDRET_BOX_RIGHT] - 10, num2, 4);
-					apdat_.DrawNumImage(g, AppData.RESCOM_SEB_NUM11, JString.ValueOf(value1_ / 100), array[WNDRET_BOX_RIGHT] - 10 - 13, num2 + 1, 0, 4);
-					num2 += 16;
-					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					g.DrawString("前回", num3 + 24, num2);
-					g.SetColor(Graphics.GetColorOfRGB(64, 64, 64));
-					g.DrawString((guideBook_.lastScore_ != -1) ? (guideBook_.lastScore_ + "〃") : "--", array[WNDRET_BOX_RIGHT] - 10, num2, 4);
-					num2 = GetBoxFooterY(array[WNDRET_BOX_BOTTOM]);
-					if (prizeState_ == 1 && !guideBookExplain_)
-					{
-						g.SetColor(Graphics.GetColorOfRGB(0, 0, 0));
-						int[] array2 = DrawCommand(g, "了解", 120, num2, 2, true, 10, true);
-						GameView.AddTouch(g, 2, array2[0], array2[1], array2[2], array2[3]);
-					}
-				}
-				else
-				{
-					num2 = array[WNDRET_BOX_TOP] + 7 + 4 + 4;
-					for (int i = 0; i < guideBook_.votes_.Size() && i < 3; i++)
-					{
-						object[] array3 = (object[])guideBook_.votes_.ElementAt(i);
-						string s = (string)array3[data.GuideBookData.VOTE_VISIT];
-						int[] array4 = (int[])array3[data.GuideBookData.VOTE_INTARY];
-						data.Character character = apdat_.characters_[array4[data.GuideBookData.VOTEINT_CHARA]];
-						g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-						g.DrawString(LT("<0>位", (long)(i + 1)), num, num2 + 8 + 1);
-						g.SetClip(0f, num2, 240f, 28f);
-						apdat_.DrawHuman(g, num + 37, num2 + 16 + 12, AppData.RESBODY_STAND_D, 0, Human.TYPE_CUSTOMER, character);
-						g.ClearClip();
-						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-						g.DrawString2(LF("10,,+1"), LT("", s), num + 56, num2);
-						num2 += 16;
-						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-						g.DrawString2(LF("10,,+1"), LT("<co=3c64c8><0></co>が<co=3c64c8><1>P</co>投票", character.name_ + "\t" + array4[data.GuideBookData.VOTEINT_POINT]), num + 56, num2);
-						num2 += 28;
-					}
-					num2 = GetBoxFooterY(array[WNDRET_BOX_BOTTOM]);
-					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					g.DrawString("高得点の投票者TOP3", 120f, num2, 2);
-				}
-			}
-			else if (type_ == TYPE_COME_INVITE_CUSTOMER)
-			{
-				if (!apdat_.IsTopForm(this))
-				{
-					return;
-				}
-				int num5 = WNDFLAG_BOX;
-				int[] array5 = DrawWindow(g, AppData.WINDOW26_WIDTH, AppData.WINDOW26_HEIGHT, invest_.name_, 8, 8, 8, 80, num5);
-				int num6 = array5[WNDRET_BOX_LEFT] + 10;
-				int num7 = array5[WNDRET_BOX_TOP];
-				num7 = array5[WNDRET_BOX_TOP] + 79;
-				int num8 = eventIds_[page_];
-				num7 = array5[WNDRET_BOX_TOP] + 1;
-				resEvents_[num8].seb[RESHAPPY_SEB_BG].DrawFrame(g, 30f, num7 + 2, resEvents_[num8].img, frame2_, -1);
-				frame2_ = (frame2_ + 1) % resEvents_[num8].seb[RESHAPPY_SEB_BG].GetMaxFrame();
-				num7 += 80;
-				apdat_.DrawHuman(g, 140, num7, AppData.RESBODY_WALK_D, loopCounter_ % apdat_.resBody_.seb[AppData.RESBODY_WALK_D].GetMaxFrame(), Human.TYPE_CUSTOMER, chara_);
-				int num9 = AppData.RESBODY_BOW_R;
-				if (loopCounter_ % 32 < 16)
-				{
-					num9 = AppData.RESBODY_STAND_R;
-				}
-				apdat_.DrawHuman(g, 100, num7, num9, loopCounter_ % apdat_.resBody_.seb[num9].GetMaxFrame(), Human.TYPE_CUSTOMER, apdat_.characters_[AppData.CHARA_WAITRESS]);
-				apdat_.DrawFukidashi(g, 140, num7 - 30, AppData.FUKIDASHI_YOROSIKU, loopCounter_, 0);
-				num7 = array5[WNDRET_BOX_BOTTOM] - 34;
-				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString(LT("<0>さんが", chara_.name_), 120f, num7, 2);
-				g.DrawString("やって来ました", 120f, num7 + 16, 2);
-				apdat_.resCom_.seb[AppData.RESCOM_SEB_PUSH].Draw(g, array5[WNDRET_BOX_RIGHT] - 5, array5[WNDRET_BOX_BOTTOM] + 4, apdat_.resCom_.img, -1);
-				GameView.AddTouch(2);
-			}
-			else if (type_ == TYPE_USE_ITEM)
-			{
-				int num10 = WNDFLAG_BOX;
-				int[] array6 = DrawWindow(g, AppData.WINDOW17_WIDTH, AppData.WINDOW17_HEIGHT, "アイテムの一覧", 8, 24, 21, 80, num10);
-				int num11 = array6[WNDRET_BOX_LEFT] + 10;
-				int num12 = GetBoxHeaderY(array6[WNDRET_BOX_TOP]);
-				DrawScroll(g, array6, list1_.Length, SHOW_ITEM_H, 0, 131072);
-				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString(chipModel_.name_, num11, num12);
-				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("所有", array6[WNDRET_BOX_RIGHT] - 10, num12, 4);
-				num12 = array6[WNDRET_BOX_TOP] + 7;
-				for (int i = scrollValue_; i < scrollValue_ + SHOW_ITEM_H; i++)
-				{
-					if (i >= list1_.Length)
-					{
-						break;
-					}
-					int num13 = list1_[i];
-					data.ItemData itemData = apdat_.itemData_[num13];
-					if (select_ == i)
-					{
-						g.SetColor(Graphics.GetColorOfRGB(200, 200, 255));
-						g.FillRect(num11 - 1, num12 - 1, array6[WNDRET_BOX_RIGHT] - 10 - num11 + 1, 14f);
-					}
-					GameView.AddTouch(g, 11, num11 - 1, num12 - 1, array6[WNDRET_BOX_RIGHT] - 10 - num11 + 1, 14, 131072 | i, TouchOption.Create(16));
-					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					if (apdat_.stock_[itemData.id_] <= 0)
-					{
-						g.SetColor(Graphics.GetColorOfRGB(128, 128, 128));
-					}
-					g.DrawString(itemData.name_, num11 + 20, num12);
-					g.DrawString(LT("<0>個", (long)apdat_.stock_[itemData.id_]), array6[WNDRET_BOX_RIGHT] - 10, num12, 4);
-					apdat_.DrawIcon(g, num11, num12 - 3, itemData.icon_);
-					if (select_ == i)
-					{
-						apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_R].Draw(g, num11 - 10, num12 + 6, apdat_.resCom_.img, -1);
-					}
-					num12 += 16;
-				}
-				num12 = array6[WNDRET_BOX_BOTTOM] - 21 - 16;
-				g.SetColor(Graphics.GetColorOfRGB(206, 187, 153));
-				g.DrawLine(array6[WNDRET_BOX_LEFT] + 2, num12, array6[WNDRET_BOX_RIGHT] - 3, num12, 1f);
-				num12 += 4;
-				data.ItemData itemData2 = null;
-				if (select_ < list1_.Length)
-				{
-					itemData2 = apdat_.itemData_[list1_[select_]];
-				}
-				if (itemData2 != null)
-				{
-					TextLayout.Draw(LF("10,,+1"), g, itemData2.explain_, array6[WNDRET_BOX_LEFT] + 10, num12, array6[WNDRET_BOX_RIGHT] - array6[WNDRET_BOX_LEFT] - 20, 32f, Graphics.GetColorOfRGB(30, 30, 30), 4, 0);
-					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					g.DrawString("使用回数", array6[WNDRET_BOX_RIGHT] - 10 - 42, num12 + 16, 4);
-					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LT("<0> 回", (long)chipModel_.itemUseNum_[itemData2.id_]), array6[WNDRET_BOX_RIGHT] - 10, num12 + 16, 4);
-				}
-				num11 = array6[WNDRET_BOX_LEFT] + 5;
-				num12 = GetBoxFooterY(array6[WNDRET_BOX_BOTTOM]);
-				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("決定キーで使用します", 120f, num12, 2);
-			}
-			else if (type_ == TYPE_INVEST_INFO)
-			{
-				int num14 = WNDFLAG_BOX;
-				if (list1_.Length > 1)
-				{
-					num14 |= WNDFLAG_LEFT_ARW | WNDFLAG_RIGHT_ARW;
-				}
-				int[] array7 = DrawWindow(g, AppData.WINDOW30_WIDTH, AppData.WINDOW30_HEIGHT, "投資計画書 " + (page_ + 1) + "/" + list1_.Length, 8, 8, 21, 80, num14);
-				data.InvestData investData = apdat_.investData_[list1_[page_]];
-				int left = array7[WNDRET_BOX_LEFT] + 10;
-				int num15 = GetBoxHeaderY(array7[WNDRET_BOX_TOP]);
-				num15 = array7[WNDRET_BOX_TOP] + 7 + 6;
-				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("『 " + investData.name_ + " 』", 120f, num15, 2);
-				if (investData.new_)
-				{
-					apdat_.resCom_.DrawSeb(g, left - 5, num15 + 2 - 10, AppData.RESCOM_SEB_NEW);
-					list2_[investData.id_]++;
-				}
-				num15 += 22;
-				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("概要", left, num15);
-				num15 += 16;
-				TextLayout.Draw(g, investData.explain_, left, num15, array7[WNDRET_BOX_RIGHT] - 10 - left, 48f, Graphics.GetColorOfRGB(30, 30, 30), 4, 0);
-				g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString(apdat_.characters_[investData.client_].name_, array7[WNDRET_BOX_RIGHT] - 50, num15 + 48 + 2, 4);
-				int x = array7[WNDRET_BOX_RIGHT] - 10 - 20;
-				int num16 = num15 + 48 + 12 + 2;
-				if (apdat_.characters_[investData.client_].talk_ != -1)
-				{
-					apdat_.DrawResident(g, x, num16, AppData.RESRESIDENT_SEB_BUSTUP, 0, apdat_.characters_[investData.client_].talk_);
-				}
-				else
-				{
-					apdat_.DrawHuman(g, x, num16, AppData.RESBODY_BUSTUP, 0, Human.TYPE_CUSTOMER, apdat_.characters_[investData.client_]);
-				}
-				num15 = array7[WNDRET_BOX_BOTTOM] - 32 - 4;
-				if (investData.type_ == data.InvestData.TYPE_NORMAL)
-				{
-					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					g.DrawString("期間", left, num15);
-					string text = string.Empty;
-					int num17 = investData.developTimeMax_ / 86400;
-					if (num17 / 4 > 0 && num17 % 4 > 0)
-					{
-						text = LT("約 <0>カ月 と <1>週間", num17 / 4 + "\t" + (num17 % 4));
-					}
-					else if (num17 / 4 > 0 && num17 % 4 == 0)
-					{
-						text = LT("約 <0>カ月", (long)(num17 / 4));
-					}
-					else if (num17 / 4 == 0 && num17 % 4 > 0)
-					{
-						text = LT("約 <0>週間", (long)(num17 % 4));
-					}
-					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(text, array7[WNDRET_BOX_RIGHT] - 10, num15, 4);
-				}
-				else if (investData.type_ == data.InvestData.TYPE_INVITE)
-				{
-					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					g.DrawString("到着予定", left, num15);
-					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LT("翌日 AM<0>時から", (long)AppData.CHECK_IN_HOUR), array7[WNDRET_BOX_RIGHT] - 10, num15, 4);
-				}
-				num15 += 16;
-				if (investData.state_ == data.InvestData.STATE_DEVELOP || investData.state_ == data.InvestData.STATE_EXECUTE)
-				{
-					num15++;
-					apdat_.resCom_.DrawSeb(g, 120f, num15 + 2, AppData.RESCOM_SEB_INVEST);
-				}
-				else
-				{
-					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					g.DrawString("費用", left, num15);
-					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					if (apdat_.save_.lngs[AppData.SAVEL_MONEY] < investData.cost_)
-					{
-						g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
-					}
-					g.DrawString(YEN("円", (long)investData.cost_), array7[WNDRET_BOX_RIGHT] - 10, num15, 4);
-				}
-				num15 = array7[WNDRET_BOX_BOTTOM] - 21;
-				left = array7[WNDRET_BOX_LEFT] + 5;
-				num15 = GetBoxFooterY(array7[WNDRET_BOX_BOTTOM]);
-				g.SetColor(Graphics.GetColorOfRGB(0, 0, 0));
-				if (apdat_.save_.lngs[AppData.SAVEL_MONEY] < investData.cost_ || investData.state_ == data.InvestData.STATE_DEVELOP || investData.state_ == data.InvestData.STATE_EXECUTE)
-				{
-					g.SetColor(Graphics.GetColorOfRGB(128, 128, 128));
-				}
-				int[] array8 = DrawCommand(g, "投資をする", 120, num15, 2, true, 10, true);
-				GameView.AddTouch(g, 2, array8[0], array8[1], array8[2], array8[3]);
-			}
-			else if (type_ == TYPE_UPKEEP)
-			{
-				int num18 = WNDFLAG_BOX;
-				int[] array9 = DrawWindow(g, AppData.WINDOW31_WIDTH, AppData.WINDOW31_HEIGHT, "維持費の詳細", 8, 24, 21, 80, num18);
-				int num19 = array9[WNDRET_BOX_LEFT] + 10;
-				int num20 = GetBoxHeaderY(array9[WNDRET_BOX_TOP]);
-				DrawScroll(g, array9, ary1_.Size(), SHOW_UPKEEP_H, 0, -1);
-				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("名前", array9[WNDRET_BOX_LEFT] + 10, num20);
-				g.DrawString("建築", array9[WNDRET_BOX_RIGHT] - 80, num20, 4);
-				g.DrawString("維持費", array9[WNDRET_BOX_RIGHT] - 10, num20, 4);
-				num20 = array9[WNDRET_BOX_TOP] + 7;
-				for (int i = 0; i < SHOW_UPKEEP_H; i++)
-				{
-					int num21 = scrollValue_ + i;
-					if (num21 >= ary1_.Size())
-					{
-						continue;
-					}
-					int[] array10 = (int[])ary1_.ElementAt(num21);
-					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LF("10,,+1"), apdat_.chipModels_[array10[0]].name_, num19, num20);
-					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LF("10,,+1"), JString.ValueOf(array10[1]), array9[WNDRET_BOX_RIGHT] - 86, num20, 4);
-					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LF("10,,+1"), YEN("円", (long)array10[2]), array9[WNDRET_BOX_RIGHT] - 10, num20, 4);
-					num20 += 16;
-				}
-				num19 = array9[WNDRET_BOX_LEFT] + 5;
-				num20 = GetBoxFooterY(array9[WNDRET_BOX_BOTTOM]);
-				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("合計", array9[WNDRET_BOX_LEFT] + 10, num20);
-				g.SetColor(Graphics.GetColorOfRGB(0, 0, 0));
-				g.DrawString(JString.ValueOf(value1_), array9[WNDRET_BOX_RIGHT] - 86, num20, 4);
-				g.DrawString(YEN("円", (long)value2_), array9[WNDRET_BOX_RIGHT] - 10, num20, 4);
-			}
-			else if (type_ == TYPE_GUIDEBOOK_LIST || type_ == TYPE_GUIDEBOOK_ENTRY)
-			{
-				int num22 = WNDFLAG_BOX;
-				if (list1_.Length > 1)
-				{
-					num22 |= WNDFLAG_LEFT_ARW | WNDFLAG_RIGHT_ARW;
-				}
-				int[] array11 = DrawWindow(g, AppData.WINDOW32_WIDTH, AppData.WINDOW32_HEIGHT, "ガイドブック " + (page_ + 1) + "/" + list1_.Length, 8, 24, 21, 80, num22);
-				data.GuideBookData guideBookData = apdat_.guideBookData_[list1_[page_]];
-				int left = array11[WNDRET_BOX_LEFT] + 10;
-				int num23 = GetBoxHeaderY(array11[WNDRET_BOX_TOP]);
-				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString(guideBookData.name_, 120f, num23, 2);
-				num23 = array11[WNDRET_BOX_TOP] + 7 + 10;
-				apdat_.resGuide_.DrawSeb(g, left + 5, num23 - 2, AppData.RESGUIDE_SEB_GUIDE, guideBookData.icon_);
-				if (guideBookData.acquiredTrophy_)
-				{
-					apdat_.DrawTropy(g, guideBookData, left + 5 + 10, num23 - 2 + 46, loopCounter_);
-				}
-				if (guideBookData.new_)
-				{
-					apdat_.resCom_.DrawSeb(g, left + 5, num23 - 2, AppData.RESCOM_SEB_NEW);
-				}
-				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("発行", 110f, num23);
-				g.DrawString("掲載", 110f, num23 + 17);
-				g.DrawString("順位", 110f, num23 + 34);
-				g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-				if (Jp())
-				{
-					g.DrawString(LT("<0>万部", (long)guideBookData.circulation_), array11[WNDRET_BOX_RIGHT] - 15, num23, 4);
-				}
-				else
-				{
-					g.DrawString(LT("<0>万部", (long)(guideBookData.circulation_ * 10)), array11[WNDRET_BOX_RIGHT] - 15, num23, 4);
-				}
-				g.DrawString(LT("<0>店舗", (long)guideBookData.hotels_), array11[WNDRET_BOX_RIGHT] - 15, num23 + 17, 4);
-				string str2 = LT("<0> 位 ", (long)guideBookData.ranking_);
-				if (guideBookData.ranking_ == -1)
-				{
-					str2 = "未掲載";
-					g.SetColor(Graphics.GetColorOfRGB(128, 128, 128));
-				}
-				g.DrawString(str2, array11[WNDRET_BOX_RIGHT] - 15, num23 + 34, 4);
-				num23 += 50;
-				TextLayout.Draw(LF("10,,+1"), g, guideBookData.explain_, array11[WNDRET_BOX_LEFT] + 10, num23, array11[WNDRET_BOX_RIGHT] - 10 - (array11[WNDRET_BOX_LEFT] + 10), 48f, Graphics.GetColorOfRGB(30, 30, 30), 6, 0);
-				num23 = GetBoxFooterY(array11[WNDRET_BOX_BOTTOM]);
-				if (type_ == TYPE_GUIDEBOOK_ENTRY)
-				{
-					g.SetColor(Graphics.GetColorOfRGB(0, 0, 0));
-					int[] array12 = DrawCommand(g, "エントリーする", 120, num23, 2, true, 10, true);
-					GameView.AddTouch(g, 2, array12[0], array12[1], array12[2], array12[3]);
-				}
-				else
-				{
-					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					if (guideBookData.entry_)
-					{
-						g.DrawString("現在エントリー中です", 120f, num23, 2);
-					}
-				}
-				list2_[page_]++;
-			}
-			else if (type_ == TYPE_PRIZE)
-			{
-				if (!apdat_.IsTopForm(this))
-				{
-					return;
-				}
-				apdat_.DrawWindow(g, 200, 170, 0, guideBook_.name_ + LT("表彰式"));
-				apdat_.DrawBox(g, 26, 54, 212, 199);
-				int num24 = eventIds_[0];
-				int num25 = 58;
-				resEvents_[num24].DrawSeb(g, 29f, num25, RESPRIZE_SEB_BG, (prizeState_ != PRIZESTATE_GET || prizeFrame_ < 1) ? 0 : 1);
-				if (prizeState_ == PRIZESTATE_TROPHY)
-				{
-					int num26 = AppData.ClampMin(prizeFrame_ - 20, 0);
-					resEvents_[num24].DrawSeb(g, 120f, num25 + 59, RESPRIZE_SEB_HOLE, AppData.Clamp(num26, 0, 3));
-					g.SetClip(0f, 0f, 240f, num25 + 59);
-					int num27 = AppData.ClampMin(60 - (num26 - 3) * 1, 0);
-					resEvents_[num24].DrawSeb(g, 120f, num25 + 59 + num27, RESPRIZE_SEB_TROPHY_PLINTH, 0);
-					apdat_.DrawTropy(g, guideBook_, 120, num25 + 59 - 8 + num27, prizeFrame_);
-					g.ClearClip();
-				}
-				else
-				{
-					resEvents_[num24].DrawSeb(g, 120f, num25 + 59, RESPRIZE_SEB_TROPHY_PLINTH, 0);
-					apdat_.DrawTropy(g, guideBook_, 120, num25 + 59 - 8, prizeFrame_);
-				}
-				int num28 = 0;
-				if (prizeState_ == PRIZESTATE_GET)
-				{
-					num28 = 1;
-					if (1 <= prizeFrame_ % 20 && prizeFrame_ % 20 < 9)
-					{
-						num28 = 2;
-					}
-				}
-				resEvents_[num24].DrawSeb(g, 38f, num25 + 59, RESPRIZE_SEB_CHARA, PRIZECHARA_NAKAI_DARK + num28);
-				resEvents_[num24].DrawSeb(g, 53f, num25 + 59, RESPRIZE_SEB_CHARA, PRIZECHARA_NAKAI_DARK + num28);
-				num28 = 0;
-				if (prizeState_ == PRIZESTATE_GET)
-				{
-					num28 = 1 + prizeFrame_ / 2 % 2;
-				}
-				resEvents_[num24].DrawSeb(g, 68f, num25 + 59, RESPRIZE_SEB_CHARA, PRIZECHARA_MINAKO_DARK + num28);
-				resEvents_[num24].DrawSeb(g, 163f, num25 + 60, RESPRIZE_SEB_CHARA, PRIZECHARA_WRITER_DARK + num28);
-				num28 = 0;
-				if (prizeState_ == PRIZESTATE_GET)
-				{
-					num28 = 1 + ((prizeFrame_ % 120 > 104) ? 1 : 0);
-				}
-				resEvents_[num24].DrawSeb(g, 172f, num25 + 61, RESPRIZE_SEB_CHARA, PRIZECHARA_DESK_DARK + num28);
-				if (prizeState_ == PRIZESTATE_TROPHY)
-				{
-					resEvents_[num24].DrawSeb(g, 97f, num25 + 61, RESPRIZE_SEB_PLAYER_STAND, 0);
-					resEvents_[num24].DrawSeb(g, 142f, num25 + 61, RESPRIZE_SEB_CHARA, PRIZECHARA_MASTER);
-				}
-				else
-				{
-					resEvents_[num24].DrawSeb(g, 97f, num25 + 61, RESPRIZE_SEB_PLAYER_JUMP, prizeFrame_ % resEvents_[num24].seb[RESPRIZE_SEB_PLAYER_JUMP].GetMaxFrame());
-					resEvents_[num24].DrawSeb(g, 142f, num25 + 61, RESPRIZE_SEB_CHARA, PRIZECHARA_MASTER_PAPER);
-				}
-				if (ary2_ != null)
-				{
-					g.SetClip(29f, num25, 180f, 81f);
-					for (int i = 0; i < ary2_.Size(); i++)
-					{
-						int[] array13 = (int[])ary2_.ElementAt(i);
-						if (26 < array13[0] && array13[0] < 212 && 3 < array13[1] && array13[1] < 84)
-						{
-							resEvents_[num24].DrawSeb(g, array13[0], num25 + array13[1], RESPRIZE_SEB_CONFETTI, array13[2]);
-						}
-					}
-					g.ClearClip();
-				}
-				if (prizeState_ == PRIZESTATE_GET && prizeFrame_ < 3)
-				{
-					g.SetRenderMode(1, 255, 255);
-					if (prizeFrame_ == 0)
-					{
-						g.SetColor(Graphics.GetColorOfRGB(200, 200, 200));
-					}
-					if (prizeFrame_ == 1)
-					{
-						g.SetColor(Graphics.GetColorOfRGB(164, 164, 164));
-					}
-					if (prizeFrame_ == 2)
-					{
-						g.SetColor(Graphics.GetColorOfRGB(64, 64, 64));
-					}
-					g.FillRect(29f, num25, 180f, 81f);
-					g.SetRenderMode(0, 255, 0);
-				}
-				int num29 = prizeFrame_ * 3;
-				if (num29 >= 49)
-				{
-					num29 = 49;
-				}
-				g.SetClip(28f, num25 + 90, 182f, num29);
-				TextLayout.Draw(g, (string)ary1_.ElementAt(page_), 28f, num25 + 90, 182f, 44f, Graphics.GetColorOfRGB(37, 35, 54), 4, 34);
-				g.ClearClip();
-				if (prizeState_ == PRIZESTATE_TROPHY && prizeFrame_ >= 90)
-				{
-					apdat_.resCom_.seb[AppData.RESCOM_SEB_PUSH].Draw(g, 203f, num25 + 145, apdat_.resCom_.img, -1);
-				}
-				if (prizeState_ == PRIZESTATE_GET && prizeFrame_ >= 17)
-				{
-					apdat_.resCom_.seb[AppData.RESCOM_SEB_PUSH].Draw(g, 203f, num25 + 145, apdat_.resCom_.img, -1);
-				}
-				GameView.AddTouch(2);
-			}
-			else if (type_ == TYPE_FACILITY_GROUP_LIST)
-			{
-				int num34 = WNDFLAG_BOX;
-				int[] array16 = DrawWindow(g, AppData.WINDOW33_WIDTH, AppData.WINDOW33_HEIGHT, "施設の一覧", 8, 24, 21, 80, num34);
-				int num35 = array16[WNDRET_BOX_LEFT] + 10;
-				int num36 = GetBoxHeaderY(array16[WNDRET_BOX_TOP]);
-				DrawScroll(g, array16, list1_.Length, SHOW_FACILITY_H, 0, 131072);
-				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("名前", array16[WNDRET_BOX_LEFT] + 10, num36);
-				g.DrawString("建築", array16[WNDRET_BOX_RIGHT] - 90, num36, 4);
-				g.DrawString("先月利益", array16[WNDRET_BOX_RIGHT] - 10, num36, 4);
-				num36 = array16[WNDRET_BOX_TOP] + 7;
-				for (int j = 0; j < SHOW_FACILITY_H; j++)
-				{
-					int num37 = scrollValue_ + j;
-					if (num37 >= list1_.Length)
-					{
-						continue;
-					}
-					data.ChipModel chipModel = null;
-					if (list1_[num37] != -1)
-					{
-						chipModel = apdat_.chipModels_[list1_[num37]];
-					}
-					if (select_ == num37)
-					{
-						g.SetColor(Graphics.GetColorOfRGB(200, 200, 255));
-						g.FillRect(num35 - 1, num36 - 1, array16[WNDRET_BOX_RIGHT] - 10 - num35 + 1, 14f);
-					}
-					GameView.AddTouch(g, 11, num35 - 1, num36 - 1, array16[WNDRET_BOX_RIGHT] - 10 - num35 + 1, 14, 131072 | num37);
-					string text2 = "全て";
-					if (chipModel != null)
-					{
-						text2 = chipModel.name_;
-					}
-					if (chipModel != null)
-					{
-						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					}
-					else
-					{
-						g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					}
-					g.DrawString(LF("10,,+1"), text2, num35, num36);
-					int num38 = 0;
-					int num39 = 0;
-					if (chipModel == null)
-					{
-						for (int i = 0; i < list1_.Length; i++)
-						{
-							int num40 = list1_[i];
-							if (num40 != -1)
-							{
-								num38 += apdat_.map_.modelTable_[num40].Size();
-								num39 += apdat_.chipModels_[num40].lastMonthProfit_;
-							}
-						}
-						num38 += apdat_.map_.modelTable_[AppData.CHIP_BATH_FEMALE_H].Size() + apdat_.map_.modelTable_[AppData.CHIP_BATH_MALE_H].Size();
-						num39 += apdat_.chipModels_[AppData.CHIP_BATH_FEMALE_H].lastMonthProfit_ + apdat_.chipModels_[AppData.CHIP_BATH_MALE_H].lastMonthProfit_;
-					}
-					else
-					{
-						num38 = apdat_.map_.modelTable_[chipModel.id_].Size();
-						num39 = chipModel.lastMonthProfit_;
-						if (chipModel.id_ == AppData.CHIP_BATH_MALE)
-						{
-							num38 += apdat_.map_.modelTable_[AppData.CHIP_BATH_MALE_H].Size();
-							num39 += apdat_.chipModels_[AppData.CHIP_BATH_MALE_H].lastMonthProfit_;
-						}
-						if (chipModel.id_ == AppData.CHIP_BATH_FEMALE)
-						{
-							num38 += apdat_.map_.modelTable_[AppData.CHIP_BATH_FEMALE_H].Size();
-							num39 += apdat_.chipModels_[AppData.CHIP_BATH_FEMALE_H].lastMonthProfit_;
-						}
-					}
-					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LF("10,,+1"), LT("", (long)num38), array16[WNDRET_BOX_RIGHT] - 90, num36, 4);
-					if (num39 < 0)
-					{
-						g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
-					}
-					else
-					{
-						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					}
-					g.DrawString(LF("10,,+1"), YEN("円", (long)num39), array16[WNDRET_BOX_RIGHT] - 10, num36, 4);
-					if (select_ == num37)
-					{
-						apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_R].Draw(g, num35 - 10, num36 + 6, apdat_.resCom_.img, -1);
-					}
-					num36 += 16;
-				}
-				num36 = GetBoxFooterY(array16[WNDRET_BOX_BOTTOM]);
-				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("合計", num35, num36);
-				int num41 = 0;
-				for (int k = 0; k < list1_.Length; k++)
-				{
-					if (list1_[k] != -1)
-					{
-						data.ChipModel chipModel2 = apdat_.chipModels_[list1_[k]];
-						if (chipModel2.lastMonthProfit_ != -1)
-						{
-							num41 += chipModel2.lastMonthProfit_;
-						}
-						if (chipModel2.id_ == AppData.CHIP_BATH_MALE && apdat_.chipModels_[AppData.CHIP_BATH_MALE_H].lastMonthProfit_ != -1)
-						{
-							num41 += apdat_.chipModels_[AppData.CHIP_BATH_MALE_H].lastMonthProfit_;
-						}
-						if (chipModel2.id_ == AppData.CHIP_BATH_FEMALE && apdat_.chipModels_[AppData.CHIP_BATH_FEMALE_H].lastMonthProfit_ != -1)
-						{
-							num41 += apdat_.chipModels_[AppData.CHIP_BATH_FEMALE_H].lastMonthProfit_;
-						}
-					}
-				}
-				g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString(LT("<0>種類", (long)AppData.ClampMin(list1_.Length - 1, 0)), num35 + 65, num36, 4);
-				if (num41 < 0)
-				{
-					g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
-				}
-				else
-				{
-					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-				}
-				g.DrawString(YEN("円", (long)num41), array16[WNDRET_BOX_RIGHT] - 10, num36, 4);
-			}
-			else if (type_ == TYPE_FACILITY_LIST)
-			{
-				string text3 = string.Empty;
-				if (chipModel_ != null)
-				{
-					text3 = chipModel_.name_;
-				}
-				else
-				{
-					text3 = LT("全ての施設");
-				}
-				int num42 = WNDFLAG_BOX | WNDFLAG_LEFT_ARW | WNDFLAG_RIGHT_ARW;
-				int[] array17 = DrawWindow(g, AppData.WINDOW33_WIDTH, AppData.WINDOW33_HEIGHT, text3 + LT("一覧 ") + (page_ + 1) + "/" + 2, 8, 24, 21, 80, num42);
-				int num43 = array17[WNDRET_BOX_LEFT] + 10;
-				int num44 = GetBoxHeaderY(array17[WNDRET_BOX_TOP]);
-				DrawScroll(g, array17, ary1_.Size(), SHOW_FACILITY_H, 0, 131072);
-				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				if (page_ == 0)
-				{
-					g.DrawString("名前", array17[WNDRET_BOX_LEFT] + 10, num44);
-					g.DrawString("人気", array17[WNDRET_BOX_RIGHT] - 100 + 3, num44, 4);
-					g.DrawString("景色", array17[WNDRET_BOX_RIGHT] - 65 + 2, num44, 4);
-					g.DrawString("料金", array17[WNDRET_BOX_RIGHT] - 10, num44, 4);
-				}
-				else
-				{
-					g.DrawString("名前", array17[WNDRET_BOX_LEFT] + 10, num44);
-					g.DrawString("年間利用", array17[WNDRET_BOX_RIGHT] - 90, num44, 4);
-					g.DrawString("先月利益", array17[WNDRET_BOX_RIGHT] - 10, num44, 4);
-				}
-				num44 = array17[WNDRET_BOX_TOP] + 7;
-				for (int i = 0; i < SHOW_FACILITY_H; i++)
-				{
-					int num45 = scrollValue_ + i;
-					if (num45 >= ary1_.Size())
-					{
-						continue;
-					}
-					Building building = (Building)ary1_.ElementAt(num45);
-					string text4 = building.name_;
-					if (select_ == num45)
-					{
-						g.SetColor(Graphics.GetColorOfRGB(200, 200, 255));
-						g.FillRect(num43 - 1, num44 - 1, array17[WNDRET_BOX_RIGHT] - 10 - num43 + 1, 14f);
-					}
-					GameView.AddTouch(g, 11, num43 - 1, num44 - 1, array17[WNDRET_BOX_RIGHT] - 10 - num43 + 1, 14, 131072 | num45);
-					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LF("10,,+1"), text4, num43, num44);
-					if (page_ == 0)
-					{
-						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-						g.DrawString(LF("10,,+1"), JString.ValueOf(building.GetTotalSatisfaction()), array17[WNDRET_BOX_RIGHT] - 100, num44, 4);
-						if (building.mood_ == 0)
-						{
-							g.DrawString(LF("10,,+1"), "--", array17[WNDRET_BOX_RIGHT] - 65, num44, 4);
-						}
-						else
-						{
-							apdat_.DrawNumImage(g, AppData.RESCOM_SEB_NUM21, JString.ValueOf(building.mood_), array17[WNDRET_BOX_RIGHT] - 65, num44, 0, 4);
-						}
-						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-						g.DrawString(LF("10,,+1"), YEN("円", (long)building.GetTotalEarnings()), array17[WNDRET_BOX_RIGHT] - 10, num44, 4);
-					}
-					else
-					{
-						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-						g.DrawString(LF("10,,+1"), LT("<0>人", (long)building.GetVisitorRecordNum()), array17[WNDRET_BOX_RIGHT] - 90, num44, 4);
-						if (building.lastMonthProfit_ < 0)
-						{
-							g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
-						}
-						g.DrawString(LF("10,,+1"), YEN("円", (long)building.lastMonthProfit_), array17[WNDRET_BOX_RIGHT] - 10, num44, 4);
-					}
-					if (select_ == num45 && apdat_.IsTopForm(this))
-					{
-						apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_R].Draw(g, num43 - 10, num44 + 6, apdat_.resCom_.img, -1);
-					}
-					num44 += 16;
-				}
-				num44 = GetBoxFooterY(array17[WNDRET_BOX_BOTTOM]);
-				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				if (chipModel_ != null)
-				{
-					g.DrawString("決定キーでその施設へ移動します", 120f, num44, 2);
-				}
-				else
-				{
-					Building building2 = (Building)ary1_.ElementAt(select_);
-					data.ChipModel chipModel3 = building2.GetModel(true);
-					g.DrawString(chipModel3.name_, num43, num44);
-					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LT("住所(<0>,<1>)", building2.xi_ + "\t" + building2.yi_), array17[WNDRET_BOX_RIGHT] - 10, num44, 4);
-				}
-			}
-			else if (type_ == TYPE_LODGING_GROUP_LIST)
-			{
-				int num46 = WNDFLAG_BOX;
-				int[] array18 = DrawWindow(g, AppData.WINDOW34_WIDTH, AppData.WINDOW34_HEIGHT, "宿泊客の一覧", 8, 24, 21, 80, num46);
-				int num47 = array18[WNDRET_BOX_LEFT] + 10;
-				int num48 = GetBoxHeaderY(array18[WNDRET_BOX_TOP]);
-				DrawScroll(g, array18, list1_.Length, SHOW_LODGING_H, 0, 131072);
-				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("名前", array18[WNDRET_BOX_LEFT] + 10 + 30, num48);
-				apdat_.resCom_.DrawSeb(g, array18[WNDRET_BOX_RIGHT] - 50 - 24, num48 - 1, AppData.RESCOM_SEB_POPULARITY);
-				g.DrawString("人数", array18[WNDRET_BOX_RIGHT] - 10, num48, 4);
-				num48 = array18[WNDRET_BOX_TOP] + 7;
-				for (int i = 0; i < SHOW_LODGING_H; i++)
-				{
-					int num49 = scrollValue_ + i;
-					if (num49 >= list1_.Length)
-					{
-						continue;
-					}
-					data.Character character = apdat_.characters_[list1_[num49]];
-					if (select_ == num49)
-					{
-						g.SetColor(Graphics.GetColorOfRGB(200, 200, 255));
-						g.FillRect(num47 - 1, num48 - 1, array18[WNDRET_BOX_RIGHT] - 10 - num47 + 1, 14f);
-					}
-					GameView.AddTouch(g, 11, num47 - 1, num48 - 1, array18[WNDRET_BOX_RIGHT] - 10 - num47 + 1, 14, 131072 | num49);
-					apdat_.DrawHuman(g, num47 + 8, num48 + 12, AppData.RESBODY_BUSTUP, 0, Human.TYPE_CUSTOMER, character, 0);
-					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(character.name_, num47 + 30, num48);
-					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LT("<0>人", (long)list2_[num49]), array18[WNDRET_BOX_RIGHT] - 10, num48, 4);
-					apdat_.DrawNumImage(g, AppData.RESCOM_SEB_NUM10, JString.ValueOf(character.popularity_), array18[WNDRET_BOX_RIGHT] - 50, num48, 0, 4);
-					if (select_ == num49)
-					{
-						apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_R].Draw(g, num47 - 10, num48 + 6, apdat_.resCom_.img, -1);
-					}
-					num48 += 16;
-				}
-				num48 = GetBoxFooterY(array18[WNDRET_BOX_BOTTOM]);
-				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("合計", num47, num48);
-				int all = 0;
-				for (int alz = 0; alz < list1_.Length; alz++)
-				{
-					all += list2_[alz];
-				}
-				g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString(LT("<0>種類", (long)list1_.Length), num47 + 65, num48, 4);
-				g.DrawString(LT("", (long)all), array18[WNDRET_BOX_RIGHT] - 10, num48, 4);
-			}
-			else if (type_ == TYPE_LODGING_LIST)
-			{
-				int num50 = WNDFLAG_BOX;
-				int[] array19 = DrawWindow(g, AppData.WINDOW34_WIDTH, AppData.WINDOW34_HEIGHT, chara_.name_ + LT("一覧"), 8, 24, 21, 80, num50);
-				int num51 = array19[WNDRET_BOX_LEFT] + 10;
-				int num52 = GetBoxHeaderY(array19[WNDRET_BOX_TOP]);
-				DrawScroll(g, array19, list1_.Length, SHOW_LODGING_H, 0, 131072);
-				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("部屋", array19[WNDRET_BOX_LEFT] + 10, num52);
-				g.DrawString("滞在", array19[WNDRET_BOX_RIGHT] - 75, num52, 4);
-				g.DrawString("所持金", array19[WNDRET_BOX_RIGHT] - 10, num52, 4);
-				num52 = array19[WNDRET_BOX_TOP] + 7;
-				for (int i = 0; i < SHOW_LODGING_H; i++)
-				{
-					int num53 = scrollValue_ + i;
-					if (num53 >= list1_.Length)
-					{
-						continue;
-					}
-					Human human = (Human)apdat_.humans_.ElementAt(list1_[num53]);
-					if (select_ == num53)
-					{
-						g.SetColor(Graphics.GetColorOfRGB(200, 200, 255));
-						g.FillRect(num51 - 1, num52 - 1, array19[WNDRET_BOX_RIGHT] - 10 - num51 + 1, 14f);
-					}
-					GameView.AddTouch(g, 11, num51 - 1, num52 - 1, array19[WNDRET_BOX_RIGHT] - 10 - num51 + 1, 14, 131072 | num53);
-					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					if (human.home_ != null)
-					{
-						g.DrawString(human.home_.name_, num51, num52);
-					}
-					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LT("<0>日目", (long)human.lodgingDaysMax_), array19[WNDRET_BOX_RIGHT] - 75, num52, 4);
-					g.DrawString(YEN("円", (long)human.money_), array19[WNDRET_BOX_RIGHT] - 10, num52, 4);
-					if (select_ == num53)
-					{
-						apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_R].Draw(g, num51 - 10, num52 + 6, apdat_.resCom_.img, -1);
-					}
-					num52 += 16;
-				}
-				num52 = GetBoxFooterY(array19[WNDRET_BOX_BOTTOM]);
-				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("決定キーでその人を追跡します", 120f, num52, 2);
-			}
-			else if (type_ == TYPE_MOOD_TOP10)
-			{
-				int num54 = WNDFLAG_BOX;
-				int[] array20 = DrawWindow(g, AppData.WINDOW35_WIDTH, AppData.WINDOW35_HEIGHT, "景色ﾗﾝｷﾝｸﾞ", 8, 24, 21, 80, num54);
-				int num55 = array20[WNDRET_BOX_LEFT] + 10;
-				int num56 = GetBoxHeaderY(array20[WNDRET_BOX_TOP]);
-				DrawScroll(g, array20, list1_.Length, SHOW_MOOD10_H, 0, 131072);
-				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("施設の景色TOP10", 120f, num56, 2);
-				num56 = array20[WNDRET_BOX_TOP] + 7;
-				for (int i = 0; i < SHOW_MOOD10_H; i++)
-				{
-					int num57 = scrollValue_ + i;
-					if (num57 >= list1_.Length)
-					{
-						continue;
-					}
-					Building building3 = (Building)apdat_.map_.buildings_.ElementAt(list1_[num57]);
-					string text5 = building3.name_;
-					if (!building3.isNameChange_)
-					{
-						text5 = building3.GetModel(true).name_ + " " + text5;
-					}
-					if (select_ == num57)
-					{
-						g.SetColor(Graphics.GetColorOfRGB(200, 200, 255));
-						g.FillRect(num55 - 1, num56 - 1, array20[WNDRET_BOX_RIGHT] - 10 - num55 + 1, 14f);
-					}
-					GameView.AddTouch(g, 11, num55 - 1, num56 - 1, array20[WNDRET_BOX_RIGHT] - 10 - num55 + 1, 14, 131072 | num57);
-					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					g.DrawString(LT("<0>位", (long)(num57 + 1)), num55, num56);
-					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(text5, num55 + 24, num56);
-					if (building3.mood_ == 0)
-					{
-						g.DrawString("--", array20[WNDRET_BOX_RIGHT] - 10, num56, 4);
-					}
-					else
-					{
-						apdat_.DrawNumImage(g, AppData.RESCOM_SEB_NUM21, JString.ValueOf(building3.mood_), array20[WNDRET_BOX_RIGHT] - 10, num56, 0, 4);
-					}
-					if (select_ == num57)
-					{
-						apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_R].Draw(g, num55 - 10, num56 + 6, apdat_.resCom_.img, -1);
-					}
-					num56 += 16;
-				}
-				num56 = GetBoxFooterY(array20[WNDRET_BOX_BOTTOM]);
-				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("決定キーでその施設へ移動します", 120f, num56, 2);
-			}
-			else if (type_ == TYPE_DICTIONARY)
-			{
-				int num58 = WNDFLAG_BOX;
-				if (list1_.Length > 1)
-				{
-					num58 |= WNDFLAG_LEFT_ARW | WNDFLAG_RIGHT_ARW;
-				}
-				int[] array21 = DrawWindow(g, AppData.WINDOW36_WIDTH, AppData.WINDOW36_HEIGHT, LT("相性辞典 ") + " " + (page_ + 1) + "/" + list1_.Length, 8, 24, 21, 80, num58);
-				int num59 = array21[WNDRET_BOX_LEFT] + 10;
-				int num60 = GetBoxHeaderY(array21[WNDRET_BOX_TOP]);
-				data.CombinationData combinationData = apdat_.combinationData_[list1_[page_]];
-				string text6 = combinationData.GetFacilityName();
-				for (int j = 0; j < combinationData.aroundFacility_.Length; j++)
-				{
-					text6 = text6 + LT(" と ") + apdat_.chipModels_[combinationData.aroundFacility_[j]].name_;
-				}
-				g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString(text6, 120f, num60, 2);
-				if (combinationData.new_)
-				{
-					apdat_.resCom_.DrawSeb(g, array21[WNDRET_BOX_LEFT] + 10, array21[WNDRET_BOX_TOP] + 5, AppData.RESCOM_SEB_NEW);
-				}
-				num60 = array21[WNDRET_BOX_TOP] + 7;
-				int num61 = 1 + combinationData.aroundFacility_.Length;
-				for (int i = 0; i < num61; i++)
-				{
-					int[] array22 = apdat_.GetEvenlyDivisionArea(array21[WNDRET_BOX_LEFT] + 10, array21[WNDRET_BOX_RIGHT] - 10, 10, i, num61);
-					int num62 = -1;
-					if (value1_ != -1)
-					{
-						num62 = combinationData.facilities_[value1_];
-					}
-					if (i > 0)
-					{
-						num62 = combinationData.aroundFacility_[i - 1];
-					}
-					g.SetClip(array22[0], num60, array22[1] - array22[0], 60f);
-					if (num62 == -1)
-					{
-						g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-						g.DrawString("または", array22[0] + (array22[1] - array22[0]) / 2, num60 + 60 - Map.SIZE_H, 2);
-					}
-					else
-					{
-						apdat_.DrawChipModel(g, apdat_.chipModels_[num62], array22[0] + (array22[1] - array22[0]) / 2 - Map.STEP_X, num60 + 60 - Map.SIZE_H, false);
-					}
-					g.ClearClip();
-				}
-				num60 = array21[WNDRET_BOX_BOTTOM] - 20;
-				string text7 = "<co=3c64c8>" + combinationData.GetEffectRange() + "</co> " + combinationData.explain_;
-				g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString2(text7, 120f, num60, 2);
-				num60 = GetBoxFooterY(array21[WNDRET_BOX_BOTTOM]);
-				bool flag = false;
-				for (int k = 0; k < combinationData.facilities_.Length; k++)
-				{
-					if (apdat_.chipModels_[combinationData.facilities_[k]].state_ == data.ChipModel.STATE_FINDED)
-					{
-						flag = true;
-					}
-				}
-				for (int l = 0; l < combinationData.aroundFacility_.Length && flag != false; l++)
-				{
-					flag = apdat_.chipModels_[combinationData.aroundFacility_[l]].state_ == data.ChipModel.STATE_FINDED;
-				}
-				if (!flag)
-				{
-					g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
-					g.DrawString("まだ作れません", 120f, num60, 2);
-				}
-				else
-				{
-					num61 = apdat_.map_.combinations_[list1_[page_]];
-					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					if (num61 <= 0)
-					{
-						g.DrawString("旅館内に存在していません", 120f, num60, 2);
-					}
-					else
-					{
-						g.DrawString(LT("", (long)num61), 120f, num60, 2);
-					}
-				}
-				list2_[combinationData.id_]++;
-			}
-			else
-			{
-				_draw4(g);
-			}
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_NONE, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 13},
+			new int[]{ main.AppData.SOFT_SAVE, main.AppData.SOFT_MODORU, 3},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 3},
+			new int[]{ main.AppData.SOFT_SITE, main.AppData.SOFT_MODORU, 3},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_NONE, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 12},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_NONE, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 0},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_NONE, 0},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_NONE, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 0},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 0},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_NONE, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_NONE, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_NONE, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_NONE, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 13},
+			new int[]{ main.AppData.SOFT_HINT, main.AppData.SOFT_MODORU, 13},
+			new int[]{ main.AppData.SOFT_HINT, main.AppData.SOFT_NONE, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_NONE, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_NONE, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 13},
+			new int[]{ main.AppData.SOFT_SORT, main.AppData.SOFT_MODORU, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_NONE, 13},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 13},
+			new int[]{ main.AppData.SOFT_MODORU, main.AppData.SOFT_MODORU, 0},
+			new int[]{ main.AppData.SOFT_NONE, main.AppData.SOFT_MODORU, 13}
+		};
+
+		//メニュー
+		private static int MENU_SYSTEM = 0;
+		private static int MENU_SAVE = 1;
+		private static int MENU_CONFIG = 2;
+		private static int MENU_TUTORIAL = 3;
+		private static int MENU_RANKING = 4;
+		private static int MENU_EXIT = 5;
+		private static int MENU_CONTINUE = 6;
+		private static int MENU_NEWGAME = 7;
+		private static int MENU_DELETE = 8;
+		private static int MENU_BUILD = 9;
+		private static int MENU_INFO = 10;
+		private static int MENU_HOTEL_INFO = 11;
+		private static int MENU_REPORT = 12;
+		private static int MENU_CUSTOMER = 13;
+		private static int MENU_PURCHASE = 14;
+		private static int MENU_INVEST = 15;
+		private static int MENU_ITEM = 16;
+		private static int MENU_TITLE = 17;
+		private static int MENU_GUIDEBOOK = 18;
+		private static int MENU_FACILITY_LIST = 19;
+		private static int MENU_CUSTOMER_LIST = 20;
+		private static int MENU_DICTIONARY = 21;
+		private static int MENU_SORT_POPULARITY = 22;
+		private static int MENU_SORT_MOOD = 23;
+		private static int MENU_SORT_CHARGE = 24;
+		private static int MENU_SORT_VISITOR = 25;
+		private static int MENU_SORT_PROFIT = 26;
+		static int m_Menu_Button_closeAd = 27;
+		
+		//メニューテキスト
+		private static string[] MENU_STR =
+		{
+			"ｼｽﾃﾑ", "セーブ", "設定変更", "遊び方", "ハイスコア", "ｹﾞｰﾑ終了", "続きから", "最初から", "削除する", "建築",
+			"情報", "旅館情報", "収支報告", "客層", "購入", "投資", "ｱｲﾃﾑ", "ﾀｲﾄﾙへ", "ｶﾞｲﾄﾞﾌﾞｯｸ", "施設一覧", "宿泊一覧", "相性辞典", "人気",
+			"景色", "料金", "利用" /* 閲覧モードの時表示*/, "利益", "去广告"
+		};
+		
+		//メニュー選択状態
+		private static int MENUSTATE_DISABLE = 0;
+		private static int MENUSTATE_ENABLE = 1;
+		
+		public static string BUTTONSTR_HAI_IIE = "はい\tいいえ";
+		
+		//辞典スクロールスピード
+		private static int DICTIONARY_SPEED = 30;
+		
+		//維持費表示高さ最大
+		private static int SHOW_UPKEEP_H = 7;
+		
+		//収支レポート表示高さ最大
+		private static int SHOW_TRADE_H = 5;
+		
+		//投資メニュー表示高さ最大
+		private static int SHOW_INVEST_H = 6;
+		
+		//投資詳細表示高さ最大
+		private static int SHOW_BUILD_RECORD_H = 6;
+
+		//お客様一覧表示高さ最大
+		private static int SHOW_CUSTOMER_TARGET_H = 5;
+		
+		//施設詳細表示高さ最大
+		private static int SHOW_BUILD_ITEM_H = 7;
+		
+		//所持品表示高さ最大
+		private static int SHOW_ITEM_H = 5;
+
+		//履歴表示高さ最大
+		private static int SHOW_ACTREC_H = 7;
+
+		//施設一覧表示高さ最大
+		private static int SHOW_FACILITY_H = 7;
+
+		//宿泊施設一覧表示高さ最大
+		private static int SHOW_LODGING_H = 7;
+		
+		//語録TOP10表示高さ最大
+		private static int SHOW_MOOD10_H = 7;
+		
+		//相性表示高さ最大
+		private static int SHOW_COMBINATION_H = 7;
+		
+		//宿泊表示高さ最大
+		private static int SHOW_LOG_H = 7;
+		
+		//イベント中
+		public static int EVENT_HAPPY = 0;
+		public static int EVENT_UNHAPPY = 1;
+		public static int EVENT_SPECIAL = 2;
+		public static int EVENT_REPORT_START = 3;
+		public static int EVENT_REPORT_RESULT = 4;
+		public static int EVENT_PRIZE = 5;
+		public static int EVENT_END = 6;
+		
+		private static int RESHAPPY_SEB_BG = 0;
+		private static int RESHAPPY_SEB_CHARA = 1;
+		private static int RESSPECIAL_SEB_BOX = 1;
+		private static int RESSPECIAL_SEB_MINIHAPPY = 2;
+		private static int RESRESULT_SEB_TV = 1;//TVの場所
+
+		private static int RESPRIZE_SEB_BG = 0;
+		private static int RESPRIZE_SEB_CONFETTI = 1;
+		private static int RESPRIZE_SEB_TROPHY_PLINTH = 2;
+		private static int RESPRIZE_SEB_HOLE = 3;
+		private static int RESPRIZE_SEB_PLAYER_STAND = 4;
+		private static int RESPRIZE_SEB_PLAYER_JUMP = 5;
+		private static int RESPRIZE_SEB_CHARA = 6;
+
+		private static int PRIZECHARA_MASTER = 0;//おじさん
+		private static int PRIZECHARA_MASTER_PAPER = 1;
+		private static int PRIZECHARA_DESK_DARK = 2;//モリス(暗)
+		private static int PRIZECHARA_DESK = 3;
+		private static int PRIZECHARA_DESK_GLASSES = 4;
+		private static int PRIZECHARA_MINAKO_DARK = 5;
+		private static int PRIZECHARA_MINAKO_HAPPY1 = 6;
+		private static int PRIZECHARA_MINAKO_HAPPY2 = 7;
+		private static int PRIZECHARA_NAKAI_DARK = 8;
+		private static int PRIZECHARA_NAKAI_HAPPY1 = 9;
+		private static int PRIZECHARA_NAKAI_HAPPY2 = 10;
+		private static int PRIZECHARA_WRITER_DARK = 11;
+		private static int PRIZECHARA_WRITER_HAPPY1 = 12;
+		private static int PRIZECHARA_WRITER_HAPPY2 = 13;
+		
+		private static int PRIZESTATE_TROPHY = 0;
+		private static int PRIZESTATE_GET = 1;
+        
+        //新聞
+        public static int NEWS_LINES = 6;
+
+		private static int POINT_MONEY = 0;
+		private static int POINT_COMBINATION = 1;
+		private static int POINT_INVESTS = 2;
+		private static int POINT_CUSTOMERTYPE = 3;
+		private static int POINT_CUSTOMERS = 4;
+		private static int POINT_TOTAL1 = 5;
+		private static int POINT_POPULARITY = 6;
+		private static int POINT_TROPHY = 7;
+		private static int POINT_SPRING = 8;
+		private static int POINT_MOOD = 9;
+		private static int POINT_TOTAL2 = 10;
+		private static int POINT_END = 11;
+		
+		private static int[] POINT_ADD = {400, 400, 400, 400, 400, 1000000, 400, 400, 400, 400, 1000000};
+		private static int[] POINT_MUL = {1, 800, 300, 350, 10, 1, 100, 5000, 3000, 90, 1};
+		private static string[] POINT_STR = {
+			"最終資金  <0>", "相性辞典  <0>個", "投資      <0>種", "客層      <0>種", "来客      <0>人", "小計 <0>P",
+			"旅館人気  <0>  ", "ﾄﾛﾌｨｰ     <0>個", "最高温泉  効能<0>個", "最高景色  <0>  ", "合計 <0>P !!"
+		};
+		
+		private static int[] POINT_PAGE = {POINT_POPULARITY, POINT_END};//次に改ページする行
+
+        private static int[] POINT_LINES = { 2, 1, 1, 1, 1, 1, 1, 1, 2, 2, 1 };
+		
+		//建物タブ
+		private static int BCATEGORY_ENVIRONMENT = 0;
+		private static int BCATEGORY_WORKSHOP = 1;
+		private static int BCATEGORY_SIGHTSEEING = 2;
+		private static int BCATEGORY_END = 3;
+		
+		//詳細ページ
+		public static int BUILDINFOPAGE_DEFAULT = 0;
+		public static int BUILDINFOPAGE_EFFICACY = 1;
+		public static int BUILDINFOPAGE_AFFINITY = 2;
+		public static int BUILDINFOPAGE_RECORD = 3;
+		public static int BUILDINFOPAGE_ITEM = 4;
+		public static int BUILDINFOPAGE_MOOD = 5;
+		public static int BUILDINFOPAGE_END = 6;
+		
+		public static int BUILDUPMODE_SELECT = 0;
+		public static int BUILDUPMODE_POWERUP = 1;
+		
+		//ホテル情報一覧モード
+		public static int HOTELINFOPAGE_MAIN = 0;
+		public static int HOTELINFOPAGE_REPORT = 1;
+		public static int HOTELINFOPAGE_LOG = 2;
+		public static int HOTELINFOPAGE_END = 3;
+		
+		//設定
+		internal static int CONFIG_QUALITY = 0;
+		internal static int CONFIG_SPEED = 1;
+		internal static int CONFIG_BGM = 2;
+		internal static int CONFIG_SE = 3;
+		internal static int CONFIG_CURRENCY = 4;//通貨単位
+		internal static int CONFIG_ORIENTATION = 5;//画面の向き
+
+		//文字列
+		internal static string[] CONFIG_NAMES = new string[]{"画面", "ｽﾋﾟｰﾄﾞ", "BGM", "効果音", "通貨単位", "画面回転"};
+
+		//文字列
+		internal static string[][] CONFIG_VALUE_NAMES = new string[][]
+		{
+			new string[]{"描画優先", "速度優先"}, 
+			new string[]{"高速", "普通"},
+			new string[]{}, 
+			new string[]{}, 
+			new string[]{"円", "ドル"}, 
+			new string[]{ "自動", "固定" }
+		};
+
+		//值
+		internal static int[] CONFIG_VALUES = new int[]{393216, 458752, 524288, 589824, 655360, 720896};
+
+		//値の逆順
+		internal static bool[] CONFIG_VALUE_REVERSE = new bool[]{true, true, false, false, false, false};
+
+		//最大値
+		internal static int[] CONFIG_VALUE_MAX = new int[]{2, 2, 6, 6, 2, 2};
+
+		//タッチID (GetTouchValue の種類)
+		internal static int TOUCHID_CHOICE = 0x20000;
+		internal static int TOUCHID_SCROLL = 0x40000;
+		internal static int TOUCHID_GROUP = 0x50000;
+
+		private static int MENUHEIGHT_L = 26;//1つの高さ
+		private static int MENUHEIGHT_M = 24;//1つの高さ
+		
+		private static object[] getNotes_result = new object[3];
+		
+		public SubForm() : 	base(main.AppData.FORMID_SUB)
+		{
+			untilActiveHide_ = true;
 		}
-	}
+		
+		public SubForm(int type) : 	base(main.AppData.FORMID_SUB)
+		{
+			type_ = type;
+			select_ = 0;
+			untilActiveHide_ = true;
+		}
+		
+		public SubForm(int type, int x, int y) : 	base(main.AppData.FORMID_SUB)
+		{
+			type_ = type;
+			x_ = x;
+			y_ = y;
+			select_ = 0;
+			untilActiveHide_ = true;
+		}
+
+        public override string ToString()
+        {
+			return "SubForm:" + type_;
+		}
+		
+		//ダイアログ
+		public void InitDialog(string text, string buttons)
+		{
+			x_ = 0;
+			y_ = 0;
+			select_ = 0;
+			text_ = text;
+			if (StringEx.Length(buttons) == 0)
+			{
+				buttons = "了解";
+			}
+			selectButtons_ = StringUtil.Split(buttons, "\t");
+		}
+		
+		public static SubForm MakeDialog(string text, string buttons)
+		{
+			SubForm a = new SubForm();
+			a.type_ = TYPE_DIALOG;
+			a.InitDialog(text, buttons);
+			return a;
+		}
+		
+		public static SubForm MakeDialog(string text)
+		{
+			SubForm a = MakeDialog(text, "");
+			return a;
+		}
+		
+		public static SubForm MakeDialog(string text, string buttons, int defaultSelect)
+		{
+			SubForm a = MakeDialog(text, buttons);
+			a.select_ = defaultSelect;
+			return a;
+		}
+
+		public static SubForm MakeNoMymenu(string text)
+		{
+			SubForm a = MakeDialog(text, "はい\tいいえ");
+			a.type_ = TYPE_NO_MYMENU;
+			return a;
+		}
+
+		public static SubForm MakeWait( int wait )
+		{
+			SubForm a = new SubForm( TYPE_WAIT );
+			a.wait_ = wait;
+			return a;
+		}
+
+		//会話フォーム
+		public static SubForm MakeTalkForm( int msgId, string arg )
+		{
+			return MakeTalkForm( main.AppData.talks_[msgId], arg );
+		}
+
+		public static SubForm MakeTalkForm( string text, string arg )
+		{
+			AppData a = AppData.GetInstance();
+			
+			if (arg != null)
+			{
+				text = StringUtil.Replace(text, arg);
+			}
+
+			string[] talks = StringUtil.Split( text, "\t" );
+			int humanCharaIndex = JInteger.ParseInt( talks[0] );
+			if (humanCharaIndex == -1)
+			{
+				humanCharaIndex = a.save_.ints[main.AppData.SAVEI_RIDE_TALK_CHARA];
+			}
+			if (humanCharaIndex == -1)
+			{
+				humanCharaIndex = 0;
+			}
+			Character humanChara = a.characters_[humanCharaIndex];
+			
+			SubForm form = new SubForm();
+			form.talkArg_ = arg;
+			form.type_ = TYPE_TALK;
+			form.x_ = 0;
+			form.y_ = 0;
+			form.select_ = 0;
+			form.humanCharaIndex_ = humanCharaIndex;
+			form.nextIndex_ = JInteger.ParseInt( talks[1] );
+			form.textAry_ = new string[talks.Length-2]; 
+			JSystem.Arraycopy(talks, 2, form.textAry_, 0, talks.Length-2 );
+			form.textIdx_ = 0;
+			form.textLay_ = new TextLayout();
+			form.textLay_.SetSize( 172f, 60f );
+			form.textLay_.SetSpeed( 3000 );
+			form.textLay_.SetColor( Graphics.GetColorOfRGB( 37, 35, 54 ) );
+			form.textLay_.SetLineSpace( 4 );
+			 form.textLay_.SetText( form.textAry_[form.textIdx_] );
+			form.textLay_.SetTextCheckSize( -1 );
+
+			return form;
+		}
+
+		//会話フォーム
+		public static SubForm MakeTalkForm( int characterIndex, string text, string arg )
+		{
+			if (arg != null)
+			{
+				text = StringUtil.Replace(text, arg);
+			}
+
+			SubForm form = new SubForm();
+			form.talkArg_ = arg;
+			form.type_ = TYPE_TALK;
+			form.x_ = 0;
+			form.y_ = 0;
+			form.select_ = 0;
+			form.humanCharaIndex_ = characterIndex;
+			form.nextIndex_ = -1;
+			form.textAry_ = StringUtil.Split( text, "\t" ); 
+			form.textIdx_ = 0;
+			form.textLay_ = new TextLayout();
+			form.textLay_.SetSize( 172f, 60f );
+			form.textLay_.SetSpeed( 3000 );
+			form.textLay_.SetColor( Graphics.GetColorOfRGB( 37, 35, 54 ) );
+			form.textLay_.SetLineSpace( 4 );
+			 form.textLay_.SetText( form.textAry_[form.textIdx_] );
+			form.textLay_.SetTextCheckSize( -1 );
+
+			return form;
+		}
+		
+		public static SubForm MakeEvent(string evt, string arg)
+		{
+			evt = StringUtil.Replace(evt, arg);
+			string[] evts = StringUtil.Split(evt, "\t");
+			
+			SubForm form = new SubForm();
+			form.eventIds_ = new int[evts.Length];
+			form.eventTexts_ = new string[evts.Length];
+			
+			for (int i=0; i<evts.Length; i++)
+			{
+				string[] sp = StringUtil.Split(evts[i], "&", false, false, false);
+				form.eventIds_[i] = JInteger.ParseInt(sp[0]);
+				form.eventTexts_[i] = sp[1];
+			}
+			
+			form.type_ = TYPE_EVENT;
+			form.x_ = 0;
+			form.y_ = 0;
+			form.select_ = 0;
+			form.eventAnim_ = new int[4];
+
+			return form;
+		}
+		
+		public static SubForm MakeNews(int id, string arg)
+		{
+			AppData a = AppData.GetInstance();
+			string news = StringUtil.Replace(a.newsTexts_[id], arg);
+
+			SubForm form = new SubForm();
+			form.type_ = TYPE_NEWS;
+			form.x_ = 0;
+			form.y_ = 0;
+			form.select_ = 0;
+			form.text_ = news;
+
+			//計算
+			form.textLay_ = new TextLayout(false, true);
+			form.textLay_.SetSize(146f, 106f);
+			form.textLay_.SetColor(Graphics.GetColorOfRGB(37, 35, 54));
+			form.textLay_.SetLineSpace(6);
+			form.textLay_.SetText(news);
+			form.textLay_.Flush();
+
+            int newslines = NEWS_LINES;
+            if (Language.GetLanguageCode() == "th")
+            {
+                newslines = NEWS_LINES+1;
+            }
+			
+			form.page_ = 0;
+			form.pagesNum_  = ((form.textLay_.GetHeight() + 6) / form.textLay_.GetLineStep() + (newslines - 1)) / newslines;
+			return form;
+		}
+		
+		public int type_;
+		public bool untilActiveHide_;
+
+		public int buildFrame_;
+		public int workerFrame_;
+		
+		public int[] list1_;
+		public int[] list2_;
+		public int[] list3_;
+		
+		public int[][] qlist1_;
+		
+		public Vector ary1_;
+		public Vector ary2_;
+		
+		public bool[] selectList_;
+		
+		private int x_;
+		private int y_;
+		private int loopCounter_;
+		private int frame_;
+		private int frame2_;
+		
+		private string name_;
+		private TextLayout textLay_;
+		private int[][] menus_;
+		private string[] selectButtons_;
+		private int select_;
+		public int value1_;
+		public int value2_;
+		public int value3_;
+		public string error_;
+		private string text_;
+		public int dialogId_ = -1;
+
+		private string[] textAry_;
+		private int textIdx_;
+		private int pagesNum_;
+		public int page_;//表示日数
+		
+		private int[] selectPosition_;
+		
+		private int scrollMaximum_;
+		private int scrollValue_;
+		
+		//会話関係
+		public int humanCharaIndex_;
+		public int humanIndex_;
+		public Human human_;
+		public MapChip mapchip_;
+		public ItemData item_;
+		public Character chara_;
+		public ChipModel chipModel_;
+		public InvestData invest_;
+		public GuideBookData guideBook_;
+		public EfficacyData efficacy_;
+		private bool guideBookExplain_;
+		private int guideBookExplainFrame_;
+		private string talkArg_;
+		private int nextIndex_;
+		
+		//イベント
+		public DelayEvent delayEvent_;
+		private int[] eventIds_;
+		private int[] eventAnim_;
+		private string[] eventTexts_;
+		private int jingle_;
+		private ResourceManager[] resEvents_;
+		private int prizeState_;
+		private int prizeFrame_;
+		
+		//セーブ
+		private int saveState_ = 0;
+		
+		//セーブやロードの時のやつ
+		private string[]  edItems_;
+		private long[] edPoints_;
+		private long[] edEffectPoints_;
+		
+		//建物
+		private int buildCategory_;
+		private int[][][] buildList_;
+		public int[] buildInfoPages_;
+
+		public int arg1_;
+		public int arg2_;
+		
+		//施設
+		public int wait_;
+		
+		//投資品
+		private bool inputMode_;
+		private int inputFig_;
+		
+		//建物強化
+		public int buildupMode_;
+		public int buildupValue_;
+		
+		//形式だけ保存しておくわ
+		public object notes_;
+		public long touchInvalidTime_ = 0;
+		private SubForm submenuParent_;
+		private int submenuIndex_ = 0;
+		private int menuHeight_ = MENUHEIGHT_L;
+    }
 }
