@@ -258,7 +258,6 @@ namespace bririlin.unity.ui
 					}
 				}
 			}
-			int nullport = -1;
 			for (int i = 0; i < port_.Length; i++) {
 				Port port = port_[i];
 				if (port.sound == null) {
