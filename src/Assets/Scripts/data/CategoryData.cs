@@ -9,9 +9,9 @@ namespace data {
 		public static int ID_ITEM = 0;
 		public static int ID_BUILD = 1;
 		public CategoryData(int no, string src) {
-			string[] array = StringUtil.Split(src, "\t");
-			id_ = JInteger.ParseInt(array[0]);
-			flag_ = JInteger.ParseInt(array[1]);
+			string[] fields = StringUtil.Split(src, "\t");
+			id_ = JInteger.ParseInt(fields[0]);
+			flag_ = JInteger.ParseInt(fields[1]);
 		}
 	}
 }

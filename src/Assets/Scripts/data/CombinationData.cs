@@ -22,12 +22,12 @@ namespace data {
 		}
 		public void Load(string src) {
 			int idx = 0;
-			string[] array = StringUtil.Split(src, "\t");
-			facilities_ = AppData.GetIntArray(array[idx++]);
-			aroundFacility_ = AppData.GetIntArray(array[idx++]);
-			affinity_ = AppData.GetIntArray(array[idx++]);
-			explain_ = array[idx++];
-			flag_ = JInteger.ParseInt(array[idx++]);
+			string[] fields = StringUtil.Split(src, "\t");
+			facilities_ = AppData.GetIntArray(fields[idx++]);
+			aroundFacility_ = AppData.GetIntArray(fields[idx++]);
+			affinity_ = AppData.GetIntArray(fields[idx++]);
+			explain_ = fields[idx++];
+			flag_ = JInteger.ParseInt(fields[idx++]);
 		}
 		public void NewGame() {
 			new_ = false;

@@ -19,10 +19,10 @@ namespace data {
 		public void Load(int no, string src) {
 			id_ = no;
 			int idx = 0;
-			string[] array = StringUtil.Split(src, "\t");
-			name_ = array[idx++];
-			age_ = array[idx++];
-			season_ = main.AppData.GetIntArray(array[idx++]);
+			string[] fields = StringUtil.Split(src, "\t");
+			name_ = fields[idx++];
+			age_ = fields[idx++];
+			season_ = main.AppData.GetIntArray(fields[idx++]);
 		}
 	}
 }

@@ -28,15 +28,15 @@ namespace data {
 		}
 		public void Load(string src) {
 			int idx = 0;
-			string[] array = StringUtil.Split(src, "\t");
-			name_ = array[idx++];
-			icon_ = JInteger.ParseInt(array[idx++]);
-			functions_ = AppData.GetInt2Array(array[idx++]);
-			findScript_ = EventData.ReadScript(array[idx++]);
-			around_ = AppData.GetInt2Array(array[idx++]);
-			explain_ = array[idx++];
-			selectScript_ = EventData.ReadScript(array[idx++]);
-			flag_ = JInteger.ParseInt(array[idx++]);
+			string[] fields = StringUtil.Split(src, "\t");
+			name_ = fields[idx++];
+			icon_ = JInteger.ParseInt(fields[idx++]);
+			functions_ = AppData.GetInt2Array(fields[idx++]);
+			findScript_ = EventData.ReadScript(fields[idx++]);
+			around_ = AppData.GetInt2Array(fields[idx++]);
+			explain_ = fields[idx++];
+			selectScript_ = EventData.ReadScript(fields[idx++]);
+			flag_ = JInteger.ParseInt(fields[idx++]);
 		}
 		public void NewGame() {
 			new_ = false;

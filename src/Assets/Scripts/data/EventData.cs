@@ -93,12 +93,12 @@ namespace data {
 		}
 		public void Load(string src) {
 			int idx = 0;
-			string[] array = StringUtil.Split(src, "\t");
-			id_ = JInteger.ParseInt(array[idx++]);
-			name_ = array[idx++];
-			type_ = JInteger.ParseInt(array[idx++]);
-			termsScript_ = ReadScript(array[idx++]);
-			execsScript_ = ReadScript(array[idx++]);
+			string[] fields = StringUtil.Split(src, "\t");
+			id_ = JInteger.ParseInt(fields[idx++]);
+			name_ = fields[idx++];
+			type_ = JInteger.ParseInt(fields[idx++]);
+			termsScript_ = ReadScript(fields[idx++]);
+			execsScript_ = ReadScript(fields[idx++]);
 		}
 		public static int[][] ReadScript(string source) {
 			if (source == null || StringEx.Length(source) == 0) {

@@ -126,25 +126,25 @@ namespace data {
 		/// </summary>
 		public void Load(string src) {
 			int cnt=0;
-			string[] array = StringUtil.Split(src, "\t");
+			string[] fields = StringUtil.Split(src, "\t");
 
-			name_ = array[cnt++];
-			icon_ = JInteger.ParseInt(array[cnt++]);
-			circulation_ = JInteger.ParseInt(array[cnt++]);
-			hotels_ = JInteger.ParseInt(array[cnt++]);
-			topScore_ = JInteger.ParseInt(array[cnt++]);
-			publishInterval_ = JInteger.ParseInt(array[cnt++]);
-			trophyIcon_ = JInteger.ParseInt(array[cnt++]);
+			name_ = fields[cnt++];
+			icon_ = JInteger.ParseInt(fields[cnt++]);
+			circulation_ = JInteger.ParseInt(fields[cnt++]);
+			hotels_ = JInteger.ParseInt(fields[cnt++]);
+			topScore_ = JInteger.ParseInt(fields[cnt++]);
+			publishInterval_ = JInteger.ParseInt(fields[cnt++]);
+			trophyIcon_ = JInteger.ParseInt(fields[cnt++]);
 			string[] array2;
-			array2 = StringUtil.Split(array[cnt++], "@");
+			array2 = StringUtil.Split(fields[cnt++], "@");
 			rankingBonus_ = new int[array2.Length][][];
 			for (int i = 0; i < rankingBonus_.Length; i++) {
 				rankingBonus_[i] = AppData.GetInt2Array(array2[i]);
 			}
-			explain_ = array[cnt++];
-			trophyScript_ = EventData.ReadScript(array[cnt++]);
-			hintScript_ = EventData.ReadScript(array[cnt++]);
-			flag_ = JInteger.ParseInt(array[cnt++]);
+			explain_ = fields[cnt++];
+			trophyScript_ = EventData.ReadScript(fields[cnt++]);
+			hintScript_ = EventData.ReadScript(fields[cnt++]);
+			flag_ = JInteger.ParseInt(fields[cnt++]);
 		}
 
 		/// <summary>
@@ -418,12 +418,12 @@ namespace data {
 				i++;
 				ind++;
 			}
-			string vvv = visit.name_;
+			string voteName = visit.name_;
 			if (!visit.isNameChange_) {
-				vvv = visit.GetModel().name_ + " " + vvv;
+				voteName = visit.GetModel().name_ + " " + voteName;
 			}
 			if (ind < VOTE_MAX) {
-				votes_.InsertElementAt(new object[]{vvv, new int[]{chara, points}}, ind);
+				votes_.InsertElementAt(new object[]{voteName, new int[]{chara, points}}, ind);
 				if (votes_.Size() > VOTE_MAX) {
 					votes_.RemoveElementAt(votes_.Size() - 1);
 				}
@@ -438,7 +438,7 @@ namespace data {
 				int[] votePointsBuilding = (int[])voteBuiding[BVOTE_INTARY];
 				if ((visit.xi_ != votePointsBuilding[BVOTEINT_X])
 					|| (visit.yi_ != votePointsBuilding[BVOTEINT_Y])
-					|| !((string)voteBuiding[BVOTE_NAME]).Equals(vvv))
+					|| !((string)voteBuiding[BVOTE_NAME]).Equals(voteName))
 				{
 				}
 				else
@@ -449,7 +449,7 @@ namespace data {
 				}
 			}
 			if (ind == -1) {
-				buildingVotePoints_.AddElement(new object[]{vvv, new int[]{visit.xi_, visit.yi_, points}});
+				buildingVotePoints_.AddElement(new object[]{voteName, new int[]{visit.xi_, visit.yi_, points}});
 			}
 			points_ += points;
 		}

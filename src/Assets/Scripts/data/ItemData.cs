@@ -82,30 +82,30 @@ namespace data {
 		/// </summary>
 		public void Load(string src) {
 			int cnt=0;
-			string[] array = StringUtil.Split(src, "\t");
+			string[] fields = StringUtil.Split(src, "\t");
 			
-			name_ = array[cnt++];
-			category_ = JInteger.ParseInt(array[cnt++]);
-			icon_ = JInteger.ParseInt(array[cnt++]);
-			have_ = JInteger.ParseInt(array[cnt++]);
-			preciousLevel_ = JInteger.ParseInt(array[cnt++]);
-			findTiming_ = JInteger.ParseInt(array[cnt++]);
-			arrivalData_ = AppData.GetIntArray(array[cnt++]);
-			purchaseData_ = AppData.GetIntArray(array[cnt++]);
-			purchaseScript_ = EventData.ReadScript(array[cnt++]);
-			useFacility_ = AppData.GetIntArray(array[cnt++]);
+			name_ = fields[cnt++];
+			category_ = JInteger.ParseInt(fields[cnt++]);
+			icon_ = JInteger.ParseInt(fields[cnt++]);
+			have_ = JInteger.ParseInt(fields[cnt++]);
+			preciousLevel_ = JInteger.ParseInt(fields[cnt++]);
+			findTiming_ = JInteger.ParseInt(fields[cnt++]);
+			arrivalData_ = AppData.GetIntArray(fields[cnt++]);
+			purchaseData_ = AppData.GetIntArray(fields[cnt++]);
+			purchaseScript_ = EventData.ReadScript(fields[cnt++]);
+			useFacility_ = AppData.GetIntArray(fields[cnt++]);
 			string[] useEffectStrAry;
-			useEffectStrAry = StringUtil.Split(array[cnt++], "@");
+			useEffectStrAry = StringUtil.Split(fields[cnt++], "@");
 			useEffect_ = new int[useEffectStrAry.Length][][];
 			for (int i = 0; i < useEffect_.Length; i++) {
 				useEffect_[i] = AppData.GetInt2Array(useEffectStrAry[i]);
 			}
-			data_ = AppData.GetInt2Array(array[cnt++]);
-			termsScript_ = EventData.ReadScript(array[cnt++]);
-			execsScript_ = EventData.ReadScript(array[cnt++]);
-			explain_ = array[cnt++];
+			data_ = AppData.GetInt2Array(fields[cnt++]);
+			termsScript_ = EventData.ReadScript(fields[cnt++]);
+			execsScript_ = EventData.ReadScript(fields[cnt++]);
+			explain_ = fields[cnt++];
 
-			flag_ = JInteger.ParseInt(array[cnt++]);
+			flag_ = JInteger.ParseInt(fields[cnt++]);
 		}
 
 		/// <summary>

@@ -562,15 +562,15 @@ namespace Assets.Scripts.data
         public static string getDate()
         {
             string sRet = string.Empty;
-            java.util.JCalendar jal = java.util.JCalendar.GetInstance();
-            jal.SetTime(new java.util.JDate(java.lang.JSystem.CurrentTimeMillis()));
+            java.util.JCalendar calendar = java.util.JCalendar.GetInstance();
+            calendar.SetTime(new java.util.JDate(java.lang.JSystem.CurrentTimeMillis()));
 
-            int year = jal.Get(Calendar.YEAR);
-            int month = jal.Get(Calendar.MONTH);
-            int os_day = jal.Get(Calendar.DAY_OF_MONTH);
-            int os_h = jal.Get(Calendar.HOUR_OF_DAY);
-            int os_m = jal.Get(Calendar.MINUTE);
-            int os_s = jal.Get(Calendar.SECOND);
+            int year = calendar.Get(Calendar.YEAR);
+            int month = calendar.Get(Calendar.MONTH);
+            int os_day = calendar.Get(Calendar.DAY_OF_MONTH);
+            int os_h = calendar.Get(Calendar.HOUR_OF_DAY);
+            int os_m = calendar.Get(Calendar.MINUTE);
+            int os_s = calendar.Get(Calendar.SECOND);
             string y = string.Empty + year;
             string mon = string.Empty + (month + 1);
             if (StringEx.Length(mon) == 1)
