@@ -534,43 +534,43 @@ namespace form
 			try
 			{
 				ji = new JarInflater(bs);
-				InputStream @is = null;
+				InputStream stream = null;
 				try
 				{
-					@is = ji.GetInputStream("manual.txt");
-					byte[] tmp = StreamUtil.Read(@is);
+					stream = ji.GetInputStream("manual.txt");
+					byte[] tmp = StreamUtil.Read(stream);
 					apdat_.manualTexts_ = StringUtil.Split(JString.New(tmp), "|");
 				}
 				finally
 				{
-					if(@is != null)
+					if(stream != null)
 					{
-						@is.Close();
+						stream.Close();
 					}
-					@is = null;
+					stream = null;
 				}
 				errLine_ = 102;
 				loadCnt_++;
 				try
 				{
-					@is = ji.GetInputStream("talk.txt");
-					byte[] tmp = StreamUtil.Read(@is);
+					stream = ji.GetInputStream("talk.txt");
+					byte[] tmp = StreamUtil.Read(stream);
 					main.AppData.talks_ = StringUtil.Split(JString.New(tmp), "|");
 				}
 				finally
 				{
-					if(@is != null)
+					if(stream != null)
 					{
-						@is.Close();
+						stream.Close();
 					}
-					@is = null;
+					stream = null;
 				}
 				errLine_ = 103;
 				loadCnt_++;
 				try
 				{
-					@is = ji.GetInputStream("news.txt");
-					byte[] tmp = StreamUtil.Read(@is);
+					stream = ji.GetInputStream("news.txt");
+					byte[] tmp = StreamUtil.Read(stream);
 					string[] news_s = StringUtil.Split(JString.New(tmp), "|");
 					apdat_.newsTypes_ = new int[news_s.Length];
 					apdat_.newsTitles_ = new string[news_s.Length];
@@ -585,11 +585,11 @@ namespace form
 				}
 				finally
 				{
-					if(@is != null)
+					if(stream != null)
 					{
-						@is.Close();
+						stream.Close();
 					}
-					@is = null;
+					stream = null;
 				}
 				errLine_ = 104;
 				loadCnt_++;
@@ -604,33 +604,33 @@ namespace form
 				loadCnt_++;
 				try
 				{
-					@is = ji.GetInputStream("evtmsgs.txt");
-					byte[] tmp = StreamUtil.Read(@is);
+					stream = ji.GetInputStream("evtmsgs.txt");
+					byte[] tmp = StreamUtil.Read(stream);
 					apdat_.eventMsgs_ = StringUtil.Split(JString.New(tmp), "|");
 				}
 				finally
 				{
-					if(@is != null)
+					if(stream != null)
 					{
-						@is.Close();
+						stream.Close();
 					}
-					@is = null;
+					stream = null;
 				}
 				errLine_ = 106;
 				loadCnt_++;
 				try
 				{
-					@is = ji.GetInputStream("strtbl.txt");
-					byte[] tmp = StreamUtil.Read(@is);
+					stream = ji.GetInputStream("strtbl.txt");
+					byte[] tmp = StreamUtil.Read(stream);
 					data.EventData.LoadStringTable(JString.New(tmp));
 				}
 				finally
 				{
-					if(@is != null)
+					if(stream != null)
 					{
-						@is.Close();
+						stream.Close();
 					}
-					@is = null;
+					stream = null;
 				}
 				errLine_ = 107;
 				loadCnt_++;
@@ -767,14 +767,14 @@ namespace form
 			apdat_.bodyHeadHeight_ = new int[apdat_.resBody_.seb.Length];
 			for(int j = 0;j < apdat_.bodyHeadHeight_.Length;j++)
 			{
-				int[][] @is = apdat_.resBody_.seb[j].GetSprites(0);
-				for(int i = 0;i < @is.Length;i++)
+				int[][] sprites = apdat_.resBody_.seb[j].GetSprites(0);
+				for(int i = 0;i < sprites.Length;i++)
 				{
-					if(@is[i][1] != 0)
+					if(sprites[i][1] != 0)
 					{
 						continue;
 					}
-					apdat_.bodyHeadHeight_[j] = -@is[i][7];
+					apdat_.bodyHeadHeight_[j] = -sprites[i][7];
 				}
 			}
 			loadCnt_++;

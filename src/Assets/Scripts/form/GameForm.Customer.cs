@@ -373,26 +373,26 @@ namespace form
 		private int[] GetCellLocation(int x, int y)
 		{
 			int[] cellLocation = this.apdat_.GetCellLocation(x, y);
-			int num = cellLocation[0];
-			int num2 = cellLocation[1];
+			int xi = cellLocation[0];
+			int yi = cellLocation[1];
 			for (int i = 0; i < this.CHECK.Length; i++)
 			{
-				int num3 = num + this.CHECK[i][0];
-				int num4 = num2 + this.CHECK[i][1];
-				if (this.apdat_.map_.CheckLot(num3, num4))
+				int checkXi = xi + this.CHECK[i][0];
+				int checkYi = yi + this.CHECK[i][1];
+				if (this.apdat_.map_.CheckLot(checkXi, checkYi))
 				{
-					MapChip mapChip = this.apdat_.map_.mapchips_[num4][num3];
+					MapChip mapChip = this.apdat_.map_.mapchips_[checkYi][checkXi];
 					cellLocation = this.apdat_.GetCellLocation(x, y + mapChip.GetHeight());
-					if (cellLocation[0] != num || cellLocation[1] != num2)
+					if (cellLocation[0] != xi || cellLocation[1] != yi)
 					{
-						num = cellLocation[0];
-						num2 = cellLocation[1];
+						xi = cellLocation[0];
+						yi = cellLocation[1];
 						break;
 					}
 				}
 			}
-			this.getCellLocation_tmp[0] = num;
-			this.getCellLocation_tmp[1] = num2;
+			this.getCellLocation_tmp[0] = xi;
+			this.getCellLocation_tmp[1] = yi;
 			return this.getCellLocation_tmp;
 		}
 		public Vector GetBuildRoadList()
@@ -401,24 +401,24 @@ namespace form
 			Vector vector = new Vector();
 			if (this.buildRoadStartX_ != -1)
 			{
-				int num = AppData.Min(this.buildRoadStartX_, curCellLocation[0]);
-				int num2 = AppData.Min(this.buildRoadStartY_, curCellLocation[1]);
-				int num3 = AppData.Max(this.buildRoadStartX_, curCellLocation[0]);
-				int num4 = AppData.Max(this.buildRoadStartY_, curCellLocation[1]);
+				int minXi = AppData.Min(this.buildRoadStartX_, curCellLocation[0]);
+				int minYi = AppData.Min(this.buildRoadStartY_, curCellLocation[1]);
+				int maxXi = AppData.Max(this.buildRoadStartX_, curCellLocation[0]);
+				int maxYi = AppData.Max(this.buildRoadStartY_, curCellLocation[1]);
 				int num5 = 0;
-				if (num3 - num > num4 - num2)
+				if (maxXi - minXi > maxYi - minYi)
 				{
-					num4 = (num2 = this.buildRoadStartY_);
+					maxYi = (minYi = this.buildRoadStartY_);
 					num5 = 4;
 				}
 				else
 				{
-					num3 = (num = this.buildRoadStartX_);
+					maxXi = (minXi = this.buildRoadStartX_);
 					num5 = 0;
 				}
-				for (int i = num2; i <= num4; i++)
+				for (int i = minYi; i <= maxYi; i++)
 				{
-					for (int j = num; j <= num3; j++)
+					for (int j = minXi; j <= maxXi; j++)
 					{
 						if (0 <= j && j < this.apdat_.map_.GetWidthNum() && 0 <= i && i < this.apdat_.map_.GetHeightNum())
 						{
@@ -442,32 +442,32 @@ namespace form
 		public int GetBuildRoadPrice(int modelNo)
 		{
 			Vector buildRoadList = this.GetBuildRoadList();
-			int num = 0;
+			int price = 0;
 			for (int i = 0; i < buildRoadList.Size(); i++)
 			{
-				int[] array = (int[])buildRoadList.ElementAt(i);
-				MapChip mapChip = this.apdat_.map_.mapchips_[array[1]][array[0]];
+				int[] cell = (int[])buildRoadList.ElementAt(i);
+				MapChip mapChip = this.apdat_.map_.mapchips_[cell[1]][cell[0]];
 				if (this.IsBuildPossible(this.apdat_.chipModels_[modelNo].id_, mapChip.xi_, mapChip.yi_))
 				{
-					num += this.apdat_.chipModels_[modelNo].price_;
+					price += this.apdat_.chipModels_[modelNo].price_;
 				}
 			}
-			return num;
+			return price;
 		}
 		public int GetDestructRoadPrice(int modelNo)
 		{
 			Vector buildRoadList = this.GetBuildRoadList();
-			int num = 0;
+			int price = 0;
 			for (int i = 0; i < buildRoadList.Size(); i++)
 			{
-				int[] array = (int[])buildRoadList.ElementAt(i);
-				MapChip mapChip = this.apdat_.map_.mapchips_[array[1]][array[0]];
+				int[] cell = (int[])buildRoadList.ElementAt(i);
+				MapChip mapChip = this.apdat_.map_.mapchips_[cell[1]][cell[0]];
 				if (mapChip.GetModelId() == modelNo)
 				{
-					num += mapChip.GetDestructCost();
+					price += mapChip.GetDestructCost();
 				}
 			}
-			return num;
+			return price;
 		}
 		public void BuildBefore()
 		{

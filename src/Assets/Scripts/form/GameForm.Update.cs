@@ -491,10 +491,10 @@ namespace form
 								apdat_.customerTask_.RemoveElementAt(i);
 								if (!UT.Eq(t[main.AppData.CTASK_INVEST], -1))
 								{
-									SubForm ssf = new SubForm(SubForm.TYPE_COME_INVITE_CUSTOMER);
-									ssf.chara_ = apdat_.characters_[apdat_.investData_[t[main.AppData.CTASK_INVEST]].inviteChara_];
-									ssf.invest_ = apdat_.investData_[t[main.AppData.CTASK_INVEST]];
-									Push(ssf);
+									SubForm inviteForm = new SubForm(SubForm.TYPE_COME_INVITE_CUSTOMER);
+									inviteForm.chara_ = apdat_.characters_[apdat_.investData_[t[main.AppData.CTASK_INVEST]].inviteChara_];
+									inviteForm.invest_ = apdat_.investData_[t[main.AppData.CTASK_INVEST]];
+									Push(inviteForm);
 
 									if (null != adwait && (null == adres.reserve_ || !UT.Eq(adres.reserve_, adwait.GetBuilding())))
 									{

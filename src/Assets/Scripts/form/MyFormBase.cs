@@ -129,24 +129,24 @@ namespace form
 
 		public static string Unit(long value, bool cs)
 		{
-			bool flag = value < 0L;
+			bool negative = value < 0L;
 			string text = JString.ValueOf(JMath.Abs(value));
 			if (cs)
 			{
-				string text2 = text;
+				string digits = text;
 				text = string.Empty;
-				int num = 0;
-				for (int num2 = StringEx.Length(text2) - 1; num2 >= 0; num2--)
+				int count = 0;
+				for (int pos = StringEx.Length(digits) - 1; pos >= 0; pos--)
 				{
-					if (num > 0 && num % 3 == 0)
+					if (count > 0 && count % 3 == 0)
 					{
 						text = string.Concat((object)',', (object)text);
 					}
-					text = string.Concat((object)StringEx.CharAt(text2, num2), (object)text);
-					num++;
+					text = string.Concat((object)StringEx.CharAt(digits, pos), (object)text);
+					count++;
 				}
 			}
-			if (flag)
+			if (negative)
 			{
 				text = "-" + text;
 			}

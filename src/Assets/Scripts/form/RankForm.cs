@@ -123,12 +123,12 @@ namespace form
 		private void _draw(Graphics g)
 		{
 			Font font = g.GetFont(null);
-			long num = apdat_.GetNetHighScore();
-			long num2 = apdat_.GetHighScore();
+			long netHighScore = apdat_.GetNetHighScore();
+			long highScore = apdat_.GetHighScore();
 			if (page_ == 1)
 			{
-				num = apdat_.GettMoneyNetHighScore();
-				num2 = apdat_.GetMoneyHighScore();
+				netHighScore = apdat_.GettMoneyNetHighScore();
+				highScore = apdat_.GetMoneyHighScore();
 			}
 			if (state_ == STATE_TOP)
 			{
@@ -167,11 +167,11 @@ namespace form
 				string text3 = string.Empty;
 				if (page_ == 0)
 				{
-					text3 = UNI("P", num2);
+					text3 = UNI("P", highScore);
 				}
 				else if (page_ == 1)
 				{
-					text3 = YEN(num2);
+					text3 = YEN(highScore);
 				}
 				g.SetColor(Graphics.GetColorOfRGB(200, 100, 60));
 				g.DrawString(text3, 186f - font.StringWidthF(text3), 118 + num3);
@@ -203,12 +203,12 @@ namespace form
 
 		private void SetSoftLabel()
 		{
-			int[] array = softLabels_[state_];
-			if (array != null)
+			int[] labels = softLabels_[state_];
+			if (labels != null)
 			{
-				int num = array[0];
-				int num2 = array[1];
-				SetSoftLabel(AppData.softLabels_[num], AppData.softLabels_[num2], null, null);
+				int left = labels[0];
+				int right = labels[1];
+				SetSoftLabel(AppData.softLabels_[left], AppData.softLabels_[right], null, null);
 			}
 		}
 

@@ -234,11 +234,11 @@ namespace form
 							sumIn += value;
 							sumOut += value2;
 						}
-						int xxx = 0;
-						if(!Jp()){ xxx = 20; }
+						int nameIndent = 0;
+						if(!Jp()){ nameIndent = 20; }
 						g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(60, 100, 200));
-						g.DrawString(LF("10,,+1"), name, left+36+xxx, y2, bririlin.unity.ui.Graphics.POSITION_RIGHT);
-						int[] area = apdat_.GetEvenlyDivisionArea(left+36+5+xxx, wret[WNDRET_BOX_RIGHT]-10, 5, 0, 2);
+						g.DrawString(LF("10,,+1"), name, left+36+nameIndent, y2, bririlin.unity.ui.Graphics.POSITION_RIGHT);
+						int[] area = apdat_.GetEvenlyDivisionArea(left+36+5+nameIndent, wret[WNDRET_BOX_RIGHT]-10, 5, 0, 2);
 						if(bririlin.unity.util.BitUtil.Check(main.AppData.REPORTFLAGS[i], main.AppData.REPORTFLAG_IN)){
 							g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(30, 30, 230));
 							g.DrawString(LF("10,,+1"), YEN("\\", value), area[1], y2, bririlin.unity.ui.Graphics.POSITION_RIGHT);

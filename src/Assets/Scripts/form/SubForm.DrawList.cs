@@ -14,13 +14,13 @@ namespace form
 		{
 			if (type_ == TYPE_GUIDE_BOOK)
 			{
-				int[] array = DrawWindow(g, AppData.WINDOW22_WIDTH, AppData.WINDOW22_HEIGHT, LT("<0>　<1>月号", guideBook_.name_ + "\t" + (apdat_.save_.ints[AppData.SAVEI_MONTH] + 1)), 8, 8, 21, 0, WNDFLAG_BOX);
+				int[] wret = DrawWindow(g, AppData.WINDOW22_WIDTH, AppData.WINDOW22_HEIGHT, LT("<0>　<1>月号", guideBook_.name_ + "\t" + (apdat_.save_.ints[AppData.SAVEI_MONTH] + 1)), 8, 8, 21, 0, WNDFLAG_BOX);
 				if (prizeState_ == 1 && !guideBookExplain_)
 				{
-					DrawScroll(g, array, 2, 1, 0, 131072);
+					DrawScroll(g, wret, 2, 1, 0, 131072);
 				}
-				int num = array[WNDRET_BOX_LEFT] + 10;
-				int num2 = array[WNDRET_BOX_TOP] + 7;
+				int left = wret[WNDRET_BOX_LEFT] + 10;
+				int num2 = wret[WNDRET_BOX_TOP] + 7;
 				num2 += 18;
 				int num3 = 114;
 				if (select_ == 0)
@@ -28,21 +28,21 @@ namespace form
 					g.SetColor(Graphics.GetColorOfRGB(255, 255, 255));
 					g.DrawStringBold(apdat_.save_.strs[AppData.SAVES_NAME], 120f, num2 - 5, Graphics.GetColorOfRGB(60, 200, 100), 2);
 					num2 += 4;
-					apdat_.resCom_.DrawSeb(g, num + (num3 - 10 - num) / 2, num2 + 96, AppData.RESCOM_SEB_HOTEL, 0);
+					apdat_.resCom_.DrawSeb(g, left + (num3 - 10 - left) / 2, num2 + 96, AppData.RESCOM_SEB_HOTEL, 0);
 					if (prizeState_ == 0)
 					{
-						apdat_.resCom_.DrawSeb(g, num + 30, num2 + 94, AppData.RESCOM_SEB_CHARA, 0);
-						apdat_.resCom_.DrawSeb(g, num + 48, num2 + 94, AppData.RESCOM_SEB_CHARA, 3);
+						apdat_.resCom_.DrawSeb(g, left + 30, num2 + 94, AppData.RESCOM_SEB_CHARA, 0);
+						apdat_.resCom_.DrawSeb(g, left + 48, num2 + 94, AppData.RESCOM_SEB_CHARA, 3);
 					}
 					else if (guideBook_.lastScore_ < guideBook_.points_)
 					{
-						apdat_.resCom_.DrawSeb(g, num + 30, num2 + 94, AppData.RESCOM_SEB_CHARA, 1 + frame_ / 2 % 2);
-						apdat_.resCom_.DrawSeb(g, num + 48, num2 + 94, AppData.RESCOM_SEB_CHARA, 4 + frame_ / 14 % 2);
+						apdat_.resCom_.DrawSeb(g, left + 30, num2 + 94, AppData.RESCOM_SEB_CHARA, 1 + frame_ / 2 % 2);
+						apdat_.resCom_.DrawSeb(g, left + 48, num2 + 94, AppData.RESCOM_SEB_CHARA, 4 + frame_ / 14 % 2);
 					}
 					else
 					{
-						apdat_.resCom_.DrawSeb(g, num + 30, num2 + 94, AppData.RESCOM_SEB_CHARA, 0);
-						apdat_.resCom_.DrawSeb(g, num + 48, num2 + 94, AppData.RESCOM_SEB_CHARA, 3);
+						apdat_.resCom_.DrawSeb(g, left + 30, num2 + 94, AppData.RESCOM_SEB_CHARA, 0);
+						apdat_.resCom_.DrawSeb(g, left + 48, num2 + 94, AppData.RESCOM_SEB_CHARA, 3);
 					}
 					num2 += 24;
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
@@ -50,29 +50,29 @@ namespace form
 					if (prizeState_ == 1)
 					{
 						string str = JString.ValueOf(guideBook_.ranking_);
-						int num4 = array[WNDRET_BOX_RIGHT] - 10 - 14 - 4 - (StringEx.Length(str) - 1) * 5;
+						int num4 = wret[WNDRET_BOX_RIGHT] - 10 - 14 - 4 - (StringEx.Length(str) - 1) * 5;
 						apdat_.resCom_.DrawSeb(g, num4, num2 + 4, AppData.RESCOM_SEB_BUILD_EFFECT, AppData.ClampMax(frame_ * 2, apdat_.resCom_.seb[AppData.RESCOM_SEB_BUILD_EFFECT].GetMaxFrame() - 1));
-						apdat_.DrawNumImage(g, AppData.RESCOM_SEB_NUM9, str, array[WNDRET_BOX_RIGHT] - 10 - 14, num2, 0, 4);
+						apdat_.DrawNumImage(g, AppData.RESCOM_SEB_NUM9, str, wret[WNDRET_BOX_RIGHT] - 10 - 14, num2, 0, 4);
 					}
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString("位", array[WNDRET_BOX_RIGHT] - 10, num2, 4);
+					g.DrawString("位", wret[WNDRET_BOX_RIGHT] - 10, num2, 4);
 					num2 += 16;
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 					g.DrawString("前回", num3 + 24, num2);
 					g.SetColor(Graphics.GetColorOfRGB(64, 64, 64));
-					g.DrawString((guideBook_.lastRanking_ != -1) ? (guideBook_.lastRanking_ + "〃") : "--", array[WNDRET_BOX_RIGHT] - 10, num2, 4);
+					g.DrawString((guideBook_.lastRanking_ != -1) ? (guideBook_.lastRanking_ + "〃") : "--", wret[WNDRET_BOX_RIGHT] - 10, num2, 4);
 					num2 += 20;
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 					g.DrawString("獲得点数", num3, num2);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString("点", array[WNDRET_BOX_RIGHT] - 10, num2, 4);
-					apdat_.DrawNumImage(g, AppData.RESCOM_SEB_NUM11, JString.ValueOf(value1_ / 100), array[WNDRET_BOX_RIGHT] - 10 - 13, num2 + 1, 0, 4);
+					g.DrawString("点", wret[WNDRET_BOX_RIGHT] - 10, num2, 4);
+					apdat_.DrawNumImage(g, AppData.RESCOM_SEB_NUM11, JString.ValueOf(value1_ / 100), wret[WNDRET_BOX_RIGHT] - 10 - 13, num2 + 1, 0, 4);
 					num2 += 16;
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 					g.DrawString("前回", num3 + 24, num2);
 					g.SetColor(Graphics.GetColorOfRGB(64, 64, 64));
-					g.DrawString((guideBook_.lastScore_ != -1) ? (guideBook_.lastScore_ + "〃") : "--", array[WNDRET_BOX_RIGHT] - 10, num2, 4);
-					num2 = GetBoxFooterY(array[WNDRET_BOX_BOTTOM]);
+					g.DrawString((guideBook_.lastScore_ != -1) ? (guideBook_.lastScore_ + "〃") : "--", wret[WNDRET_BOX_RIGHT] - 10, num2, 4);
+					num2 = GetBoxFooterY(wret[WNDRET_BOX_BOTTOM]);
 					if (prizeState_ == 1 && !guideBookExplain_)
 					{
 						g.SetColor(Graphics.GetColorOfRGB(0, 0, 0));
@@ -82,7 +82,7 @@ namespace form
 				}
 				else
 				{
-					num2 = array[WNDRET_BOX_TOP] + 7 + 4 + 4;
+					num2 = wret[WNDRET_BOX_TOP] + 7 + 4 + 4;
 					for (int i = 0; i < guideBook_.votes_.Size() && i < 3; i++)
 					{
 						object[] array3 = (object[])guideBook_.votes_.ElementAt(i);
@@ -90,18 +90,18 @@ namespace form
 						int[] array4 = (int[])array3[data.GuideBookData.VOTE_INTARY];
 						data.Character character = apdat_.characters_[array4[data.GuideBookData.VOTEINT_CHARA]];
 						g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-						g.DrawString(LT("<0>位", (long)(i + 1)), num, num2 + 8 + 1);
+						g.DrawString(LT("<0>位", (long)(i + 1)), left, num2 + 8 + 1);
 						g.SetClip(0f, num2, 240f, 28f);
-						apdat_.DrawHuman(g, num + 37, num2 + 16 + 12, AppData.RESBODY_STAND_D, 0, Human.TYPE_CUSTOMER, character);
+						apdat_.DrawHuman(g, left + 37, num2 + 16 + 12, AppData.RESBODY_STAND_D, 0, Human.TYPE_CUSTOMER, character);
 						g.ClearClip();
 						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-						g.DrawString2(LF("10,,+1"), LT("", s), num + 56, num2);
+						g.DrawString2(LF("10,,+1"), LT("", s), left + 56, num2);
 						num2 += 16;
 						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-						g.DrawString2(LF("10,,+1"), LT("<co=3c64c8><0></co>が<co=3c64c8><1>P</co>投票", character.name_ + "\t" + array4[data.GuideBookData.VOTEINT_POINT]), num + 56, num2);
+						g.DrawString2(LF("10,,+1"), LT("<co=3c64c8><0></co>が<co=3c64c8><1>P</co>投票", character.name_ + "\t" + array4[data.GuideBookData.VOTEINT_POINT]), left + 56, num2);
 						num2 += 28;
 					}
-					num2 = GetBoxFooterY(array[WNDRET_BOX_BOTTOM]);
+					num2 = GetBoxFooterY(wret[WNDRET_BOX_BOTTOM]);
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 					g.DrawString("高得点の投票者TOP3", 120f, num2, 2);
 				}
@@ -112,13 +112,13 @@ namespace form
 				{
 					return;
 				}
-				int num5 = WNDFLAG_BOX;
-				int[] array5 = DrawWindow(g, AppData.WINDOW26_WIDTH, AppData.WINDOW26_HEIGHT, invest_.name_, 8, 8, 8, 80, num5);
-				int num6 = array5[WNDRET_BOX_LEFT] + 10;
-				int num7 = array5[WNDRET_BOX_TOP];
-				num7 = array5[WNDRET_BOX_TOP] + 79;
+				int wndFlag = WNDFLAG_BOX;
+				int[] wret = DrawWindow(g, AppData.WINDOW26_WIDTH, AppData.WINDOW26_HEIGHT, invest_.name_, 8, 8, 8, 80, wndFlag);
+				int left = wret[WNDRET_BOX_LEFT] + 10;
+				int num7 = wret[WNDRET_BOX_TOP];
+				num7 = wret[WNDRET_BOX_TOP] + 79;
 				int num8 = eventIds_[page_];
-				num7 = array5[WNDRET_BOX_TOP] + 1;
+				num7 = wret[WNDRET_BOX_TOP] + 1;
 				resEvents_[num8].seb[RESHAPPY_SEB_BG].DrawFrame(g, 30f, num7 + 2, resEvents_[num8].img, frame2_, -1);
 				frame2_ = (frame2_ + 1) % resEvents_[num8].seb[RESHAPPY_SEB_BG].GetMaxFrame();
 				num7 += 80;
@@ -130,25 +130,25 @@ namespace form
 				}
 				apdat_.DrawHuman(g, 100, num7, num9, loopCounter_ % apdat_.resBody_.seb[num9].GetMaxFrame(), Human.TYPE_CUSTOMER, apdat_.characters_[AppData.CHARA_WAITRESS]);
 				apdat_.DrawFukidashi(g, 140, num7 - 30, AppData.FUKIDASHI_YOROSIKU, loopCounter_, 0);
-				num7 = array5[WNDRET_BOX_BOTTOM] - 34;
+				num7 = wret[WNDRET_BOX_BOTTOM] - 34;
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 				g.DrawString(LT("<0>さんが", chara_.name_), 120f, num7, 2);
 				g.DrawString("やって来ました", 120f, num7 + 16, 2);
-				apdat_.resCom_.seb[AppData.RESCOM_SEB_PUSH].Draw(g, array5[WNDRET_BOX_RIGHT] - 5, array5[WNDRET_BOX_BOTTOM] + 4, apdat_.resCom_.img, -1);
+				apdat_.resCom_.seb[AppData.RESCOM_SEB_PUSH].Draw(g, wret[WNDRET_BOX_RIGHT] - 5, wret[WNDRET_BOX_BOTTOM] + 4, apdat_.resCom_.img, -1);
 				GameView.AddTouch(2);
 			}
 			else if (type_ == TYPE_USE_ITEM)
 			{
-				int num10 = WNDFLAG_BOX;
-				int[] array6 = DrawWindow(g, AppData.WINDOW17_WIDTH, AppData.WINDOW17_HEIGHT, "アイテムの一覧", 8, 24, 21, 80, num10);
-				int num11 = array6[WNDRET_BOX_LEFT] + 10;
-				int num12 = GetBoxHeaderY(array6[WNDRET_BOX_TOP]);
-				DrawScroll(g, array6, list1_.Length, SHOW_ITEM_H, 0, 131072);
+				int wndFlag = WNDFLAG_BOX;
+				int[] wret = DrawWindow(g, AppData.WINDOW17_WIDTH, AppData.WINDOW17_HEIGHT, "アイテムの一覧", 8, 24, 21, 80, wndFlag);
+				int left = wret[WNDRET_BOX_LEFT] + 10;
+				int y = GetBoxHeaderY(wret[WNDRET_BOX_TOP]);
+				DrawScroll(g, wret, list1_.Length, SHOW_ITEM_H, 0, 131072);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString(chipModel_.name_, num11, num12);
+				g.DrawString(chipModel_.name_, left, y);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("所有", array6[WNDRET_BOX_RIGHT] - 10, num12, 4);
-				num12 = array6[WNDRET_BOX_TOP] + 7;
+				g.DrawString("所有", wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+				y = wret[WNDRET_BOX_TOP] + 7;
 				for (int i = scrollValue_; i < scrollValue_ + SHOW_ITEM_H; i++)
 				{
 					if (i >= list1_.Length)
@@ -160,27 +160,27 @@ namespace form
 					if (select_ == i)
 					{
 						g.SetColor(Graphics.GetColorOfRGB(200, 200, 255));
-						g.FillRect(num11 - 1, num12 - 1, array6[WNDRET_BOX_RIGHT] - 10 - num11 + 1, 14f);
+						g.FillRect(left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14f);
 					}
-					GameView.AddTouch(g, 11, num11 - 1, num12 - 1, array6[WNDRET_BOX_RIGHT] - 10 - num11 + 1, 14, 131072 | i, TouchOption.Create(16));
+					GameView.AddTouch(g, 11, left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14, 131072 | i, TouchOption.Create(16));
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
 					if (apdat_.stock_[itemData.id_] <= 0)
 					{
 						g.SetColor(Graphics.GetColorOfRGB(128, 128, 128));
 					}
-					g.DrawString(itemData.name_, num11 + 20, num12);
-					g.DrawString(LT("<0>個", (long)apdat_.stock_[itemData.id_]), array6[WNDRET_BOX_RIGHT] - 10, num12, 4);
-					apdat_.DrawIcon(g, num11, num12 - 3, itemData.icon_);
+					g.DrawString(itemData.name_, left + 20, y);
+					g.DrawString(LT("<0>個", (long)apdat_.stock_[itemData.id_]), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+					apdat_.DrawIcon(g, left, y - 3, itemData.icon_);
 					if (select_ == i)
 					{
-						apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_R].Draw(g, num11 - 10, num12 + 6, apdat_.resCom_.img, -1);
+						apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_R].Draw(g, left - 10, y + 6, apdat_.resCom_.img, -1);
 					}
-					num12 += 16;
+					y += 16;
 				}
-				num12 = array6[WNDRET_BOX_BOTTOM] - 21 - 16;
+				y = wret[WNDRET_BOX_BOTTOM] - 21 - 16;
 				g.SetColor(Graphics.GetColorOfRGB(206, 187, 153));
-				g.DrawLine(array6[WNDRET_BOX_LEFT] + 2, num12, array6[WNDRET_BOX_RIGHT] - 3, num12, 1f);
-				num12 += 4;
+				g.DrawLine(wret[WNDRET_BOX_LEFT] + 2, y, wret[WNDRET_BOX_RIGHT] - 3, y, 1f);
+				y += 4;
 				data.ItemData itemData2 = null;
 				if (select_ < list1_.Length)
 				{
@@ -188,45 +188,45 @@ namespace form
 				}
 				if (itemData2 != null)
 				{
-					TextLayout.Draw(LF("10,,+1"), g, itemData2.explain_, array6[WNDRET_BOX_LEFT] + 10, num12, array6[WNDRET_BOX_RIGHT] - array6[WNDRET_BOX_LEFT] - 20, 32f, Graphics.GetColorOfRGB(30, 30, 30), 4, 0);
+					TextLayout.Draw(LF("10,,+1"), g, itemData2.explain_, wret[WNDRET_BOX_LEFT] + 10, y, wret[WNDRET_BOX_RIGHT] - wret[WNDRET_BOX_LEFT] - 20, 32f, Graphics.GetColorOfRGB(30, 30, 30), 4, 0);
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					g.DrawString("使用回数", array6[WNDRET_BOX_RIGHT] - 10 - 42, num12 + 16, 4);
+					g.DrawString("使用回数", wret[WNDRET_BOX_RIGHT] - 10 - 42, y + 16, 4);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LT("<0> 回", (long)chipModel_.itemUseNum_[itemData2.id_]), array6[WNDRET_BOX_RIGHT] - 10, num12 + 16, 4);
+					g.DrawString(LT("<0> 回", (long)chipModel_.itemUseNum_[itemData2.id_]), wret[WNDRET_BOX_RIGHT] - 10, y + 16, 4);
 				}
-				num11 = array6[WNDRET_BOX_LEFT] + 5;
-				num12 = GetBoxFooterY(array6[WNDRET_BOX_BOTTOM]);
+				left = wret[WNDRET_BOX_LEFT] + 5;
+				y = GetBoxFooterY(wret[WNDRET_BOX_BOTTOM]);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("決定キーで使用します", 120f, num12, 2);
+				g.DrawString("決定キーで使用します", 120f, y, 2);
 			}
 			else if (type_ == TYPE_INVEST_INFO)
 			{
-				int num14 = WNDFLAG_BOX;
+				int wndFlag = WNDFLAG_BOX;
 				if (list1_.Length > 1)
 				{
-					num14 |= WNDFLAG_LEFT_ARW | WNDFLAG_RIGHT_ARW;
+					wndFlag |= WNDFLAG_LEFT_ARW | WNDFLAG_RIGHT_ARW;
 				}
-				int[] array7 = DrawWindow(g, AppData.WINDOW30_WIDTH, AppData.WINDOW30_HEIGHT, "投資計画書 " + (page_ + 1) + "/" + list1_.Length, 8, 8, 21, 80, num14);
+				int[] wret = DrawWindow(g, AppData.WINDOW30_WIDTH, AppData.WINDOW30_HEIGHT, "投資計画書 " + (page_ + 1) + "/" + list1_.Length, 8, 8, 21, 80, wndFlag);
 				data.InvestData investData = apdat_.investData_[list1_[page_]];
-				int left = array7[WNDRET_BOX_LEFT] + 10;
-				int num15 = GetBoxHeaderY(array7[WNDRET_BOX_TOP]);
-				num15 = array7[WNDRET_BOX_TOP] + 7 + 6;
+				int left = wret[WNDRET_BOX_LEFT] + 10;
+				int y = GetBoxHeaderY(wret[WNDRET_BOX_TOP]);
+				y = wret[WNDRET_BOX_TOP] + 7 + 6;
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("『 " + investData.name_ + " 』", 120f, num15, 2);
+				g.DrawString("『 " + investData.name_ + " 』", 120f, y, 2);
 				if (investData.new_)
 				{
-					apdat_.resCom_.DrawSeb(g, left - 5, num15 + 2 - 10, AppData.RESCOM_SEB_NEW);
+					apdat_.resCom_.DrawSeb(g, left - 5, y + 2 - 10, AppData.RESCOM_SEB_NEW);
 					list2_[investData.id_]++;
 				}
-				num15 += 22;
+				y += 22;
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("概要", left, num15);
-				num15 += 16;
-				TextLayout.Draw(g, investData.explain_, left, num15, array7[WNDRET_BOX_RIGHT] - 10 - left, 48f, Graphics.GetColorOfRGB(30, 30, 30), 4, 0);
+				g.DrawString("概要", left, y);
+				y += 16;
+				TextLayout.Draw(g, investData.explain_, left, y, wret[WNDRET_BOX_RIGHT] - 10 - left, 48f, Graphics.GetColorOfRGB(30, 30, 30), 4, 0);
 				g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString(apdat_.characters_[investData.client_].name_, array7[WNDRET_BOX_RIGHT] - 50, num15 + 48 + 2, 4);
-				int x = array7[WNDRET_BOX_RIGHT] - 10 - 20;
-				int num16 = num15 + 48 + 12 + 2;
+				g.DrawString(apdat_.characters_[investData.client_].name_, wret[WNDRET_BOX_RIGHT] - 50, y + 48 + 2, 4);
+				int x = wret[WNDRET_BOX_RIGHT] - 10 - 20;
+				int num16 = y + 48 + 12 + 2;
 				if (apdat_.characters_[investData.client_].talk_ != -1)
 				{
 					apdat_.DrawResident(g, x, num16, AppData.RESRESIDENT_SEB_BUSTUP, 0, apdat_.characters_[investData.client_].talk_);
@@ -235,11 +235,11 @@ namespace form
 				{
 					apdat_.DrawHuman(g, x, num16, AppData.RESBODY_BUSTUP, 0, Human.TYPE_CUSTOMER, apdat_.characters_[investData.client_]);
 				}
-				num15 = array7[WNDRET_BOX_BOTTOM] - 32 - 4;
+				y = wret[WNDRET_BOX_BOTTOM] - 32 - 4;
 				if (investData.type_ == data.InvestData.TYPE_NORMAL)
 				{
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					g.DrawString("期間", left, num15);
+					g.DrawString("期間", left, y);
 					string text = string.Empty;
 					int num17 = investData.developTimeMax_ / 86400;
 					if (num17 / 4 > 0 && num17 % 4 > 0)
@@ -255,55 +255,55 @@ namespace form
 						text = LT("約 <0>週間", (long)(num17 % 4));
 					}
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(text, array7[WNDRET_BOX_RIGHT] - 10, num15, 4);
+					g.DrawString(text, wret[WNDRET_BOX_RIGHT] - 10, y, 4);
 				}
 				else if (investData.type_ == data.InvestData.TYPE_INVITE)
 				{
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					g.DrawString("到着予定", left, num15);
+					g.DrawString("到着予定", left, y);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LT("翌日 AM<0>時から", (long)AppData.CHECK_IN_HOUR), array7[WNDRET_BOX_RIGHT] - 10, num15, 4);
+					g.DrawString(LT("翌日 AM<0>時から", (long)AppData.CHECK_IN_HOUR), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
 				}
-				num15 += 16;
+				y += 16;
 				if (investData.state_ == data.InvestData.STATE_DEVELOP || investData.state_ == data.InvestData.STATE_EXECUTE)
 				{
-					num15++;
-					apdat_.resCom_.DrawSeb(g, 120f, num15 + 2, AppData.RESCOM_SEB_INVEST);
+					y++;
+					apdat_.resCom_.DrawSeb(g, 120f, y + 2, AppData.RESCOM_SEB_INVEST);
 				}
 				else
 				{
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					g.DrawString("費用", left, num15);
+					g.DrawString("費用", left, y);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
 					if (apdat_.save_.lngs[AppData.SAVEL_MONEY] < investData.cost_)
 					{
 						g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
 					}
-					g.DrawString(YEN("円", (long)investData.cost_), array7[WNDRET_BOX_RIGHT] - 10, num15, 4);
+					g.DrawString(YEN("円", (long)investData.cost_), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
 				}
-				num15 = array7[WNDRET_BOX_BOTTOM] - 21;
-				left = array7[WNDRET_BOX_LEFT] + 5;
-				num15 = GetBoxFooterY(array7[WNDRET_BOX_BOTTOM]);
+				y = wret[WNDRET_BOX_BOTTOM] - 21;
+				left = wret[WNDRET_BOX_LEFT] + 5;
+				y = GetBoxFooterY(wret[WNDRET_BOX_BOTTOM]);
 				g.SetColor(Graphics.GetColorOfRGB(0, 0, 0));
 				if (apdat_.save_.lngs[AppData.SAVEL_MONEY] < investData.cost_ || investData.state_ == data.InvestData.STATE_DEVELOP || investData.state_ == data.InvestData.STATE_EXECUTE)
 				{
 					g.SetColor(Graphics.GetColorOfRGB(128, 128, 128));
 				}
-				int[] array8 = DrawCommand(g, "投資をする", 120, num15, 2, true, 10, true);
+				int[] array8 = DrawCommand(g, "投資をする", 120, y, 2, true, 10, true);
 				GameView.AddTouch(g, 2, array8[0], array8[1], array8[2], array8[3]);
 			}
 			else if (type_ == TYPE_UPKEEP)
 			{
-				int num18 = WNDFLAG_BOX;
-				int[] array9 = DrawWindow(g, AppData.WINDOW31_WIDTH, AppData.WINDOW31_HEIGHT, "維持費の詳細", 8, 24, 21, 80, num18);
-				int num19 = array9[WNDRET_BOX_LEFT] + 10;
-				int num20 = GetBoxHeaderY(array9[WNDRET_BOX_TOP]);
-				DrawScroll(g, array9, ary1_.Size(), SHOW_UPKEEP_H, 0, -1);
+				int wndFlag = WNDFLAG_BOX;
+				int[] wret = DrawWindow(g, AppData.WINDOW31_WIDTH, AppData.WINDOW31_HEIGHT, "維持費の詳細", 8, 24, 21, 80, wndFlag);
+				int left = wret[WNDRET_BOX_LEFT] + 10;
+				int y = GetBoxHeaderY(wret[WNDRET_BOX_TOP]);
+				DrawScroll(g, wret, ary1_.Size(), SHOW_UPKEEP_H, 0, -1);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("名前", array9[WNDRET_BOX_LEFT] + 10, num20);
-				g.DrawString("建築", array9[WNDRET_BOX_RIGHT] - 80, num20, 4);
-				g.DrawString("維持費", array9[WNDRET_BOX_RIGHT] - 10, num20, 4);
-				num20 = array9[WNDRET_BOX_TOP] + 7;
+				g.DrawString("名前", wret[WNDRET_BOX_LEFT] + 10, y);
+				g.DrawString("建築", wret[WNDRET_BOX_RIGHT] - 80, y, 4);
+				g.DrawString("維持費", wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+				y = wret[WNDRET_BOX_TOP] + 7;
 				for (int i = 0; i < SHOW_UPKEEP_H; i++)
 				{
 					int num21 = scrollValue_ + i;
@@ -313,72 +313,72 @@ namespace form
 					}
 					int[] array10 = (int[])ary1_.ElementAt(num21);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LF("10,,+1"), apdat_.chipModels_[array10[0]].name_, num19, num20);
+					g.DrawString(LF("10,,+1"), apdat_.chipModels_[array10[0]].name_, left, y);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LF("10,,+1"), JString.ValueOf(array10[1]), array9[WNDRET_BOX_RIGHT] - 86, num20, 4);
+					g.DrawString(LF("10,,+1"), JString.ValueOf(array10[1]), wret[WNDRET_BOX_RIGHT] - 86, y, 4);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LF("10,,+1"), YEN("円", (long)array10[2]), array9[WNDRET_BOX_RIGHT] - 10, num20, 4);
-					num20 += 16;
+					g.DrawString(LF("10,,+1"), YEN("円", (long)array10[2]), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+					y += 16;
 				}
-				num19 = array9[WNDRET_BOX_LEFT] + 5;
-				num20 = GetBoxFooterY(array9[WNDRET_BOX_BOTTOM]);
+				left = wret[WNDRET_BOX_LEFT] + 5;
+				y = GetBoxFooterY(wret[WNDRET_BOX_BOTTOM]);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("合計", array9[WNDRET_BOX_LEFT] + 10, num20);
+				g.DrawString("合計", wret[WNDRET_BOX_LEFT] + 10, y);
 				g.SetColor(Graphics.GetColorOfRGB(0, 0, 0));
-				g.DrawString(JString.ValueOf(value1_), array9[WNDRET_BOX_RIGHT] - 86, num20, 4);
-				g.DrawString(YEN("円", (long)value2_), array9[WNDRET_BOX_RIGHT] - 10, num20, 4);
+				g.DrawString(JString.ValueOf(value1_), wret[WNDRET_BOX_RIGHT] - 86, y, 4);
+				g.DrawString(YEN("円", (long)value2_), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
 			}
 			else if (type_ == TYPE_GUIDEBOOK_LIST || type_ == TYPE_GUIDEBOOK_ENTRY)
 			{
-				int num22 = WNDFLAG_BOX;
+				int wndFlag = WNDFLAG_BOX;
 				if (list1_.Length > 1)
 				{
-					num22 |= WNDFLAG_LEFT_ARW | WNDFLAG_RIGHT_ARW;
+					wndFlag |= WNDFLAG_LEFT_ARW | WNDFLAG_RIGHT_ARW;
 				}
-				int[] array11 = DrawWindow(g, AppData.WINDOW32_WIDTH, AppData.WINDOW32_HEIGHT, "ガイドブック " + (page_ + 1) + "/" + list1_.Length, 8, 24, 21, 80, num22);
+				int[] wret = DrawWindow(g, AppData.WINDOW32_WIDTH, AppData.WINDOW32_HEIGHT, "ガイドブック " + (page_ + 1) + "/" + list1_.Length, 8, 24, 21, 80, wndFlag);
 				data.GuideBookData guideBookData = apdat_.guideBookData_[list1_[page_]];
-				int left = array11[WNDRET_BOX_LEFT] + 10;
-				int num23 = GetBoxHeaderY(array11[WNDRET_BOX_TOP]);
+				int left = wret[WNDRET_BOX_LEFT] + 10;
+				int y = GetBoxHeaderY(wret[WNDRET_BOX_TOP]);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString(guideBookData.name_, 120f, num23, 2);
-				num23 = array11[WNDRET_BOX_TOP] + 7 + 10;
-				apdat_.resGuide_.DrawSeb(g, left + 5, num23 - 2, AppData.RESGUIDE_SEB_GUIDE, guideBookData.icon_);
+				g.DrawString(guideBookData.name_, 120f, y, 2);
+				y = wret[WNDRET_BOX_TOP] + 7 + 10;
+				apdat_.resGuide_.DrawSeb(g, left + 5, y - 2, AppData.RESGUIDE_SEB_GUIDE, guideBookData.icon_);
 				if (guideBookData.acquiredTrophy_)
 				{
-					apdat_.DrawTropy(g, guideBookData, left + 5 + 10, num23 - 2 + 46, loopCounter_);
+					apdat_.DrawTropy(g, guideBookData, left + 5 + 10, y - 2 + 46, loopCounter_);
 				}
 				if (guideBookData.new_)
 				{
-					apdat_.resCom_.DrawSeb(g, left + 5, num23 - 2, AppData.RESCOM_SEB_NEW);
+					apdat_.resCom_.DrawSeb(g, left + 5, y - 2, AppData.RESCOM_SEB_NEW);
 				}
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("発行", 110f, num23);
-				g.DrawString("掲載", 110f, num23 + 17);
-				g.DrawString("順位", 110f, num23 + 34);
+				g.DrawString("発行", 110f, y);
+				g.DrawString("掲載", 110f, y + 17);
+				g.DrawString("順位", 110f, y + 34);
 				g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
 				if (Jp())
 				{
-					g.DrawString(LT("<0>万部", (long)guideBookData.circulation_), array11[WNDRET_BOX_RIGHT] - 15, num23, 4);
+					g.DrawString(LT("<0>万部", (long)guideBookData.circulation_), wret[WNDRET_BOX_RIGHT] - 15, y, 4);
 				}
 				else
 				{
-					g.DrawString(LT("<0>万部", (long)(guideBookData.circulation_ * 10)), array11[WNDRET_BOX_RIGHT] - 15, num23, 4);
+					g.DrawString(LT("<0>万部", (long)(guideBookData.circulation_ * 10)), wret[WNDRET_BOX_RIGHT] - 15, y, 4);
 				}
-				g.DrawString(LT("<0>店舗", (long)guideBookData.hotels_), array11[WNDRET_BOX_RIGHT] - 15, num23 + 17, 4);
+				g.DrawString(LT("<0>店舗", (long)guideBookData.hotels_), wret[WNDRET_BOX_RIGHT] - 15, y + 17, 4);
 				string str2 = LT("<0> 位 ", (long)guideBookData.ranking_);
 				if (guideBookData.ranking_ == -1)
 				{
 					str2 = "未掲載";
 					g.SetColor(Graphics.GetColorOfRGB(128, 128, 128));
 				}
-				g.DrawString(str2, array11[WNDRET_BOX_RIGHT] - 15, num23 + 34, 4);
-				num23 += 50;
-				TextLayout.Draw(LF("10,,+1"), g, guideBookData.explain_, array11[WNDRET_BOX_LEFT] + 10, num23, array11[WNDRET_BOX_RIGHT] - 10 - (array11[WNDRET_BOX_LEFT] + 10), 48f, Graphics.GetColorOfRGB(30, 30, 30), 6, 0);
-				num23 = GetBoxFooterY(array11[WNDRET_BOX_BOTTOM]);
+				g.DrawString(str2, wret[WNDRET_BOX_RIGHT] - 15, y + 34, 4);
+				y += 50;
+				TextLayout.Draw(LF("10,,+1"), g, guideBookData.explain_, wret[WNDRET_BOX_LEFT] + 10, y, wret[WNDRET_BOX_RIGHT] - 10 - (wret[WNDRET_BOX_LEFT] + 10), 48f, Graphics.GetColorOfRGB(30, 30, 30), 6, 0);
+				y = GetBoxFooterY(wret[WNDRET_BOX_BOTTOM]);
 				if (type_ == TYPE_GUIDEBOOK_ENTRY)
 				{
 					g.SetColor(Graphics.GetColorOfRGB(0, 0, 0));
-					int[] array12 = DrawCommand(g, "エントリーする", 120, num23, 2, true, 10, true);
+					int[] array12 = DrawCommand(g, "エントリーする", 120, y, 2, true, 10, true);
 					GameView.AddTouch(g, 2, array12[0], array12[1], array12[2], array12[3]);
 				}
 				else
@@ -386,7 +386,7 @@ namespace form
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 					if (guideBookData.entry_)
 					{
-						g.DrawString("現在エントリー中です", 120f, num23, 2);
+						g.DrawString("現在エントリー中です", 120f, y, 2);
 					}
 				}
 				list2_[page_]++;
@@ -502,16 +502,16 @@ namespace form
 			}
 			else if (type_ == TYPE_FACILITY_GROUP_LIST)
 			{
-				int num34 = WNDFLAG_BOX;
-				int[] array16 = DrawWindow(g, AppData.WINDOW33_WIDTH, AppData.WINDOW33_HEIGHT, "施設の一覧", 8, 24, 21, 80, num34);
-				int num35 = array16[WNDRET_BOX_LEFT] + 10;
-				int num36 = GetBoxHeaderY(array16[WNDRET_BOX_TOP]);
-				DrawScroll(g, array16, list1_.Length, SHOW_FACILITY_H, 0, 131072);
+				int wndFlag = WNDFLAG_BOX;
+				int[] wret = DrawWindow(g, AppData.WINDOW33_WIDTH, AppData.WINDOW33_HEIGHT, "施設の一覧", 8, 24, 21, 80, wndFlag);
+				int left = wret[WNDRET_BOX_LEFT] + 10;
+				int y = GetBoxHeaderY(wret[WNDRET_BOX_TOP]);
+				DrawScroll(g, wret, list1_.Length, SHOW_FACILITY_H, 0, 131072);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("名前", array16[WNDRET_BOX_LEFT] + 10, num36);
-				g.DrawString("建築", array16[WNDRET_BOX_RIGHT] - 90, num36, 4);
-				g.DrawString("先月利益", array16[WNDRET_BOX_RIGHT] - 10, num36, 4);
-				num36 = array16[WNDRET_BOX_TOP] + 7;
+				g.DrawString("名前", wret[WNDRET_BOX_LEFT] + 10, y);
+				g.DrawString("建築", wret[WNDRET_BOX_RIGHT] - 90, y, 4);
+				g.DrawString("先月利益", wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+				y = wret[WNDRET_BOX_TOP] + 7;
 				for (int j = 0; j < SHOW_FACILITY_H; j++)
 				{
 					int num37 = scrollValue_ + j;
@@ -527,9 +527,9 @@ namespace form
 					if (select_ == num37)
 					{
 						g.SetColor(Graphics.GetColorOfRGB(200, 200, 255));
-						g.FillRect(num35 - 1, num36 - 1, array16[WNDRET_BOX_RIGHT] - 10 - num35 + 1, 14f);
+						g.FillRect(left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14f);
 					}
-					GameView.AddTouch(g, 11, num35 - 1, num36 - 1, array16[WNDRET_BOX_RIGHT] - 10 - num35 + 1, 14, 131072 | num37);
+					GameView.AddTouch(g, 11, left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14, 131072 | num37);
 					string text2 = "全て";
 					if (chipModel != null)
 					{
@@ -543,7 +543,7 @@ namespace form
 					{
 						g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 					}
-					g.DrawString(LF("10,,+1"), text2, num35, num36);
+					g.DrawString(LF("10,,+1"), text2, left, y);
 					int num38 = 0;
 					int num39 = 0;
 					if (chipModel == null)
@@ -576,7 +576,7 @@ namespace form
 						}
 					}
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LF("10,,+1"), LT("", (long)num38), array16[WNDRET_BOX_RIGHT] - 90, num36, 4);
+					g.DrawString(LF("10,,+1"), LT("", (long)num38), wret[WNDRET_BOX_RIGHT] - 90, y, 4);
 					if (num39 < 0)
 					{
 						g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
@@ -585,16 +585,16 @@ namespace form
 					{
 						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
 					}
-					g.DrawString(LF("10,,+1"), YEN("円", (long)num39), array16[WNDRET_BOX_RIGHT] - 10, num36, 4);
+					g.DrawString(LF("10,,+1"), YEN("円", (long)num39), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
 					if (select_ == num37)
 					{
-						apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_R].Draw(g, num35 - 10, num36 + 6, apdat_.resCom_.img, -1);
+						apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_R].Draw(g, left - 10, y + 6, apdat_.resCom_.img, -1);
 					}
-					num36 += 16;
+					y += 16;
 				}
-				num36 = GetBoxFooterY(array16[WNDRET_BOX_BOTTOM]);
+				y = GetBoxFooterY(wret[WNDRET_BOX_BOTTOM]);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("合計", num35, num36);
+				g.DrawString("合計", left, y);
 				int num41 = 0;
 				for (int k = 0; k < list1_.Length; k++)
 				{
@@ -616,7 +616,7 @@ namespace form
 					}
 				}
 				g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString(LT("<0>種類", (long)AppData.ClampMin(list1_.Length - 1, 0)), num35 + 65, num36, 4);
+				g.DrawString(LT("<0>種類", (long)AppData.ClampMin(list1_.Length - 1, 0)), left + 65, y, 4);
 				if (num41 < 0)
 				{
 					g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
@@ -625,7 +625,7 @@ namespace form
 				{
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
 				}
-				g.DrawString(YEN("円", (long)num41), array16[WNDRET_BOX_RIGHT] - 10, num36, 4);
+				g.DrawString(YEN("円", (long)num41), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
 			}
 			else if (type_ == TYPE_FACILITY_LIST)
 			{
@@ -638,26 +638,26 @@ namespace form
 				{
 					text3 = LT("全ての施設");
 				}
-				int num42 = WNDFLAG_BOX | WNDFLAG_LEFT_ARW | WNDFLAG_RIGHT_ARW;
-				int[] array17 = DrawWindow(g, AppData.WINDOW33_WIDTH, AppData.WINDOW33_HEIGHT, text3 + LT("一覧 ") + (page_ + 1) + "/" + 2, 8, 24, 21, 80, num42);
-				int num43 = array17[WNDRET_BOX_LEFT] + 10;
-				int num44 = GetBoxHeaderY(array17[WNDRET_BOX_TOP]);
-				DrawScroll(g, array17, ary1_.Size(), SHOW_FACILITY_H, 0, 131072);
+				int wndFlag = WNDFLAG_BOX | WNDFLAG_LEFT_ARW | WNDFLAG_RIGHT_ARW;
+				int[] wret = DrawWindow(g, AppData.WINDOW33_WIDTH, AppData.WINDOW33_HEIGHT, text3 + LT("一覧 ") + (page_ + 1) + "/" + 2, 8, 24, 21, 80, wndFlag);
+				int left = wret[WNDRET_BOX_LEFT] + 10;
+				int y = GetBoxHeaderY(wret[WNDRET_BOX_TOP]);
+				DrawScroll(g, wret, ary1_.Size(), SHOW_FACILITY_H, 0, 131072);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 				if (page_ == 0)
 				{
-					g.DrawString("名前", array17[WNDRET_BOX_LEFT] + 10, num44);
-					g.DrawString("人気", array17[WNDRET_BOX_RIGHT] - 100 + 3, num44, 4);
-					g.DrawString("景色", array17[WNDRET_BOX_RIGHT] - 65 + 2, num44, 4);
-					g.DrawString("料金", array17[WNDRET_BOX_RIGHT] - 10, num44, 4);
+					g.DrawString("名前", wret[WNDRET_BOX_LEFT] + 10, y);
+					g.DrawString("人気", wret[WNDRET_BOX_RIGHT] - 100 + 3, y, 4);
+					g.DrawString("景色", wret[WNDRET_BOX_RIGHT] - 65 + 2, y, 4);
+					g.DrawString("料金", wret[WNDRET_BOX_RIGHT] - 10, y, 4);
 				}
 				else
 				{
-					g.DrawString("名前", array17[WNDRET_BOX_LEFT] + 10, num44);
-					g.DrawString("年間利用", array17[WNDRET_BOX_RIGHT] - 90, num44, 4);
-					g.DrawString("先月利益", array17[WNDRET_BOX_RIGHT] - 10, num44, 4);
+					g.DrawString("名前", wret[WNDRET_BOX_LEFT] + 10, y);
+					g.DrawString("年間利用", wret[WNDRET_BOX_RIGHT] - 90, y, 4);
+					g.DrawString("先月利益", wret[WNDRET_BOX_RIGHT] - 10, y, 4);
 				}
-				num44 = array17[WNDRET_BOX_TOP] + 7;
+				y = wret[WNDRET_BOX_TOP] + 7;
 				for (int i = 0; i < SHOW_FACILITY_H; i++)
 				{
 					int num45 = scrollValue_ + i;
@@ -670,69 +670,69 @@ namespace form
 					if (select_ == num45)
 					{
 						g.SetColor(Graphics.GetColorOfRGB(200, 200, 255));
-						g.FillRect(num43 - 1, num44 - 1, array17[WNDRET_BOX_RIGHT] - 10 - num43 + 1, 14f);
+						g.FillRect(left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14f);
 					}
-					GameView.AddTouch(g, 11, num43 - 1, num44 - 1, array17[WNDRET_BOX_RIGHT] - 10 - num43 + 1, 14, 131072 | num45);
+					GameView.AddTouch(g, 11, left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14, 131072 | num45);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LF("10,,+1"), text4, num43, num44);
+					g.DrawString(LF("10,,+1"), text4, left, y);
 					if (page_ == 0)
 					{
 						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-						g.DrawString(LF("10,,+1"), JString.ValueOf(building.GetTotalSatisfaction()), array17[WNDRET_BOX_RIGHT] - 100, num44, 4);
+						g.DrawString(LF("10,,+1"), JString.ValueOf(building.GetTotalSatisfaction()), wret[WNDRET_BOX_RIGHT] - 100, y, 4);
 						if (building.mood_ == 0)
 						{
-							g.DrawString(LF("10,,+1"), "--", array17[WNDRET_BOX_RIGHT] - 65, num44, 4);
+							g.DrawString(LF("10,,+1"), "--", wret[WNDRET_BOX_RIGHT] - 65, y, 4);
 						}
 						else
 						{
-							apdat_.DrawNumImage(g, AppData.RESCOM_SEB_NUM21, JString.ValueOf(building.mood_), array17[WNDRET_BOX_RIGHT] - 65, num44, 0, 4);
+							apdat_.DrawNumImage(g, AppData.RESCOM_SEB_NUM21, JString.ValueOf(building.mood_), wret[WNDRET_BOX_RIGHT] - 65, y, 0, 4);
 						}
 						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-						g.DrawString(LF("10,,+1"), YEN("円", (long)building.GetTotalEarnings()), array17[WNDRET_BOX_RIGHT] - 10, num44, 4);
+						g.DrawString(LF("10,,+1"), YEN("円", (long)building.GetTotalEarnings()), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
 					}
 					else
 					{
 						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-						g.DrawString(LF("10,,+1"), LT("<0>人", (long)building.GetVisitorRecordNum()), array17[WNDRET_BOX_RIGHT] - 90, num44, 4);
+						g.DrawString(LF("10,,+1"), LT("<0>人", (long)building.GetVisitorRecordNum()), wret[WNDRET_BOX_RIGHT] - 90, y, 4);
 						if (building.lastMonthProfit_ < 0)
 						{
 							g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
 						}
-						g.DrawString(LF("10,,+1"), YEN("円", (long)building.lastMonthProfit_), array17[WNDRET_BOX_RIGHT] - 10, num44, 4);
+						g.DrawString(LF("10,,+1"), YEN("円", (long)building.lastMonthProfit_), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
 					}
 					if (select_ == num45 && apdat_.IsTopForm(this))
 					{
-						apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_R].Draw(g, num43 - 10, num44 + 6, apdat_.resCom_.img, -1);
+						apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_R].Draw(g, left - 10, y + 6, apdat_.resCom_.img, -1);
 					}
-					num44 += 16;
+					y += 16;
 				}
-				num44 = GetBoxFooterY(array17[WNDRET_BOX_BOTTOM]);
+				y = GetBoxFooterY(wret[WNDRET_BOX_BOTTOM]);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 				if (chipModel_ != null)
 				{
-					g.DrawString("決定キーでその施設へ移動します", 120f, num44, 2);
+					g.DrawString("決定キーでその施設へ移動します", 120f, y, 2);
 				}
 				else
 				{
 					Building building2 = (Building)ary1_.ElementAt(select_);
 					data.ChipModel chipModel3 = building2.GetModel(true);
-					g.DrawString(chipModel3.name_, num43, num44);
+					g.DrawString(chipModel3.name_, left, y);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LT("住所(<0>,<1>)", building2.xi_ + "\t" + building2.yi_), array17[WNDRET_BOX_RIGHT] - 10, num44, 4);
+					g.DrawString(LT("住所(<0>,<1>)", building2.xi_ + "\t" + building2.yi_), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
 				}
 			}
 			else if (type_ == TYPE_LODGING_GROUP_LIST)
 			{
-				int num46 = WNDFLAG_BOX;
-				int[] array18 = DrawWindow(g, AppData.WINDOW34_WIDTH, AppData.WINDOW34_HEIGHT, "宿泊客の一覧", 8, 24, 21, 80, num46);
-				int num47 = array18[WNDRET_BOX_LEFT] + 10;
-				int num48 = GetBoxHeaderY(array18[WNDRET_BOX_TOP]);
-				DrawScroll(g, array18, list1_.Length, SHOW_LODGING_H, 0, 131072);
+				int wndFlag = WNDFLAG_BOX;
+				int[] wret = DrawWindow(g, AppData.WINDOW34_WIDTH, AppData.WINDOW34_HEIGHT, "宿泊客の一覧", 8, 24, 21, 80, wndFlag);
+				int left = wret[WNDRET_BOX_LEFT] + 10;
+				int y = GetBoxHeaderY(wret[WNDRET_BOX_TOP]);
+				DrawScroll(g, wret, list1_.Length, SHOW_LODGING_H, 0, 131072);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("名前", array18[WNDRET_BOX_LEFT] + 10 + 30, num48);
-				apdat_.resCom_.DrawSeb(g, array18[WNDRET_BOX_RIGHT] - 50 - 24, num48 - 1, AppData.RESCOM_SEB_POPULARITY);
-				g.DrawString("人数", array18[WNDRET_BOX_RIGHT] - 10, num48, 4);
-				num48 = array18[WNDRET_BOX_TOP] + 7;
+				g.DrawString("名前", wret[WNDRET_BOX_LEFT] + 10 + 30, y);
+				apdat_.resCom_.DrawSeb(g, wret[WNDRET_BOX_RIGHT] - 50 - 24, y - 1, AppData.RESCOM_SEB_POPULARITY);
+				g.DrawString("人数", wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+				y = wret[WNDRET_BOX_TOP] + 7;
 				for (int i = 0; i < SHOW_LODGING_H; i++)
 				{
 					int num49 = scrollValue_ + i;
@@ -744,45 +744,45 @@ namespace form
 					if (select_ == num49)
 					{
 						g.SetColor(Graphics.GetColorOfRGB(200, 200, 255));
-						g.FillRect(num47 - 1, num48 - 1, array18[WNDRET_BOX_RIGHT] - 10 - num47 + 1, 14f);
+						g.FillRect(left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14f);
 					}
-					GameView.AddTouch(g, 11, num47 - 1, num48 - 1, array18[WNDRET_BOX_RIGHT] - 10 - num47 + 1, 14, 131072 | num49);
-					apdat_.DrawHuman(g, num47 + 8, num48 + 12, AppData.RESBODY_BUSTUP, 0, Human.TYPE_CUSTOMER, character, 0);
+					GameView.AddTouch(g, 11, left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14, 131072 | num49);
+					apdat_.DrawHuman(g, left + 8, y + 12, AppData.RESBODY_BUSTUP, 0, Human.TYPE_CUSTOMER, character, 0);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(character.name_, num47 + 30, num48);
+					g.DrawString(character.name_, left + 30, y);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LT("<0>人", (long)list2_[num49]), array18[WNDRET_BOX_RIGHT] - 10, num48, 4);
-					apdat_.DrawNumImage(g, AppData.RESCOM_SEB_NUM10, JString.ValueOf(character.popularity_), array18[WNDRET_BOX_RIGHT] - 50, num48, 0, 4);
+					g.DrawString(LT("<0>人", (long)list2_[num49]), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+					apdat_.DrawNumImage(g, AppData.RESCOM_SEB_NUM10, JString.ValueOf(character.popularity_), wret[WNDRET_BOX_RIGHT] - 50, y, 0, 4);
 					if (select_ == num49)
 					{
-						apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_R].Draw(g, num47 - 10, num48 + 6, apdat_.resCom_.img, -1);
+						apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_R].Draw(g, left - 10, y + 6, apdat_.resCom_.img, -1);
 					}
-					num48 += 16;
+					y += 16;
 				}
-				num48 = GetBoxFooterY(array18[WNDRET_BOX_BOTTOM]);
+				y = GetBoxFooterY(wret[WNDRET_BOX_BOTTOM]);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("合計", num47, num48);
+				g.DrawString("合計", left, y);
 				int all = 0;
 				for (int alz = 0; alz < list1_.Length; alz++)
 				{
 					all += list2_[alz];
 				}
 				g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString(LT("<0>種類", (long)list1_.Length), num47 + 65, num48, 4);
-				g.DrawString(LT("", (long)all), array18[WNDRET_BOX_RIGHT] - 10, num48, 4);
+				g.DrawString(LT("<0>種類", (long)list1_.Length), left + 65, y, 4);
+				g.DrawString(LT("", (long)all), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
 			}
 			else if (type_ == TYPE_LODGING_LIST)
 			{
-				int num50 = WNDFLAG_BOX;
-				int[] array19 = DrawWindow(g, AppData.WINDOW34_WIDTH, AppData.WINDOW34_HEIGHT, chara_.name_ + LT("一覧"), 8, 24, 21, 80, num50);
-				int num51 = array19[WNDRET_BOX_LEFT] + 10;
-				int num52 = GetBoxHeaderY(array19[WNDRET_BOX_TOP]);
-				DrawScroll(g, array19, list1_.Length, SHOW_LODGING_H, 0, 131072);
+				int wndFlag = WNDFLAG_BOX;
+				int[] wret = DrawWindow(g, AppData.WINDOW34_WIDTH, AppData.WINDOW34_HEIGHT, chara_.name_ + LT("一覧"), 8, 24, 21, 80, wndFlag);
+				int left = wret[WNDRET_BOX_LEFT] + 10;
+				int y = GetBoxHeaderY(wret[WNDRET_BOX_TOP]);
+				DrawScroll(g, wret, list1_.Length, SHOW_LODGING_H, 0, 131072);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("部屋", array19[WNDRET_BOX_LEFT] + 10, num52);
-				g.DrawString("滞在", array19[WNDRET_BOX_RIGHT] - 75, num52, 4);
-				g.DrawString("所持金", array19[WNDRET_BOX_RIGHT] - 10, num52, 4);
-				num52 = array19[WNDRET_BOX_TOP] + 7;
+				g.DrawString("部屋", wret[WNDRET_BOX_LEFT] + 10, y);
+				g.DrawString("滞在", wret[WNDRET_BOX_RIGHT] - 75, y, 4);
+				g.DrawString("所持金", wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+				y = wret[WNDRET_BOX_TOP] + 7;
 				for (int i = 0; i < SHOW_LODGING_H; i++)
 				{
 					int num53 = scrollValue_ + i;
@@ -794,37 +794,37 @@ namespace form
 					if (select_ == num53)
 					{
 						g.SetColor(Graphics.GetColorOfRGB(200, 200, 255));
-						g.FillRect(num51 - 1, num52 - 1, array19[WNDRET_BOX_RIGHT] - 10 - num51 + 1, 14f);
+						g.FillRect(left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14f);
 					}
-					GameView.AddTouch(g, 11, num51 - 1, num52 - 1, array19[WNDRET_BOX_RIGHT] - 10 - num51 + 1, 14, 131072 | num53);
+					GameView.AddTouch(g, 11, left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14, 131072 | num53);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
 					if (human.home_ != null)
 					{
-						g.DrawString(human.home_.name_, num51, num52);
+						g.DrawString(human.home_.name_, left, y);
 					}
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LT("<0>日目", (long)human.lodgingDaysMax_), array19[WNDRET_BOX_RIGHT] - 75, num52, 4);
-					g.DrawString(YEN("円", (long)human.money_), array19[WNDRET_BOX_RIGHT] - 10, num52, 4);
+					g.DrawString(LT("<0>日目", (long)human.lodgingDaysMax_), wret[WNDRET_BOX_RIGHT] - 75, y, 4);
+					g.DrawString(YEN("円", (long)human.money_), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
 					if (select_ == num53)
 					{
-						apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_R].Draw(g, num51 - 10, num52 + 6, apdat_.resCom_.img, -1);
+						apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_R].Draw(g, left - 10, y + 6, apdat_.resCom_.img, -1);
 					}
-					num52 += 16;
+					y += 16;
 				}
-				num52 = GetBoxFooterY(array19[WNDRET_BOX_BOTTOM]);
+				y = GetBoxFooterY(wret[WNDRET_BOX_BOTTOM]);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("決定キーでその人を追跡します", 120f, num52, 2);
+				g.DrawString("決定キーでその人を追跡します", 120f, y, 2);
 			}
 			else if (type_ == TYPE_MOOD_TOP10)
 			{
-				int num54 = WNDFLAG_BOX;
-				int[] array20 = DrawWindow(g, AppData.WINDOW35_WIDTH, AppData.WINDOW35_HEIGHT, "景色ﾗﾝｷﾝｸﾞ", 8, 24, 21, 80, num54);
-				int num55 = array20[WNDRET_BOX_LEFT] + 10;
-				int num56 = GetBoxHeaderY(array20[WNDRET_BOX_TOP]);
-				DrawScroll(g, array20, list1_.Length, SHOW_MOOD10_H, 0, 131072);
+				int wndFlag = WNDFLAG_BOX;
+				int[] wret = DrawWindow(g, AppData.WINDOW35_WIDTH, AppData.WINDOW35_HEIGHT, "景色ﾗﾝｷﾝｸﾞ", 8, 24, 21, 80, wndFlag);
+				int left = wret[WNDRET_BOX_LEFT] + 10;
+				int y = GetBoxHeaderY(wret[WNDRET_BOX_TOP]);
+				DrawScroll(g, wret, list1_.Length, SHOW_MOOD10_H, 0, 131072);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("施設の景色TOP10", 120f, num56, 2);
-				num56 = array20[WNDRET_BOX_TOP] + 7;
+				g.DrawString("施設の景色TOP10", 120f, y, 2);
+				y = wret[WNDRET_BOX_TOP] + 7;
 				for (int i = 0; i < SHOW_MOOD10_H; i++)
 				{
 					int num57 = scrollValue_ + i;
@@ -841,41 +841,41 @@ namespace form
 					if (select_ == num57)
 					{
 						g.SetColor(Graphics.GetColorOfRGB(200, 200, 255));
-						g.FillRect(num55 - 1, num56 - 1, array20[WNDRET_BOX_RIGHT] - 10 - num55 + 1, 14f);
+						g.FillRect(left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14f);
 					}
-					GameView.AddTouch(g, 11, num55 - 1, num56 - 1, array20[WNDRET_BOX_RIGHT] - 10 - num55 + 1, 14, 131072 | num57);
+					GameView.AddTouch(g, 11, left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14, 131072 | num57);
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					g.DrawString(LT("<0>位", (long)(num57 + 1)), num55, num56);
+					g.DrawString(LT("<0>位", (long)(num57 + 1)), left, y);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(text5, num55 + 24, num56);
+					g.DrawString(text5, left + 24, y);
 					if (building3.mood_ == 0)
 					{
-						g.DrawString("--", array20[WNDRET_BOX_RIGHT] - 10, num56, 4);
+						g.DrawString("--", wret[WNDRET_BOX_RIGHT] - 10, y, 4);
 					}
 					else
 					{
-						apdat_.DrawNumImage(g, AppData.RESCOM_SEB_NUM21, JString.ValueOf(building3.mood_), array20[WNDRET_BOX_RIGHT] - 10, num56, 0, 4);
+						apdat_.DrawNumImage(g, AppData.RESCOM_SEB_NUM21, JString.ValueOf(building3.mood_), wret[WNDRET_BOX_RIGHT] - 10, y, 0, 4);
 					}
 					if (select_ == num57)
 					{
-						apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_R].Draw(g, num55 - 10, num56 + 6, apdat_.resCom_.img, -1);
+						apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_R].Draw(g, left - 10, y + 6, apdat_.resCom_.img, -1);
 					}
-					num56 += 16;
+					y += 16;
 				}
-				num56 = GetBoxFooterY(array20[WNDRET_BOX_BOTTOM]);
+				y = GetBoxFooterY(wret[WNDRET_BOX_BOTTOM]);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("決定キーでその施設へ移動します", 120f, num56, 2);
+				g.DrawString("決定キーでその施設へ移動します", 120f, y, 2);
 			}
 			else if (type_ == TYPE_DICTIONARY)
 			{
-				int num58 = WNDFLAG_BOX;
+				int wndFlag = WNDFLAG_BOX;
 				if (list1_.Length > 1)
 				{
-					num58 |= WNDFLAG_LEFT_ARW | WNDFLAG_RIGHT_ARW;
+					wndFlag |= WNDFLAG_LEFT_ARW | WNDFLAG_RIGHT_ARW;
 				}
-				int[] array21 = DrawWindow(g, AppData.WINDOW36_WIDTH, AppData.WINDOW36_HEIGHT, LT("相性辞典 ") + " " + (page_ + 1) + "/" + list1_.Length, 8, 24, 21, 80, num58);
-				int num59 = array21[WNDRET_BOX_LEFT] + 10;
-				int num60 = GetBoxHeaderY(array21[WNDRET_BOX_TOP]);
+				int[] wret = DrawWindow(g, AppData.WINDOW36_WIDTH, AppData.WINDOW36_HEIGHT, LT("相性辞典 ") + " " + (page_ + 1) + "/" + list1_.Length, 8, 24, 21, 80, wndFlag);
+				int left = wret[WNDRET_BOX_LEFT] + 10;
+				int y = GetBoxHeaderY(wret[WNDRET_BOX_TOP]);
 				data.CombinationData combinationData = apdat_.combinationData_[list1_[page_]];
 				string text6 = combinationData.GetFacilityName();
 				for (int j = 0; j < combinationData.aroundFacility_.Length; j++)
@@ -883,16 +883,16 @@ namespace form
 					text6 = text6 + LT(" と ") + apdat_.chipModels_[combinationData.aroundFacility_[j]].name_;
 				}
 				g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString(text6, 120f, num60, 2);
+				g.DrawString(text6, 120f, y, 2);
 				if (combinationData.new_)
 				{
-					apdat_.resCom_.DrawSeb(g, array21[WNDRET_BOX_LEFT] + 10, array21[WNDRET_BOX_TOP] + 5, AppData.RESCOM_SEB_NEW);
+					apdat_.resCom_.DrawSeb(g, wret[WNDRET_BOX_LEFT] + 10, wret[WNDRET_BOX_TOP] + 5, AppData.RESCOM_SEB_NEW);
 				}
-				num60 = array21[WNDRET_BOX_TOP] + 7;
+				y = wret[WNDRET_BOX_TOP] + 7;
 				int num61 = 1 + combinationData.aroundFacility_.Length;
 				for (int i = 0; i < num61; i++)
 				{
-					int[] array22 = apdat_.GetEvenlyDivisionArea(array21[WNDRET_BOX_LEFT] + 10, array21[WNDRET_BOX_RIGHT] - 10, 10, i, num61);
+					int[] array22 = apdat_.GetEvenlyDivisionArea(wret[WNDRET_BOX_LEFT] + 10, wret[WNDRET_BOX_RIGHT] - 10, 10, i, num61);
 					int num62 = -1;
 					if (value1_ != -1)
 					{
@@ -902,23 +902,23 @@ namespace form
 					{
 						num62 = combinationData.aroundFacility_[i - 1];
 					}
-					g.SetClip(array22[0], num60, array22[1] - array22[0], 60f);
+					g.SetClip(array22[0], y, array22[1] - array22[0], 60f);
 					if (num62 == -1)
 					{
 						g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-						g.DrawString("または", array22[0] + (array22[1] - array22[0]) / 2, num60 + 60 - Map.SIZE_H, 2);
+						g.DrawString("または", array22[0] + (array22[1] - array22[0]) / 2, y + 60 - Map.SIZE_H, 2);
 					}
 					else
 					{
-						apdat_.DrawChipModel(g, apdat_.chipModels_[num62], array22[0] + (array22[1] - array22[0]) / 2 - Map.STEP_X, num60 + 60 - Map.SIZE_H, false);
+						apdat_.DrawChipModel(g, apdat_.chipModels_[num62], array22[0] + (array22[1] - array22[0]) / 2 - Map.STEP_X, y + 60 - Map.SIZE_H, false);
 					}
 					g.ClearClip();
 				}
-				num60 = array21[WNDRET_BOX_BOTTOM] - 20;
+				y = wret[WNDRET_BOX_BOTTOM] - 20;
 				string text7 = "<co=3c64c8>" + combinationData.GetEffectRange() + "</co> " + combinationData.explain_;
 				g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString2(text7, 120f, num60, 2);
-				num60 = GetBoxFooterY(array21[WNDRET_BOX_BOTTOM]);
+				g.DrawString2(text7, 120f, y, 2);
+				y = GetBoxFooterY(wret[WNDRET_BOX_BOTTOM]);
 				bool flag = false;
 				for (int k = 0; k < combinationData.facilities_.Length; k++)
 				{
@@ -934,7 +934,7 @@ namespace form
 				if (!flag)
 				{
 					g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
-					g.DrawString("まだ作れません", 120f, num60, 2);
+					g.DrawString("まだ作れません", 120f, y, 2);
 				}
 				else
 				{
@@ -942,11 +942,11 @@ namespace form
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 					if (num61 <= 0)
 					{
-						g.DrawString("旅館内に存在していません", 120f, num60, 2);
+						g.DrawString("旅館内に存在していません", 120f, y, 2);
 					}
 					else
 					{
-						g.DrawString(LT("", (long)num61), 120f, num60, 2);
+						g.DrawString(LT("", (long)num61), 120f, y, 2);
 					}
 				}
 				list2_[combinationData.id_]++;

@@ -259,11 +259,11 @@ public partial class SubForm : MyFormBase {
 		} else if (type_ == TYPE_PURCHASE) {
 			ary1_ = new java.util.Vector();
 			for (int i = 0; i < apdat_.itemData_.Length; ++i) {
-				var ila = apdat_.itemData_[i];
-				if (ila == null) continue;
-				if (!ila.CheckCategory(CategoryData.FLAG_SALE)) continue;
-				if (ila.state_ != ItemData.STATE_FINDED) continue;
-				if (ila.saleNum_ == 0) continue;
+				var item = apdat_.itemData_[i];
+				if (item == null) continue;
+				if (!item.CheckCategory(CategoryData.FLAG_SALE)) continue;
+				if (item.state_ != ItemData.STATE_FINDED) continue;
+				if (item.saleNum_ == 0) continue;
 				ary1_.AddElement(new java.lang.JInteger(i));
 			}
 			list2_ = new int[apdat_.itemData_.Length];

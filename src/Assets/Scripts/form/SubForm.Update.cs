@@ -822,17 +822,17 @@ namespace form {
 						return Push(MakeDialog("この施設の組み合わせは\n一つも見つかっていません"));
 					}
 					data.CombinationData data2 = apdat_.combinationData_[((java.lang.JInteger)v.FirstElement()).IntValue()];
-					int aaa = 0;
+					int facilityIndex = 0;
 					for (int d=0; d<data2.facilities_.Length; d++) {
 						if (data2.facilities_[d] == chipModel_.id_) {
-							aaa = d;
+							facilityIndex = d;
 							break;
 						}
 					}
 					
 					SubForm sf = new SubForm(TYPE_DICTIONARY);
 					sf.list1_ = apdat_.IntegerVectorToIntAry(v);
-					sf.value1_ = aaa;
+					sf.value1_ = facilityIndex;
 					Push(sf);
 				}
 			}

@@ -331,17 +331,17 @@ namespace form
           ScrollControl(2, 1);
           if (canvas_.CheckKeyPulse(PAD_ENTER))
           {
-            int cwc = 0;
+            int conqueredCount = 0;
             for (int i = 0; i < apdat_.guideBookData_.Length; ++i)
               if (apdat_.guideBookData_[i].acquiredTrophy_ || apdat_.guideBookData_[i].ranking_ == 1)
-                ++ cwc;
+                ++ conqueredCount;
             if (guideBook_.ranking_ == 1 && !guideBook_.acquiredTrophy_)
             {
               SubForm form = new SubForm(TYPE_PRIZE);
               form.qlist1_ = qlist1_;
               form.guideBook_ = guideBook_;
               Push(form);
-              if (cwc == apdat_.guideBookData_.Length)
+              if (conqueredCount == apdat_.guideBookData_.Length)
               {
                 if (apdat_.chipModels_[AppData.CHIP_LBATH_MALE].state_ == ChipModel.STATE_UNFINDED)
                   apdat_.ExecEvent(AppData.EVENT_GUIDEBOOK_CONQUEST1, null, null);
@@ -366,7 +366,7 @@ namespace form
             if (!guideBook_.Check(GuideBookData.FLAG_SPECIAL))
             {
               Push (MakeWait(10));
-              if (cwc >= apdat_.guideBookData_.Length)
+              if (conqueredCount >= apdat_.guideBookData_.Length)
                 apdat_.ExecEvent(AppData.EVENT_GUIDEBOOK_ENTRY2, null, null);
               else
                 apdat_.ExecEvent(AppData.EVENT_GUIDEBOOK_ENTRY, null, null);

@@ -143,12 +143,12 @@ namespace form
             this.canvas_.SetLinearFilterEnable(application.GetWidth() <= 480 || application.GetHeight() <= 480);
             if (Config.TRIAL_VERSION && GameDefines.ADMOB_ENABLE)
             {
-                int num13 = this.app_.GetOrientation();
+                int orientation = this.app_.GetOrientation();
                 if (this.app_.GetWidth() > this.app_.GetHeight())
                 {
-                    num13 = (num13 + 1) % 4;
+                    orientation = (orientation + 1) % 4;
                 }
-                this.apdat_.sysSave_.ints[AppData.SYSSAVEI_SCREEN_ORIENTATION] = num13;
+                this.apdat_.sysSave_.ints[AppData.SYSSAVEI_SCREEN_ORIENTATION] = orientation;
             }
             return true;
         }
@@ -238,14 +238,14 @@ namespace form
             else if (this.state_ == STATE_SAVESLOT)
             {
                 this.apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_L].Frame();
-                int num = 2;
+                int slotCount = 2;
                 if (this.canvas_.CheckKeyRepeat(0x10000))
                 {
-                    this.selectSave_ = ((this.selectSave_ - 1) + num) % num;
+                    this.selectSave_ = ((this.selectSave_ - 1) + slotCount) % slotCount;
                 }
                 if (this.canvas_.CheckKeyRepeat(0x40000))
                 {
-                    this.selectSave_ = ((this.selectSave_ + 1) + num) % num;
+                    this.selectSave_ = ((this.selectSave_ + 1) + slotCount) % slotCount;
                 }
                 if (this.canvas_.CheckKeyRepeat(0x20000))
                 {
@@ -485,46 +485,46 @@ namespace form
                         GameView.AddTouch(g, 1, 0x22 - (((this.frame_ % 20) / 5) * 1), 0x36, this.apdat_.resCom_.seb[AppData.RESCOM_SEB_BARW], 3, GameView.KEYID_LEFT);
                         GameView.AddTouch(g, 1, 0xcb + (((this.frame_ % 20) / 5) * 1), 0x36, this.apdat_.resCom_.seb[AppData.RESCOM_SEB_BARW], 1, GameView.KEYID_RIGHT);
                     }
-                    int num16 = y + 0x4a + 6;
+                    int boxY = y + 0x4a + 6;
                     g.SetColor(60, 100, 200);
-                    this.apdat_.DrawHuman(g, 0x30, num16 + 14, AppData.RESBODY_WALK_R, 0, game.Human.TYPE_CUSTOMER, this.apdat_.characters_[AppData.CHARA_WAITRESS]);
-                    this.apdat_.DrawResident(g, 0xc0, num16 + 14, AppData.RESRESIDENT_SEB_TALK, 0, this.apdat_.characters_[AppData.CHARA_MINAKO].talk_);
-                    int num19 = 0x1d;
-                    int num20 = 0xb5;
-                    int num21 = 0x29;
-                    num16 += 4;
+                    this.apdat_.DrawHuman(g, 0x30, boxY + 14, AppData.RESBODY_WALK_R, 0, game.Human.TYPE_CUSTOMER, this.apdat_.characters_[AppData.CHARA_WAITRESS]);
+                    this.apdat_.DrawResident(g, 0xc0, boxY + 14, AppData.RESRESIDENT_SEB_TALK, 0, this.apdat_.characters_[AppData.CHARA_MINAKO].talk_);
+                    int boxX = 0x1d;
+                    int boxWidth = 0xb5;
+                    int boxHeight = 0x29;
+                    boxY += 4;
                     for (int j = 0; j < 2; j++)
                     {
-                        this.apdat_.DrawBox(g, num19, num16, num19 + num20, num16 + num21);
-                        int num17 = this.apdat_.sysSave_.ints[((j != 0) ? AppData.SYSSAVEI_SAVE1_DATE : AppData.SYSSAVEI_AUTO1_DATE) + this.selectSave_];
-                        if ((num17 == -1) && (j == 0))
+                        this.apdat_.DrawBox(g, boxX, boxY, boxX + boxWidth, boxY + boxHeight);
+                        int date = this.apdat_.sysSave_.ints[((j != 0) ? AppData.SYSSAVEI_SAVE1_DATE : AppData.SYSSAVEI_AUTO1_DATE) + this.selectSave_];
+                        if ((date == -1) && (j == 0))
                         {
-                            this.apdat_.resCom_.DrawSeb(g, (float)(num19 + 10), (float)(num16 + 15), AppData.RESCOM_SEB_SAVELOAD, 1);
+                            this.apdat_.resCom_.DrawSeb(g, (float)(boxX + 10), (float)(boxY + 15), AppData.RESCOM_SEB_SAVELOAD, 1);
                             g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-                            g.DrawString("中断データなし", (float)((0x7 + num19) + (num20 / 2)), (float)(num16 + 15), 2);
+                            g.DrawString("中断データなし", (float)((0x7 + boxX) + (boxWidth / 2)), (float)(boxY + 15), 2);
                             g.SetRenderMode(1, 0x80);
                             g.SetColor(0, 0, 0);
-                            g.FillRect((float)num19, (float)num16, (float)num20, (float)num21);
+                            g.FillRect((float)boxX, (float)boxY, (float)boxWidth, (float)boxHeight);
                             g.SetRenderMode();
                             if ((this.selectSaveType_ == j) && this.apdat_.IsTopForm(this))
                             {
-                                this.apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_L].Draw(g, (float)((0x7 + num19) + (num20 - 40)), (float)(num16 + 0x15), this.apdat_.resCom_.img, -1);
+                                this.apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_L].Draw(g, (float)((0x7 + boxX) + (boxWidth - 40)), (float)(boxY + 0x15), this.apdat_.resCom_.img, -1);
                             }
                         }
-                        else if ((num17 == -1) && (j == 1))
+                        else if ((date == -1) && (j == 1))
                         {
                             if (this.selectSaveType_ == j)
                             {
                                 g.SetColor(Graphics.GetColorOfRGB(200, 200, 0xff));
-                                g.FillRect((int)(((0x7 + num19) + (num20 / 2)) - 36) - 5, num16 + 15 - 1, 82f, 14f);
+                                g.FillRect((int)(((0x7 + boxX) + (boxWidth / 2)) - 36) - 5, boxY + 15 - 1, 82f, 14f);
                             }
-                            GameView.AddTouch(g, 3, 0, num16 - 5, 240, num21 + 10, 131072 | j);
-                            this.apdat_.resCom_.DrawSeb(g, (float)(num19 + 10), (float)(num16 + 15), AppData.RESCOM_SEB_SAVELOAD, 0);
+                            GameView.AddTouch(g, 3, 0, boxY - 5, 240, boxHeight + 10, 131072 | j);
+                            this.apdat_.resCom_.DrawSeb(g, (float)(boxX + 10), (float)(boxY + 15), AppData.RESCOM_SEB_SAVELOAD, 0);
                             g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-                            g.DrawString("空きスロット", (float)((0x7 + num19) + (num20 / 2)), (float)(num16 + 15), 2);
+                            g.DrawString("空きスロット", (float)((0x7 + boxX) + (boxWidth / 2)), (float)(boxY + 15), 2);
                             if ((this.selectSaveType_ == j) && this.apdat_.IsTopForm(this))
                             {
-                                this.apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_L].Draw(g, (float)((0x7 + num19) + (num20 - 40)), (float)(num16 + 0x15), this.apdat_.resCom_.img, -1);
+                                this.apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_L].Draw(g, (float)((0x7 + boxX) + (boxWidth - 40)), (float)(boxY + 0x15), this.apdat_.resCom_.img, -1);
                             }
                         }
                         else
@@ -532,28 +532,28 @@ namespace form
                             if (this.selectSaveType_ == j)
                             {
                                 g.SetColor(Graphics.GetColorOfRGB(200, 200, 0xff));
-                                g.FillRect((int)(((0x7 + num19) + 90) - 42) - 5, num16 + 7 - 1, 94f, 14f);
+                                g.FillRect((int)(((0x7 + boxX) + 90) - 42) - 5, boxY + 7 - 1, 94f, 14f);
                             }
-                            GameView.AddTouch(g, 3, 0, num16 - 5, 240, num21 + 10, 131072 | j);
-                            this.apdat_.resCom_.DrawSeb(g, num19 + 10, num16 + 6, AppData.RESCOM_SEB_SAVELOAD, (j != 0) ? 0 : 1);
+                            GameView.AddTouch(g, 3, 0, boxY - 5, 240, boxHeight + 10, 131072 | j);
+                            this.apdat_.resCom_.DrawSeb(g, boxX + 10, boxY + 6, AppData.RESCOM_SEB_SAVELOAD, (j != 0) ? 0 : 1);
                             g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-                            g.DrawString(this.apdat_.sysSave_.strs[((j != 0) ? AppData.SYSSAVES_SAVE1_NAME : AppData.SYSSAVES_AUTO1_NAME) + this.selectSave_], (float)((0x7 + num19) + 90), (float)(num16 + 7), 2);
-                            int num22 = num17 / 0x2710;
-                            int num23 = (num17 % 0x2710) / 100;
-                            int num24 = num17 % 100;
+                            g.DrawString(this.apdat_.sysSave_.strs[((j != 0) ? AppData.SYSSAVES_SAVE1_NAME : AppData.SYSSAVES_AUTO1_NAME) + this.selectSave_], (float)((0x7 + boxX) + 90), (float)(boxY + 7), 2);
+                            int year = date / 0x2710;
+                            int month = (date % 0x2710) / 100;
+                            int week = date % 100;
                             g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-                            g.DrawString(this.LF("10,,+2"), LT("<0>年<1>月<2>週", StringUtil.FormatString(JString.ValueOf(num22 + 1), 2, ' ') + "\t" + StringUtil.FormatString(JString.ValueOf(num23 + 1), 2, ' ', false) + "\t" + JString.ValueOf(num24 + 1)), (float)((0x7 + num19) + 70 - 72), (float)(num16 + 0x18));
-                            g.DrawString(YEN("円", JLong.ParseLong(this.apdat_.sysSave_.strs[((j != 0) ? AppData.SYSSAVES_SAVE1_MONEY : AppData.SYSSAVES_AUTO1_MONEY) + this.selectSave_])), (float)(num19 + 0xac), (float)(num16 + 0x18), 4);
+                            g.DrawString(this.LF("10,,+2"), LT("<0>年<1>月<2>週", StringUtil.FormatString(JString.ValueOf(year + 1), 2, ' ') + "\t" + StringUtil.FormatString(JString.ValueOf(month + 1), 2, ' ', false) + "\t" + JString.ValueOf(week + 1)), (float)((0x7 + boxX) + 70 - 72), (float)(boxY + 0x18));
+                            g.DrawString(YEN("円", JLong.ParseLong(this.apdat_.sysSave_.strs[((j != 0) ? AppData.SYSSAVES_SAVE1_MONEY : AppData.SYSSAVES_AUTO1_MONEY) + this.selectSave_])), (float)(boxX + 0xac), (float)(boxY + 0x18), 4);
                             if ((this.selectSaveType_ == j) && this.apdat_.IsTopForm(this))
                             {
-                                this.apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_L].Draw(g, (float)((0x7 + num19) + 0x91), (float)(num16 + 12), this.apdat_.resCom_.img, -1);
+                                this.apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_L].Draw(g, (float)((0x7 + boxX) + 0x91), (float)(boxY + 12), this.apdat_.resCom_.img, -1);
                             }
                         }
-                        num16 += 0x2f;
+                        boxY += 0x2f;
                     }
-                    num16 -= 2;
+                    boxY -= 2;
                     g.SetColor(Graphics.GetColorOfRGB(0x7d, 0x9e, 0x74));
-                    g.DrawString("データを選択してください", 120f, (float)num16, 2);
+                    g.DrawString("データを選択してください", 120f, (float)boxY, 2);
                 }
             }
             if (Config.TRIAL_VERSION)

@@ -236,9 +236,9 @@ namespace surface {
 		}
 		
 		public int GetSideSoftWidth() {
-		    GamePad oushi = GamePad.GetInstance();
-            if (oushi.GetMode() == GamePad.MODE_OVERLAP) {
-				return (int)(82f * oushi.GetScaleRatio() / this.GetScaleRatio() + 0.01);
+		    GamePad pad = GamePad.GetInstance();
+            if (pad.GetMode() == GamePad.MODE_OVERLAP) {
+				return (int)(82f * pad.GetScaleRatio() / this.GetScaleRatio() + 0.01);
 			} else {
                 return 0;
             }
@@ -914,8 +914,8 @@ namespace surface {
 		protected override void OnTouchEvent(TouchEvent e) {
 			TouchComponent c = e.component;
 			if (formMan_.GetTopForm() is form.MyFormBase) {
-				form.MyFormBase mfb = (form.MyFormBase)formMan_.GetTopForm();
-				if (!mfb.OnTouchEvent(e)) {
+				form.MyFormBase topForm = (form.MyFormBase)formMan_.GetTopForm();
+				if (!topForm.OnTouchEvent(e)) {
 					return;
 				}
 			}
