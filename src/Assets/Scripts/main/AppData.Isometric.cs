@@ -1133,8 +1133,8 @@ public partial class AppData : bririlin.unity.ui.SaveRecorder
 	
 	public game.MapChip[] AdjustPreferenceChips(game.MapChip[] mapchips, game.Human human, bool includeConstruction)
 	{
-		int[] hlc = GetCellLocation((int)human.x_, (int)human.y_);
-		int[][][] nodeMap = map_.GetRouteMap(hlc[0], hlc[1]);
+		int[] cell = GetCellLocation((int)human.x_, (int)human.y_);
+		int[][][] nodeMap = map_.GetRouteMap(cell[0], cell[1]);
 		return AdjustPreferenceChips(mapchips, nodeMap, human.type_, includeConstruction);
 	}
 }

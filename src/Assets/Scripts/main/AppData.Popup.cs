@@ -30,23 +30,23 @@ public partial class AppData : bririlin.unity.ui.SaveRecorder
 		{
 			maximum = 0;
 		}
-		int num = y + value * h / (maximum + 1);
-		int num2 = largeChange * h / (maximum + 1);
-		if (num + num2 > y + h)
+		int barY = y + value * h / (maximum + 1);
+		int barHeight = largeChange * h / (maximum + 1);
+		if (barY + barHeight > y + h)
 		{
-			num2 = h - num;
+			barHeight = h - barY;
 		}
-		if (num2 <= 0)
+		if (barHeight <= 0)
 		{
 			return;
 		}
 		g.SetColor(Graphics.GetColorOfRGB(72, 33, 35));
-		g.FillRect((float)x, (float)num, (float)w, (float)num2);
+		g.FillRect((float)x, (float)barY, (float)w, (float)barHeight);
 		g.SetColor(Graphics.GetColorOfRGB(72, 33, 35));
-		g.FillRect((float)x, (float)num, 1f, 1f);
-		g.FillRect((float)(x + w - 1), (float)num, 1f, 1f);
-		g.FillRect((float)x, (float)(num + num2 - 1), 1f, 1f);
-		g.FillRect((float)(x + w - 1), (float)(num + num2 - 1), 1f, 1f);
+		g.FillRect((float)x, (float)barY, 1f, 1f);
+		g.FillRect((float)(x + w - 1), (float)barY, 1f, 1f);
+		g.FillRect((float)x, (float)(barY + barHeight - 1), 1f, 1f);
+		g.FillRect((float)(x + w - 1), (float)(barY + barHeight - 1), 1f, 1f);
 	}
 
 	public void DrawVerticalScroll2(Graphics g, int x, int y, int w, int h, int value, int maximum, int largeChange)
@@ -67,23 +67,23 @@ public partial class AppData : bririlin.unity.ui.SaveRecorder
 		{
 			maximum = 0;
 		}
-		int num = y + value * h / (maximum + 1);
-		int num2 = largeChange * h / (maximum + 1);
-		if (num + num2 > y + h)
+		int barY = y + value * h / (maximum + 1);
+		int barHeight = largeChange * h / (maximum + 1);
+		if (barY + barHeight > y + h)
 		{
-			num2 = h - num;
+			barHeight = h - barY;
 		}
-		if (num2 <= 0)
+		if (barHeight <= 0)
 		{
 			return;
 		}
 		g.SetColor(Graphics.GetColorOfRGB(243, 210, 114));
-		g.FillRect((float)x, (float)num, (float)w, (float)num2);
+		g.FillRect((float)x, (float)barY, (float)w, (float)barHeight);
 		g.SetColor(Graphics.GetColorOfRGB(202, 150, 66));
-		g.FillRect((float)x, (float)num, 1f, 1f);
-		g.FillRect((float)(x + w - 1), (float)num, 1f, 1f);
-		g.FillRect((float)x, (float)(num + num2 - 1), 1f, 1f);
-		g.FillRect((float)(x + w - 1), (float)(num + num2 - 1), 1f, 1f);
+		g.FillRect((float)x, (float)barY, 1f, 1f);
+		g.FillRect((float)(x + w - 1), (float)barY, 1f, 1f);
+		g.FillRect((float)x, (float)(barY + barHeight - 1), 1f, 1f);
+		g.FillRect((float)(x + w - 1), (float)(barY + barHeight - 1), 1f, 1f);
 	}
 
 	public void DrawHorizontallScroll(Graphics g, int x, int y, int w, int h, int value, int maximum, int largeChange)
@@ -102,23 +102,23 @@ public partial class AppData : bririlin.unity.ui.SaveRecorder
 		{
 			maximum = 0;
 		}
-		int num = x + value * w / (maximum + 1);
-		int num2 = largeChange * w / (maximum + 1);
-		if (num + num2 > x + w)
+		int barX = x + value * w / (maximum + 1);
+		int barWidth = largeChange * w / (maximum + 1);
+		if (barX + barWidth > x + w)
 		{
-			num2 = w - num;
+			barWidth = w - barX;
 		}
-		if (num2 <= 0)
+		if (barWidth <= 0)
 		{
 			return;
 		}
 		g.SetColor(Graphics.GetColorOfRGB(72, 33, 35));
-		g.FillRect((float)num, (float)y, (float)num2, (float)h);
+		g.FillRect((float)barX, (float)y, (float)barWidth, (float)h);
 		g.SetColor(Graphics.GetColorOfRGB(72, 33, 35));
-		g.FillRect((float)num, (float)y, 1f, 1f);
-		g.FillRect((float)num, (float)(y + h - 1), 1f, 1f);
-		g.FillRect((float)(num + num2 - 1), (float)y, 1f, 1f);
-		g.FillRect((float)(num + num2 - 1), (float)(y + h - 1), 1f, 1f);
+		g.FillRect((float)barX, (float)y, 1f, 1f);
+		g.FillRect((float)barX, (float)(y + h - 1), 1f, 1f);
+		g.FillRect((float)(barX + barWidth - 1), (float)y, 1f, 1f);
+		g.FillRect((float)(barX + barWidth - 1), (float)(y + h - 1), 1f, 1f);
 	}
 
 	public static int Random(int n)
@@ -401,43 +401,43 @@ public partial class AppData : bririlin.unity.ui.SaveRecorder
 	public void DrawNumImage(Graphics g, int seb, string header, long value, string footer, int x, int y, int padding, int anchor)
 	{
 		int[] sprite = resCom_.seb[seb].GetSprite(0, 0);
-		int num = sprite[4];
-		int num2 = sprite[5];
-		bool flag = value < 0;
+		int digitWidth = sprite[4];
+		int digitHeight = sprite[5];
+		bool negative = value < 0;
 		if (value < 0)
 		{
 			value *= -1L;
 		}
-		long num3 = 1L;
-		long num4 = 1L;
-		long num5 = value;
-		while (num5 / 10 > 0)
+		long digitCount = 1L;
+		long divisor = 1L;
+		long rest = value;
+		while (rest / 10 > 0)
 		{
-			num5 /= 10;
-			num4 *= 10;
-			num3++;
+			rest /= 10;
+			divisor *= 10;
+			digitCount++;
 		}
-		long num6 = num3 + StringEx.Length(header) + StringEx.Length(footer);
-		if (flag)
+		long totalWidth = digitCount + StringEx.Length(header) + StringEx.Length(footer);
+		if (negative)
 		{
-			num6++;
+			totalWidth++;
 		}
-		num6 = num6 * (num + padding) - padding;
+		totalWidth = totalWidth * (digitWidth + padding) - padding;
 		if ((anchor & 2) != 0)
 		{
-			x -= (int)num6 / 2;
+			x -= (int)totalWidth / 2;
 		}
 		else if ((anchor & 4) != 0)
 		{
-			x -= (int)num6;
+			x -= (int)totalWidth;
 		}
 		if ((anchor & 0x20) != 0)
 		{
-			y -= num2 / 2;
+			y -= digitHeight / 2;
 		}
 		else if ((anchor & 0x40) != 0)
 		{
-			y -= num2;
+			y -= digitHeight;
 		}
 		for (int i = 0; i < StringEx.Length(header); i++)
 		{
@@ -446,9 +446,9 @@ public partial class AppData : bririlin.unity.ui.SaveRecorder
 			{
 				resCom_.seb[seb].DrawFrame(g, (float)x, (float)y, resCom_.img, (int)(c - 48), -1);
 			}
-			x += num + padding;
+			x += digitWidth + padding;
 		}
-		if (flag)
+		if (negative)
 		{
 			if (45 < resCom_.seb[seb].GetMaxFrame())
 			{
@@ -461,15 +461,15 @@ public partial class AppData : bririlin.unity.ui.SaveRecorder
 				g.SetColor(Graphics.GetColorOfRGB(0, 0, 0));
 				g.DrawString("-", (float)x, (float)y);
 			}
-			x += num + padding;
+			x += digitWidth + padding;
 		}
-		num5 = value;
-		for (int j = 0; (long)j < num3; j++)
+		rest = value;
+		for (int j = 0; (long)j < digitCount; j++)
 		{
-			resCom_.seb[seb].DrawFrame(g, (float)x, (float)y, resCom_.img, (int)(num5 / num4), -1);
-			num5 %= num4;
-			num4 /= 10;
-			x += num + padding;
+			resCom_.seb[seb].DrawFrame(g, (float)x, (float)y, resCom_.img, (int)(rest / divisor), -1);
+			rest %= divisor;
+			divisor /= 10;
+			x += digitWidth + padding;
 		}
 		for (int k = 0; k < StringEx.Length(footer); k++)
 		{
@@ -478,7 +478,7 @@ public partial class AppData : bririlin.unity.ui.SaveRecorder
 			{
 				resCom_.seb[seb].DrawFrame(g, (float)x, (float)y, resCom_.img, (int)(c2 - 48), -1);
 			}
-			x += num + padding;
+			x += digitWidth + padding;
 		}
 	}
 
@@ -495,24 +495,24 @@ public partial class AppData : bririlin.unity.ui.SaveRecorder
 	public int DrawNumImage(Graphics g, int seb, string value, int x, int y, int padding, int anchor)
 	{
 		int[] sprite = resCom_.seb[seb].GetSprite(0, 0);
-		int num = sprite[4];
-		int num2 = sprite[5];
-		int num3 = StringEx.Length(value) * (num + padding) - padding;
+		int digitWidth = sprite[4];
+		int digitHeight = sprite[5];
+		int totalWidth = StringEx.Length(value) * (digitWidth + padding) - padding;
 		if ((anchor & 2) != 0)
 		{
-			x -= num3 / 2;
+			x -= totalWidth / 2;
 		}
 		else if ((anchor & 4) != 0)
 		{
-			x -= num3;
+			x -= totalWidth;
 		}
 		if ((anchor & 0x20) != 0)
 		{
-			y -= num2 / 2;
+			y -= digitHeight / 2;
 		}
 		else if ((anchor & 0x40) != 0)
 		{
-			y -= num2;
+			y -= digitHeight;
 		}
 		for (int i = 0; i < StringEx.Length(value); i++)
 		{
@@ -521,9 +521,9 @@ public partial class AppData : bririlin.unity.ui.SaveRecorder
 			{
 				resCom_.seb[seb].DrawFrame(g, (float)x, (float)y, resCom_.img, (int)(c - 48), -1);
 			}
-			x += num + padding;
+			x += digitWidth + padding;
 		}
-		return num3;
+		return totalWidth;
 	}
 
 	public SubForm ExecEvent(int id, string args, int[] argi)
