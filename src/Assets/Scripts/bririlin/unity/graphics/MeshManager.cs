@@ -365,31 +365,31 @@ namespace bririlin.unity.graphics
         }
         
         public void UpdateLayerMeshes() {
-            int num = int.MaxValue;
-            int num2 = int.MinValue;
+            int minLayer = int.MaxValue;
+            int maxLayer = int.MinValue;
             this.layerMeshesNum_ = 0;
             foreach (KeyValuePair<Material, MeshBuilder> current in this.sortedMeshList_)
             {
                 MeshBuilder value = current.Value;
                 foreach (MeshBuilder.Layer current2 in value.layers.Values)
                 {
-                    int num3 = 0;
+                    int indexCount = 0;
                     foreach (MeshBuilder.Group current3 in current2.groups)
                     {
-                        num3 += current3.indexCount;
+                        indexCount += current3.indexCount;
                     }
-                    if (num3 <= 0)
+                    if (indexCount <= 0)
                     {
                     }
                     else
                     {
-                        if (current2.layer < num)
+                        if (current2.layer < minLayer)
                         {
-                            num = current2.layer;
+                            minLayer = current2.layer;
                         }
-                        if (current2.layer > num2)
+                        if (current2.layer > maxLayer)
                         {
-                            num2 = current2.layer;
+                            maxLayer = current2.layer;
                         }
                         if (this.layerMeshesNum_ >= this.layerMeshes_.Count)
                         {
@@ -415,7 +415,7 @@ namespace bririlin.unity.graphics
                     }
                 }
             }
-            if (this.layerMeshesNum_ > 0 && num != num2)
+            if (this.layerMeshesNum_ > 0 && minLayer != maxLayer)
             {
                 this.QuickSort(this.layerMeshes_, 0, this.layerMeshesNum_ - 1);
             }
@@ -423,8 +423,8 @@ namespace bririlin.unity.graphics
         
         internal void EndAlterRender()
         {
-            int num = int.MaxValue;
-            int num2 = int.MinValue;
+            int minLayer = int.MaxValue;
+            int maxLayer = int.MinValue;
             this.AlterStaticMesh = false;
             this.layerMeshesNum_ = 0;
             foreach (KeyValuePair<Material, MeshBuilder> current in this.sortedMeshList_)
@@ -432,27 +432,27 @@ namespace bririlin.unity.graphics
                 MeshBuilder value = current.Value;
                 foreach (MeshBuilder.Layer current2 in value.layers.Values)
                 {
-                    int num3 = 0;
+                    int indexCount = 0;
                     foreach (MeshBuilder.Group current3 in current2.groups)
                     {
                         if (current3.change)
                         {
                             current3.UpdateRemoveMesh(this.meshRecordList_);
                         }
-                        num3 += current3.indexCount;
+                        indexCount += current3.indexCount;
                     }
-                    if (num3 <= 0)
+                    if (indexCount <= 0)
                     {
                     }
                     else
                     {
-                        if (current2.layer < num)
+                        if (current2.layer < minLayer)
                         {
-                            num = current2.layer;
+                            minLayer = current2.layer;
                         }
-                        if (current2.layer > num2)
+                        if (current2.layer > maxLayer)
                         {
-                            num2 = current2.layer;
+                            maxLayer = current2.layer;
                         }
                         if (this.layerMeshesNum_ >= this.layerMeshes_.Count)
                         {
@@ -478,7 +478,7 @@ namespace bririlin.unity.graphics
                     }
                 }
             }
-            if (this.layerMeshesNum_ > 0 && num != num2)
+            if (this.layerMeshesNum_ > 0 && minLayer != maxLayer)
             {
                 this.QuickSort(this.layerMeshes_, 0, this.layerMeshesNum_ - 1);
             }

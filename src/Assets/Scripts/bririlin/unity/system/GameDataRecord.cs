@@ -235,7 +235,7 @@ public class GameDataRecord{
 		return null;
 	}
 	public void Pack(OutputStream os){
-		BririlinBase khb = BririlinBase.GetInstance();
+		BririlinBase bririlinBase = BririlinBase.GetInstance();
 		StreamUtil.WriteInt(os, userId_.Get());
 		StreamUtil.WriteInt(os, friendId_.Get());
 		StreamUtil.WriteInt(os, number_.Get());
@@ -243,7 +243,7 @@ public class GameDataRecord{
 		for(int i = 0; i < dataSet_.Size(); i++){
 			Data data = (Data)dataSet_.ElementAt(i);
 			string name = SecureString.ToString(data.name_);
-			byte[] value = khb.ToDBValue("t_gamedata", name, SecureByteArray.ToArray(data.value_));
+			byte[] value = bririlinBase.ToDBValue("t_gamedata", name, SecureByteArray.ToArray(data.value_));
 			StreamUtil.WriteString(os, name);
 			StreamUtil.WriteInt(os, value != null ? value.Length : -1);
 			if(value != null){

@@ -1639,14 +1639,14 @@ namespace bririlin.unity.ui
 
 		internal Texture2D GetTexture2D()
 		{
-			Texture thiz = GetImage();
-			if (thiz == null)
+			Texture texture = GetImage();
+			if (texture == null)
 			{
 				return null;
 			}
-			else if (thiz is Texture2D)
+			else if (texture is Texture2D)
 			{
-				return (Texture2D) thiz;
+				return (Texture2D) texture;
 			}
 			else
 			{

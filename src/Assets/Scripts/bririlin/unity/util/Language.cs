@@ -761,9 +761,9 @@ namespace bririlin.unity.util
             JLocale jLocale = JLocale.GetDefault();
             if (UnityEngine.PlayerPrefs.HasKey("_language_pack"))
             {
-                string @string = UnityEngine.PlayerPrefs.GetString("_language_pack");
+                string savedPack = UnityEngine.PlayerPrefs.GetString("_language_pack");
                 bool flag = !langConfig_.switchable_;
-                if (!flag && UnityEngine.PlayerPrefs.GetInt("_language_pack_match", 0) == 0 && (@string.Length == 0 || @string.StartsWith("*")))
+                if (!flag && UnityEngine.PlayerPrefs.GetInt("_language_pack_match", 0) == 0 && (savedPack.Length == 0 || savedPack.StartsWith("*")))
                 {
                     flag = true;
                 }
@@ -775,7 +775,7 @@ namespace bririlin.unity.util
                 {
                     for (int m = 0; m < disableLangPackFiles_.Length; m++)
                     {
-                        if (disableLangPackFiles_[m][1] == @string)
+                        if (disableLangPackFiles_[m][1] == savedPack)
                         {
                             flag = true;
                         }
@@ -810,46 +810,46 @@ namespace bririlin.unity.util
                         country = "tw";
                     }
                 }
-                string[] array2 = null;
-                string[] array3 = null;
+                string[] exactMatch = null;
+                string[] languageMatch = null;
                 string[][] array4 = systemLangPackFiles_;
-                foreach (string[] array5 in array4)
+                foreach (string[] packFile in array4)
                 {
-                    string text = array5[2].ToLower();
-                    if (language + "-" + country == text)
+                    string packLocale = packFile[2].ToLower();
+                    if (language + "-" + country == packLocale)
                     {
-                        array2 = array5;
+                        exactMatch = packFile;
                     }
-                    if (language == text.Split('-')[0])
+                    if (language == packLocale.Split('-')[0])
                     {
-                        array3 = array5;
+                        languageMatch = packFile;
                     }
                 }
-                string[] array6 = array2 ?? array3;
-                UnityEngine.PlayerPrefs.SetInt("_language_pack_match", (array6 != null) ? 1 : 0);
-                if (array6 == null && systemLangPackFiles_.Length > 0)
+                string[] chosenPack = exactMatch ?? languageMatch;
+                UnityEngine.PlayerPrefs.SetInt("_language_pack_match", (chosenPack != null) ? 1 : 0);
+                if (chosenPack == null && systemLangPackFiles_.Length > 0)
                 {
-                    array6 = systemLangPackFiles_[0];
+                    chosenPack = systemLangPackFiles_[0];
                 }
-                if (array6 != null)
+                if (chosenPack != null)
                 {
-                    UnityEngine.PlayerPrefs.SetString("_language_pack", array6[1]);
+                    UnityEngine.PlayerPrefs.SetString("_language_pack", chosenPack[1]);
                 }
             }
-            byte[] array7 = Storage.Read(3, doUncompress: false, "language_pack_format.txt");
-            if (array7 != null)
+            byte[] formatData = Storage.Read(3, doUncompress: false, "language_pack_format.txt");
+            if (formatData != null)
             {
-                string[] array8 = StringUtil.GetString(array7).Replace("\r", string.Empty).Split('\n');
+                string[] lines = StringUtil.GetString(formatData).Replace("\r", string.Empty).Split('\n');
                 langPackFormats_ = new Dictionary<string, LangPackFormat>();
-                string[] array9 = array8;
+                string[] array9 = lines;
                 for (int i = 0; i < array9.Length; i++)
                 {
-                    string[] array10 = array9[i].Split(',');
-                    LangPackFormat langPackFormat = new LangPackFormat(array10[0], (char)int.Parse(array10[1]), (char)int.Parse(array10[2]));
+                    string[] fields = array9[i].Split(',');
+                    LangPackFormat langPackFormat = new LangPackFormat(fields[0], (char)int.Parse(fields[1]), (char)int.Parse(fields[2]));
                     langPackFormats_[langPackFormat.File.ToLower()] = langPackFormat;
                 }
-                string @string2 = UnityEngine.PlayerPrefs.GetString("_language_pack", null);
-                bool flag2 = SetLanguagePack(@string2, null, false);
+                string savedPack = UnityEngine.PlayerPrefs.GetString("_language_pack", null);
+                bool flag2 = SetLanguagePack(savedPack, null, false);
                 if (!flag2)
                 {
                     SetLanguagePack(null);

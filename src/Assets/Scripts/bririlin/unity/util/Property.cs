@@ -122,13 +122,13 @@ namespace bririlin.unity.util
 
 		public void Load(InputStream stream)
 		{
-			int num = StreamUtil.ReadInt(stream);
-			for (int i = 0; i < num; i++)
+			int count = StreamUtil.ReadInt(stream);
+			for (int i = 0; i < count; i++)
 			{
 				byte[] ids = null;
 				int type = StreamUtil.ReadInt(stream);
-				int num2 = StreamUtil.ReadInt(stream);
-				this.Read(stream, type, num2, ids);
+				int size = StreamUtil.ReadInt(stream);
+				this.Read(stream, type, size, ids);
 			}
 		}
 
@@ -152,8 +152,8 @@ namespace bririlin.unity.util
 
 		public void Load_iOS_OLD(InputStream stream)
 		{
-			int num = StreamUtil.ReadInt(stream);
-			for (int i = 0; i < num; i++)
+			int count = StreamUtil.ReadInt(stream);
+			for (int i = 0; i < count; i++)
 			{
 				if (stream.Available() <= 0)
 				{
@@ -161,8 +161,8 @@ namespace bririlin.unity.util
 				}
 				byte[] ids = null;
 				int type = StreamUtil.ReadInt(stream);
-				int num2 = StreamUtil.ReadInt(stream);
-				this.Read_iOS_OLD(stream, type, num2, ids);
+				int size = StreamUtil.ReadInt(stream);
+				this.Read_iOS_OLD(stream, type, size, ids);
 			}
 		}
 
