@@ -5,10 +5,10 @@ using Xunit;
 
 namespace Program.Tests
 {
-	// Job 14 from the game's start, in a process of its own (the store's restore runs once per start): what the store
+	// Store billing from the game's start, in a process of its own (the store's restore runs once per start): what the store
 	// holds is restored once the service has started and connected to the market server (the server stand-in serves no
 	// market sales: 404, which the restore takes as none), then provided.
-	public class StoreJobTests
+	public class StoreTests
 	{
 		[Fact]
 		public void HeldRemoveAdsIsRestoredAndProvidedAtStart()

@@ -6,7 +6,7 @@ namespace Program.Tests
 {
 	/// <summary>The map's and the guests' data in play, on a new game's map: what the build list offers and how a path is
 	/// laid, the way guests take when no path leads, whose rooms are held, a combination's affinity and the guests events bring.</summary>
-	public class MapGuestDataJobTests
+	public class MapGuestDataTests
 	{
 		const int OK = Canvas.KEY_OK, SOFT2 = 1 << 22;
 
@@ -21,9 +21,9 @@ namespace Program.Tests
 		static void InvestExplained(AppData app)
 		{
 			Before(app, AppData.INVEST_GREET_MONTH - 1, NOON);
-			TimeShopJobTests.CloseForms(app);
+			TimeShopTests.CloseForms(app);
 			Before(app, AppData.INVEST_GREET_MONTH, NOON);
-			TimeShopJobTests.CloseForms(app);	// its talks and the new facilities' and guests' screens
+			TimeShopTests.CloseForms(app);	// its talks and the new facilities' and guests' screens
 		}
 
 		static void Cursor(form.GameForm g, AppData app, int xi, int yi)
@@ -40,7 +40,7 @@ namespace Program.Tests
 		}
 
 		// The game's frames until a guest that f picks is there.
-		static game.Human Arrives(AppData app, System.Func<game.Human, bool> f) => FacilityJobTests.Arrives(app, f, 4000);
+		static game.Human Arrives(AppData app, System.Func<game.Human, bool> f) => FacilityTests.Arrives(app, f, 4000);
 
 		// A guest at home in the room.
 		static game.Human GuestAtHome(AppData app, game.Building room) =>
@@ -56,13 +56,13 @@ namespace Program.Tests
 			for (int i = 0; i < 4; i++)	// right along the rows to the third tab's first row
 				InProcessGame.Key(Canvas.KEY_RIGHT);
 			InProcessGame.Key(OK);
-			TimeShopJobTests.CloseForms(app);	// the first building's talk
+			TimeShopTests.CloseForms(app);	// the first building's talk
 			Cursor(g, app, 25, 26);
 			InProcessGame.Key(OK);
 			Assert.Equal(PINBALL, app.map_.mapchips_[26][25].GetModelId());
 			InProcessGame.Key(SOFT2);
 			long money = app.save_.lngs[AppData.SAVEL_MONEY];
-			FacilityJobTests.Build(g, app, AppData.CHIP_GATE_BOTTOM, 27, 27);
+			FacilityTests.Build(g, app, AppData.CHIP_GATE_BOTTOM, 27, 27);
 			Assert.Equal(form.SubForm.TYPE_DIALOG, ((form.SubForm)InProcessGame.Top()).type_);
 			Assert.Equal(AppData.CHIP_GROUND, app.map_.mapchips_[27][27].GetModelId());
 			Assert.Equal(money, app.save_.lngs[AppData.SAVEL_MONEY]);
@@ -77,7 +77,7 @@ namespace Program.Tests
 			BuildMenu();
 			InProcessGame.Key(OK);	// the environment tab's first row
 			Assert.Equal(form.GameForm.STATE_BUILD_ROAD, g.state_);
-			TimeShopJobTests.CloseForms(app);	// the first path's talk
+			TimeShopTests.CloseForms(app);	// the first path's talk
 			Cursor(g, app, 24, 25);
 			InProcessGame.Key(OK);
 			Cursor(g, app, 24, 30);
@@ -99,7 +99,7 @@ namespace Program.Tests
 		public void GuestLeavingARoomNoPathLeadsToKeepsToTheSidewalkOutsideTheFence()
 		{
 			AppData app = InProcessGame.NewGameOnMap();
-			FacilityJobTests.Build(app.frmGame_, app, ROOM, 25, 26);	// guests reach it, and leave it, by the forced route
+			FacilityTests.Build(app.frmGame_, app, ROOM, 25, 26);	// guests reach it, and leave it, by the forced route
 			InProcessGame.Key(SOFT2);
 			game.Human guest = GuestAtHome(app, app.map_.mapchips_[26][25].GetBuilding());
 			guest.lodgingDays_ = guest.lodgingDaysMax_;	// its stay is over
@@ -121,7 +121,7 @@ namespace Program.Tests
 		public void OrdinaryGuestsRoomIsNotHeldForItAtFourInTheMorning()
 		{
 			AppData app = InProcessGame.NewGameOnMap();
-			FacilityJobTests.Build(app.frmGame_, app, ROOM, ENTRANCE_X, ENTRANCE_Y - 1);
+			FacilityTests.Build(app.frmGame_, app, ROOM, ENTRANCE_X, ENTRANCE_Y - 1);
 			InProcessGame.Key(SOFT2);
 			game.Building room = app.map_.mapchips_[ENTRANCE_Y - 1][ENTRANCE_X].GetBuilding();
 			game.Human guest = GuestAtHome(app, room);
@@ -135,10 +135,10 @@ namespace Program.Tests
 		public void TubBesideTheMensBathRaisesTheBathsAffinityForMenByOneRank()
 		{
 			AppData app = InProcessGame.NewGameOnMap();
-			FacilityJobTests.Build(app.frmGame_, app, AppData.CHIP_BATH_MALE, 25, 26);
+			FacilityTests.Build(app.frmGame_, app, AppData.CHIP_BATH_MALE, 25, 26);
 			game.Building bath = app.map_.mapchips_[26][25].GetBuilding();
 			int men = bath.GetAffinityRank(0), women = bath.GetAffinityRank(1);
-			FacilityJobTests.Built(app.frmGame_, app, AppData.CHIP_BATHTUB, 26, 26);	// the bath's affinity counts what is built
+			FacilityTests.Built(app.frmGame_, app, AppData.CHIP_BATHTUB, 26, 26);	// the bath's affinity counts what is built
 			InProcessGame.Frames(2);
 			Assert.Equal(new[] { men + 1, women }, new[] { bath.GetAffinityRank(0), bath.GetAffinityRank(1) });
 		}
@@ -148,7 +148,7 @@ namespace Program.Tests
 		{
 			AppData app = InProcessGame.NewGameOnMap();
 			for (int x = ENTRANCE_X - 2; x <= ENTRANCE_X + 2; x++)	// a room for each first guest and two more
-				FacilityJobTests.Build(app.frmGame_, app, ROOM, x, ENTRANCE_Y - 1);
+				FacilityTests.Build(app.frmGame_, app, ROOM, x, ENTRANCE_Y - 1);
 			InProcessGame.Key(SOFT2);
 			InvestExplained(app);
 			System.Func<int, bool> found = c => c >= 8 && app.characters_[c].state_ == data.Character.STATE_FINDED;

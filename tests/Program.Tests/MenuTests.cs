@@ -13,7 +13,7 @@ using Xunit;
 namespace Program.Tests
 {
 	/// <summary>Info, system and debug menus, played in this process from the game's start through its own forms with the keys its touches press.</summary>
-	public class MenuJobTests
+	public class MenuTests
 	{
 		const int LEFT = 1 << 16, UP = 1 << 17, RIGHT = 1 << 18, DOWN = 1 << 19, OK = 1 << 20, SOFT2 = 1 << 22;
 

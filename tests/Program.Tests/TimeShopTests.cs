@@ -9,7 +9,7 @@ using Canvas = bririlin.unity.ui.Canvas;
 namespace Program.Tests
 {
 	/// <summary>Time, events and the trial end; guide book; invest; shop items — on a new game as the title starts it.</summary>
-	public class TimeShopJobTests
+	public class TimeShopTests
 	{
 		static AppData Game() => InProcessGame.NewGame();
 

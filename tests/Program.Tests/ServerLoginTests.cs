@@ -4,11 +4,11 @@ using Xunit;
 
 namespace Program.Tests
 {
-	public class ServerJobTests
+	public class ServerLoginTests
 	{
 		readonly GameServer.Server server_ = new GameServer.Server();
 
-		public ServerJobTests()
+		public ServerLoginTests()
 		{
 			server_.Start(0, 0);
 		}

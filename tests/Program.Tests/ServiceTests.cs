@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-	// The one in-process game of the job tests (a new game on the map), made this fixture's UI thread and app; no server.
+	// The one in-process game of the in-process tests (a new game on the map), made this fixture's UI thread and app; no server.
 	public class GameFixture : IDisposable
 	{
 		const BindingFlags ANY = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
@@ -64,11 +64,11 @@ namespace Program.Tests
 	}
 
 	[Collection("game")]
-	public class ServiceJobTests
+	public class ServiceTests
 	{
 		readonly GameFixture game_;
 
-		public ServiceJobTests(GameFixture game)
+		public ServiceTests(GameFixture game)
 		{
 			game_ = game;
 			game.Frames(0, () => true);
@@ -102,13 +102,13 @@ namespace Program.Tests
 {
 	// The support form (SpForm, shown with Config.DEBUG) over HTTP to the servers at Config's addresses.
 	[Collection("game")]
-	public class SupportJobTests : IDisposable
+	public class SupportTests : IDisposable
 	{
 		readonly GameFixture game_;
 		readonly bririlin.unity.form.FormManagerBase forms_ = bririlin.unity.form.FormManagerBase.GetInstance();
 		bririlin.unity.form.FormBase below_;
 
-		public SupportJobTests(GameFixture game)
+		public SupportTests(GameFixture game)
 		{
 			game_ = game;
 			game.Frames(0, () => true);

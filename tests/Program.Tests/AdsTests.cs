@@ -11,12 +11,12 @@ namespace Program.Tests
 	// The game started as the player starts it (main.Main on a GameObject) and taken to the title, whose update runs the
 	// remove-ads purchase (frmGame_.Purchase) while one is asked for. The tests play the login server's answers through the
 	// game's own NetReceiver handlers; with no dialog program in this process the game's dialogs answer "cancel".
-	public class AdsJobTests : IDisposable
+	public class AdsTests : IDisposable
 	{
 		static AppData game_;
 		readonly bool adOff_ = GameDefines.IsUseAdOff, login_ = GameDefines.loginFinish;
 
-		public AdsJobTests()
+		public AdsTests()
 		{
 			game_ = InProcessGame.Boot();
 		}

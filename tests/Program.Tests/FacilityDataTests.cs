@@ -5,7 +5,7 @@ namespace Program.Tests
 {
 	/// <summary>The facilities' data at work in play: construction, a bath's efficacies, the gardens' mood, the day's road
 	/// check and the bath salt, on a new game's map through the game's build mode, frames and forms.</summary>
-	public class FacilityDataJobTests
+	public class FacilityDataTests
 	{
 		static form.GameForm Start(out AppData app)
 		{
@@ -15,9 +15,9 @@ namespace Program.Tests
 
 		static void Frames(int n) => InProcessGame.Frames(n);
 
-		static void Build(form.GameForm g, AppData app, int model, int xi, int yi) => FacilityJobTests.Build(g, app, model, xi, yi);
+		static void Build(form.GameForm g, AppData app, int model, int xi, int yi) => FacilityTests.Build(g, app, model, xi, yi);
 
-		static game.Building Built(form.GameForm g, AppData app, int model, int xi, int yi) => FacilityJobTests.Built(g, app, model, xi, yi);
+		static game.Building Built(form.GameForm g, AppData app, int model, int xi, int yi) => FacilityTests.Built(g, app, model, xi, yi);
 
 		[Fact]
 		public void PlacedShopIsUnderConstructionForAFewSecondsThenDoneWithItsBalloon()

@@ -7,7 +7,7 @@ using Canvas = bririlin.unity.ui.Canvas;
 namespace Program.Tests
 {
 	/// <summary>The game data's guide books, shop restock, invests offered again and event talks, played on a new game's map.</summary>
-	public class EventBookDataJobTests
+	public class EventBookDataTests
 	{
 		static bririlin.unity.form.FormBase Top() => InProcessGame.Top();
 
@@ -40,7 +40,7 @@ namespace Program.Tests
 			int salts = a.stock_[2];
 			Assert.Equal(data.GuideBookData.STATE_UNFINDED, national.state_);
 			a.frmGame_.ProgressTime(30 * AppData.ONE_DAY_WEEK, 0);
-			var thrown = InProcessGame.Thrown(() => TimeShopJobTests.Until(a, () => area.acquiredTrophy_ && Top() == a.frmGame_ && a.popupMessages_.Size() == 0));
+			var thrown = InProcessGame.Thrown(() => TimeShopTests.Until(a, () => area.acquiredTrophy_ && Top() == a.frmGame_ && a.popupMessages_.Size() == 0));
 			Assert.All(thrown, e => Assert.IsType<System.FormatException>(e));	// TextLayout's own colour parse only: the prize screen (frame 5) draws
 			Assert.Equal(1, area.ranking_);
 			Assert.Equal(data.GuideBookData.STATE_FINDED, national.state_);
@@ -89,10 +89,10 @@ namespace Program.Tests
 			a.save_.ints[AppData.SAVEI_FLAG] |= AppData.FLAG_INVEST;
 			a.StartInvest(land);
 			a.frmGame_.ProgressTime(land.developTimeMax_, 0);
-			TimeShopJobTests.Until(a, () => a.CheckAlreadyEvent(AppData.EVENT_PURCHASE_LOT));
+			TimeShopTests.Until(a, () => a.CheckAlreadyEvent(AppData.EVENT_PURCHASE_LOT));
 			Assert.Equal(data.InvestData.STATE_COMPLETE, land.state_);
 			a.frmGame_.ProgressTime(land.reAppearInterval_ * 86400, 0);	// the interval counts weeks of the clock
-			TimeShopJobTests.Until(a, () => land.state_ == data.InvestData.STATE_FINDED);
+			TimeShopTests.Until(a, () => land.state_ == data.InvestData.STATE_FINDED);
 			Assert.Equal(data.InvestData.STATE_FINDED, land.state_);
 			Assert.Equal(1, land.reAppearCount_);
 		}

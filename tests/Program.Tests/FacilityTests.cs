@@ -5,7 +5,7 @@ using Xunit;
 namespace Program.Tests
 {
 	/// <summary>Building and guests, played in this process from the game's start through its own forms with the keys its touches press.</summary>
-	public class FacilityJobTests
+	public class FacilityTests
 	{
 		// The game from its start, in this process, on a new game's map with its first talks closed.
 		static form.GameForm Start(out main.AppData app)
