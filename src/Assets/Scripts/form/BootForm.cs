@@ -505,7 +505,7 @@ namespace form
 					{
 					}
 					bowWait_--;
-					if(canvas_.CheckKeyPulse(1048576))
+					if(canvas_.CheckKeyPulse(bririlin.unity.ui.Canvas.KEY_OK))
 					{
 						bowWait_ = 0;
 					}

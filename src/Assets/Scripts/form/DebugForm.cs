@@ -163,38 +163,38 @@ namespace form
 				int count = 0;
 				if (this.select_ == count++)
 				{
-					if (this.canvas_.CheckKeyRepeat(65536))
+					if (this.canvas_.CheckKeyRepeat(Canvas.KEY_LEFT))
 					{
 						this.apdat_.save_.lngs[AppData.SAVEL_MONEY] = AppData.ClampMin(this.apdat_.save_.lngs[AppData.SAVEL_MONEY] - 100000L, 0L);
 					}
-					if (this.canvas_.CheckKeyRepeat(262144))
+					if (this.canvas_.CheckKeyRepeat(Canvas.KEY_RIGHT))
 					{
 						this.apdat_.save_.lngs[AppData.SAVEL_MONEY] = this.apdat_.save_.lngs[AppData.SAVEL_MONEY] + 100000L;
 					}
 				}
 				if (this.select_ == count++)
 				{
-					if (this.canvas_.CheckKeyRepeat(65536))
+					if (this.canvas_.CheckKeyRepeat(Canvas.KEY_LEFT))
 					{
 						this.apdat_.save_.ints[AppData.SAVEI_YEAR] = AppData.ClampMin(this.apdat_.save_.ints[AppData.SAVEI_YEAR] - 1, 0);
 					}
-					if (this.canvas_.CheckKeyRepeat(262144))
+					if (this.canvas_.CheckKeyRepeat(Canvas.KEY_RIGHT))
 					{
 						this.apdat_.save_.ints[AppData.SAVEI_YEAR] = this.apdat_.save_.ints[AppData.SAVEI_YEAR] + 1;
 					}
 				}
 				if (this.select_ == count++)
 				{
-					if (this.canvas_.CheckKeyRepeat(65536))
+					if (this.canvas_.CheckKeyRepeat(Canvas.KEY_LEFT))
 					{
 						this.apdat_.save_.ints[AppData.SAVEI_MONTH] = AppData.ClampMin(this.apdat_.save_.ints[AppData.SAVEI_MONTH] - 1, 0);
 					}
-					if (this.canvas_.CheckKeyRepeat(262144))
+					if (this.canvas_.CheckKeyRepeat(Canvas.KEY_RIGHT))
 					{
 						this.apdat_.save_.ints[AppData.SAVEI_MONTH] = AppData.ClampMax(this.apdat_.save_.ints[AppData.SAVEI_MONTH] + 1, 11);
 					}
 				}
-				if (this.select_ == count++ && this.canvas_.CheckKeyPulse(1048576))
+				if (this.select_ == count++ && this.canvas_.CheckKeyPulse(Canvas.KEY_OK))
 				{
 					for (int i = 0; i < this.apdat_.chipModels_.Length; i++)
 					{
@@ -210,7 +210,7 @@ namespace form
 					this.text_ = "建物ALL";
 					this.wait_ = 20;
 				}
-				if (this.select_ == count++ && this.canvas_.CheckKeyPulse(1048576))
+				if (this.select_ == count++ && this.canvas_.CheckKeyPulse(Canvas.KEY_OK))
 				{
 					for (int j = 0; j < this.apdat_.investData_.Length; j++)
 					{
@@ -222,7 +222,7 @@ namespace form
 					this.text_ = "投資ALL";
 					this.wait_ = 20;
 				}
-				if (this.select_ == count++ && this.canvas_.CheckKeyPulse(1048576))
+				if (this.select_ == count++ && this.canvas_.CheckKeyPulse(Canvas.KEY_OK))
 				{
 					for (int k = 0; k < this.apdat_.guideBookData_.Length; k++)
 					{
@@ -234,7 +234,7 @@ namespace form
 					this.text_ = "ガイドALL";
 					this.wait_ = 20;
 				}
-				if (this.select_ == count++ && this.canvas_.CheckKeyPulse(1048576))
+				if (this.select_ == count++ && this.canvas_.CheckKeyPulse(Canvas.KEY_OK))
 				{
 					for (int l = 0; l < this.apdat_.characters_.Length; l++)
 					{
@@ -247,7 +247,7 @@ namespace form
 					this.text_ = "客層ALL";
 					this.wait_ = 20;
 				}
-				if (this.select_ == count++ && this.canvas_.CheckKeyPulse(1048576))
+				if (this.select_ == count++ && this.canvas_.CheckKeyPulse(Canvas.KEY_OK))
 				{
 					for (int m = 0; m < this.apdat_.itemData_.Length; m++)
 					{
@@ -260,7 +260,7 @@ namespace form
 					this.text_ = "販売ALL";
 					this.wait_ = 20;
 				}
-				if (this.select_ == count++ && this.canvas_.CheckKeyPulse(1048576))
+				if (this.select_ == count++ && this.canvas_.CheckKeyPulse(Canvas.KEY_OK))
 				{
 					for (int n = 0; n < this.apdat_.efficacyData_.Length; n++)
 					{
@@ -269,7 +269,7 @@ namespace form
 					this.text_ = "効能ALL";
 					this.wait_ = 20;
 				}
-				if (this.select_ == count++ && this.canvas_.CheckKeyPulse(1048576))
+				if (this.select_ == count++ && this.canvas_.CheckKeyPulse(Canvas.KEY_OK))
 				{
 					for (int i = 0; i < this.apdat_.combinationData_.Length; i++)
 					{
@@ -279,7 +279,7 @@ namespace form
 					this.text_ = "相性ALL";
 					this.wait_ = 20;
 				}
-				if (this.select_ == count++ && this.canvas_.CheckKeyPulse(1048576))
+				if (this.select_ == count++ && this.canvas_.CheckKeyPulse(Canvas.KEY_OK))
 				{
 					this.apdat_.save_.ints[AppData.SAVEI_FLAG] |= 255;
 					this.text_ = "フラグALL";
@@ -289,11 +289,11 @@ namespace form
 				{
 					this.fukiFrame_++;
 					int prevIndex = this.fukiIndex_;
-					if (this.canvas_.CheckKeyRepeat(65536))
+					if (this.canvas_.CheckKeyRepeat(Canvas.KEY_LEFT))
 					{
 						this.fukiIndex_ = (this.fukiIndex_ - 1 + AppData.FUKIDASHI_END) % AppData.FUKIDASHI_END;
 					}
-					if (this.canvas_.CheckKeyRepeat(262144))
+					if (this.canvas_.CheckKeyRepeat(Canvas.KEY_RIGHT))
 					{
 						this.fukiIndex_ = (this.fukiIndex_ + 1 + AppData.FUKIDASHI_END) % AppData.FUKIDASHI_END;
 					}
@@ -304,7 +304,7 @@ namespace form
 				}
 				if (Config.PTW)
 				{
-					if (this.select_ == count++ && this.canvas_.CheckKeyPulse(1048576))
+					if (this.select_ == count++ && this.canvas_.CheckKeyPulse(Canvas.KEY_OK))
 					{
 						for (int i = 0; i < this.apdat_.chipModels_.Length; i++)
 						{
@@ -329,15 +329,15 @@ namespace form
 					}
 					if (this.select_ == count++)
 					{
-						if (this.canvas_.CheckKeyRepeat(65536))
+						if (this.canvas_.CheckKeyRepeat(Canvas.KEY_LEFT))
 						{
 							DebugForm.confirm_[0] = (DebugForm.confirm_[0] - 1 + this.talks_.Size()) % this.talks_.Size();
 						}
-						if (this.canvas_.CheckKeyRepeat(262144))
+						if (this.canvas_.CheckKeyRepeat(Canvas.KEY_RIGHT))
 						{
 							DebugForm.confirm_[0] = (DebugForm.confirm_[0] + 1 + this.talks_.Size()) % this.talks_.Size();
 						}
-						if (this.canvas_.CheckKeyPulse(1048576))
+						if (this.canvas_.CheckKeyPulse(Canvas.KEY_OK))
 						{
 							DebugForm.TalkObject talkObject = (DebugForm.TalkObject)this.talks_.ElementAt(DebugForm.confirm_[0]);
 							return this.Push(SubForm.MakeTalkForm(talkObject.text_, talkObject.arg_));
@@ -345,30 +345,30 @@ namespace form
 					}
 					if (this.select_ == count++)
 					{
-						if (this.canvas_.CheckKeyRepeat(65536))
+						if (this.canvas_.CheckKeyRepeat(Canvas.KEY_LEFT))
 						{
 							DebugForm.confirm_[1] = (DebugForm.confirm_[1] - 1 + this.apdat_.newsTitles_.Length) % this.apdat_.newsTitles_.Length;
 						}
-						if (this.canvas_.CheckKeyRepeat(262144))
+						if (this.canvas_.CheckKeyRepeat(Canvas.KEY_RIGHT))
 						{
 							DebugForm.confirm_[1] = (DebugForm.confirm_[1] + 1 + this.apdat_.newsTitles_.Length) % this.apdat_.newsTitles_.Length;
 						}
-						if (this.canvas_.CheckKeyPulse(1048576))
+						if (this.canvas_.CheckKeyPulse(Canvas.KEY_OK))
 						{
 							return this.Push(SubForm.MakeNews(DebugForm.confirm_[1], null));
 						}
 					}
 					if (this.select_ == count++)
 					{
-						if (this.canvas_.CheckKeyRepeat(65536))
+						if (this.canvas_.CheckKeyRepeat(Canvas.KEY_LEFT))
 						{
 							DebugForm.confirm_[2] = (DebugForm.confirm_[2] - 1 + this.apdat_.eventMsgs_.Length) % this.apdat_.eventMsgs_.Length;
 						}
-						if (this.canvas_.CheckKeyRepeat(262144))
+						if (this.canvas_.CheckKeyRepeat(Canvas.KEY_RIGHT))
 						{
 							DebugForm.confirm_[2] = (DebugForm.confirm_[2] + 1 + this.apdat_.eventMsgs_.Length) % this.apdat_.eventMsgs_.Length;
 						}
-						if (this.canvas_.CheckKeyPulse(1048576))
+						if (this.canvas_.CheckKeyPulse(Canvas.KEY_OK))
 						{
 							return this.Push(SubForm.MakeEvent(this.apdat_.eventMsgs_[DebugForm.confirm_[2]], null));
 						}
@@ -376,13 +376,13 @@ namespace form
 				}
 				else
 				{
-					if (this.select_ == count++ && this.canvas_.CheckKeyPulse(1048576))
+					if (this.select_ == count++ && this.canvas_.CheckKeyPulse(Canvas.KEY_OK))
 					{
 						Config.FPS_UNLIMITED = !Config.FPS_UNLIMITED;
 						this.text_ = "ﾌﾚｰﾑﾚｰﾄ " + ((!Config.FPS_UNLIMITED) ? "20" : "120");
 						this.wait_ = 20;
 					}
-					if (this.select_ == count++ && this.canvas_.CheckKeyPulse(1048576))
+					if (this.select_ == count++ && this.canvas_.CheckKeyPulse(Canvas.KEY_OK))
 					{
 						this.state_ = 3;
 						this.select2_ = 0;
@@ -390,17 +390,17 @@ namespace form
 						this.all_ = false;
 						this.SetSoftLabel(AppData.softLabels_[AppData.SOFT_ALL], AppData.softLabels_[AppData.SOFT_MODORU], null, null);
 					}
-					if (this.select_ == count++ && this.canvas_.CheckKeyPulse(1048576))
+					if (this.select_ == count++ && this.canvas_.CheckKeyPulse(Canvas.KEY_OK))
 					{
 						this.chara_ = 0;
 						this.state_ = 1;
 					}
-					if (this.select_ == count++ && this.canvas_.CheckKeyPulse(1048576))
+					if (this.select_ == count++ && this.canvas_.CheckKeyPulse(Canvas.KEY_OK))
 					{
 						this.chara_ = 0;
 						this.state_ = 2;
 					}
-					if (this.select_ == count++ && this.canvas_.CheckKeyPulse(1048576))
+					if (this.select_ == count++ && this.canvas_.CheckKeyPulse(Canvas.KEY_OK))
 					{
 						this.select2_ = 0;
 						this.chara_ = 0;
@@ -408,11 +408,11 @@ namespace form
 						this.SetSoftLabel(AppData.softLabels_[AppData.SOFT_SAVE], AppData.softLabels_[AppData.SOFT_MODORU], null, null);
 					}
 				}
-				if (this.canvas_.CheckKeyRepeat(131072))
+				if (this.canvas_.CheckKeyRepeat(Canvas.KEY_UP))
 				{
 					this.select_ = (this.select_ - 1 + count) % count;
 				}
-				if (this.canvas_.CheckKeyRepeat(524288))
+				if (this.canvas_.CheckKeyRepeat(Canvas.KEY_DOWN))
 				{
 					this.select_ = (this.select_ + 1 + count) % count;
 				}
@@ -424,11 +424,11 @@ namespace form
 			else if (this.state_ == 1)
 			{
 				int headCount = 56;
-				if (this.canvas_.CheckKeyRepeat(65536))
+				if (this.canvas_.CheckKeyRepeat(Canvas.KEY_LEFT))
 				{
 					this.resource_ = (this.resource_ - 1 + headCount) % headCount;
 				}
-				if (this.canvas_.CheckKeyRepeat(262144))
+				if (this.canvas_.CheckKeyRepeat(Canvas.KEY_RIGHT))
 				{
 					this.resource_ = (this.resource_ + 1 + headCount) % headCount;
 				}
@@ -436,18 +436,18 @@ namespace form
 				{
 					this.state_ = 0;
 				}
-				if (this.canvas_.CheckKeyPulse(2048))
+				if (this.canvas_.CheckKeyPulse(Canvas.KEY_POINT))
 				{
 					this.alphaEnable_ = !this.alphaEnable_;
 				}
 			}
 			else if (this.state_ == 2)
 			{
-				if (this.canvas_.CheckKeyRepeat(65536))
+				if (this.canvas_.CheckKeyRepeat(Canvas.KEY_LEFT))
 				{
 					this.chara_ = (this.chara_ - 1 + this.charaList_.Length) % this.charaList_.Length;
 				}
-				if (this.canvas_.CheckKeyRepeat(262144))
+				if (this.canvas_.CheckKeyRepeat(Canvas.KEY_RIGHT))
 				{
 					this.chara_ = (this.chara_ + 1 + this.charaList_.Length) % this.charaList_.Length;
 				}
@@ -458,22 +458,22 @@ namespace form
 			}
 			else if (this.state_ == 3)
 			{
-				if (this.canvas_.CheckKeyRepeat(131072))
+				if (this.canvas_.CheckKeyRepeat(Canvas.KEY_UP))
 				{
 					this.select2_ = (this.select2_ - 1 + this.charaList_.Length) % this.charaList_.Length;
 				}
-				else if (this.canvas_.CheckKeyRepeat(524288))
+				else if (this.canvas_.CheckKeyRepeat(Canvas.KEY_DOWN))
 				{
 					this.select2_ = (this.select2_ + 1) % this.charaList_.Length;
 				}
 				if (this.all_)
 				{
 					int oldPopularity = this.apdat_.characters_[this.charaList_[this.select2_]].popularity_;
-					if (this.canvas_.CheckKeyRepeat(65536))
+					if (this.canvas_.CheckKeyRepeat(Canvas.KEY_LEFT))
 					{
 						this.apdat_.characters_[this.charaList_[this.select2_]].popularity_ = AppData.ClampMin(this.apdat_.characters_[this.charaList_[this.select2_]].popularity_ - 1, 0);
 					}
-					else if (this.canvas_.CheckKeyRepeat(262144))
+					else if (this.canvas_.CheckKeyRepeat(Canvas.KEY_RIGHT))
 					{
 						this.apdat_.characters_[this.charaList_[this.select2_]].popularity_ = AppData.ClampMin(this.apdat_.characters_[this.charaList_[this.select2_]].popularity_ + 1, 0);
 					}
@@ -485,11 +485,11 @@ namespace form
 						}
 					}
 				}
-				else if (this.canvas_.CheckKeyRepeat(65536))
+				else if (this.canvas_.CheckKeyRepeat(Canvas.KEY_LEFT))
 				{
 					this.apdat_.characters_[this.charaList_[this.select2_]].popularity_ = AppData.ClampMin(this.apdat_.characters_[this.charaList_[this.select2_]].popularity_ - 1, 0);
 				}
-				else if (this.canvas_.CheckKeyRepeat(262144))
+				else if (this.canvas_.CheckKeyRepeat(Canvas.KEY_RIGHT))
 				{
 					this.apdat_.characters_[this.charaList_[this.select2_]].popularity_ = AppData.ClampMin(this.apdat_.characters_[this.charaList_[this.select2_]].popularity_ + 1, 0);
 				}
@@ -518,11 +518,11 @@ namespace form
 			}
 			else if (this.state_ == 4)
 			{
-				if (this.canvas_.CheckKeyRepeat(65536))
+				if (this.canvas_.CheckKeyRepeat(Canvas.KEY_LEFT))
 				{
 					this.chara_ = (this.chara_ - 1 + this.charaList2_.Length) % this.charaList2_.Length;
 				}
-				if (this.canvas_.CheckKeyRepeat(262144))
+				if (this.canvas_.CheckKeyRepeat(Canvas.KEY_RIGHT))
 				{
 					this.chara_ = (this.chara_ + 1 + this.charaList2_.Length) % this.charaList2_.Length;
 				}

@@ -120,7 +120,7 @@ namespace form
                                         if (state_ == STATE_BUILD_ROAD && buildRoadStartX_ == -1)
                                         {
                                             touchCameraPoint_.AddElement(new int[2]);
-                                            canvas_.KeyClick(1048576);
+                                            canvas_.KeyClick(bririlin.unity.ui.Canvas.KEY_OK);
                                         }
                                     }
                                 }
@@ -233,7 +233,7 @@ namespace form
                                         int h = 38;
                                         if (focus_.Visible() && BririlinMath.CheckHitPointRect(ttx, tty, (int)focus_.x_ - w / 2, (int)(focus_.y_ - h - focus_.h_), w, h))
                                         {
-                                            canvas_.KeyClick(1048576);
+                                            canvas_.KeyClick(bririlin.unity.ui.Canvas.KEY_OK);
                                         }
                                     }
                                     else
@@ -251,13 +251,13 @@ namespace form
                                 }
                                 else
                                 {
-                                    canvas_.KeyClick(1048576);
+                                    canvas_.KeyClick(bririlin.unity.ui.Canvas.KEY_OK);
                                 }
                             }
                             {
                                 if (touchBuildDrag_)
                                 {
-                                    canvas_.KeyClick(1048576);
+                                    canvas_.KeyClick(bririlin.unity.ui.Canvas.KEY_OK);
 
                                     // 部屋
                                     if (state_ == STATE_BUILD)

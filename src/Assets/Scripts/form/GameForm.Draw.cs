@@ -38,10 +38,10 @@ namespace form
 				step = 12;
 				diagStep = 10;
 			}
-			bool up = key && canvas_.CheckKeyState(131072);
-			bool down = key && canvas_.CheckKeyState(524288);
-			bool left = key && canvas_.CheckKeyState(65536);
-			bool right = key && canvas_.CheckKeyState(262144);
+			bool up = key && canvas_.CheckKeyState(Canvas.KEY_UP);
+			bool down = key && canvas_.CheckKeyState(Canvas.KEY_DOWN);
+			bool left = key && canvas_.CheckKeyState(Canvas.KEY_LEFT);
+			bool right = key && canvas_.CheckKeyState(Canvas.KEY_RIGHT);
 			bool edgeScroll = false;
 			if (!up && !down && !left && !right && (state_ == STATE_BUILD || state_ == STATE_BUILD_ROAD || state_ == STATE_DESTRUCT || state_ == STATE_GUIDE_ROOM) && view_.CheckFirstTouch(17) && !isBuildTrack_ && touchBuildDrag_)
 			{

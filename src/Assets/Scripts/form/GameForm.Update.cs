@@ -384,7 +384,7 @@ namespace form
 						apdat_.resCom_.seb[main.AppData.RESCOM_SEB_FINGER_L].Frame();
 						apdat_.resCom_.seb[main.AppData.RESCOM_SEB_FINGER_R].Frame();
 
-						if (Config.DEBUG_MONEYUP && canvas_.CheckKeyRepeat(2048))
+						if (Config.DEBUG_MONEYUP && canvas_.CheckKeyRepeat(bririlin.unity.ui.Canvas.KEY_POINT))
 						{
 							apdat_.save_.lngs[main.AppData.SAVEL_MONEY] += 100000;
 						}
@@ -752,7 +752,7 @@ namespace form
 						}
 
 						// 接客を開始
-						if (canvas_.CheckKeyPulse(1048576))
+						if (canvas_.CheckKeyPulse(bririlin.unity.ui.Canvas.KEY_OK))
 						{
 							if (focus_ != null)
 							{
@@ -809,7 +809,7 @@ namespace form
 					}
 
 					// 建築
-					if (canvas_.CheckKeyPulse(1048576))
+					if (canvas_.CheckKeyPulse(bririlin.unity.ui.Canvas.KEY_OK))
 					{
 						data.ChipModel model = apdat_.chipModels_[buildNo_];
 						if (!(csTile[1] < 0 ||
@@ -900,7 +900,7 @@ namespace form
 				{
 					MoveCursor();
 					// 撤去
-					if (canvas_.CheckKeyPulse(1048576))
+					if (canvas_.CheckKeyPulse(bririlin.unity.ui.Canvas.KEY_OK))
 					{
 						bool npremit = false;
 						int[] csTile = GetCurCellLocation();
@@ -1020,7 +1020,7 @@ namespace form
 					MoveCursor();
 					int[] csTile = GetCurCellLocation();
 					// 建築
-					if (canvas_.CheckKeyPulse(1048576))
+					if (canvas_.CheckKeyPulse(bririlin.unity.ui.Canvas.KEY_OK))
 					{
 						string buildName = apdat_.chipModels_[buildNo_].name_;
 						bool npremit = (
@@ -1105,7 +1105,7 @@ namespace form
 					int[] csTile = GetCurCellLocation();
 
 					// 部屋の指定
-					if (canvas_.CheckKeyPulse(1048576))
+					if (canvas_.CheckKeyPulse(bririlin.unity.ui.Canvas.KEY_OK))
 					{
 						if (apdat_.map_.CheckLot(csTile[0], csTile[1]))
 						{

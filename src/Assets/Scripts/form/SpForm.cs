@@ -305,15 +305,15 @@ namespace form
 			this.frame_ = (this.frame_ + 1) % int.MaxValue;
 			if (this.state_ == SpForm.STATE_MAIN)
 			{
-				if (this.canvas_.CheckKeyRepeat(131072))
+				if (this.canvas_.CheckKeyRepeat(Canvas.KEY_UP))
 				{
 					this.select_ = (this.select_ - 1 + this.commands_.Size()) % this.commands_.Size();
 				}
-				else if (this.canvas_.CheckKeyRepeat(524288))
+				else if (this.canvas_.CheckKeyRepeat(Canvas.KEY_DOWN))
 				{
 					this.select_ = (this.select_ + 1) % this.commands_.Size();
 				}
-				else if (this.canvas_.CheckKeyPulse(1048576))
+				else if (this.canvas_.CheckKeyPulse(Canvas.KEY_OK))
 				{
 					string[] entry = (string[])this.commands_.ElementAt(this.select_);
 					if (entry.Length > 2)

@@ -19,11 +19,11 @@ namespace form
             {
                 return;
             }
-            if (canvas_.CheckKeyRepeat(0x20000))
+            if (canvas_.CheckKeyRepeat(Canvas.KEY_UP))
             {
                 this.select_ = (((this.select_ - 1) + num)) % num;
             }
-            else if (canvas_.CheckKeyRepeat(0x80000))
+            else if (canvas_.CheckKeyRepeat(Canvas.KEY_DOWN))
             {
                 this.select_ = (this.select_ + 1) % num;
             }
@@ -292,21 +292,21 @@ namespace form
                 this.frame_ = num;
             }
             this.formMan_.DrawAllForms();
-            if (this.canvas_.CheckKeyRepeat(0x20000))
+            if (this.canvas_.CheckKeyRepeat(Canvas.KEY_UP))
             {
                 this.select_ = ((this.select_ + this.menus_.Length) - 1) % this.menus_.Length;
             }
-            if (this.canvas_.CheckKeyRepeat(0x80000))
+            if (this.canvas_.CheckKeyRepeat(Canvas.KEY_DOWN))
             {
                 this.select_ = (this.select_ + 1) % this.menus_.Length;
             }
-            if (this.canvas_.CheckKeyPulse(0x100000) || (((this.type_ == TYPE_MAIN_MENU) || (this.type_ == TYPE_SYSTEM_MENU)) || (this.type_ == TYPE_INFO_MENU)) && this.canvas_.CheckKeyPulse(0x40000))
+            if (this.canvas_.CheckKeyPulse(Canvas.KEY_OK) || (((this.type_ == TYPE_MAIN_MENU) || (this.type_ == TYPE_SYSTEM_MENU)) || (this.type_ == TYPE_INFO_MENU)) && this.canvas_.CheckKeyPulse(Canvas.KEY_RIGHT))
             {
                 this.frame_ = num;
                 this.formMan_.DrawAllForms();
                 return this.menus_[this.select_];
             }
-            if (this.apdat_.IsPushSoftLabel(main.AppData.SOFT_MODORU) || (((this.type_ == TYPE_MAIN_MENU) || (this.type_ == TYPE_SYSTEM_MENU)) || (this.type_ == TYPE_INFO_MENU)) && this.canvas_.CheckKeyPulse(0x10000))
+            if (this.apdat_.IsPushSoftLabel(main.AppData.SOFT_MODORU) || (((this.type_ == TYPE_MAIN_MENU) || (this.type_ == TYPE_SYSTEM_MENU)) || (this.type_ == TYPE_INFO_MENU)) && this.canvas_.CheckKeyPulse(Canvas.KEY_LEFT))
             {
                 this.result_ = backResult;
                 this.Pop();

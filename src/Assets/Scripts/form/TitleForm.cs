@@ -176,11 +176,11 @@ namespace form
             if (this.state_ == STATE_MENU)
             {
                 this.apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_L].Frame();
-                if (this.canvas_.CheckKeyRepeat(0x20000))
+                if (this.canvas_.CheckKeyRepeat(Canvas.KEY_UP))
                 {
                     this.selMenu_ = ((this.selMenu_ - 1) + MENU_END) % MENU_END;
                 }
-                if (this.canvas_.CheckKeyRepeat(0x80000))
+                if (this.canvas_.CheckKeyRepeat(Canvas.KEY_DOWN))
                 {
                     this.selMenu_ = ((this.selMenu_ + 1) + MENU_END) % MENU_END;
                 }
@@ -214,7 +214,7 @@ namespace form
                     Canvas.OpenBrowser(GameDefines.URL_SITE);
                     return true;
                 }
-                if (this.canvas_.CheckKeyPulse(0x100000))
+                if (this.canvas_.CheckKeyPulse(Canvas.KEY_OK))
                 {
                     if (this.selMenu_ == MENU_START)
                     {
@@ -239,19 +239,19 @@ namespace form
             {
                 this.apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_L].Frame();
                 int slotCount = 2;
-                if (this.canvas_.CheckKeyRepeat(0x10000))
+                if (this.canvas_.CheckKeyRepeat(Canvas.KEY_LEFT))
                 {
                     this.selectSave_ = ((this.selectSave_ - 1) + slotCount) % slotCount;
                 }
-                if (this.canvas_.CheckKeyRepeat(0x40000))
+                if (this.canvas_.CheckKeyRepeat(Canvas.KEY_RIGHT))
                 {
                     this.selectSave_ = ((this.selectSave_ + 1) + slotCount) % slotCount;
                 }
-                if (this.canvas_.CheckKeyRepeat(0x20000))
+                if (this.canvas_.CheckKeyRepeat(Canvas.KEY_UP))
                 {
                     this.selectSaveType_ = ((this.selectSaveType_ - 1) + 2) % 2;
                 }
-                if (this.canvas_.CheckKeyRepeat(0x80000))
+                if (this.canvas_.CheckKeyRepeat(Canvas.KEY_DOWN))
                 {
                     this.selectSaveType_ = ((this.selectSaveType_ + 1) + 2) % 2;
                 }
@@ -284,7 +284,7 @@ namespace form
                     this.dialog_ = null;
                     return false;
                 }
-                if (this.canvas_.CheckKeyPulse(0x100000))
+                if (this.canvas_.CheckKeyPulse(Canvas.KEY_OK))
                 {
                     if (this.apdat_.sysSave_.ints[((this.selectSaveType_ != 0) ? AppData.SYSSAVEI_SAVE1_DATE : AppData.SYSSAVEI_AUTO1_DATE) + this.selectSave_] != -1)
                     {

@@ -214,7 +214,7 @@ namespace main
             string pl = canvas_.GetSoftLabelL();
             string pr = canvas_.GetSoftLabelR();
             // softlabel
-            if ((pl.Equals(softLabels_[softlabel]) && canvas_.CheckKeyPulse(2097152)) || canvas_.CheckKeyPulse(key))
+            if ((pl.Equals(softLabels_[softlabel]) && canvas_.CheckKeyPulse(Canvas.KEY_MENU)) || canvas_.CheckKeyPulse(key))
                 return true;
             if ((pr.Equals(softLabels_[softlabel]) && canvas_.CheckKeyPulse(4194304)) || canvas_.CheckKeyPulse(key))
                 return true;

@@ -195,7 +195,7 @@ namespace system.form
 				if(frame_ >= MAKET_ITEM_GET_END_FRAME2 ){
 					apdat_.resCom_.seb[AppData.RESCOM_SEB_PUSH].Frame();
 				}
-				if( canvas_.CheckKeyPulse(1048576) ){
+				if( canvas_.CheckKeyPulse(bririlin.unity.ui.Canvas.KEY_OK) ){
 					if(frame_ < MAKET_ITEM_GET_END_FRAME2){
 						frame_ = MAKET_ITEM_GET_END_FRAME2;
 					}else{

@@ -603,7 +603,7 @@ namespace bririlin.unity.form {
 			}
 
 			/* スロー中はコマ抜けしない */
-			if (Config.DEBUG_SLOW && Canvas.GetInstance().CheckKeyState(1024))
+			if (Config.DEBUG_SLOW && Canvas.GetInstance().CheckKeyState(Canvas.KEY_PLUS))
 			{
 				endUpdateForm_ = null;
 			}
@@ -1215,7 +1215,7 @@ namespace bririlin.unity.form {
 			if (tagFps_ > 0)
 			{
 				int tag_ = tagFps_;
-				if (Config.DEBUG_SLOW && canvas.CheckKeyState(1024))
+				if (Config.DEBUG_SLOW && canvas.CheckKeyState(Canvas.KEY_PLUS))
 				{
 					tag_ = 1;
 				}
