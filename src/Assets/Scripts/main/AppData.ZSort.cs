@@ -8,21 +8,21 @@ namespace main {
                 for (
                 int
                  i = gameObjectPool_.Length;i < pool.Length;i++){
-                pool[(int) i] = new int[GOBJP_END];
+                pool[i] = new int[GOBJP_END];
                 }
                 gameObjectPool_ = pool;
                 }
                 int[]
             data = gameObjectPool_[gameObjectPoolIndex_];
-            data[(int) GOBJP_TYPE] = type;
-            data[(int) GOBJP_ID] = id;
-            data[(int) GOBJP_DEPTH] = (int) (depth * 2 + 0.01f);
-            data[(int) GOBJP_SEB] = seb;
-            data[(int) GOBJP_FRAME] = frame;
-            data[(int) GOBJP_X] = x;
-            data[(int) GOBJP_Y] = y;
-            data[(int) GOBJP_DARK] = dark ? 1 : 0;
-            data[(int) GOBJP_LAYER] = layer;
+            data[GOBJP_TYPE] = type;
+            data[GOBJP_ID] = id;
+            data[GOBJP_DEPTH] = (int) (depth * 2 + 0.01f);
+            data[GOBJP_SEB] = seb;
+            data[GOBJP_FRAME] = frame;
+            data[GOBJP_X] = x;
+            data[GOBJP_Y] = y;
+            data[GOBJP_DARK] = dark ? 1 : 0;
+            data[GOBJP_LAYER] = layer;
             gameObjectPoolIndex_++;
             }
             public void DrawZSortObjects(bririlin.unity.ui.Graphics g){DrawZSortObjects(g, false, GOBJTYPEBITS_ALL);
@@ -39,29 +39,29 @@ namespace main {
             int
              i = 0;i < gameObjectPoolIndex_;i++){
             int[]
-            go = gameObjectPool_[(int) i];
-            bool dark = go[(int) GOBJP_DARK] == 1;
-            int gotype = go[(int) GOBJP_TYPE];
-            mm.SetDepth(go[(int) GOBJP_DEPTH], false);
+            go = gameObjectPool_[i];
+            bool dark = go[GOBJP_DARK] == 1;
+            int gotype = go[GOBJP_TYPE];
+            mm.SetDepth(go[GOBJP_DEPTH], false);
             switch (
             gotype)
             {
                 case 0:
             {
-                if (!bririlin.unity.util.BitUtil.Check(typeBits, 1 << (int) gotype))
+                if (!bririlin.unity.util.BitUtil.Check(typeBits, 1 << gotype))
                 {
                     break;
                 }
-                DrawFukidashi(g, go[(int) GOBJP_X], go[(int) GOBJP_Y], go[(int) GOBJP_FRAME], go[(int) GOBJP_ID], 0);
+                DrawFukidashi(g, go[GOBJP_X], go[GOBJP_Y], go[GOBJP_FRAME], go[GOBJP_ID], 0);
                 break;
             }
                                 case 1:
             {
-                if (!bririlin.unity.util.BitUtil.Check(typeBits, 1 << (int) gotype))
+                if (!bririlin.unity.util.BitUtil.Check(typeBits, 1 << gotype))
                 {
                     break;
                 }
-        human = (game.Human) humans_.ElementAt(go[(int) GOBJP_ID]);
+        human = (game.Human) humans_.ElementAt(go[GOBJP_ID]);
         c = human.GetCharacter();
         if (renderFilter) {
             if (human.type_ == game.Human.TYPE_WORKER || dark) {
@@ -74,9 +74,9 @@ namespace main {
         if (dark) {
             g.SetRenderMode(0, 128, 0);
         }
-        DrawHuman(g, go[(int) GOBJP_X], go[(int) GOBJP_Y], go[(int) GOBJP_SEB], go[(int) GOBJP_FRAME], human);
+        DrawHuman(g, go[GOBJP_X], go[GOBJP_Y], go[GOBJP_SEB], go[GOBJP_FRAME], human);
         if (human.state_ == game.Human.STATE_VISIT && human.visit_ != null && human.visit_.GetModel(true).type_ == data.ChipModel.TYPE_BATH) {
-            resGame_.DrawSeb(g, go[(int) GOBJP_X], go[(int) GOBJP_Y] - 10, RESGAME_SEB_TOWEL, 0);
+            resGame_.DrawSeb(g, go[GOBJP_X], go[GOBJP_Y] - 10, RESGAME_SEB_TOWEL, 0);
         }
         if (dark) {
             g.SetRenderMode(0, 255, 0);
@@ -86,46 +86,46 @@ namespace main {
                                 case 3:
             case 2:
             {
-                if (!bririlin.unity.util.BitUtil.Check(typeBits, 1 << (int) gotype))
+                if (!bririlin.unity.util.BitUtil.Check(typeBits, 1 << gotype))
                 {
                     break;
                 }
                 bririlin.unity.ui.ResourceManager rsm = resChip_;
-                if (go[(int) GOBJP_ID] == -1)
+                if (go[GOBJP_ID] == -1)
                 {
-                    if (go[(int) GOBJP_SEB] >= ZLOW)
+                    if (go[GOBJP_SEB] >= ZLOW)
                     {
                         rsm = resChipSeason_;
                     }
-                    if (go[(int) GOBJP_LAYER] == -1)
+                    if (go[GOBJP_LAYER] == -1)
                     {
-                        rsm.seb[go[(int) GOBJP_SEB] % ZLOW].DrawFrame(g, go[(int) GOBJP_X], go[(int) GOBJP_Y], rsm.img, go[(int) GOBJP_FRAME], -1);
+                        rsm.seb[go[GOBJP_SEB] % ZLOW].DrawFrame(g, go[GOBJP_X], go[GOBJP_Y], rsm.img, go[GOBJP_FRAME], -1);
                     }
                     else
                     {
-                        rsm.seb[go[(int) GOBJP_SEB] % ZLOW].DrawFrame(g, go[(int) GOBJP_X], go[(int) GOBJP_Y], rsm.img, go[(int) GOBJP_FRAME], go[(int) GOBJP_LAYER]);
+                        rsm.seb[go[GOBJP_SEB] % ZLOW].DrawFrame(g, go[GOBJP_X], go[GOBJP_Y], rsm.img, go[GOBJP_FRAME], go[GOBJP_LAYER]);
                     }
                 }
                 else
                 {
-        int modelId = go[(int) GOBJP_ID] / 10000;
+        int modelId = go[GOBJP_ID] / 10000;
         data.ChipModel model = chipModels_[modelId];
         if (dark) {
             g.SetRenderMode(0, 128, 0);
         }
-        if (go[(int) GOBJP_SEB] >= ZLOW) {
+        if (go[GOBJP_SEB] >= ZLOW) {
             rsm = resChipSeason_;
         }
-        bririlin.unity.ui.Seb seb = rsm.seb[go[(int) GOBJP_SEB] % ZLOW];
+        bririlin.unity.ui.Seb seb = rsm.seb[go[GOBJP_SEB] % ZLOW];
         if (gotype == 3) {
             if (model.Check(data.ChipModel.FLAG_LOWEST)) {
-                seb.DrawFrame(g, go[(int) GOBJP_X], go[(int) GOBJP_Y], rsm.img, go[(int) GOBJP_FRAME], -1);
+                seb.DrawFrame(g, go[GOBJP_X], go[GOBJP_Y], rsm.img, go[GOBJP_FRAME], -1);
             } else if (model.solidLayers_.Length == 0) {
                 for (int j = 0; j < seb.GetLayersNum() - 1; j++) {
-                    seb.DrawFrame(g, go[(int) GOBJP_X], go[(int) GOBJP_Y], rsm.img, go[(int) GOBJP_FRAME], j);
+                    seb.DrawFrame(g, go[GOBJP_X], go[GOBJP_Y], rsm.img, go[GOBJP_FRAME], j);
                 }
-                g.PushImageClip(go[(int) GOBJP_X] - gameWidth / 2, go[(int) GOBJP_Y] + game.Map.STEP_Y - 6, gameWidth, 240);
-                seb.DrawFrame(g, go[(int) GOBJP_X], go[(int) GOBJP_Y], rsm.img, go[(int) GOBJP_FRAME], seb.GetLayersNum() - 1);
+                g.PushImageClip(go[GOBJP_X] - gameWidth / 2, go[GOBJP_Y] + game.Map.STEP_Y - 6, gameWidth, 240);
+                seb.DrawFrame(g, go[GOBJP_X], go[GOBJP_Y], rsm.img, go[GOBJP_FRAME], seb.GetLayersNum() - 1);
                 g.PopImageClip();
             } else {
                 bool[] solids = drawZObjects_tmp;
@@ -137,18 +137,18 @@ namespace main {
                 }
                 for (int j = 0; j < seb.GetLayersNum(); j++) {
                     if (!solids[j]) {
-                        seb.DrawFrame(g, go[(int) GOBJP_X], go[(int) GOBJP_Y], rsm.img, go[(int) GOBJP_FRAME], j);
+                        seb.DrawFrame(g, go[GOBJP_X], go[GOBJP_Y], rsm.img, go[GOBJP_FRAME], j);
                     }
                 }
             }
         }
         else if (model.solidLayers_.Length == 0) {
-            g.PushImageClip(go[(int) GOBJP_X] - gameWidth / 2, 0, gameWidth, go[(int) GOBJP_Y] + game.Map.STEP_Y - 6);
-            seb.DrawFrame(g, go[(int) GOBJP_X], go[(int) GOBJP_Y], rsm.img, go[(int) GOBJP_FRAME], seb.GetLayersNum() - 1);
+            g.PushImageClip(go[GOBJP_X] - gameWidth / 2, 0, gameWidth, go[GOBJP_Y] + game.Map.STEP_Y - 6);
+            seb.DrawFrame(g, go[GOBJP_X], go[GOBJP_Y], rsm.img, go[GOBJP_FRAME], seb.GetLayersNum() - 1);
             g.PopImageClip();
         } else {
             for (int j = 0; j < model.solidLayers_.Length; j++) {
-                seb.DrawFrame(g, go[(int) GOBJP_X], go[(int) GOBJP_Y], rsm.img, go[(int) GOBJP_FRAME], model.solidLayers_[j]);
+                seb.DrawFrame(g, go[GOBJP_X], go[GOBJP_Y], rsm.img, go[GOBJP_FRAME], model.solidLayers_[j]);
             }
         }
         if (dark) {
@@ -159,32 +159,32 @@ namespace main {
                 }
                                 case 6:
             {
-                if (!bririlin.unity.util.BitUtil.Check(typeBits, 1 << (int) gotype))
+                if (!bririlin.unity.util.BitUtil.Check(typeBits, 1 << gotype))
                 {
                     break;
                 }
-        human = (game.Human) humans_.ElementAt(go[(int) GOBJP_ID]);
+        human = (game.Human) humans_.ElementAt(go[GOBJP_ID]);
         c = human.GetCharacter();
         
-        int barY = go[(int) GOBJP_Y] - 6;
+        int barY = go[GOBJP_Y] - 6;
         
         if (c.Check(data.Character.FLAG_SPECIAL)) {
-            resCom_.DrawSeb(g, go[(int) GOBJP_X], go[(int) GOBJP_Y] - 1, RESCOM_SEB_BAR_BG, human.satisfactionFace_);
-            DrawSeb(g, go[(int) GOBJP_X] - 12, go[(int) GOBJP_Y] - 4, resCom_.seb[RESCOM_SEB_BAR], resCom_.img, BAR_SATISFACTION, ClampMax(human.satisfaction_ * 1000 / c.GetSatisfactionMax(), 1000), 1000);
+            resCom_.DrawSeb(g, go[GOBJP_X], go[GOBJP_Y] - 1, RESCOM_SEB_BAR_BG, human.satisfactionFace_);
+            DrawSeb(g, go[GOBJP_X] - 12, go[GOBJP_Y] - 4, resCom_.seb[RESCOM_SEB_BAR], resCom_.img, BAR_SATISFACTION, ClampMax(human.satisfaction_ * 1000 / c.GetSatisfactionMax(), 1000), 1000);
             if (human.satisfaction_ >= c.GetSatisfactionMax()) {
-                resCom_.DrawSeb(g, go[(int) GOBJP_X] + 3, go[(int) GOBJP_Y] - 11, RESCOM_SEB_PASS_MARK);
+                resCom_.DrawSeb(g, go[GOBJP_X] + 3, go[GOBJP_Y] - 11, RESCOM_SEB_PASS_MARK);
             }
         } else {
-            resCom_.DrawSeb(g, go[(int) GOBJP_X], go[(int) GOBJP_Y] + 4, RESCOM_SEB_BAR_BG, BARBG_ESTIMATION);
-            DrawSeb(g, go[(int) GOBJP_X] - 12, go[(int) GOBJP_Y] + 1, resCom_.seb[RESCOM_SEB_BAR], resCom_.img, BAR_ESTIMATION, ClampMax(human.estimation_ * 1000 / (human.estimationMax_ - 1), 1000), 1000);
-            barY = go[(int) GOBJP_Y] - 1;
+            resCom_.DrawSeb(g, go[GOBJP_X], go[GOBJP_Y] + 4, RESCOM_SEB_BAR_BG, BARBG_ESTIMATION);
+            DrawSeb(g, go[GOBJP_X] - 12, go[GOBJP_Y] + 1, resCom_.seb[RESCOM_SEB_BAR], resCom_.img, BAR_ESTIMATION, ClampMax(human.estimation_ * 1000 / (human.estimationMax_ - 1), 1000), 1000);
+            barY = go[GOBJP_Y] - 1;
         }
         
         if (human.addSatisfactionValue_ > 0) {
-            DrawNumImage(g, RESCOM_SEB_NUM18, ";", human.addSatisfactionValue_, string.Empty, go[(int) GOBJP_X] + 29, barY);
+            DrawNumImage(g, RESCOM_SEB_NUM18, ";", human.addSatisfactionValue_, string.Empty, go[GOBJP_X] + 29, barY);
         }
         if (human.addSatisfactionValue_ < 0) {
-            DrawNumImage(g, RESCOM_SEB_NUM19, ";", - human.addSatisfactionValue_, string.Empty, go[(int) GOBJP_X] + 29, barY);
+            DrawNumImage(g, RESCOM_SEB_NUM19, ";", - human.addSatisfactionValue_, string.Empty, go[GOBJP_X] + 29, barY);
         }
         
         break;
@@ -192,33 +192,33 @@ namespace main {
                 
                 
             case 8:
-                if (!bririlin.unity.util.BitUtil.Check(typeBits, 1 << (int) gotype)) {
+                if (!bririlin.unity.util.BitUtil.Check(typeBits, 1 << gotype)) {
                 break;
                 }
                 break;
                 
             case 7:
             {
-                if (!bririlin.unity.util.BitUtil.Check(typeBits, 1 << (int) gotype))
+                if (!bririlin.unity.util.BitUtil.Check(typeBits, 1 << gotype))
                 {
                     break;
                 }
-        if (go[(int) GOBJP_ID] != -1) {
-            DrawLantern(g, go[(int) GOBJP_X], go[(int) GOBJP_Y], go[(int) GOBJP_SEB], go[(int) GOBJP_FRAME]);
+        if (go[GOBJP_ID] != -1) {
+            DrawLantern(g, go[GOBJP_X], go[GOBJP_Y], go[GOBJP_SEB], go[GOBJP_FRAME]);
         }
         break;
         }
                 
             case 4:
             {
-                if (!bririlin.unity.util.BitUtil.Check(typeBits, 1 << (int) gotype))
+                if (!bririlin.unity.util.BitUtil.Check(typeBits, 1 << gotype))
                 {
                     break;
                 }
         if (dark) {
             g.SetRenderMode(0, 128, 0);
         }
-        resGame_.seb[go[(int) GOBJP_SEB]].DrawFrame(g, go[(int) GOBJP_X], go[(int) GOBJP_Y], resGame_.img, go[(int) GOBJP_FRAME], -1);
+        resGame_.seb[go[GOBJP_SEB]].DrawFrame(g, go[GOBJP_X], go[GOBJP_Y], resGame_.img, go[GOBJP_FRAME], -1);
         if (dark) {
             g.SetRenderMode(0, 255, 0);
         }
@@ -226,21 +226,21 @@ namespace main {
         }
                                 case 5:
             {
-                if (!bririlin.unity.util.BitUtil.Check(typeBits, 1 << (int) gotype))
+                if (!bririlin.unity.util.BitUtil.Check(typeBits, 1 << gotype))
                 {
                     break;
                 }
-        resCom_.seb[go[(int) GOBJP_SEB]].DrawFrame(g, go[(int) GOBJP_X], go[(int) GOBJP_Y], resCom_.img, go[(int) GOBJP_FRAME], -1);
+        resCom_.seb[go[GOBJP_SEB]].DrawFrame(g, go[GOBJP_X], go[GOBJP_Y], resCom_.img, go[GOBJP_FRAME], -1);
         break;
         }
                                 case 9:
             {
-                if (!bririlin.unity.util.BitUtil.Check(typeBits, 1 << (int) gotype))
+                if (!bririlin.unity.util.BitUtil.Check(typeBits, 1 << gotype))
                 {
                     break;
                 }
-        human = (game.Human) humans_.ElementAt(go[(int) GOBJP_ID]);
-        DrawFukidashi(g, go[(int) GOBJP_X], go[(int) GOBJP_Y], FUKIDASHI_LODGING_NEXT, go[(int) GOBJP_FRAME], human.lodgingDaysMax_);
+        human = (game.Human) humans_.ElementAt(go[GOBJP_ID]);
+        DrawFukidashi(g, go[GOBJP_X], go[GOBJP_Y], FUKIDASHI_LODGING_NEXT, go[GOBJP_FRAME], human.lodgingDaysMax_);
         break;
         }
             }
@@ -279,10 +279,10 @@ namespace main {
             for (int i = 0;i < map.Length;i++){
             for (
             int
-             j = 0;j < map[(int) i].Length;j++){
+             j = 0;j < map[i].Length;j++){
             int cx = x + j * game.Map.STEP_X - i * game.Map.STEP_X;
             int cy = y + j * game.Map.STEP_Y + i * game.Map.STEP_Y;
-            data.ChipModel cm = chipModels_[map[(int) i][(int) j]];
+            data.ChipModel cm = chipModels_[map[i][j]];
             bool nightNow = night && !cm.Check(data.ChipModel.FLAG_LIGHT);
             if (nightNow) {
             g.SetRenderMode(0, 128, 0);
@@ -466,10 +466,10 @@ namespace main {
             public int GetTotalPopurality() {
             int sum = 0;
             for (int i = 0;i < characters_.Length;i++){
-            if (characters_[(int) i] == null || !characters_[(int) i].Check(data.Character.FLAG_CUSTOMER) || characters_[(int) i].state_ == data.Character.STATE_UNFINDED) {
+            if (characters_[i] == null || !characters_[i].Check(data.Character.FLAG_CUSTOMER) || characters_[i].state_ == data.Character.STATE_UNFINDED) {
             continue;
             }
-            sum += characters_[(int) i].popularity_;
+            sum += characters_[i].popularity_;
             }
             return sum;
             }
@@ -478,10 +478,10 @@ namespace main {
             for (
             int
              i = 0;i < characters_.Length;i++){
-            if (characters_[(int) i] == null || !characters_[(int) i].CheckNormalCustomer() || characters_[(int) i].state_ == data.Character.STATE_UNFINDED) {
+            if (characters_[i] == null || !characters_[i].CheckNormalCustomer() || characters_[i].state_ == data.Character.STATE_UNFINDED) {
             continue;
             }
-            int pop = characters_[(int) i].popularity_;
+            int pop = characters_[i].popularity_;
             for (int step = 2;step<pop;step += 2){
             pop -= step;
             sum++;
@@ -502,7 +502,7 @@ namespace main {
             for (
             int
              i = 0;i < guideBookData_.Length;i++){
-            data.GuideBookData g = guideBookData_[(int) i];
+            data.GuideBookData g = guideBookData_[i];
             if (g.entry_ && !g.Check(data.GuideBookData.FLAG_SPECIAL)) {
             return i;
             }
@@ -523,14 +523,14 @@ namespace main {
             int interval = 3;
             int f = frame - 2;
             for (int type=0;type<waves.Length;type++){
-            int[] wave = waves[(int) type];
+            int[] wave = waves[type];
             int udx = f * interval;
             int dw = 0;
             if (udx <= sprite[4] / 2) {
-            dw = bririlin.unity.graph.Graph.Easing(wave[(int) 0], wave[(int) 1], sprite[4] / 2, udx, 0);
+            dw = bririlin.unity.graph.Graph.Easing(wave[0], wave[1], sprite[4] / 2, udx, 0);
             }
             if (udx >= sprite[4] / 2) {
-            dw = bririlin.unity.graph.Graph.Easing(wave[(int) 1], wave[(int) 0], sprite[4] / 2, udx - sprite[4] / 2, 0);
+            dw = bririlin.unity.graph.Graph.Easing(wave[1], wave[0], sprite[4] / 2, udx - sprite[4] / 2, 0);
             }
             int x_ = x + sprite[6] + udx - dw / 2;
             int y_ = y + sprite[7];
@@ -548,9 +548,9 @@ namespace main {
             tw = sprite[2] + sprite[4] - tx;
             }
             if (tw>0){
-            g.SetRenderMode(1, wave[(int) 3], 255);
-            for (int i = 0;i<wave[(int) 2];i++){
-            g.DrawImage(resCom_.img[(int) sprite[1]], x_, y_, tx, ty, tw, th);
+            g.SetRenderMode(1, wave[3], 255);
+            for (int i = 0;i<wave[2];i++){
+            g.DrawImage(resCom_.img[sprite[1]], x_, y_, tx, ty, tw, th);
             }
             g.SetRenderMode(0, 255, 255);
             }
@@ -567,9 +567,9 @@ namespace main {
             
             g.SetRenderMode(1, 255, 255);
             for (int i = 0;i<set.Length;i++){
-            if (set[(int) i][(int) 0] <= frame && frame < set[(int) i][(int) 0] + 4) {
-            int rx = set[(int) i][(int) 1];
-            int ry = set[(int) i][(int) 2];
+            if (set[i][0] <= frame && frame < set[i][0] + 4) {
+            int rx = set[i][1];
+            int ry = set[i][2];
             
             sprite = resCom_.seb[RESCOM_SEB_TROPHY].GetSprite(guide.trophyIcon_, 2);
             
@@ -580,7 +580,7 @@ namespace main {
             rx = sprite[6];
             ry = sprite[7];
             }
-            resCom_.DrawSeb(g, x + rx, y + ry, RESCOM_SEB_KIRAN, frame - set[(int) i][(int) 0]);
+            resCom_.DrawSeb(g, x + rx, y + ry, RESCOM_SEB_KIRAN, frame - set[i][0]);
             }
             }
             g.SetRenderMode(0, 255, 255);
@@ -589,7 +589,7 @@ namespace main {
             for (
             int
              i = 0;i < customerSlot_.Length;i++){
-            if (customerSlot_[(int) i] == chara) {
+            if (customerSlot_[i] == chara) {
             return i;
             }
             }
@@ -619,10 +619,10 @@ namespace main {
             }
             public void AddLodgingLog(int chara, int type, int arg) {
             int[] log = new int[LOG_END];
-            log[(int) LOG_TIME] = GetTime() / 60;
-            log[(int) LOG_CHARA] = chara;
-            log[(int) LOG_TYPE] = type;
-            log[(int) LOG_ARG] = arg;
+            log[LOG_TIME] = GetTime() / 60;
+            log[LOG_CHARA] = chara;
+            log[LOG_TYPE] = type;
+            log[LOG_ARG] = arg;
             lodgingLog_.InsertElementAt(log, 0);
             if (lodgingLog_.Size()>=LOGMAX){
             lodgingLog_.RemoveElementAt(lodgingLog_.Size() - 1);
@@ -633,10 +633,10 @@ namespace main {
             return null;
             }
             if (model.id_ == CHIP_BATH_FEMALE_H) {
-            model = chipModels_[(int) CHIP_BATH_FEMALE];
+            model = chipModels_[CHIP_BATH_FEMALE];
             }
             if (model.id_ == CHIP_BATH_MALE_H) {
-            model = chipModels_[(int) CHIP_BATH_MALE];
+            model = chipModels_[CHIP_BATH_MALE];
             }
             return model;
             }
