@@ -97,7 +97,7 @@ namespace form
                                     focus_ = h;
                                     focusWait_ = 6;
                                     trackingFocus_ = false;
-                                    TouchEffect t = (TouchEffect)view_.AddEffect(TouchEffect.ID_HUMAN, 0, 0, -1, null);
+                                    TouchEffect t = view_.AddEffect(TouchEffect.ID_HUMAN, 0, 0, -1, null);
                                     t.arg_ = focus_;
                                 }
                             }
@@ -263,7 +263,7 @@ namespace form
                                     if (state_ == STATE_BUILD)
                                     {
                                         int[] loc = GetCurCellLocation();
-                                        TouchEffect eff = (TouchEffect)view_.AddEffect(TouchEffect.ID_MAPCHIP, 0, 0, -1, null);
+                                        TouchEffect eff = view_.AddEffect(TouchEffect.ID_MAPCHIP, 0, 0, -1, null);
                                         eff.arg_ = new int[] { loc[0], loc[1], buildNo_ };
                                     }
                                 }

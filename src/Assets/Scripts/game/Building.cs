@@ -60,7 +60,7 @@ public Building()
 public Building(int xi,int yi)
 {Init(xi,yi);}
 private void Init(int xi,int yi)
-{if(apdat_ == null){apdat_ = (AppData)AppData.GetInstance();chipModels_ = apdat_.chipModels_;}
+{if(apdat_ == null){apdat_ = AppData.GetInstance();chipModels_ = apdat_.chipModels_;}
 xi_ = xi;yi_ = yi;name_ = "";humans_ = new Vector();lastVisitorId_ = -1;lastVisitorMonth_ = 0;visitorRecord_ = new Vector[12];for(int i=0;
 i<visitorRecord_.Length;
 i++){visitorRecord_[i] = new Vector();}
@@ -101,7 +101,7 @@ if(invest.state_ == InvestData.STATE_COMPLETE || invest.state_ == InvestData.STA
 }
 return ret;}
 public ChipModel GetModel(bool rotate)
-{if(rotate){return (ChipModel)apdat_.ConvertRotateModel(model_);}
+{if(rotate){return apdat_.ConvertRotateModel(model_);}
 return model_;}
 public ChipModel GetModel()
 {return model_;}
@@ -122,7 +122,7 @@ model_ = newModel;
 frame_ = frame;
 fukidashiNo_ = -1;
 drawFukidashiNo_ = -1;
-newModel = (ChipModel)apdat_.ConvertRotateModel(newModel);
+newModel = apdat_.ConvertRotateModel(newModel);
 if(newModel.parentMapChip_ == -1){newModel.buildCount_++;}
 if(bririlin.unity.util.Language.Japanese())
 {name_ = bririlin.unity.util.StringUtil.Replace(newModel.namingFormat_,JString.ValueOf(newModel.buildCount_));
@@ -476,7 +476,7 @@ private int[] GetAroundRect(int range)
 {return GetAroundRect(GetModel(),xi_,yi_,range);}
 public static int[] GetAroundRect(ChipModel model,int x,int y,int range)
 {if(apdat_ == null)
-{apdat_ = (AppData)AppData.GetInstance();chipModels_ = apdat_.chipModels_;}
+{apdat_ = AppData.GetInstance();chipModels_ = apdat_.chipModels_;}
 int width=model.sizeWidth_;
 int height=model.sizeHeight_;
 int xi=x - (width - 1);
@@ -643,7 +643,7 @@ j++)
 if(!excludeOwn || this != building){buildings.AddElement(building);}
 }
 }
-MapChip[] connectedMapChips=apdat_.AdjustLinkedBuildings((Building[])apdat_.BuildingVectorToArray(buildings),routeMap,false);
+MapChip[] connectedMapChips=apdat_.AdjustLinkedBuildings(apdat_.BuildingVectorToArray(buildings),routeMap,false);
 Vector retBuildings=new Vector();
 Vector buildingDists=new Vector();
 for(int i=0;

@@ -543,7 +543,7 @@ namespace bririlin.unity.ui
 					}
 					else
 					{
-						optimizeAccess_[stl] = (sbyte) (sbyte) (optimizeAccessL_[stl] & 127);
+						optimizeAccess_[stl] = (sbyte) (optimizeAccessL_[stl] & 127);
 						if ((optimizeAccessL_[stl] & 32768) != 0)
 						{
 							byte slice8AccessEx = 0x80;
