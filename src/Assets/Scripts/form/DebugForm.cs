@@ -792,7 +792,7 @@ namespace form
 					{
 						g.DrawString("○", 5f, (float)(10 + i * 14));
 					}
-					GameView.AddTouch(g, 3, 0, 10 + i * 14 - 2, 240, 14, 131072 | i);
+					GameView.AddTouch(g, 3, 0, 10 + i * 14 - 2, 240, 14, GameView.VALUE_SELECT | i);
 				}
 				int fukiY = 164;
 				this.apdat_.DrawFukidashi(g, 190, fukiY + 12, this.fukiIndex_, this.fukiFrame_, 0);
@@ -1036,7 +1036,7 @@ namespace form
 		public override int GetTouchValue(int type, int index)
 		{
 			type = (int)(type & 0xFFFF0000L);
-			if (type == 131072)
+			if (type == GameView.VALUE_SELECT)
 			{
 				return this.select_;
 			}
@@ -1046,7 +1046,7 @@ namespace form
 		public override void SetTouchValue(int type, int value)
 		{
 			type = (int)(type & 0xFFFF0000L);
-			if (type != 131072)
+			if (type != GameView.VALUE_SELECT)
 			{
 				base.SetTouchValue(type, value);
 			}

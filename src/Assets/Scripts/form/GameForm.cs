@@ -145,7 +145,7 @@ namespace form
 			}
 			this.seasonFrame_ = 2147483647;
 			this.app_.SetOrientation(this.apdat_.sysSave_.ints[main.AppData.SYSSAVEI_SCREEN_ORIENTATION]);
-			this.SetTouchValue(393216, this.GetTouchValue(393216, 0));
+			this.SetTouchValue(surface.GameView.VALUE_QUALITY, this.GetTouchValue(surface.GameView.VALUE_QUALITY, 0));
 			this.ResetCursor();
 			this.offGameScreen_ = bririlin.unity.graphics.Offscreen.CreateOffscreen(new bririlin.unity.graphics.Offscreen.RenderMethod(this.RenderGameScreen), new bririlin.unity.graphics.Offscreen.RenderMethod(this.StaticRender), new bririlin.unity.graphics.Offscreen.GetLayoutMethod(this.GameScreenLayout), 0);
 			bririlin.unity.graphics.Offscreen.SetLowDepthScaling(512f);

@@ -262,19 +262,19 @@ namespace form
 			type &= -65536;
 			switch (type)
 			{
-			case 65536:
+			case GameView.VALUE_KEY:
 				return 0;
-			case 393216:
+			case GameView.VALUE_QUALITY:
 				return apdat_.save_.ints[AppData.SAVEI_QUALITY];
-			case 458752:
+			case GameView.VALUE_GAMESPEED:
 				return apdat_.save_.ints[AppData.SAVEI_GAME_SPEED];
-			case 524288:
+			case GameView.VALUE_BGM_VOLUME:
 				return apdat_.sysSave_.ints[AppData.SYSSAVEI_BGM_LEVEL];
-			case 589824:
+			case GameView.VALUE_SE_VOLUME:
 				return apdat_.sysSave_.ints[AppData.SYSSAVEI_SE_LEVEL];
-			case 655360:
+			case GameView.VALUE_CURRENCY:
 				return apdat_.sysSave_.ints[AppData.SYSSAVEI_CURRENCY];
-			case 720896:
+			case GameView.VALUE_ORIENTATION:
 				return apdat_.sysSave_.ints[AppData.SYSSAVEI_SCREEN_ORIENTATION];
 			default:
 				if (Config.PRINT)
@@ -291,19 +291,19 @@ namespace form
 			type &= -65536;
 			switch (type)
 			{
-			case 65536:
+			case GameView.VALUE_KEY:
 				canvas_.KeyClick(1 << value);
 				break;
-			case 393216:
+			case GameView.VALUE_QUALITY:
 				apdat_.save_.ints[AppData.SAVEI_QUALITY] = value;
 				canvas_.SetLinearFilterEnable(value == 1);
 				apdat_.frmGame_.ResetOffscreen();
 				formMan_.DrawAllForms();
 				break;
-			case 458752:
+			case GameView.VALUE_GAMESPEED:
 				apdat_.save_.ints[AppData.SAVEI_GAME_SPEED] = value;
 				break;
-			case 524288:
+			case GameView.VALUE_BGM_VOLUME:
 				if (apdat_.sysSave_.ints[AppData.SYSSAVEI_BGM_LEVEL] == value)
 				{
 					break;
@@ -313,7 +313,7 @@ namespace form
 				instance.SetMute(0, apdat_.sysSave_.ints[AppData.SYSSAVEI_BGM_LEVEL] == 0);
 				instance.ReflectVolumeAndMute();
 				break;
-			case 589824:
+			case GameView.VALUE_SE_VOLUME:
 				if (apdat_.sysSave_.ints[AppData.SYSSAVEI_SE_LEVEL] == value)
 				{
 					break;
@@ -324,7 +324,7 @@ namespace form
 				instance.ReflectVolumeAndMute();
 				instance.Play(apdat_.resSound_.sound[AppData.RESSOUND_SND_NYUUKIN]);
 				break;
-			case 655360:
+			case GameView.VALUE_CURRENCY:
 				apdat_.sysSave_.ints[AppData.SYSSAVEI_CURRENCY] = value;
 				apdat_.frmGame_.offYear_ = -1;
 				apdat_.frmGame_.offMonth_ = -1;
@@ -333,7 +333,7 @@ namespace form
 				apdat_.frmGame_.offSeason_ = -1;
 				formMan_.DrawAllForms();
 				break;
-			case 720896:
+			case GameView.VALUE_ORIENTATION:
 				apdat_.sysSave_.ints[AppData.SYSSAVEI_SCREEN_ORIENTATION] = value;
 				if (value == -1)
 				{

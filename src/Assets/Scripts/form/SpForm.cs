@@ -606,7 +606,7 @@ namespace form
 						g.SetColor(200, 200, 255);
 						g.FillRect(rowX - 6, y - 2, rowWidth + 12, extra + 16);
 					}
-					global::surface.GameView.AddTouch(g, 3, rowX - 6, y - 2, rowWidth + 12, 16, 131072 | i, TouchOption.Create().Margin(0, 0, 10, extra + 10));
+					global::surface.GameView.AddTouch(g, 3, rowX - 6, y - 2, rowWidth + 12, 16, global::surface.GameView.VALUE_SELECT | i, TouchOption.Create().Margin(0, 0, 10, extra + 10));
 					if (hasData)
 					{
 						g.SetColor(30, 30, 30);
@@ -1019,7 +1019,7 @@ namespace form
 		{
 			type &= -65536;
 			int touchType = type;
-			if (touchType == 131072)
+			if (touchType == global::surface.GameView.VALUE_SELECT)
 			{
 				return this.select_;
 			}
@@ -1029,7 +1029,7 @@ namespace form
 		{
 			type &= -65536;
 			int touchType = type;
-			if (touchType != 131072)
+			if (touchType != global::surface.GameView.VALUE_SELECT)
 			{
 				base.SetTouchValue(type, value);
 				return;

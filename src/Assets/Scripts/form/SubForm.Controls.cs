@@ -56,7 +56,7 @@ namespace form
 
         private void DrawScroll(Graphics g, int[] wnd, int num, int showMax, int expand, int selectValueType)
         {
-            surface.GameView.AddTouch(g, 12, wnd[MyFormBase.WNDRET_BOX_RIGHT] + 2, wnd[MyFormBase.WNDRET_BOX_TOP] + 1, 3, ((wnd[MyFormBase.WNDRET_BOX_BOTTOM] - wnd[MyFormBase.WNDRET_BOX_TOP]) - 2) + expand, 0x40000, TouchOption.Create(new int[] { num, showMax, selectValueType }));
+            surface.GameView.AddTouch(g, 12, wnd[MyFormBase.WNDRET_BOX_RIGHT] + 2, wnd[MyFormBase.WNDRET_BOX_TOP] + 1, 3, ((wnd[MyFormBase.WNDRET_BOX_BOTTOM] - wnd[MyFormBase.WNDRET_BOX_TOP]) - 2) + expand, surface.GameView.VALUE_SCROLL, TouchOption.Create(new int[] { num, showMax, selectValueType }));
         }
 
         private void AddMenu(int menuId, int state)
@@ -151,7 +151,7 @@ namespace form
                     }
                     apdat_.DrawSebScale(g, x - 16, num9 - ((i != this.select_) ? 0 : 1), apdat_.resCom_.seb[main.AppData.RESCOM_SEB_ICON], num10, 0x13, 0x13);
                     textX = ((originX + (width / 2)) + 9);
-                    surface.GameView.AddTouch(g, 8, originX, originY + (num2 * i), width, num2, 0x20000 | i);
+                    surface.GameView.AddTouch(g, 8, originX, originY + (num2 * i), width, num2, surface.GameView.VALUE_SELECT | i);
                 }
                 else
                 {
@@ -167,7 +167,7 @@ namespace form
                     {
                         textX = x;
                     }
-                    surface.GameView.AddTouch(g, 9, originX, originY + (num2 * i), width, num2, 0x20000 | i);
+                    surface.GameView.AddTouch(g, 9, originX, originY + (num2 * i), width, num2, surface.GameView.VALUE_SELECT | i);
                 }
                 if (i == this.select_)
                 {
@@ -458,13 +458,13 @@ namespace form
             int num = type & -65536;
             switch (num)
             {
-                case 0x20000:
+                case surface.GameView.VALUE_SELECT:
                     return this.select_;
 
-                case 0x40000:
+                case surface.GameView.VALUE_SCROLL:
                     return this.scrollValue_;
 
-                case 0x50000:
+                case surface.GameView.VALUE_BUILDCATEGORY:
                     return this.buildCategory_;
             }
             return base.GetTouchValue(num, index);
@@ -475,15 +475,15 @@ namespace form
             int num = type & -65536;
             switch (num)
             {
-                case 0x20000:
+                case surface.GameView.VALUE_SELECT:
                     this.select_ = value;
                     break;
 
-                case 0x40000:
+                case surface.GameView.VALUE_SCROLL:
                     this.scrollValue_ = value;
                     break;
 
-                case 0x50000:
+                case surface.GameView.VALUE_BUILDCATEGORY:
                     this.buildCategory_ = value;
                     break;
 
@@ -554,7 +554,7 @@ namespace form
                             this.SetSoftLabel(main.AppData.softLabels_[configData_[this.type_][0]], main.AppData.softLabels_[configData_[this.type_][1]], null, null);
                         }
                     }
-                    TouchComponent component2 = this.view_.GetComponent(3, 0x50000 | this.buildCategory_);
+                    TouchComponent component2 = this.view_.GetComponent(3, surface.GameView.VALUE_BUILDCATEGORY | this.buildCategory_);
                     if (component2 != null)
                     {
                         view_.AddEffect(surface.TouchEffect.ID_BUILDTAB, component2.paintX, component2.paintY, -1, component2);

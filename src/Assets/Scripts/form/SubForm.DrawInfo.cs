@@ -214,7 +214,7 @@ namespace form
 					g.DrawString(strs[select_], left+10, y);
 					g.DrawString("収入", left+88, y);
 					g.DrawString("支出", left+166, y);
-					DrawScroll(g, wret, 2, 2-1, 0, 0x000020000);
+					DrawScroll(g, wret, 2, 2-1, 0, surface.GameView.VALUE_SELECT);
 					left = wret[WNDRET_BOX_LEFT]+10;
 					y = wret[WNDRET_BOX_TOP];
 					long sumIn = 0;
@@ -347,7 +347,7 @@ namespace form
 						g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(128, 200, 255));
 						g.FillRect(X-W/2, Y-32, W, 40);
 					}
-					surface.GameView.AddTouch(g, 3, X-W/2-10, Y-32-60, W+20, 160, 0x000020000 | i);
+					surface.GameView.AddTouch(g, 3, X-W/2-10, Y-32-60, W+20, 160, surface.GameView.VALUE_SELECT | i);
 					if(character != null){
 						apdat_.DrawHuman(g, X, Y+2, main.AppData.RESBODY_WALK_D, seb, game.Human.TYPE_CUSTOMER, character);
 					}
@@ -523,7 +523,7 @@ namespace form
 					g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(60, 100, 200));
 					g.DrawString("が多いほど満足し難い", 120+10, y, bririlin.unity.ui.Graphics.POSITION_CENTER);
 				}
-				DrawScroll(g, wret, list1_.Length, SHOW_CUSTOMER_TARGET_H, 0, 0x000020000);
+				DrawScroll(g, wret, list1_.Length, SHOW_CUSTOMER_TARGET_H, 0, surface.GameView.VALUE_SELECT);
 				y = wret[WNDRET_BOX_TOP]+7+3;
 				for(int i=0; i<SHOW_CUSTOMER_TARGET_H; i++){
 					int select = scrollValue_+i;
@@ -539,7 +539,7 @@ namespace form
 						g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(200, 200, 255));
 						g.FillRect(left-1, y-1, wret[WNDRET_BOX_RIGHT]-10-left+1, 16+3);
 					}
-					surface.GameView.AddTouch(g, 11, left-1, y-1, wret[WNDRET_BOX_RIGHT]-10-left+1, 16+3, 0x000020000 | select, bririlin.unity.surface.TouchOption.Create(16));
+					surface.GameView.AddTouch(g, 11, left-1, y-1, wret[WNDRET_BOX_RIGHT]-10-left+1, 16+3, surface.GameView.VALUE_SELECT | select, bririlin.unity.surface.TouchOption.Create(16));
 					if(character == null){
 						g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
 						g.DrawString("[  設定を解除する  ]", left+(wret[WNDRET_BOX_RIGHT]-10-left)/2, y+2, bririlin.unity.ui.Graphics.POSITION_CENTER);
@@ -614,7 +614,7 @@ namespace form
 						"アイテムの購入", 0+8, 20+4, 21, 60+20, wflags);
 				int left = wret[WNDRET_BOX_LEFT]+10;
 				int y = GetBoxHeaderY(wret[WNDRET_BOX_TOP]);
-				DrawScroll(g, wret, ary1_.Size(), SHOW_TRADE_H, 0, 0x000020000);
+				DrawScroll(g, wret, ary1_.Size(), SHOW_TRADE_H, 0, surface.GameView.VALUE_SELECT);
 				g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(60, 100, 200));
 				g.DrawString("価格", wret[WNDRET_BOX_RIGHT]-10, y, bririlin.unity.ui.Graphics.POSITION_RIGHT);
 				g.DrawString("在庫", wret[WNDRET_BOX_RIGHT]-80+9, y, bririlin.unity.ui.Graphics.POSITION_RIGHT);
@@ -630,7 +630,7 @@ namespace form
 						g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(200, 200, 255));
 						g.FillRect(left-1, y-1, wret[WNDRET_BOX_RIGHT]-10-left+2, 14);
 					}
-					surface.GameView.AddTouch(g, 11, left-1, y-1, wret[WNDRET_BOX_RIGHT]-10-left+2, 14, 0x000020000 | i, bririlin.unity.surface.TouchOption.Create(16));
+					surface.GameView.AddTouch(g, 11, left-1, y-1, wret[WNDRET_BOX_RIGHT]-10-left+2, 14, surface.GameView.VALUE_SELECT | i, bririlin.unity.surface.TouchOption.Create(16));
 					g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));
 					g.DrawString(LF("10,,+1"), itemData.name_, left+20, y);
 					int cost = itemData.GetPurchaseCost();
@@ -689,7 +689,7 @@ namespace form
 						"投資計画の一覧", 0+8, 20+4, 21, 60+20, wflags);
 				int left = wret[WNDRET_BOX_LEFT]+10;
 				int y = GetBoxHeaderY(wret[WNDRET_BOX_TOP]);
-				DrawScroll(g, wret, list1_.Length, SHOW_INVEST_H, 0, 0x000020000);
+				DrawScroll(g, wret, list1_.Length, SHOW_INVEST_H, 0, surface.GameView.VALUE_SELECT);
 				g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(60, 100, 200));
 				g.DrawString("どの投資を実施しますか", 120, y, bririlin.unity.ui.Graphics.POSITION_CENTER);
 				y = wret[WNDRET_BOX_TOP]+7+2;
@@ -705,7 +705,7 @@ namespace form
 						g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(200, 200, 255));
 						g.FillRect(left-1, y-1, wret[WNDRET_BOX_RIGHT]-10-left+1, 14);
 					}
-					surface.GameView.AddTouch(g, 11, left-1, y-1, wret[WNDRET_BOX_RIGHT]-10-left+1, 14, 0x000020000 | i, bririlin.unity.surface.TouchOption.Create(16));
+					surface.GameView.AddTouch(g, 11, left-1, y-1, wret[WNDRET_BOX_RIGHT]-10-left+1, 14, surface.GameView.VALUE_SELECT | i, bririlin.unity.surface.TouchOption.Create(16));
 					apdat_.DrawIcon(g, left, y-3, investData.icon_);
 					if(investData.new_){ apdat_.resCom_.DrawSeb(g, left-6, y-2, main.AppData.RESCOM_SEB_NEW); }
 					g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(30, 30, 30));

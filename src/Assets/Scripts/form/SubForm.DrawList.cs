@@ -17,7 +17,7 @@ namespace form
 				int[] wret = DrawWindow(g, AppData.WINDOW22_WIDTH, AppData.WINDOW22_HEIGHT, LT("<0>　<1>月号", guideBook_.name_ + "\t" + (apdat_.save_.ints[AppData.SAVEI_MONTH] + 1)), 8, 8, 21, 0, WNDFLAG_BOX);
 				if (prizeState_ == 1 && !guideBookExplain_)
 				{
-					DrawScroll(g, wret, 2, 1, 0, 131072);
+					DrawScroll(g, wret, 2, 1, 0, GameView.VALUE_SELECT);
 				}
 				int left = wret[WNDRET_BOX_LEFT] + 10;
 				int num2 = wret[WNDRET_BOX_TOP] + 7;
@@ -143,7 +143,7 @@ namespace form
 				int[] wret = DrawWindow(g, AppData.WINDOW17_WIDTH, AppData.WINDOW17_HEIGHT, "アイテムの一覧", 8, 24, 21, 80, wndFlag);
 				int left = wret[WNDRET_BOX_LEFT] + 10;
 				int y = GetBoxHeaderY(wret[WNDRET_BOX_TOP]);
-				DrawScroll(g, wret, list1_.Length, SHOW_ITEM_H, 0, 131072);
+				DrawScroll(g, wret, list1_.Length, SHOW_ITEM_H, 0, GameView.VALUE_SELECT);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 				g.DrawString(chipModel_.name_, left, y);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
@@ -162,7 +162,7 @@ namespace form
 						g.SetColor(Graphics.GetColorOfRGB(200, 200, 255));
 						g.FillRect(left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14f);
 					}
-					GameView.AddTouch(g, 11, left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14, 131072 | i, TouchOption.Create(16));
+					GameView.AddTouch(g, 11, left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14, GameView.VALUE_SELECT | i, TouchOption.Create(16));
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
 					if (apdat_.stock_[itemData.id_] <= 0)
 					{
@@ -506,7 +506,7 @@ namespace form
 				int[] wret = DrawWindow(g, AppData.WINDOW33_WIDTH, AppData.WINDOW33_HEIGHT, "施設の一覧", 8, 24, 21, 80, wndFlag);
 				int left = wret[WNDRET_BOX_LEFT] + 10;
 				int y = GetBoxHeaderY(wret[WNDRET_BOX_TOP]);
-				DrawScroll(g, wret, list1_.Length, SHOW_FACILITY_H, 0, 131072);
+				DrawScroll(g, wret, list1_.Length, SHOW_FACILITY_H, 0, GameView.VALUE_SELECT);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 				g.DrawString("名前", wret[WNDRET_BOX_LEFT] + 10, y);
 				g.DrawString("建築", wret[WNDRET_BOX_RIGHT] - 90, y, 4);
@@ -529,7 +529,7 @@ namespace form
 						g.SetColor(Graphics.GetColorOfRGB(200, 200, 255));
 						g.FillRect(left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14f);
 					}
-					GameView.AddTouch(g, 11, left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14, 131072 | num37);
+					GameView.AddTouch(g, 11, left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14, GameView.VALUE_SELECT | num37);
 					string text2 = "全て";
 					if (chipModel != null)
 					{
@@ -642,7 +642,7 @@ namespace form
 				int[] wret = DrawWindow(g, AppData.WINDOW33_WIDTH, AppData.WINDOW33_HEIGHT, text3 + LT("一覧 ") + (page_ + 1) + "/" + 2, 8, 24, 21, 80, wndFlag);
 				int left = wret[WNDRET_BOX_LEFT] + 10;
 				int y = GetBoxHeaderY(wret[WNDRET_BOX_TOP]);
-				DrawScroll(g, wret, ary1_.Size(), SHOW_FACILITY_H, 0, 131072);
+				DrawScroll(g, wret, ary1_.Size(), SHOW_FACILITY_H, 0, GameView.VALUE_SELECT);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 				if (page_ == 0)
 				{
@@ -672,7 +672,7 @@ namespace form
 						g.SetColor(Graphics.GetColorOfRGB(200, 200, 255));
 						g.FillRect(left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14f);
 					}
-					GameView.AddTouch(g, 11, left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14, 131072 | num45);
+					GameView.AddTouch(g, 11, left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14, GameView.VALUE_SELECT | num45);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
 					g.DrawString(LF("10,,+1"), text4, left, y);
 					if (page_ == 0)
@@ -727,7 +727,7 @@ namespace form
 				int[] wret = DrawWindow(g, AppData.WINDOW34_WIDTH, AppData.WINDOW34_HEIGHT, "宿泊客の一覧", 8, 24, 21, 80, wndFlag);
 				int left = wret[WNDRET_BOX_LEFT] + 10;
 				int y = GetBoxHeaderY(wret[WNDRET_BOX_TOP]);
-				DrawScroll(g, wret, list1_.Length, SHOW_LODGING_H, 0, 131072);
+				DrawScroll(g, wret, list1_.Length, SHOW_LODGING_H, 0, GameView.VALUE_SELECT);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 				g.DrawString("名前", wret[WNDRET_BOX_LEFT] + 10 + 30, y);
 				apdat_.resCom_.DrawSeb(g, wret[WNDRET_BOX_RIGHT] - 50 - 24, y - 1, AppData.RESCOM_SEB_POPULARITY);
@@ -746,7 +746,7 @@ namespace form
 						g.SetColor(Graphics.GetColorOfRGB(200, 200, 255));
 						g.FillRect(left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14f);
 					}
-					GameView.AddTouch(g, 11, left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14, 131072 | num49);
+					GameView.AddTouch(g, 11, left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14, GameView.VALUE_SELECT | num49);
 					apdat_.DrawHuman(g, left + 8, y + 12, AppData.RESBODY_BUSTUP, 0, Human.TYPE_CUSTOMER, character, 0);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
 					g.DrawString(character.name_, left + 30, y);
@@ -777,7 +777,7 @@ namespace form
 				int[] wret = DrawWindow(g, AppData.WINDOW34_WIDTH, AppData.WINDOW34_HEIGHT, chara_.name_ + LT("一覧"), 8, 24, 21, 80, wndFlag);
 				int left = wret[WNDRET_BOX_LEFT] + 10;
 				int y = GetBoxHeaderY(wret[WNDRET_BOX_TOP]);
-				DrawScroll(g, wret, list1_.Length, SHOW_LODGING_H, 0, 131072);
+				DrawScroll(g, wret, list1_.Length, SHOW_LODGING_H, 0, GameView.VALUE_SELECT);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 				g.DrawString("部屋", wret[WNDRET_BOX_LEFT] + 10, y);
 				g.DrawString("滞在", wret[WNDRET_BOX_RIGHT] - 75, y, 4);
@@ -796,7 +796,7 @@ namespace form
 						g.SetColor(Graphics.GetColorOfRGB(200, 200, 255));
 						g.FillRect(left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14f);
 					}
-					GameView.AddTouch(g, 11, left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14, 131072 | num53);
+					GameView.AddTouch(g, 11, left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14, GameView.VALUE_SELECT | num53);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
 					if (human.home_ != null)
 					{
@@ -821,7 +821,7 @@ namespace form
 				int[] wret = DrawWindow(g, AppData.WINDOW35_WIDTH, AppData.WINDOW35_HEIGHT, "景色ﾗﾝｷﾝｸﾞ", 8, 24, 21, 80, wndFlag);
 				int left = wret[WNDRET_BOX_LEFT] + 10;
 				int y = GetBoxHeaderY(wret[WNDRET_BOX_TOP]);
-				DrawScroll(g, wret, list1_.Length, SHOW_MOOD10_H, 0, 131072);
+				DrawScroll(g, wret, list1_.Length, SHOW_MOOD10_H, 0, GameView.VALUE_SELECT);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 				g.DrawString("施設の景色TOP10", 120f, y, 2);
 				y = wret[WNDRET_BOX_TOP] + 7;
@@ -843,7 +843,7 @@ namespace form
 						g.SetColor(Graphics.GetColorOfRGB(200, 200, 255));
 						g.FillRect(left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14f);
 					}
-					GameView.AddTouch(g, 11, left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14, 131072 | num57);
+					GameView.AddTouch(g, 11, left - 1, y - 1, wret[WNDRET_BOX_RIGHT] - 10 - left + 1, 14, GameView.VALUE_SELECT | num57);
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 					g.DrawString(LT("<0>位", (long)(num57 + 1)), left, y);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));

@@ -376,8 +376,8 @@ namespace form {
 					if (i == CONFIG_BGM || i == CONFIG_SE) {
 						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
 						g.DrawString(optVal, ctrlX2 - 12, y, Graphics.POS_HORZ_RIGHT);
-						GameView.AddTouch(g, 21, k, y - 6, ctrlX2 + 20 - k, W, TOUCHID_CHOICE | i, TouchOption.Create().ExtendValues(65536 | GameView.KEYID_LEFT));
-						GameView.AddTouch(g, 20, ctrlX3 - 20, y - 6, 240, W, TOUCHID_CHOICE | i, TouchOption.Create().ExtendValues(65536 | GameView.KEYID_RIGHT));
+						GameView.AddTouch(g, 21, k, y - 6, ctrlX2 + 20 - k, W, TOUCHID_CHOICE | i, TouchOption.Create().ExtendValues(GameView.VALUE_KEY | GameView.KEYID_LEFT));
+						GameView.AddTouch(g, 20, ctrlX3 - 20, y - 6, 240, W, TOUCHID_CHOICE | i, TouchOption.Create().ExtendValues(GameView.VALUE_KEY | GameView.KEYID_RIGHT));
 						GameView.AddTouch(g, 19, ctrlX2 + 25, y - 6, ctrlX3 - ctrlX2 - 50, W, CONFIG_VALUES[i], TouchOption.Drag(g.GetOriginX() + ctrlX2 + 25, g.GetOriginY(), ctrlX3 - ctrlX2 - 50, 0, 6, 0).Flag(4).ExtendValues(TOUCHID_CHOICE | i));
 					}
 					else {

@@ -390,7 +390,7 @@ namespace form
 		};
 
 		//值
-		internal static int[] CONFIG_VALUES = new int[]{393216, 458752, 524288, 589824, 655360, 720896};
+		internal static int[] CONFIG_VALUES = new int[]{surface.GameView.VALUE_QUALITY, surface.GameView.VALUE_GAMESPEED, surface.GameView.VALUE_BGM_VOLUME, surface.GameView.VALUE_SE_VOLUME, surface.GameView.VALUE_CURRENCY, surface.GameView.VALUE_ORIENTATION};
 
 		//値の逆順
 		internal static bool[] CONFIG_VALUE_REVERSE = new bool[]{true, true, false, false, false, false};

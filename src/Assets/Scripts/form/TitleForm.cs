@@ -518,7 +518,7 @@ namespace form
                                 g.SetColor(Graphics.GetColorOfRGB(200, 200, 0xff));
                                 g.FillRect((int)(((0x7 + boxX) + (boxWidth / 2)) - 36) - 5, boxY + 15 - 1, 82f, 14f);
                             }
-                            GameView.AddTouch(g, 3, 0, boxY - 5, 240, boxHeight + 10, 131072 | j);
+                            GameView.AddTouch(g, 3, 0, boxY - 5, 240, boxHeight + 10, GameView.VALUE_SELECT | j);
                             this.apdat_.resCom_.DrawSeb(g, (float)(boxX + 10), (float)(boxY + 15), AppData.RESCOM_SEB_SAVELOAD, 0);
                             g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                             g.DrawString("空きスロット", (float)((0x7 + boxX) + (boxWidth / 2)), (float)(boxY + 15), 2);
@@ -534,7 +534,7 @@ namespace form
                                 g.SetColor(Graphics.GetColorOfRGB(200, 200, 0xff));
                                 g.FillRect((int)(((0x7 + boxX) + 90) - 42) - 5, boxY + 7 - 1, 94f, 14f);
                             }
-                            GameView.AddTouch(g, 3, 0, boxY - 5, 240, boxHeight + 10, 131072 | j);
+                            GameView.AddTouch(g, 3, 0, boxY - 5, 240, boxHeight + 10, GameView.VALUE_SELECT | j);
                             this.apdat_.resCom_.DrawSeb(g, boxX + 10, boxY + 6, AppData.RESCOM_SEB_SAVELOAD, (j != 0) ? 0 : 1);
                             g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                             g.DrawString(this.apdat_.sysSave_.strs[((j != 0) ? AppData.SYSSAVES_SAVE1_NAME : AppData.SYSSAVES_AUTO1_NAME) + this.selectSave_], (float)((0x7 + boxX) + 90), (float)(boxY + 7), 2);
@@ -606,10 +606,10 @@ namespace form
             type = (int)(type & 0xffff0000L);
             switch (type)
             {
-                case 0x30000:
+                case GameView.VALUE_SELMENU:
                     return this.selMenu_;
 
-                case 0x20000:
+                case GameView.VALUE_SELECT:
                     return this.selectSaveType_;
             }
             return base.GetTouchValue(type, index);
@@ -620,11 +620,11 @@ namespace form
             type = (int)(type & 0xffff0000L);
             switch (type)
             {
-                case 0x30000:
+                case GameView.VALUE_SELMENU:
                     this.selMenu_ = value;
                     return;
 
-                case 0x20000:
+                case GameView.VALUE_SELECT:
                     this.selectSaveType_ = value;
                     return;
             }
