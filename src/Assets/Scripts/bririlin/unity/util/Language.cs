@@ -759,15 +759,15 @@ namespace bririlin.unity.util
                 }
             }
             JLocale jLocale = JLocale.GetDefault();
-            if (UnityEngine.PlayerPrefs.HasKey("_language_pack"))
+            if (UnityEngine.PlayerPrefs.HasKey(PREF_LANG_PACK))
             {
-                string savedPack = UnityEngine.PlayerPrefs.GetString("_language_pack");
+                string savedPack = UnityEngine.PlayerPrefs.GetString(PREF_LANG_PACK);
                 bool flag = !langConfig_.switchable_;
-                if (!flag && UnityEngine.PlayerPrefs.GetInt("_language_pack_match", 0) == 0 && (savedPack.Length == 0 || savedPack.StartsWith("*")))
+                if (!flag && UnityEngine.PlayerPrefs.GetInt(PREF_LANG_MATCH, 0) == 0 && (savedPack.Length == 0 || savedPack.StartsWith("*")))
                 {
                     flag = true;
                 }
-                if (!flag && UnityEngine.PlayerPrefs.GetString("_language_pack_locale", string.Empty) != jLocale.ToString())
+                if (!flag && UnityEngine.PlayerPrefs.GetString(PREF_LAST_LOCALE, string.Empty) != jLocale.ToString())
                 {
                     flag = true;
                 }
@@ -783,15 +783,15 @@ namespace bririlin.unity.util
                 }
                 if (flag)
                 {
-                    UnityEngine.PlayerPrefs.DeleteKey("_language_pack");
+                    UnityEngine.PlayerPrefs.DeleteKey(PREF_LANG_PACK);
                     if (bririlin.common.cfg.Config.PRINT)
                     {
                         Log.Info("PlayerPrefs.DeleteKey(PREF_LANG_PACK)");
                     }
                 }
             }
-            UnityEngine.PlayerPrefs.SetString("_language_pack_locale", jLocale.ToString());
-            if (!UnityEngine.PlayerPrefs.HasKey("_language_pack"))
+            UnityEngine.PlayerPrefs.SetString(PREF_LAST_LOCALE, jLocale.ToString());
+            if (!UnityEngine.PlayerPrefs.HasKey(PREF_LANG_PACK))
             {
                 string language = jLocale.GetLanguage().ToLower();
                 string country = jLocale.GetCountry().ToLower();
@@ -826,14 +826,14 @@ namespace bririlin.unity.util
                     }
                 }
                 string[] chosenPack = exactMatch ?? languageMatch;
-                UnityEngine.PlayerPrefs.SetInt("_language_pack_match", (chosenPack != null) ? 1 : 0);
+                UnityEngine.PlayerPrefs.SetInt(PREF_LANG_MATCH, (chosenPack != null) ? 1 : 0);
                 if (chosenPack == null && systemLangPackFiles_.Length > 0)
                 {
                     chosenPack = systemLangPackFiles_[0];
                 }
                 if (chosenPack != null)
                 {
-                    UnityEngine.PlayerPrefs.SetString("_language_pack", chosenPack[1]);
+                    UnityEngine.PlayerPrefs.SetString(PREF_LANG_PACK, chosenPack[1]);
                 }
             }
             byte[] formatData = Storage.Read(3, doUncompress: false, "language_pack_format.txt");
@@ -848,7 +848,7 @@ namespace bririlin.unity.util
                     LangPackFormat langPackFormat = new LangPackFormat(fields[0], (char)int.Parse(fields[1]), (char)int.Parse(fields[2]));
                     langPackFormats_[langPackFormat.File.ToLower()] = langPackFormat;
                 }
-                string savedPack = UnityEngine.PlayerPrefs.GetString("_language_pack", null);
+                string savedPack = UnityEngine.PlayerPrefs.GetString(PREF_LANG_PACK, null);
                 bool flag2 = SetLanguagePack(savedPack, null, false);
                 if (!flag2)
                 {
@@ -1453,7 +1453,7 @@ namespace bririlin.unity.util
             {
                 if (save)
                 {
-                    UnityEngine.PlayerPrefs.SetString("_language_pack", file);
+                    UnityEngine.PlayerPrefs.SetString(PREF_LANG_PACK, file);
                     UnityEngine.PlayerPrefs.Save();
                 }
                 langPackFile_ = file;
@@ -1497,11 +1497,11 @@ namespace bririlin.unity.util
                     }
                     else
                     {
-                        if (!Storage.Exists(1, "_custom_lang_pack.csv"))
+                        if (!Storage.Exists(1, CUSTOM_LANG_FILE))
                         {
                             return false;
                         }
-                        data = Storage.Read(1, doUncompress: false, "_custom_lang_pack.csv");
+                        data = Storage.Read(1, doUncompress: false, CUSTOM_LANG_FILE);
                     }
                 }
                 LoadLanguagePack(data, partialData);
@@ -1518,20 +1518,20 @@ namespace bririlin.unity.util
                 {
                     if (flag)
                     {
-                        if (UnityEngine.PlayerPrefs.GetString("_language_pack_location", string.Empty) != file)
+                        if (UnityEngine.PlayerPrefs.GetString(PREF_CUSTOM_LANG_LOCATION, string.Empty) != file)
                         {
                             Dialog dialog = new Dialog(3, "Message");
                             dialog.SetText("Data downloaded.\nUpload language pack and creator's name to Welmelia for sharing?\nNo personal data will be sent.");
                             int num = dialog.Show();
-                            UnityEngine.PlayerPrefs.SetInt("_language_pack_send", (num == 4) ? 1 : 0);
+                            UnityEngine.PlayerPrefs.SetInt(PREF_CUSTOM_LANG_SEND, (num == 4) ? 1 : 0);
                         }
-                        UnityEngine.PlayerPrefs.SetString("_language_pack_location", file);
-                        Storage.Write(1, doCompress: false, "_custom_lang_pack.csv", data);
+                        UnityEngine.PlayerPrefs.SetString(PREF_CUSTOM_LANG_LOCATION, file);
+                        Storage.Write(1, doCompress: false, CUSTOM_LANG_FILE, data);
                     }
-                    UnityEngine.PlayerPrefs.SetString("_language_pack", file);
+                    UnityEngine.PlayerPrefs.SetString(PREF_LANG_PACK, file);
                     UnityEngine.PlayerPrefs.Save();
                 }
-                bool flag2 = flag && UnityEngine.PlayerPrefs.GetInt("_language_pack_send", 0) == 1;
+                bool flag2 = flag && UnityEngine.PlayerPrefs.GetInt(PREF_CUSTOM_LANG_SEND, 0) == 1;
                 string code2 = "UA-XXXXXXXX-XX";
                 if (flag2)
                 {
@@ -1583,7 +1583,7 @@ namespace bririlin.unity.util
 
         public static string GetCustomLanguagePackLocation()
         {
-            return UnityEngine.PlayerPrefs.GetString("_language_pack_location", null);
+            return UnityEngine.PlayerPrefs.GetString(PREF_CUSTOM_LANG_LOCATION, null);
         }
 
         private static void LoadLanguagePack(byte[] data, byte[] partialData = null)
