@@ -55,8 +55,7 @@ namespace data
 				return;
 			}
 			string result = oldWord;
-			string[] array = banWords;
-			foreach (string text in array)
+			foreach (string text in banWords)
 			{
 				if (!string.IsNullOrEmpty(text.Trim()) && oldWord.Contains(text))
 				{
@@ -78,8 +77,7 @@ namespace data
 			{
 				return false;
 			}
-			string[] array = banWords;
-			foreach (string text in array)
+			foreach (string text in banWords)
 			{
 				if (!string.IsNullOrEmpty(text.Trim()) && str.Contains(text))
 				{

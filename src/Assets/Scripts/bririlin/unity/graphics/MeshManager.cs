@@ -320,14 +320,12 @@ namespace bririlin.unity.graphics
         
         public int GetDepthMin()
         {
-            int num = -MeshManager.DEPTH_MAX / 2 + 1;
-            return num;
+            return -MeshManager.DEPTH_MAX / 2 + 1;
         }
         
         public int GetDepthMax()
         {
-            int num = MeshManager.DEPTH_MAX / 2;
-            return num;
+            return MeshManager.DEPTH_MAX / 2;
         }
         
         public void SetDepthFront()

@@ -812,8 +812,7 @@ namespace bririlin.unity.util
                 }
                 string[] exactMatch = null;
                 string[] languageMatch = null;
-                string[][] array4 = systemLangPackFiles_;
-                foreach (string[] packFile in array4)
+                foreach (string[] packFile in systemLangPackFiles_)
                 {
                     string packLocale = packFile[2].ToLower();
                     if (language + "-" + country == packLocale)
@@ -841,16 +840,14 @@ namespace bririlin.unity.util
             {
                 string[] lines = StringUtil.GetString(formatData).Replace("\r", string.Empty).Split('\n');
                 langPackFormats_ = new Dictionary<string, LangPackFormat>();
-                string[] array9 = lines;
-                for (int i = 0; i < array9.Length; i++)
+                for (int i = 0; i < lines.Length; i++)
                 {
-                    string[] fields = array9[i].Split(',');
+                    string[] fields = lines[i].Split(',');
                     LangPackFormat langPackFormat = new LangPackFormat(fields[0], (char)int.Parse(fields[1]), (char)int.Parse(fields[2]));
                     langPackFormats_[langPackFormat.File.ToLower()] = langPackFormat;
                 }
                 string savedPack = UnityEngine.PlayerPrefs.GetString(PREF_LANG_PACK, null);
-                bool flag2 = SetLanguagePack(savedPack, null, false);
-                if (!flag2)
+                if (!SetLanguagePack(savedPack, null, false))
                 {
                     SetLanguagePack(null);
                 }
@@ -1753,8 +1750,7 @@ namespace bririlin.unity.util
                     }
                     if (langPackRecords_ != null)
                     {
-                        LangPackRecord[] array4 = langPackRecords_;
-                        foreach (LangPackRecord langPackRecord2 in array4)
+                        foreach (LangPackRecord langPackRecord2 in langPackRecords_)
                         {
                             if (langPackRecord2 == null || langPackRecord2.To == null)
                             {
@@ -1930,8 +1926,7 @@ namespace bririlin.unity.util
                                 array8[position2.Line].Add(new RecordPosition(position2.Line, position2.Segment, item3));
                             }
                         }
-                        List<RecordPosition>[] array9 = array8;
-                        foreach (List<RecordPosition> list3 in array9)
+                        foreach (List<RecordPosition> list3 in array8)
                         {
                             if (list3 == null)
                             {
@@ -2703,8 +2698,7 @@ namespace bririlin.unity.util
             }
             int num = 0;
             int num2 = 0;
-            LangPackRecord[] array = langPackRecords;
-            foreach (LangPackRecord langPackRecord in array)
+            foreach (LangPackRecord langPackRecord in langPackRecords)
             {
                 if (langPackRecord == null)
                 {
@@ -2717,8 +2711,7 @@ namespace bririlin.unity.util
                 }
             }
             Dictionary<string, NameElement> dictionary = new Dictionary<string, NameElement>();
-            LangPackRecord[] array2 = langPackRecords;
-            foreach (LangPackRecord langPackRecord2 in array2)
+            foreach (LangPackRecord langPackRecord2 in langPackRecords)
             {
                 if (langPackRecord2 == null || langPackRecord2.From.Count != 1 || langPackRecord2.To.Count != 1)
                 {
@@ -2837,8 +2830,7 @@ namespace bririlin.unity.util
                     }
                     LangPackRecord[] array5 = ReadLangPackRecords(text6);
                     int num6 = 0;
-                    LangPackRecord[] array6 = records;
-                    foreach (LangPackRecord langPackRecord3 in array6)
+                    foreach (LangPackRecord langPackRecord3 in records)
                     {
                         if (langPackRecord3 != null && num6 < langPackRecord3.Id)
                         {
@@ -2847,16 +2839,14 @@ namespace bririlin.unity.util
                     }
                     num6++;
                     LangPackRecord[] array7 = new LangPackRecord[num6];
-                    array6 = records;
-                    foreach (LangPackRecord langPackRecord4 in array6)
+                    foreach (LangPackRecord langPackRecord4 in records)
                     {
                         if (langPackRecord4 != null)
                         {
                             array7[langPackRecord4.Id] = langPackRecord4;
                         }
                     }
-                    array6 = array5;
-                    foreach (LangPackRecord langPackRecord5 in array6)
+                    foreach (LangPackRecord langPackRecord5 in array5)
                     {
                         if (langPackRecord5 != null && langPackRecord5.Id < array7.Length && array7[langPackRecord5.Id] != null)
                         {
@@ -2876,8 +2866,7 @@ namespace bririlin.unity.util
                         }
                         dictionary3[array7[l].File].Add(array7[l]);
                     }
-                    LangPackRecord[] array8 = langPackRecords;
-                    foreach (LangPackRecord langPackRecord6 in array8)
+                    foreach (LangPackRecord langPackRecord6 in langPackRecords)
                     {
                         if (langPackRecord6 == null || langPackRecord6.RefRecord != null)
                         {
@@ -2920,8 +2909,7 @@ namespace bririlin.unity.util
             StringBuilder stringBuilder = new StringBuilder();
             StringBuilder stringBuilder2 = new StringBuilder();
             stringBuilder.Append(value);
-            LangPackRecord[] array10 = langPackRecords;
-            foreach (LangPackRecord langPackRecord8 in array10)
+            foreach (LangPackRecord langPackRecord8 in langPackRecords)
             {
                 if (langPackRecord8 == null)
                 {
