@@ -14,7 +14,7 @@ namespace form
             g.FillRect(0f, 0f, 240f, 400f);
             g.SetRenderMode();
             g.SetColor(Graphics.GetColorOfRGB(0xff, 0xff, 0xff));
-            g.DrawString(MyFormBase.LT("通信中..."), 120f, 120f, 2);
+            g.DrawString(MyFormBase.LT("通信中..."), 120f, 120f, Graphics.POS_HORZ_CENTER);
         }
     }
 }

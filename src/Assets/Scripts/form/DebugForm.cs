@@ -849,7 +849,7 @@ namespace form
 						g.SetRenderMode(0, 255, 0);
 					}
 					g.SetColor(Graphics.GetColorOfRGB(64, 64, 255));
-					g.DrawString(string.Empty + j, (float)x, (float)(y + 2), 2);
+					g.DrawString(string.Empty + j, (float)x, (float)(y + 2), Graphics.POS_HORZ_CENTER);
 				}
 				g.SetColor(Graphics.GetColorOfRGB(255, 255, 255));
 				g.DrawString("[#] α:" + ((!this.alphaEnable_) ? "OFF" : "ON"), 5f, 226f);
@@ -946,7 +946,7 @@ namespace form
 					{
 						text = "<< " + text + " >>";
 					}
-					g.DrawString(text, 120f, (float)(k * 15), 2);
+					g.DrawString(text, 120f, (float)(k * 15), Graphics.POS_HORZ_CENTER);
 				}
 			}
 			else if (this.state_ == 4)
@@ -972,7 +972,7 @@ namespace form
 					{
 						g.SetColor(Graphics.GetColorOfRGB(64, 64, 255));
 					}
-					g.DrawString(string.Empty + this.bodyList_[l], (float)x, (float)(y + 2), 2);
+					g.DrawString(string.Empty + this.bodyList_[l], (float)x, (float)(y + 2), Graphics.POS_HORZ_CENTER);
 				}
 			}
 		}

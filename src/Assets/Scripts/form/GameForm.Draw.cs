@@ -434,7 +434,7 @@ namespace form
 						{
 							g.SetColor(Graphics.GetColorOfRGB(0, 200, 200));
 						}
-						g.DrawString(priceText, barRight - 8, VIEW_Y + VIEW_H - 17 + 1, 4);
+						g.DrawString(priceText, barRight - 8, VIEW_Y + VIEW_H - 17 + 1, Graphics.POS_HORZ_RIGHT);
 					}
 				}
 				else
@@ -489,7 +489,7 @@ namespace form
 					{
 						g.SetColor(Graphics.GetColorOfRGB(0, 200, 200));
 					}
-					g.DrawString(removalText, barRight - 8, VIEW_Y + VIEW_H - 17 + 1, 4);
+					g.DrawString(removalText, barRight - 8, VIEW_Y + VIEW_H - 17 + 1, Graphics.POS_HORZ_RIGHT);
 				}
 			}
 			if (state_ == STATE_BUILD_ROAD)
@@ -517,7 +517,7 @@ namespace form
 						{
 							g.SetColor(Graphics.GetColorOfRGB(0, 200, 200));
 						}
-						g.DrawString(roadPriceText, barRight - 8, VIEW_Y + VIEW_H - 17 + 1, 4);
+						g.DrawString(roadPriceText, barRight - 8, VIEW_Y + VIEW_H - 17 + 1, Graphics.POS_HORZ_RIGHT);
 					}
 				}
 			}

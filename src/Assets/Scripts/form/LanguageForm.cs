@@ -22,7 +22,7 @@ namespace form
             g.SetColor(Graphics.GetColorOfRGB(0x33, 0x23, 0x12));
             g.FillRect(178f, (float)y, 60f, 16f);
             g.SetColor(Graphics.GetColorOfRGB(0xff, 0xff, 0xff));
-            g.DrawString(title, 208f, (float)(y + 2), 2);
+            g.DrawString(title, 208f, (float)(y + 2), Graphics.POS_HORZ_CENTER);
             GameView.AddTouch(g, GameView.ID_KEYCLICK, 178, y, 60, 16, VALUE_LANGUAGE);
         }
 

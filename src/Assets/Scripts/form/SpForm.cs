@@ -625,13 +625,13 @@ namespace form
 					}
 					if (hasData && JInteger.ParseInt(entry[2]) != -1)
 					{
-						g.DrawString((JInteger.ParseInt(entry[2]) + 1023) / 1024 + "k", (float)(rect[MyFormBase.WNDRET_BOX_RIGHT] - 10), (float)y, 4);
+						g.DrawString((JInteger.ParseInt(entry[2]) + 1023) / 1024 + "k", (float)(rect[MyFormBase.WNDRET_BOX_RIGHT] - 10), (float)y, Graphics.POS_HORZ_RIGHT);
 					}
 					if (id >= 0)
 					{
 						int nameLeft = rowX + 20 + 60;
 						int nameRight = rect[MyFormBase.WNDRET_BOX_RIGHT] - 10 - 24;
-						g.DrawString((!hasData) ? string.Empty : entry[3], (float)(nameLeft + (nameRight - nameLeft) / 2), (float)y, 2);
+						g.DrawString((!hasData) ? string.Empty : entry[3], (float)(nameLeft + (nameRight - nameLeft) / 2), (float)y, Graphics.POS_HORZ_CENTER);
 					}
 					int fingerY = y - 2;
 					if (id >= 0)
@@ -656,7 +656,7 @@ namespace form
 							int week = date % 100;
 							g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
 							g.DrawString(LF("10,,+2"), MyFormBase.LT("<0>年<1>月<2>週", bririlin.unity.util.StringUtil.FormatString(JString.ValueOf(year + 1), 2, ' ') + "\t" + bririlin.unity.util.StringUtil.FormatString(JString.ValueOf(month + 1), 2, ' ', false) + "\t" + JString.ValueOf(week + 1)), (float)(textX + 24 + 66 - 72), (float)y);
-							g.DrawString(MyFormBase.YEN(JLong.ParseLong(entry[5])), (float)(rect[MyFormBase.WNDRET_BOX_RIGHT] - 10), (float)y, 4);
+							g.DrawString(MyFormBase.YEN(JLong.ParseLong(entry[5])), (float)(rect[MyFormBase.WNDRET_BOX_RIGHT] - 10), (float)y, Graphics.POS_HORZ_RIGHT);
 						}
 					}
 					if (this.select_ == i && this.Active())
@@ -687,7 +687,7 @@ namespace form
 				}
 				y = MyFormBase.GetBoxFooterY(rect[MyFormBase.WNDRET_BOX_BOTTOM]);
 				g.SetColor(60, 100, 200);
-				g.DrawString("送る内容を選んでください", 120f, (float)y, 2);
+				g.DrawString("送る内容を選んでください", 120f, (float)y, Graphics.POS_HORZ_CENTER);
 				return;
 			}
 			if (this.state_ != SpForm.STATE_RECV)
@@ -711,7 +711,7 @@ namespace form
 			g.DrawString(message + dots, 105f - font.StringWidthF(message) / 2f, (float)y);
 			g.DrawString(percent + "%", 105f + font.StringWidthF(message) / 2f + 19f, (float)y);
 			message = "電源キーを押さないでください。";
-			g.DrawString(message, 120f, (float)(y + 16), 2);
+			g.DrawString(message, 120f, (float)(y + 16), Graphics.POS_HORZ_CENTER);
 		}
 		public override bool Resume()
 		{

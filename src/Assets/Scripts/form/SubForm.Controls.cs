@@ -183,7 +183,7 @@ namespace form
                 }
                 if (this.type_ == TYPE_MAIN_MENU)
                 {
-                    g.DrawString(MENU_STR[iArray[0]], (float)textX, (float)num11, 2);
+                    g.DrawString(MENU_STR[iArray[0]], (float)textX, (float)num11, Graphics.POS_HORZ_CENTER);
                 }
                 else
                 {
@@ -380,7 +380,7 @@ namespace form
                 }
             }
             g.SetColor(color);
-            g.DrawString(JString.ValueOf(value), (float)right, (float)top, 4);
+            g.DrawString(JString.ValueOf(value), (float)right, (float)top, Graphics.POS_HORZ_RIGHT);
         }
 
         public bool IsMenu()

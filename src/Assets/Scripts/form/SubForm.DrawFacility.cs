@@ -52,7 +52,7 @@ namespace form
 				if(mapchip_ != null)
 					name = mapchip_.GetModelAndBuildingName();
 				g.SetColor(Graphics.GetColorOfRGB(0x00, 0x00, 0x00));
-				g.DrawString(name, 120, i, 2);
+				g.DrawString(name, 120, i, Graphics.POS_HORZ_CENTER);
 				x = x + 60 + 10;
 
 				i = rect[WNDRET_BOX_TOP] + 7;
@@ -63,7 +63,7 @@ namespace form
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 					g.DrawString(LF("10,,+1"), "維持/月", x, i);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LF("10,,+1"), YEN("\\", upkeep), rect[WNDRET_BOX_RIGHT] - 10, i, 4);
+					g.DrawString(LF("10,,+1"), YEN("\\", upkeep), rect[WNDRET_BOX_RIGHT] - 10, i, Graphics.POS_HORZ_RIGHT);
 					i += 16;
 				}
 				if(isVisit == true)
@@ -83,21 +83,21 @@ namespace form
 					g.DrawRect(x + 32 + 31, i - 3, nw - 67, nmargin-1);
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 					{
-						g.DrawString(LF("10,,+1"), "人気", nx + 14, i, 2);
-						g.DrawString(LF("10,,+1"), "料金", nx + 28 + ((rect[WNDRET_BOX_RIGHT] - 10) - (nx + 28)) / 2 + 2, i, 2);
+						g.DrawString(LF("10,,+1"), "人気", nx + 14, i, Graphics.POS_HORZ_CENTER);
+						g.DrawString(LF("10,,+1"), "料金", nx + 28 + ((rect[WNDRET_BOX_RIGHT] - 10) - (nx + 28)) / 2 + 2, i, Graphics.POS_HORZ_CENTER);
 					}
 					i += 16;
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 					g.DrawString(LF("10,,+1"), "基本", x, i);
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					g.DrawString(LF("10,,+1"), JString.ValueOf(chipModel_.satisfaction_), nx + 28-2, i, 4);
-					g.DrawString(LF("10,,+1"), YEN("\\", chipModel_.earnings_), rect[WNDRET_BOX_RIGHT] - 10, i, 4);
+					g.DrawString(LF("10,,+1"), JString.ValueOf(chipModel_.satisfaction_), nx + 28-2, i, Graphics.POS_HORZ_RIGHT);
+					g.DrawString(LF("10,,+1"), YEN("\\", chipModel_.earnings_), rect[WNDRET_BOX_RIGHT] - 10, i, Graphics.POS_HORZ_RIGHT);
 					i += 16;
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 					g.DrawString(LF("10,,+1"), "ﾎﾞｰﾅｽ", x, i);
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					g.DrawString(LF("10,,+1"), JString.ValueOf(chipModel_.bonusSatisfaction_ + (building==null?0:building.bonusSatisfaction_ + building.GetMoodSatisfaction())), nx + 28-2, i, 4);
-					g.DrawString(LF("10,,+1"), YEN("\\", chipModel_.bonusEarnings_ + (building==null?0:building.bonusCharge_ + building.GetMoodCharge())), rect[WNDRET_BOX_RIGHT] - 10, i, 4);
+					g.DrawString(LF("10,,+1"), JString.ValueOf(chipModel_.bonusSatisfaction_ + (building==null?0:building.bonusSatisfaction_ + building.GetMoodSatisfaction())), nx + 28-2, i, Graphics.POS_HORZ_RIGHT);
+					g.DrawString(LF("10,,+1"), YEN("\\", chipModel_.bonusEarnings_ + (building==null?0:building.bonusCharge_ + building.GetMoodCharge())), rect[WNDRET_BOX_RIGHT] - 10, i, Graphics.POS_HORZ_RIGHT);
 					i += 20;
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 					g.DrawString(LF("10,,+1"), "合計", x, i);
@@ -110,8 +110,8 @@ namespace form
 						n2 += building.bonusCharge_ + building.GetMoodCharge();
 					}
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LF("10,,+1"), JString.ValueOf(n1), nx + 28-2, i, 4);
-					g.DrawString(LF("10,,+1"), YEN("\\", n2), rect[WNDRET_BOX_RIGHT] - 10, i, 4);
+					g.DrawString(LF("10,,+1"), JString.ValueOf(n1), nx + 28-2, i, Graphics.POS_HORZ_RIGHT);
+					g.DrawString(LF("10,,+1"), YEN("\\", n2), rect[WNDRET_BOX_RIGHT] - 10, i, Graphics.POS_HORZ_RIGHT);
 
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 					g.DrawString(LF("10,,+1"), "景色", rect[WNDRET_BOX_LEFT] + 10, i);
@@ -121,7 +121,7 @@ namespace form
 					if(n3 == 0)
 					{
 						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-						g.DrawString(LF("10,,+1"), "--", x - 13, i, 4);
+						g.DrawString(LF("10,,+1"), "--", x - 13, i, Graphics.POS_HORZ_RIGHT);
 					}
 					else
 					{
@@ -162,7 +162,7 @@ namespace form
 				if(chipModel_.GetMood() > 0 && isVisit == false)
 				{
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					g.DrawString(LF("10,,+1"), "景色", 120 - 5, rect[WNDRET_BOX_BOTTOM] - 54, 4);
+					g.DrawString(LF("10,,+1"), "景色", 120 - 5, rect[WNDRET_BOX_BOTTOM] - 54, Graphics.POS_HORZ_RIGHT);
 					apdat_.DrawNumImage(g, AppData.RESCOM_SEB_NUM21, ":" + chipModel_.GetMood(), 120 + 5, rect[WNDRET_BOX_BOTTOM] - 54, 0);
 				}
 				
@@ -196,7 +196,7 @@ namespace form
 			else if(page == BUILDINFOPAGE_EFFICACY)
 			{
 				g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString("温泉の効能表", 120, i, 2);
+				g.DrawString("温泉の効能表", 120, i, Graphics.POS_HORZ_CENTER);
 				int j;
 				i = rect[WNDRET_BOX_TOP] + 7;
 				for(j = 0;j < list2_.Length;j ++)
@@ -231,7 +231,7 @@ namespace form
 					if(n2 != -1 && apdat_.efficacyData_[n2].state_ == EfficacyData.STATE_FINDED)
 					{
 						g.SetColor(Graphics.GetColorOfRGB(96, 64, 32));
-						g.DrawString(apdat_.efficacyData_[n2].name_, rect[WNDRET_BOX_LEFT] + 10 + i3 / 2 + 1, i + 3, 2);
+						g.DrawString(apdat_.efficacyData_[n2].name_, rect[WNDRET_BOX_LEFT] + 10 + i3 / 2 + 1, i + 3, Graphics.POS_HORZ_CENTER);
 						int k;
 						int k4;
 						k4 = rect[WNDRET_BOX_LEFT] + 10 + i3 + 5;
@@ -278,7 +278,7 @@ namespace form
 				if(scrollValue_ == 0)
 				{
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString("相性によって人気と料金が更にｱｯﾌﾟ", 120, i, 2);
+					g.DrawString("相性によって人気と料金が更にｱｯﾌﾟ", 120, i, Graphics.POS_HORZ_CENTER);
 					i = rect[WNDRET_BOX_TOP] + 7 + 18;
 					int j;
 					CustomerZone cusZone;
@@ -304,12 +304,12 @@ namespace form
 								if(k == 0)
 								{
 									g.SetColor(Graphics.GetColorOfRGB(000, 000, 255));
-									g.DrawString("男性", rect2[0] + w2 / 2, y - 18, 2);
+									g.DrawString("男性", rect2[0] + w2 / 2, y - 18, Graphics.POS_HORZ_CENTER);
 								}
 								else
 								{
 									g.SetColor(Graphics.GetColorOfRGB(255, 000, 000));
-									g.DrawString("女性", rect2[0] + w2 / 2, y - 18, 2);
+									g.DrawString("女性", rect2[0] + w2 / 2, y - 18, Graphics.POS_HORZ_CENTER);
 								}
 							}
 							else if(j == CustomerZone.GENDER_SEPARATE_LIST.Length - 1)
@@ -368,7 +368,7 @@ namespace form
 						if(combinationData.aroundFacility_.Length > 1)
 							y += (AppData.ClampMin(combinationData.aroundFacility_.Length-2, 0) * 16 + 12) / 2;
 						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-						g.DrawString(LF("10,+2,+1"), combinationData.explain_, rect[WNDRET_BOX_RIGHT] - 10, y, 4);
+						g.DrawString(LF("10,+2,+1"), combinationData.explain_, rect[WNDRET_BOX_RIGHT] - 10, y, Graphics.POS_HORZ_RIGHT);
 						g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 						int k, k2;
 						for(k=0;k<combinationData.aroundFacility_.Length;k++)
@@ -397,8 +397,8 @@ namespace form
 				int j;
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 				g.DrawString("利用客の履歴", x, i);
-				g.DrawString(LF("-1,+20"), "満足", rect[WNDRET_BOX_RIGHT] - 10 - 70, i, 4);
-				g.DrawString("料金", rect[WNDRET_BOX_RIGHT] - 10, i, 4);
+				g.DrawString(LF("-1,+20"), "満足", rect[WNDRET_BOX_RIGHT] - 10 - 70, i, Graphics.POS_HORZ_RIGHT);
+				g.DrawString("料金", rect[WNDRET_BOX_RIGHT] - 10, i, Graphics.POS_HORZ_RIGHT);
 				DrawScroll(g, rect, ary1_.Size(), SHOW_BUILD_RECORD_H, 0, -1);
 				i = rect[WNDRET_BOX_TOP] + 7;
 				for(j=scrollValue_;j < scrollValue_ + SHOW_BUILD_RECORD_H;j++)
@@ -424,9 +424,9 @@ namespace form
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
 					g.DrawString(apdat_.characters_[sAry[Building.VRECORD_CHARA]].name_, x + 15, i);
 					if(sAry[Building.VRECORD_SATISFACTION] != -1)
-						g.DrawString(LT("<0>P", sAry[Building.VRECORD_SATISFACTION]), rect[WNDRET_BOX_RIGHT] - 80, i, 4);
+						g.DrawString(LT("<0>P", sAry[Building.VRECORD_SATISFACTION]), rect[WNDRET_BOX_RIGHT] - 80, i, Graphics.POS_HORZ_RIGHT);
 					if(sAry[Building.VRECORD_MONEY] != -1)
-						g.DrawString(YEN("円", sAry[Building.VRECORD_MONEY]), rect[WNDRET_BOX_RIGHT] - 10, i, 4);
+						g.DrawString(YEN("円", sAry[Building.VRECORD_MONEY]), rect[WNDRET_BOX_RIGHT] - 10, i, Graphics.POS_HORZ_RIGHT);
 					}
 					i = i + 16;
 				}
@@ -459,21 +459,21 @@ namespace form
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 				g.DrawString("合計", x, i);
 				g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString(LT("人", cnt2), x + 60, i, 4);
-				g.DrawString(LT("P", tS), rect[WNDRET_BOX_RIGHT] - 80, i, 4);
-				g.DrawString(YEN("円", tM), rect[WNDRET_BOX_RIGHT] - 10, i, 4);
+				g.DrawString(LT("人", cnt2), x + 60, i, Graphics.POS_HORZ_RIGHT);
+				g.DrawString(LT("P", tS), rect[WNDRET_BOX_RIGHT] - 80, i, Graphics.POS_HORZ_RIGHT);
+				g.DrawString(YEN("円", tM), rect[WNDRET_BOX_RIGHT] - 10, i, Graphics.POS_HORZ_RIGHT);
 				i = GetBoxFooterY(rect[WNDRET_BOX_BOTTOM]);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 				g.DrawString("過去最高記録", x, i);
 				g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString(LT("<0>P", building.highestSatisfaction_), rect[WNDRET_BOX_RIGHT] - 80, i, 4);
-				g.DrawString(YEN("円", building.highestCharge_), rect[WNDRET_BOX_RIGHT] - 10, i, 4);
+				g.DrawString(LT("<0>P", building.highestSatisfaction_), rect[WNDRET_BOX_RIGHT] - 80, i, Graphics.POS_HORZ_RIGHT);
+				g.DrawString(YEN("円", building.highestCharge_), rect[WNDRET_BOX_RIGHT] - 10, i, Graphics.POS_HORZ_RIGHT);
 			} else if(page == BUILDINFOPAGE_ITEM)
 			{
 				int j;
 				g.SetColor(Graphics.GetColorOfRGB(0, 0, 0));
 				g.DrawString("使用アイテム", x + 20, i);
-				g.DrawString("回数", rect[WNDRET_BOX_RIGHT] - 10, i, 4);
+				g.DrawString("回数", rect[WNDRET_BOX_RIGHT] - 10, i, Graphics.POS_HORZ_RIGHT);
 				DrawScroll(g, rect, list1_.Length, SHOW_BUILD_ITEM_H, 0, -1);
 				i = rect[WNDRET_BOX_TOP] + 7;
 				for(j=scrollValue_;j < scrollValue_ + SHOW_BUILD_ITEM_H;j++)
@@ -487,7 +487,7 @@ namespace form
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
 					g.DrawString(itemData.name_, x + 20, i);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LT("<0>個", chipModel_.itemUseNum_[tmp]), rect[WNDRET_BOX_RIGHT] - 10, i, 4);
+					g.DrawString(LT("<0>個", chipModel_.itemUseNum_[tmp]), rect[WNDRET_BOX_RIGHT] - 10, i, Graphics.POS_HORZ_RIGHT);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
 					apdat_.DrawIcon(g, x, i - 3, itemData.icon_);
 					
@@ -496,7 +496,7 @@ namespace form
 				
 				i = GetBoxFooterY(rect[WNDRET_BOX_BOTTOM]);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("この施設に使用したｱｲﾃﾑの履歴", 120, i, 2);
+				g.DrawString("この施設に使用したｱｲﾃﾑの履歴", 120, i, Graphics.POS_HORZ_CENTER);
 			}
 		}
 		else if(type_ == TYPE_USE_FACILITY)
@@ -509,7 +509,7 @@ namespace form
 			x = rect[WNDRET_BOX_LEFT] + 10;
 			i = GetBoxHeaderY(rect[WNDRET_BOX_TOP]);
 			g.SetColor(Graphics.GetColorOfRGB(0x00, 0x00, 0x00));
-			g.DrawString(item_.name_, 120, i, 2);
+			g.DrawString(item_.name_, 120, i, Graphics.POS_HORZ_CENTER);
 			
 			x = rect[WNDRET_BOX_LEFT] + 10;
 			i = rect[WNDRET_BOX_TOP] + 7;
@@ -606,27 +606,27 @@ namespace form
 						if(f3 < 40)
 						{
 							g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-							g.DrawString((k != 0)?data[k] + "  ": YEN("円", data[k]), rect[WNDRET_BOX_RIGHT] - 10 - slider, i, 4);
+							g.DrawString((k != 0)?data[k] + "  ": YEN("円", data[k]), rect[WNDRET_BOX_RIGHT] - 10 - slider, i, Graphics.POS_HORZ_RIGHT);
 						}
 						else
 						{
 							f3 -= 40;
 							g.SetClip(0, i, 240, 12);
 							g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-							g.DrawString((k != 0)?data[k] + "  ": YEN("円", data[k]), rect[WNDRET_BOX_RIGHT] - 10 - slider, i - f3, 4);
+							g.DrawString((k != 0)?data[k] + "  ": YEN("円", data[k]), rect[WNDRET_BOX_RIGHT] - 10 - slider, i - f3, Graphics.POS_HORZ_RIGHT);
 							g.SetColor(Graphics.GetColorOfRGB(000, 000, 255));
 							if(list1_[k] < 0)
 								g.SetColor(Graphics.GetColorOfRGB(255, 0, 000));
 							g.DrawString(str, rect[WNDRET_BOX_RIGHT] - 10 - slider + 10, i - f3);
 							g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-							g.DrawString((k != 0)?data2[k] + "  ": YEN("円", data2[k]), rect[WNDRET_BOX_RIGHT] - 10 - slider, i + AppData.ClampMin(14 - f3, 0), 4);
+							g.DrawString((k != 0)?data2[k] + "  ": YEN("円", data2[k]), rect[WNDRET_BOX_RIGHT] - 10 - slider, i + AppData.ClampMin(14 - f3, 0), Graphics.POS_HORZ_RIGHT);
 							g.ClearClip();
 						}
 					}
 					else
 					{
 						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-						g.DrawString((k != 0)?data[k] + "  ": YEN("円", data[k]), rect[WNDRET_BOX_RIGHT] - 10 - slider, i, 4);
+						g.DrawString((k != 0)?data[k] + "  ": YEN("円", data[k]), rect[WNDRET_BOX_RIGHT] - 10 - slider, i, Graphics.POS_HORZ_RIGHT);
 					}
 					
 					i += 16;
@@ -638,7 +638,7 @@ namespace form
 					if(frm >= 50)
 					{
 						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-						g.DrawString("効果がありませんでした…", 120, i, 2);
+						g.DrawString("効果がありませんでした…", 120, i, Graphics.POS_HORZ_CENTER);
 						
 						//決定
 						apdat_.resCom_.seb[AppData.RESCOM_SEB_PUSH].Frame();
@@ -677,7 +677,7 @@ namespace form
 							str += LT("大幅にｱｯﾌﾟしました!!");
 						}
 						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-						g.DrawString(str, 120, i, 2);
+						g.DrawString(str, 120, i, Graphics.POS_HORZ_CENTER);
 					}
 					if(frm >= 103)
 					{
@@ -720,12 +720,12 @@ namespace form
 								if(k == 0)
 								{
 									g.SetColor(Graphics.GetColorOfRGB(000, 000, 255));
-									g.DrawString("男性", rect2[0] + w2 / 2, y - 18, 2);
+									g.DrawString("男性", rect2[0] + w2 / 2, y - 18, Graphics.POS_HORZ_CENTER);
 								}
 								else
 								{
 									g.SetColor(Graphics.GetColorOfRGB(255, 000, 000));
-									g.DrawString("女性", rect2[0] + w2 / 2, y - 18, 2);
+									g.DrawString("女性", rect2[0] + w2 / 2, y - 18, Graphics.POS_HORZ_CENTER);
 								}
 							}
 							else if(j == CustomerZone.GENDER_SEPARATE_LIST.Length - 1)
@@ -752,7 +752,7 @@ namespace form
 									int v;
 									v = (chipModel_.customerZoneAffinity_[cusZone.id_] + num2) / ChipModel.AFFINITY_UNIT - num1;
 									g.SetColor(Graphics.GetColorOfRGB(000, 000, 255));
-									g.DrawString("+" + v, rect2[1], y + 2 - 1, 4);
+									g.DrawString("+" + v, rect2[1], y + 2 - 1, Graphics.POS_HORZ_RIGHT);
 								}
 								if(f3 >= 40)
 								{
@@ -818,7 +818,7 @@ namespace form
 								{
 									g.SetColor(Graphics.GetColorOfRGB(000, 000, 255));
 									if(apdat_.efficacyData_[n2].state_ == EfficacyData.STATE_UNFINDED)
-										g.DrawString("新発見!!", rect[WNDRET_BOX_LEFT] + 10 + i3 / 2 + 1, i + 3, 2);
+										g.DrawString("新発見!!", rect[WNDRET_BOX_LEFT] + 10 + i3 / 2 + 1, i + 3, Graphics.POS_HORZ_CENTER);
 									else
 										g.DrawString("+" + num2, rect[WNDRET_BOX_RIGHT] - 14, i + 3);
 								}
@@ -828,7 +828,7 @@ namespace form
 									if(apdat_.efficacyData_[n2].state_ == EfficacyData.STATE_UNFINDED)
 									{
 										g.SetColor(Graphics.GetColorOfRGB(000, 000, 255));
-										g.DrawString(apdat_.efficacyData_[n2].name_, rect[WNDRET_BOX_LEFT] + 10 + i3 / 2 + 1, i + 3 + AppData.ClampMin(14 - f3, 0), 2);
+										g.DrawString(apdat_.efficacyData_[n2].name_, rect[WNDRET_BOX_LEFT] + 10 + i3 / 2 + 1, i + 3 + AppData.ClampMin(14 - f3, 0), Graphics.POS_HORZ_CENTER);
 										j44 -= AppData.ClampMax(f3, 14);
 									}
 									if(chipModel_.efficacies_[n2] + num2 > 0)
@@ -854,7 +854,7 @@ namespace form
 							if(apdat_.efficacyData_[n2].state_ != EfficacyData.STATE_UNFINDED)
 							{
 								g.SetColor(Graphics.GetColorOfRGB(96, 64, 32));
-								g.DrawString(apdat_.efficacyData_[n2].name_, rect[WNDRET_BOX_LEFT] + 10 + i3 / 2 + 1, j44, 2);
+								g.DrawString(apdat_.efficacyData_[n2].name_, rect[WNDRET_BOX_LEFT] + 10 + i3 / 2 + 1, j44, Graphics.POS_HORZ_CENTER);
 								int k4;
 								k4 = rect[WNDRET_BOX_LEFT] + 10 + i3 + 5;
 								int k;
@@ -908,7 +908,7 @@ namespace form
 					x2 = 90;
 					x3 = 130;
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					g.DrawString("景色", x2, i, 4);
+					g.DrawString("景色", x2, i, Graphics.POS_HORZ_RIGHT);
 					
 					String str;
 					str = ":" + sMood;
@@ -957,7 +957,7 @@ namespace form
 			int titleW;
 			titleW = g.GetFont(null).StringWidth(textAry_[0]);
 			g.SetColor(30, 30, 30);
-			g.DrawString(textAry_[0], 120, y, 2);
+			g.DrawString(textAry_[0], 120, y, Graphics.POS_HORZ_CENTER);
 			if(item_ != null)
 			{
 				// アイコンを描画

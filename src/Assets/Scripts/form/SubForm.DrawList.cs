@@ -55,23 +55,23 @@ namespace form
 						apdat_.DrawNumImage(g, AppData.RESCOM_SEB_NUM9, str, wret[WNDRET_BOX_RIGHT] - 10 - 14, num2, 0, 4);
 					}
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString("位", wret[WNDRET_BOX_RIGHT] - 10, num2, 4);
+					g.DrawString("位", wret[WNDRET_BOX_RIGHT] - 10, num2, Graphics.POS_HORZ_RIGHT);
 					num2 += 16;
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 					g.DrawString("前回", num3 + 24, num2);
 					g.SetColor(Graphics.GetColorOfRGB(64, 64, 64));
-					g.DrawString((guideBook_.lastRanking_ != -1) ? (guideBook_.lastRanking_ + "〃") : "--", wret[WNDRET_BOX_RIGHT] - 10, num2, 4);
+					g.DrawString((guideBook_.lastRanking_ != -1) ? (guideBook_.lastRanking_ + "〃") : "--", wret[WNDRET_BOX_RIGHT] - 10, num2, Graphics.POS_HORZ_RIGHT);
 					num2 += 20;
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 					g.DrawString("獲得点数", num3, num2);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString("点", wret[WNDRET_BOX_RIGHT] - 10, num2, 4);
+					g.DrawString("点", wret[WNDRET_BOX_RIGHT] - 10, num2, Graphics.POS_HORZ_RIGHT);
 					apdat_.DrawNumImage(g, AppData.RESCOM_SEB_NUM11, JString.ValueOf(value1_ / 100), wret[WNDRET_BOX_RIGHT] - 10 - 13, num2 + 1, 0, 4);
 					num2 += 16;
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 					g.DrawString("前回", num3 + 24, num2);
 					g.SetColor(Graphics.GetColorOfRGB(64, 64, 64));
-					g.DrawString((guideBook_.lastScore_ != -1) ? (guideBook_.lastScore_ + "〃") : "--", wret[WNDRET_BOX_RIGHT] - 10, num2, 4);
+					g.DrawString((guideBook_.lastScore_ != -1) ? (guideBook_.lastScore_ + "〃") : "--", wret[WNDRET_BOX_RIGHT] - 10, num2, Graphics.POS_HORZ_RIGHT);
 					num2 = GetBoxFooterY(wret[WNDRET_BOX_BOTTOM]);
 					if (prizeState_ == 1 && !guideBookExplain_)
 					{
@@ -103,7 +103,7 @@ namespace form
 					}
 					num2 = GetBoxFooterY(wret[WNDRET_BOX_BOTTOM]);
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					g.DrawString("高得点の投票者TOP3", 120f, num2, 2);
+					g.DrawString("高得点の投票者TOP3", 120f, num2, Graphics.POS_HORZ_CENTER);
 				}
 			}
 			else if (type_ == TYPE_COME_INVITE_CUSTOMER)
@@ -132,8 +132,8 @@ namespace form
 				apdat_.DrawFukidashi(g, 140, num7 - 30, AppData.FUKIDASHI_YOROSIKU, loopCounter_, 0);
 				num7 = wret[WNDRET_BOX_BOTTOM] - 34;
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString(LT("<0>さんが", chara_.name_), 120f, num7, 2);
-				g.DrawString("やって来ました", 120f, num7 + 16, 2);
+				g.DrawString(LT("<0>さんが", chara_.name_), 120f, num7, Graphics.POS_HORZ_CENTER);
+				g.DrawString("やって来ました", 120f, num7 + 16, Graphics.POS_HORZ_CENTER);
 				apdat_.resCom_.seb[AppData.RESCOM_SEB_PUSH].Draw(g, wret[WNDRET_BOX_RIGHT] - 5, wret[WNDRET_BOX_BOTTOM] + 4, apdat_.resCom_.img, -1);
 				GameView.AddTouch(2);
 			}
@@ -147,7 +147,7 @@ namespace form
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 				g.DrawString(chipModel_.name_, left, y);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("所有", wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+				g.DrawString("所有", wret[WNDRET_BOX_RIGHT] - 10, y, Graphics.POS_HORZ_RIGHT);
 				y = wret[WNDRET_BOX_TOP] + 7;
 				for (int i = scrollValue_; i < scrollValue_ + SHOW_ITEM_H; i++)
 				{
@@ -169,7 +169,7 @@ namespace form
 						g.SetColor(Graphics.GetColorOfRGB(128, 128, 128));
 					}
 					g.DrawString(itemData.name_, left + 20, y);
-					g.DrawString(LT("<0>個", (long)apdat_.stock_[itemData.id_]), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+					g.DrawString(LT("<0>個", (long)apdat_.stock_[itemData.id_]), wret[WNDRET_BOX_RIGHT] - 10, y, Graphics.POS_HORZ_RIGHT);
 					apdat_.DrawIcon(g, left, y - 3, itemData.icon_);
 					if (select_ == i)
 					{
@@ -190,14 +190,14 @@ namespace form
 				{
 					TextLayout.Draw(LF("10,,+1"), g, itemData2.explain_, wret[WNDRET_BOX_LEFT] + 10, y, wret[WNDRET_BOX_RIGHT] - wret[WNDRET_BOX_LEFT] - 20, 32f, Graphics.GetColorOfRGB(30, 30, 30), 4, 0);
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					g.DrawString("使用回数", wret[WNDRET_BOX_RIGHT] - 10 - 42, y + 16, 4);
+					g.DrawString("使用回数", wret[WNDRET_BOX_RIGHT] - 10 - 42, y + 16, Graphics.POS_HORZ_RIGHT);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LT("<0> 回", (long)chipModel_.itemUseNum_[itemData2.id_]), wret[WNDRET_BOX_RIGHT] - 10, y + 16, 4);
+					g.DrawString(LT("<0> 回", (long)chipModel_.itemUseNum_[itemData2.id_]), wret[WNDRET_BOX_RIGHT] - 10, y + 16, Graphics.POS_HORZ_RIGHT);
 				}
 				left = wret[WNDRET_BOX_LEFT] + 5;
 				y = GetBoxFooterY(wret[WNDRET_BOX_BOTTOM]);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("決定キーで使用します", 120f, y, 2);
+				g.DrawString("決定キーで使用します", 120f, y, Graphics.POS_HORZ_CENTER);
 			}
 			else if (type_ == TYPE_INVEST_INFO)
 			{
@@ -212,7 +212,7 @@ namespace form
 				int y = GetBoxHeaderY(wret[WNDRET_BOX_TOP]);
 				y = wret[WNDRET_BOX_TOP] + 7 + 6;
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("『 " + investData.name_ + " 』", 120f, y, 2);
+				g.DrawString("『 " + investData.name_ + " 』", 120f, y, Graphics.POS_HORZ_CENTER);
 				if (investData.new_)
 				{
 					apdat_.resCom_.DrawSeb(g, left - 5, y + 2 - 10, AppData.RESCOM_SEB_NEW);
@@ -224,7 +224,7 @@ namespace form
 				y += 16;
 				TextLayout.Draw(g, investData.explain_, left, y, wret[WNDRET_BOX_RIGHT] - 10 - left, 48f, Graphics.GetColorOfRGB(30, 30, 30), 4, 0);
 				g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString(apdat_.characters_[investData.client_].name_, wret[WNDRET_BOX_RIGHT] - 50, y + 48 + 2, 4);
+				g.DrawString(apdat_.characters_[investData.client_].name_, wret[WNDRET_BOX_RIGHT] - 50, y + 48 + 2, Graphics.POS_HORZ_RIGHT);
 				int x = wret[WNDRET_BOX_RIGHT] - 10 - 20;
 				int num16 = y + 48 + 12 + 2;
 				if (apdat_.characters_[investData.client_].talk_ != -1)
@@ -255,14 +255,14 @@ namespace form
 						text = LT("約 <0>週間", (long)(num17 % 4));
 					}
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(text, wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+					g.DrawString(text, wret[WNDRET_BOX_RIGHT] - 10, y, Graphics.POS_HORZ_RIGHT);
 				}
 				else if (investData.type_ == data.InvestData.TYPE_INVITE)
 				{
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 					g.DrawString("到着予定", left, y);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LT("翌日 AM<0>時から", (long)AppData.CHECK_IN_HOUR), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+					g.DrawString(LT("翌日 AM<0>時から", (long)AppData.CHECK_IN_HOUR), wret[WNDRET_BOX_RIGHT] - 10, y, Graphics.POS_HORZ_RIGHT);
 				}
 				y += 16;
 				if (investData.state_ == data.InvestData.STATE_DEVELOP || investData.state_ == data.InvestData.STATE_EXECUTE)
@@ -279,7 +279,7 @@ namespace form
 					{
 						g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
 					}
-					g.DrawString(YEN("円", (long)investData.cost_), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+					g.DrawString(YEN("円", (long)investData.cost_), wret[WNDRET_BOX_RIGHT] - 10, y, Graphics.POS_HORZ_RIGHT);
 				}
 				y = wret[WNDRET_BOX_BOTTOM] - 21;
 				left = wret[WNDRET_BOX_LEFT] + 5;
@@ -301,8 +301,8 @@ namespace form
 				DrawScroll(g, wret, ary1_.Size(), SHOW_UPKEEP_H, 0, -1);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 				g.DrawString("名前", wret[WNDRET_BOX_LEFT] + 10, y);
-				g.DrawString("建築", wret[WNDRET_BOX_RIGHT] - 80, y, 4);
-				g.DrawString("維持費", wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+				g.DrawString("建築", wret[WNDRET_BOX_RIGHT] - 80, y, Graphics.POS_HORZ_RIGHT);
+				g.DrawString("維持費", wret[WNDRET_BOX_RIGHT] - 10, y, Graphics.POS_HORZ_RIGHT);
 				y = wret[WNDRET_BOX_TOP] + 7;
 				for (int i = 0; i < SHOW_UPKEEP_H; i++)
 				{
@@ -315,9 +315,9 @@ namespace form
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
 					g.DrawString(LF("10,,+1"), apdat_.chipModels_[array10[0]].name_, left, y);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LF("10,,+1"), JString.ValueOf(array10[1]), wret[WNDRET_BOX_RIGHT] - 86, y, 4);
+					g.DrawString(LF("10,,+1"), JString.ValueOf(array10[1]), wret[WNDRET_BOX_RIGHT] - 86, y, Graphics.POS_HORZ_RIGHT);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LF("10,,+1"), YEN("円", (long)array10[2]), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+					g.DrawString(LF("10,,+1"), YEN("円", (long)array10[2]), wret[WNDRET_BOX_RIGHT] - 10, y, Graphics.POS_HORZ_RIGHT);
 					y += 16;
 				}
 				left = wret[WNDRET_BOX_LEFT] + 5;
@@ -325,8 +325,8 @@ namespace form
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 				g.DrawString("合計", wret[WNDRET_BOX_LEFT] + 10, y);
 				g.SetColor(Graphics.GetColorOfRGB(0, 0, 0));
-				g.DrawString(JString.ValueOf(value1_), wret[WNDRET_BOX_RIGHT] - 86, y, 4);
-				g.DrawString(YEN("円", (long)value2_), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+				g.DrawString(JString.ValueOf(value1_), wret[WNDRET_BOX_RIGHT] - 86, y, Graphics.POS_HORZ_RIGHT);
+				g.DrawString(YEN("円", (long)value2_), wret[WNDRET_BOX_RIGHT] - 10, y, Graphics.POS_HORZ_RIGHT);
 			}
 			else if (type_ == TYPE_GUIDEBOOK_LIST || type_ == TYPE_GUIDEBOOK_ENTRY)
 			{
@@ -340,7 +340,7 @@ namespace form
 				int left = wret[WNDRET_BOX_LEFT] + 10;
 				int y = GetBoxHeaderY(wret[WNDRET_BOX_TOP]);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString(guideBookData.name_, 120f, y, 2);
+				g.DrawString(guideBookData.name_, 120f, y, Graphics.POS_HORZ_CENTER);
 				y = wret[WNDRET_BOX_TOP] + 7 + 10;
 				apdat_.resGuide_.DrawSeb(g, left + 5, y - 2, AppData.RESGUIDE_SEB_GUIDE, guideBookData.icon_);
 				if (guideBookData.acquiredTrophy_)
@@ -358,20 +358,20 @@ namespace form
 				g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
 				if (Jp())
 				{
-					g.DrawString(LT("<0>万部", (long)guideBookData.circulation_), wret[WNDRET_BOX_RIGHT] - 15, y, 4);
+					g.DrawString(LT("<0>万部", (long)guideBookData.circulation_), wret[WNDRET_BOX_RIGHT] - 15, y, Graphics.POS_HORZ_RIGHT);
 				}
 				else
 				{
-					g.DrawString(LT("<0>万部", (long)(guideBookData.circulation_ * 10)), wret[WNDRET_BOX_RIGHT] - 15, y, 4);
+					g.DrawString(LT("<0>万部", (long)(guideBookData.circulation_ * 10)), wret[WNDRET_BOX_RIGHT] - 15, y, Graphics.POS_HORZ_RIGHT);
 				}
-				g.DrawString(LT("<0>店舗", (long)guideBookData.hotels_), wret[WNDRET_BOX_RIGHT] - 15, y + 17, 4);
+				g.DrawString(LT("<0>店舗", (long)guideBookData.hotels_), wret[WNDRET_BOX_RIGHT] - 15, y + 17, Graphics.POS_HORZ_RIGHT);
 				string str2 = LT("<0> 位 ", (long)guideBookData.ranking_);
 				if (guideBookData.ranking_ == -1)
 				{
 					str2 = "未掲載";
 					g.SetColor(Graphics.GetColorOfRGB(128, 128, 128));
 				}
-				g.DrawString(str2, wret[WNDRET_BOX_RIGHT] - 15, y + 34, 4);
+				g.DrawString(str2, wret[WNDRET_BOX_RIGHT] - 15, y + 34, Graphics.POS_HORZ_RIGHT);
 				y += 50;
 				TextLayout.Draw(LF("10,,+1"), g, guideBookData.explain_, wret[WNDRET_BOX_LEFT] + 10, y, wret[WNDRET_BOX_RIGHT] - 10 - (wret[WNDRET_BOX_LEFT] + 10), 48f, Graphics.GetColorOfRGB(30, 30, 30), 6, 0);
 				y = GetBoxFooterY(wret[WNDRET_BOX_BOTTOM]);
@@ -386,7 +386,7 @@ namespace form
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 					if (guideBookData.entry_)
 					{
-						g.DrawString("現在エントリー中です", 120f, y, 2);
+						g.DrawString("現在エントリー中です", 120f, y, Graphics.POS_HORZ_CENTER);
 					}
 				}
 				list2_[page_]++;
@@ -509,8 +509,8 @@ namespace form
 				DrawScroll(g, wret, list1_.Length, SHOW_FACILITY_H, 0, GameView.VALUE_SELECT);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 				g.DrawString("名前", wret[WNDRET_BOX_LEFT] + 10, y);
-				g.DrawString("建築", wret[WNDRET_BOX_RIGHT] - 90, y, 4);
-				g.DrawString("先月利益", wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+				g.DrawString("建築", wret[WNDRET_BOX_RIGHT] - 90, y, Graphics.POS_HORZ_RIGHT);
+				g.DrawString("先月利益", wret[WNDRET_BOX_RIGHT] - 10, y, Graphics.POS_HORZ_RIGHT);
 				y = wret[WNDRET_BOX_TOP] + 7;
 				for (int j = 0; j < SHOW_FACILITY_H; j++)
 				{
@@ -576,7 +576,7 @@ namespace form
 						}
 					}
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LF("10,,+1"), LT("", (long)num38), wret[WNDRET_BOX_RIGHT] - 90, y, 4);
+					g.DrawString(LF("10,,+1"), LT("", (long)num38), wret[WNDRET_BOX_RIGHT] - 90, y, Graphics.POS_HORZ_RIGHT);
 					if (num39 < 0)
 					{
 						g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
@@ -585,7 +585,7 @@ namespace form
 					{
 						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
 					}
-					g.DrawString(LF("10,,+1"), YEN("円", (long)num39), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+					g.DrawString(LF("10,,+1"), YEN("円", (long)num39), wret[WNDRET_BOX_RIGHT] - 10, y, Graphics.POS_HORZ_RIGHT);
 					if (select_ == num37)
 					{
 						apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_R].Draw(g, left - 10, y + 6, apdat_.resCom_.img, -1);
@@ -616,7 +616,7 @@ namespace form
 					}
 				}
 				g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString(LT("<0>種類", (long)AppData.ClampMin(list1_.Length - 1, 0)), left + 65, y, 4);
+				g.DrawString(LT("<0>種類", (long)AppData.ClampMin(list1_.Length - 1, 0)), left + 65, y, Graphics.POS_HORZ_RIGHT);
 				if (num41 < 0)
 				{
 					g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
@@ -625,7 +625,7 @@ namespace form
 				{
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
 				}
-				g.DrawString(YEN("円", (long)num41), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+				g.DrawString(YEN("円", (long)num41), wret[WNDRET_BOX_RIGHT] - 10, y, Graphics.POS_HORZ_RIGHT);
 			}
 			else if (type_ == TYPE_FACILITY_LIST)
 			{
@@ -647,15 +647,15 @@ namespace form
 				if (page_ == 0)
 				{
 					g.DrawString("名前", wret[WNDRET_BOX_LEFT] + 10, y);
-					g.DrawString("人気", wret[WNDRET_BOX_RIGHT] - 100 + 3, y, 4);
-					g.DrawString("景色", wret[WNDRET_BOX_RIGHT] - 65 + 2, y, 4);
-					g.DrawString("料金", wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+					g.DrawString("人気", wret[WNDRET_BOX_RIGHT] - 100 + 3, y, Graphics.POS_HORZ_RIGHT);
+					g.DrawString("景色", wret[WNDRET_BOX_RIGHT] - 65 + 2, y, Graphics.POS_HORZ_RIGHT);
+					g.DrawString("料金", wret[WNDRET_BOX_RIGHT] - 10, y, Graphics.POS_HORZ_RIGHT);
 				}
 				else
 				{
 					g.DrawString("名前", wret[WNDRET_BOX_LEFT] + 10, y);
-					g.DrawString("年間利用", wret[WNDRET_BOX_RIGHT] - 90, y, 4);
-					g.DrawString("先月利益", wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+					g.DrawString("年間利用", wret[WNDRET_BOX_RIGHT] - 90, y, Graphics.POS_HORZ_RIGHT);
+					g.DrawString("先月利益", wret[WNDRET_BOX_RIGHT] - 10, y, Graphics.POS_HORZ_RIGHT);
 				}
 				y = wret[WNDRET_BOX_TOP] + 7;
 				for (int i = 0; i < SHOW_FACILITY_H; i++)
@@ -678,27 +678,27 @@ namespace form
 					if (page_ == 0)
 					{
 						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-						g.DrawString(LF("10,,+1"), JString.ValueOf(building.GetTotalSatisfaction()), wret[WNDRET_BOX_RIGHT] - 100, y, 4);
+						g.DrawString(LF("10,,+1"), JString.ValueOf(building.GetTotalSatisfaction()), wret[WNDRET_BOX_RIGHT] - 100, y, Graphics.POS_HORZ_RIGHT);
 						if (building.mood_ == 0)
 						{
-							g.DrawString(LF("10,,+1"), "--", wret[WNDRET_BOX_RIGHT] - 65, y, 4);
+							g.DrawString(LF("10,,+1"), "--", wret[WNDRET_BOX_RIGHT] - 65, y, Graphics.POS_HORZ_RIGHT);
 						}
 						else
 						{
 							apdat_.DrawNumImage(g, AppData.RESCOM_SEB_NUM21, JString.ValueOf(building.mood_), wret[WNDRET_BOX_RIGHT] - 65, y, 0, 4);
 						}
 						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-						g.DrawString(LF("10,,+1"), YEN("円", (long)building.GetTotalEarnings()), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+						g.DrawString(LF("10,,+1"), YEN("円", (long)building.GetTotalEarnings()), wret[WNDRET_BOX_RIGHT] - 10, y, Graphics.POS_HORZ_RIGHT);
 					}
 					else
 					{
 						g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-						g.DrawString(LF("10,,+1"), LT("<0>人", (long)building.GetVisitorRecordNum()), wret[WNDRET_BOX_RIGHT] - 90, y, 4);
+						g.DrawString(LF("10,,+1"), LT("<0>人", (long)building.GetVisitorRecordNum()), wret[WNDRET_BOX_RIGHT] - 90, y, Graphics.POS_HORZ_RIGHT);
 						if (building.lastMonthProfit_ < 0)
 						{
 							g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
 						}
-						g.DrawString(LF("10,,+1"), YEN("円", (long)building.lastMonthProfit_), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+						g.DrawString(LF("10,,+1"), YEN("円", (long)building.lastMonthProfit_), wret[WNDRET_BOX_RIGHT] - 10, y, Graphics.POS_HORZ_RIGHT);
 					}
 					if (select_ == num45 && apdat_.IsTopForm(this))
 					{
@@ -710,7 +710,7 @@ namespace form
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 				if (chipModel_ != null)
 				{
-					g.DrawString("決定キーでその施設へ移動します", 120f, y, 2);
+					g.DrawString("決定キーでその施設へ移動します", 120f, y, Graphics.POS_HORZ_CENTER);
 				}
 				else
 				{
@@ -718,7 +718,7 @@ namespace form
 					data.ChipModel chipModel3 = building2.GetModel(true);
 					g.DrawString(chipModel3.name_, left, y);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LT("住所(<0>,<1>)", building2.xi_ + "\t" + building2.yi_), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+					g.DrawString(LT("住所(<0>,<1>)", building2.xi_ + "\t" + building2.yi_), wret[WNDRET_BOX_RIGHT] - 10, y, Graphics.POS_HORZ_RIGHT);
 				}
 			}
 			else if (type_ == TYPE_LODGING_GROUP_LIST)
@@ -731,7 +731,7 @@ namespace form
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 				g.DrawString("名前", wret[WNDRET_BOX_LEFT] + 10 + 30, y);
 				apdat_.resCom_.DrawSeb(g, wret[WNDRET_BOX_RIGHT] - 50 - 24, y - 1, AppData.RESCOM_SEB_POPULARITY);
-				g.DrawString("人数", wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+				g.DrawString("人数", wret[WNDRET_BOX_RIGHT] - 10, y, Graphics.POS_HORZ_RIGHT);
 				y = wret[WNDRET_BOX_TOP] + 7;
 				for (int i = 0; i < SHOW_LODGING_H; i++)
 				{
@@ -751,7 +751,7 @@ namespace form
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
 					g.DrawString(character.name_, left + 30, y);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LT("<0>人", (long)list2_[num49]), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+					g.DrawString(LT("<0>人", (long)list2_[num49]), wret[WNDRET_BOX_RIGHT] - 10, y, Graphics.POS_HORZ_RIGHT);
 					apdat_.DrawNumImage(g, AppData.RESCOM_SEB_NUM10, JString.ValueOf(character.popularity_), wret[WNDRET_BOX_RIGHT] - 50, y, 0, 4);
 					if (select_ == num49)
 					{
@@ -768,8 +768,8 @@ namespace form
 					all += list2_[alz];
 				}
 				g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString(LT("<0>種類", (long)list1_.Length), left + 65, y, 4);
-				g.DrawString(LT("", (long)all), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+				g.DrawString(LT("<0>種類", (long)list1_.Length), left + 65, y, Graphics.POS_HORZ_RIGHT);
+				g.DrawString(LT("", (long)all), wret[WNDRET_BOX_RIGHT] - 10, y, Graphics.POS_HORZ_RIGHT);
 			}
 			else if (type_ == TYPE_LODGING_LIST)
 			{
@@ -780,8 +780,8 @@ namespace form
 				DrawScroll(g, wret, list1_.Length, SHOW_LODGING_H, 0, GameView.VALUE_SELECT);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 				g.DrawString("部屋", wret[WNDRET_BOX_LEFT] + 10, y);
-				g.DrawString("滞在", wret[WNDRET_BOX_RIGHT] - 75, y, 4);
-				g.DrawString("所持金", wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+				g.DrawString("滞在", wret[WNDRET_BOX_RIGHT] - 75, y, Graphics.POS_HORZ_RIGHT);
+				g.DrawString("所持金", wret[WNDRET_BOX_RIGHT] - 10, y, Graphics.POS_HORZ_RIGHT);
 				y = wret[WNDRET_BOX_TOP] + 7;
 				for (int i = 0; i < SHOW_LODGING_H; i++)
 				{
@@ -803,8 +803,8 @@ namespace form
 						g.DrawString(human.home_.name_, left, y);
 					}
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(LT("<0>日目", (long)human.lodgingDaysMax_), wret[WNDRET_BOX_RIGHT] - 75, y, 4);
-					g.DrawString(YEN("円", (long)human.money_), wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+					g.DrawString(LT("<0>日目", (long)human.lodgingDaysMax_), wret[WNDRET_BOX_RIGHT] - 75, y, Graphics.POS_HORZ_RIGHT);
+					g.DrawString(YEN("円", (long)human.money_), wret[WNDRET_BOX_RIGHT] - 10, y, Graphics.POS_HORZ_RIGHT);
 					if (select_ == num53)
 					{
 						apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_R].Draw(g, left - 10, y + 6, apdat_.resCom_.img, -1);
@@ -813,7 +813,7 @@ namespace form
 				}
 				y = GetBoxFooterY(wret[WNDRET_BOX_BOTTOM]);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("決定キーでその人を追跡します", 120f, y, 2);
+				g.DrawString("決定キーでその人を追跡します", 120f, y, Graphics.POS_HORZ_CENTER);
 			}
 			else if (type_ == TYPE_MOOD_TOP10)
 			{
@@ -823,7 +823,7 @@ namespace form
 				int y = GetBoxHeaderY(wret[WNDRET_BOX_TOP]);
 				DrawScroll(g, wret, list1_.Length, SHOW_MOOD10_H, 0, GameView.VALUE_SELECT);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("施設の景色TOP10", 120f, y, 2);
+				g.DrawString("施設の景色TOP10", 120f, y, Graphics.POS_HORZ_CENTER);
 				y = wret[WNDRET_BOX_TOP] + 7;
 				for (int i = 0; i < SHOW_MOOD10_H; i++)
 				{
@@ -850,7 +850,7 @@ namespace form
 					g.DrawString(text5, left + 24, y);
 					if (building3.mood_ == 0)
 					{
-						g.DrawString("--", wret[WNDRET_BOX_RIGHT] - 10, y, 4);
+						g.DrawString("--", wret[WNDRET_BOX_RIGHT] - 10, y, Graphics.POS_HORZ_RIGHT);
 					}
 					else
 					{
@@ -864,7 +864,7 @@ namespace form
 				}
 				y = GetBoxFooterY(wret[WNDRET_BOX_BOTTOM]);
 				g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-				g.DrawString("決定キーでその施設へ移動します", 120f, y, 2);
+				g.DrawString("決定キーでその施設へ移動します", 120f, y, Graphics.POS_HORZ_CENTER);
 			}
 			else if (type_ == TYPE_DICTIONARY)
 			{
@@ -883,7 +883,7 @@ namespace form
 					text6 = text6 + LT(" と ") + apdat_.chipModels_[combinationData.aroundFacility_[j]].name_;
 				}
 				g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-				g.DrawString(text6, 120f, y, 2);
+				g.DrawString(text6, 120f, y, Graphics.POS_HORZ_CENTER);
 				if (combinationData.new_)
 				{
 					apdat_.resCom_.DrawSeb(g, wret[WNDRET_BOX_LEFT] + 10, wret[WNDRET_BOX_TOP] + 5, AppData.RESCOM_SEB_NEW);
@@ -906,7 +906,7 @@ namespace form
 					if (num62 == -1)
 					{
 						g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-						g.DrawString("または", array22[0] + (array22[1] - array22[0]) / 2, y + 60 - Map.SIZE_H, 2);
+						g.DrawString("または", array22[0] + (array22[1] - array22[0]) / 2, y + 60 - Map.SIZE_H, Graphics.POS_HORZ_CENTER);
 					}
 					else
 					{
@@ -934,7 +934,7 @@ namespace form
 				if (!flag)
 				{
 					g.SetColor(Graphics.GetColorOfRGB(200, 0, 0));
-					g.DrawString("まだ作れません", 120f, y, 2);
+					g.DrawString("まだ作れません", 120f, y, Graphics.POS_HORZ_CENTER);
 				}
 				else
 				{
@@ -942,11 +942,11 @@ namespace form
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
 					if (num61 <= 0)
 					{
-						g.DrawString("旅館内に存在していません", 120f, y, 2);
+						g.DrawString("旅館内に存在していません", 120f, y, Graphics.POS_HORZ_CENTER);
 					}
 					else
 					{
-						g.DrawString(LT("", (long)num61), 120f, y, 2);
+						g.DrawString(LT("", (long)num61), 120f, y, Graphics.POS_HORZ_CENTER);
 					}
 				}
 				list2_[combinationData.id_]++;

@@ -444,7 +444,7 @@ namespace form
                         g.SetColor( Graphics.GetColorOfRGB(0x33, 0x23, 0x12) );
                         if ((j != m_menu_removeAd) || GameDefines.ADMOB_ENABLE)
                         {
-                            g.DrawString(title[j], 187f, (float)((num9 + (num10 * j)) + 4), 2);
+                            g.DrawString(title[j], 187f, (float)((num9 + (num10 * j)) + 4), Graphics.POS_HORZ_CENTER);
                         }
                         if (((this.state_ == STATE_MENU) && (j == this.selMenu_)))
                         {
@@ -471,7 +471,7 @@ namespace form
                     }
                     g.SetColor(Graphics.GetColorOfRGB(0xff, 0, 0));
                     g.DrawString(this.ver_, 2f, 2f);
-                    g.DrawString("DEBUG MODE", (float)(this.view_.GetGameWidth() - 2), 2f, 4);
+                    g.DrawString("DEBUG MODE", (float)(this.view_.GetGameWidth() - 2), 2f, Graphics.POS_HORZ_RIGHT);
                 }
             }
             if (this.state_ == STATE_SAVESLOT)
@@ -501,7 +501,7 @@ namespace form
                         {
                             this.apdat_.resCom_.DrawSeb(g, (float)(boxX + 10), (float)(boxY + 15), AppData.RESCOM_SEB_SAVELOAD, 1);
                             g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-                            g.DrawString("中断データなし", (float)((0x7 + boxX) + (boxWidth / 2)), (float)(boxY + 15), 2);
+                            g.DrawString("中断データなし", (float)((0x7 + boxX) + (boxWidth / 2)), (float)(boxY + 15), Graphics.POS_HORZ_CENTER);
                             g.SetRenderMode(1, 0x80);
                             g.SetColor(0, 0, 0);
                             g.FillRect((float)boxX, (float)boxY, (float)boxWidth, (float)boxHeight);
@@ -521,7 +521,7 @@ namespace form
                             GameView.AddTouch(g, 3, 0, boxY - 5, 240, boxHeight + 10, GameView.VALUE_SELECT | j);
                             this.apdat_.resCom_.DrawSeb(g, (float)(boxX + 10), (float)(boxY + 15), AppData.RESCOM_SEB_SAVELOAD, 0);
                             g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-                            g.DrawString("空きスロット", (float)((0x7 + boxX) + (boxWidth / 2)), (float)(boxY + 15), 2);
+                            g.DrawString("空きスロット", (float)((0x7 + boxX) + (boxWidth / 2)), (float)(boxY + 15), Graphics.POS_HORZ_CENTER);
                             if ((this.selectSaveType_ == j) && this.apdat_.IsTopForm(this))
                             {
                                 this.apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_L].Draw(g, (float)((0x7 + boxX) + (boxWidth - 40)), (float)(boxY + 0x15), this.apdat_.resCom_.img, -1);
@@ -537,13 +537,13 @@ namespace form
                             GameView.AddTouch(g, 3, 0, boxY - 5, 240, boxHeight + 10, GameView.VALUE_SELECT | j);
                             this.apdat_.resCom_.DrawSeb(g, boxX + 10, boxY + 6, AppData.RESCOM_SEB_SAVELOAD, (j != 0) ? 0 : 1);
                             g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-                            g.DrawString(this.apdat_.sysSave_.strs[((j != 0) ? AppData.SYSSAVES_SAVE1_NAME : AppData.SYSSAVES_AUTO1_NAME) + this.selectSave_], (float)((0x7 + boxX) + 90), (float)(boxY + 7), 2);
+                            g.DrawString(this.apdat_.sysSave_.strs[((j != 0) ? AppData.SYSSAVES_SAVE1_NAME : AppData.SYSSAVES_AUTO1_NAME) + this.selectSave_], (float)((0x7 + boxX) + 90), (float)(boxY + 7), Graphics.POS_HORZ_CENTER);
                             int year = date / 0x2710;
                             int month = (date % 0x2710) / 100;
                             int week = date % 100;
                             g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
                             g.DrawString(this.LF("10,,+2"), LT("<0>年<1>月<2>週", StringUtil.FormatString(JString.ValueOf(year + 1), 2, ' ') + "\t" + StringUtil.FormatString(JString.ValueOf(month + 1), 2, ' ', false) + "\t" + JString.ValueOf(week + 1)), (float)((0x7 + boxX) + 70 - 72), (float)(boxY + 0x18));
-                            g.DrawString(YEN("円", JLong.ParseLong(this.apdat_.sysSave_.strs[((j != 0) ? AppData.SYSSAVES_SAVE1_MONEY : AppData.SYSSAVES_AUTO1_MONEY) + this.selectSave_])), (float)(boxX + 0xac), (float)(boxY + 0x18), 4);
+                            g.DrawString(YEN("円", JLong.ParseLong(this.apdat_.sysSave_.strs[((j != 0) ? AppData.SYSSAVES_SAVE1_MONEY : AppData.SYSSAVES_AUTO1_MONEY) + this.selectSave_])), (float)(boxX + 0xac), (float)(boxY + 0x18), Graphics.POS_HORZ_RIGHT);
                             if ((this.selectSaveType_ == j) && this.apdat_.IsTopForm(this))
                             {
                                 this.apdat_.resCom_.seb[AppData.RESCOM_SEB_FINGER_L].Draw(g, (float)((0x7 + boxX) + 0x91), (float)(boxY + 12), this.apdat_.resCom_.img, -1);
@@ -553,7 +553,7 @@ namespace form
                     }
                     boxY -= 2;
                     g.SetColor(Graphics.GetColorOfRGB(0x7d, 0x9e, 0x74));
-                    g.DrawString("データを選択してください", 120f, (float)boxY, 2);
+                    g.DrawString("データを選択してください", 120f, (float)boxY, Graphics.POS_HORZ_CENTER);
                 }
             }
             if (Config.TRIAL_VERSION)

@@ -292,13 +292,13 @@ public partial class AppData : bririlin.unity.ui.SaveRecorder
 					int num13 = num7 + 8;
 					string text = chara.name_;
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(TextFormat.Create("10"), text, (float)(num13 + 30), (float)(num + 6 + dy), 2);
+					g.DrawString(TextFormat.Create("10"), text, (float)(num13 + 30), (float)(num + 6 + dy), Graphics.POS_HORZ_CENTER);
 					string text2 = "+" + MyFormBase.YEN("円", (long)array6[0]);
 					int num14 = font.StringWidth(text2);
 					g.SetColor(Graphics.GetColorOfRGB(60, 100, 200));
-					g.DrawString(TextFormat.Create("10"), "所持金", (float)(num7 + (int)(208.0 * num9) - num14 - 3), (float)(num + 6 + dy), 4);
+					g.DrawString(TextFormat.Create("10"), "所持金", (float)(num7 + (int)(208.0 * num9) - num14 - 3), (float)(num + 6 + dy), Graphics.POS_HORZ_RIGHT);
 					g.SetColor(Graphics.GetColorOfRGB(30, 30, 30));
-					g.DrawString(TextFormat.Create("10"), text2, (float)(num7 + (int)(208.0 * num9)), (float)(num + 6 + dy), 4);
+					g.DrawString(TextFormat.Create("10"), text2, (float)(num7 + (int)(208.0 * num9)), (float)(num + 6 + dy), Graphics.POS_HORZ_RIGHT);
 					if (array6[1] != 0)
 					{
 						num13 += 60;

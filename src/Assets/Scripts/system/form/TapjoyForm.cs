@@ -140,7 +140,7 @@ namespace system.form
 					
 				}
 				g.SetClip(117, dy, 100, 16);
-				g.DrawString("ﾁｹｯﾄ " + balance_ + "枚", 167 + dMoveX,dy , 2);
+				g.DrawString("ﾁｹｯﾄ " + balance_ + "枚", 167 + dMoveX,dy , Graphics.POS_HORZ_CENTER);
 				g.ClearClip();
 				//メッセージ演出
 				if(frame_ >= MAKET_ITEM_GET_END_FRAME){
