@@ -251,7 +251,7 @@ public partial class AppData : bririlin.unity.ui.SaveRecorder
 
 	public long IntsToLong(int hi, int lo)
 	{
-		return ((long)hi << 32) | ((long)lo & 0xFFFFFFFFL);
+		return bririlin.unity.util.BitUtil.Join(hi, lo);
 	}
 	
 	public long GetHighScore()
