@@ -96,7 +96,7 @@ public abstract class Tapjoy : MonoBehaviour, ITapjoy {
 	}
 
     public void AddBalance(int add) {
-		if (!initialize_) balance_ = PlayerPrefs.GetInt(PREFS_KEY, 0);
+		Init();
 		balance_ += add;
 		Print("[Tapjoy] AddBalance:" + balance_);
 
