@@ -210,9 +210,10 @@ namespace bririlin.unity.graphics
 			if (!this.materlas_.TryGetValue(img, out map)) {
 				this.materlas_[img] = map = new Dictionary<string, Material>();
 			}
-			if (map.ContainsKey(material.key_)) {
-				map[material.key_].NotAccessFrame = 0;
-				return map[material.key_];
+			Material cached;
+			if (map.TryGetValue(material.key_, out cached)) {
+				cached.NotAccessFrame = 0;
+				return cached;
 			}
 			var m = new Material(material.GetMaterial(), image);
 			map[material.key_] = m;
