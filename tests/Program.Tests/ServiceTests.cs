@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-	// The one in-process game of the in-process tests (a new game on the map), made this fixture's UI thread and app; no server.
+	// The one in-process game that these tests share (a new game on the map), made this fixture's UI thread and app; no server.
 	public class GameFixture : IDisposable
 	{
 		const BindingFlags ANY = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
