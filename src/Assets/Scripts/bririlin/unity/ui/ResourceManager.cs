@@ -724,13 +724,13 @@ public class ResourceManager
 							}
 						}
 					}
+					j++;
+					loadTask[i][1]++;
+					manager.loadCnt_++;
 					if (count > 0 && JSystem.CurrentTimeMillis() - time >= ResourceManager.YieldTime)
 					{
 						return;
 					}
-					j++;
-					loadTask[i][1]++;
-					manager.loadCnt_++;
 				}
 			}
 		}
