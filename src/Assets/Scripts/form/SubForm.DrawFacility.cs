@@ -104,7 +104,7 @@ namespace form
 					int n1, n2, n3;
 					n1 = chipModel_.satisfaction_ + chipModel_.bonusSatisfaction_;
 					n2 = chipModel_.earnings_ + chipModel_.bonusEarnings_;
-					if(mapchip_ != null)
+					if(building != null)
 					{
 						n1 += building.bonusSatisfaction_ + building.GetMoodSatisfaction();
 						n2 += building.bonusCharge_ + building.GetMoodCharge();
