@@ -77,7 +77,7 @@ namespace bririlin.unity.system.notification.ui {
             }
 			BririlinBase bririlin = BririlinBase.GetInstance();
 			if (bririlin != null) {
-				bririlin.ConnectNotificationSend(friendId, "@id " + id + "@text " + text + " " + customField, (id != -1)? id.ToString() : null);
+				bririlin.ConnectNotificationSend(friendId, "@id " + id + " @text " + text + " " + customField, (id != -1)? id.ToString() : null);
             }
 		}
 
