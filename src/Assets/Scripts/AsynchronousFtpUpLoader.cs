@@ -61,6 +61,7 @@ public class AsynchronousFtpUpLoader{
         request.Method = WebRequestMethods.Ftp.UploadFile;
 
         request.Credentials = new NetworkCredential(_account, _pass);
+        request.EnableSsl = true;
 
         state.Request = request;
         state.FileName = _file;
